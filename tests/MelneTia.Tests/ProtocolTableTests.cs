@@ -1,0 +1,40 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class ProtocolTableTests
+{
+    [Fact]
+    public void DescribesKnownPairsAndNothingElse()
+    {
+        var map = NetProtoMap.GetInstance();
+        Assert.Same(map, NetProtoMap.GetInstance());
+        Assert.Equal("\", \"request\":\"LoginRoomRequest\", \"response\":\"LoaderResponseLogon\", \"desc\":\"登录\"", map.GetProtoDesc(500, 1));
+        Assert.Equal("\", \"request\":\"GroupKick\", \"response\":\"GroupDeleteResult\", \"desc\":\"群主或者管理员踢出群成员\"", map.GetProtoDesc(106, 19));
+        Assert.Equal(string.Empty, map.GetProtoDesc(503, 0));
+        Assert.Equal(string.Empty, map.GetProtoDesc(110, 99));
+        Assert.Equal(string.Empty, map.GetProtoDesc(999, 1));
+    }
+
+    [Fact]
+    public void PrintsAHitAndLogsAnErrorForAMiss()
+    {
+        Engine.Start();
+        var log = Engine.CaptureLog();
+        var map = NetProtoMap.GetInstance();
+        map.PrintProtocol(104, 18);
+        Assert.Contains(log, e => e.type == LogType.Log && e.text.Contains("修改登录密码"));
+        map.PrintProtocol(503, 1);
+        Assert.Contains(("Can't Finde Proto id:503,sub_id:1", LogType.Error), log);
+    }
+
+    [Fact]
+    public void RepeatedKeysThrow()
+    {
+        var map = NetProtoMap.GetInstance();
+        Assert.Throws<ArgumentException>(() => map.AddDic(map.GetPtData(7, 101, 1, "", "", "again")));
+        map.AddLdGame(map.GetPtData(42, 1, 5, "", "", "first"));
+        Assert.Throws<ArgumentException>(() => map.AddLdGame(map.GetPtData(42, 2, 5, "", "", "other id, same game and sub")));
+        Assert.Equal("first", map.mainLoaderGameMsg[42][5].desc);
+    }
+}
