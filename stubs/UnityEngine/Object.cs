@@ -160,6 +160,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             components.Add(c);
+            if (isAsset) return c;
             if (c is Behaviour b) Player.Register(b);
             if (activeInHierarchy) Player.Activate(c);
             return c;

@@ -92,6 +92,7 @@ namespace UnityEngine
                 foreach (var co in mb.coroutines.ToArray()) if (co.Ready(true)) co.Step();
             foreach (var d in destroyQueue.ToArray())
                 if (d.at <= Time.time) { destroyQueue.Remove(d); d.obj.DestroyNow(); }
+            Input.EndFrame();
         }
 
         /// <summary>Queues work for the main thread; it runs at the start of the next frame.</summary>

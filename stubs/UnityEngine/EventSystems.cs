@@ -1,0 +1,162 @@
+// Stand-in of the Unity engine (not Unity's code): UnityEngine.EventSystems. There is no raycasting: the
+// host (or a test) names the object that a pointer acts on, and Pointer delivers the events to the
+// first handler on it or above it, as Unity's event system does.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+        public GameObject currentSelectedGameObject { get; private set; }
+        public int pixelDragThreshold = 10;
+        public bool sendNavigationEvents = true;
+        internal override void EngineEnable() { current = this; }
+        internal override void EngineDisable() { if (current == this) current = null; }
+        public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, null);
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+            var old = currentSelectedGameObject;
+            if (old == selected) return;
+            currentSelectedGameObject = selected;
+            if (old != null) foreach (var h in old.GetComponents<IDeselectHandler>()) h.OnDeselect(pointer);
+            if (selected != null) foreach (var h in selected.GetComponents<ISelectHandler>()) h.OnSelect(pointer);
+        }
+        public bool IsPointerOverGameObject() => Pointer.Over != null;
+        public bool IsPointerOverGameObject(int pointerId) => IsPointerOverGameObject();
+    }
+
+    public abstract class BaseInputModule : UIBehaviour { }
+    public class StandaloneInputModule : BaseInputModule { }
+    public abstract class BaseRaycaster : UIBehaviour { }
+    public class PhysicsRaycaster : BaseRaycaster { }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+        public bool used { get; private set; }
+        public void Use() => used = true;
+        public GameObject selectedObject { get; set; }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public Vector2 scrollDelta { get; set; }
+        public int pointerId { get; set; } = -1;
+        public int clickCount { get; set; }
+        public float clickTime { get; set; }
+        public InputButton button { get; set; }
+        public bool dragging { get; set; }
+        public bool eligibleForClick { get; set; }
+        public bool useDragThreshold { get; set; } = true;
+        public GameObject pointerEnter { get; set; }
+        public GameObject pointerPress { get; set; }
+        public GameObject rawPointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
+        public Camera enterEventCamera { get; set; }
+        public Camera pressEventCamera { get; set; }
+        public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
+    }
+
+    /// <summary>Delivers pointer events to a named object, in the order Unity's input module sends them.</summary>
+    public static class Pointer
+    {
+        internal static GameObject Over;
+
+        static T Handler<T>(GameObject go) where T : class
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+            {
+                var h = t.gameObject.GetComponents<T>().FirstOrDefault(c => ((Behaviour)(object)c).isActiveAndEnabled);
+                if (h != null) return h;
+            }
+            return null;
+        }
+        static Vector2 ScreenPoint(GameObject go)
+        {
+            var p = go.transform.position;
+            return new Vector2(p.x + Screen.width / 2f, p.y + Screen.height / 2f);
+        }
+        static PointerEventData Data(GameObject go) => new PointerEventData(EventSystem.current)
+        {
+            position = ScreenPoint(go), pressPosition = ScreenPoint(go), pointerEnter = go, clickCount = 1,
+            clickTime = Time.unscaledTime, eligibleForClick = true, pointerId = -1
+        };
+
+        /// <summary>Press, release and click on the object; false when it is not active in the hierarchy.</summary>
+        public static bool Click(GameObject go)
+        {
+            if (go == null || !go.activeInHierarchy) return false;
+            var e = Data(go);
+            Over = go;
+            Handler<IPointerEnterHandler>(go)?.OnPointerEnter(e);
+            Input.SetMouseButton(0, true, e.position);
+            var down = Handler<IPointerDownHandler>(go);
+            down?.OnPointerDown(e);
+            var click = Handler<IPointerClickHandler>(go);
+            e.pointerPress = (click as Component)?.gameObject;
+            Input.SetMouseButton(0, false, e.position);
+            if (go.activeInHierarchy) Handler<IPointerUpHandler>(go)?.OnPointerUp(e);
+            if (click != null && ((Behaviour)click).isActiveAndEnabled) click.OnPointerClick(e);
+            if (go.activeInHierarchy) Handler<IPointerExitHandler>(go)?.OnPointerExit(e);
+            Over = null;
+            return true;
+        }
+
+        /// <summary>Presses the object, drags by (dx, dy) screen pixels in the given number of frames, and releases.</summary>
+        public static bool Drag(GameObject go, float dx, float dy, int steps = 5)
+        {
+            if (go == null || !go.activeInHierarchy) return false;
+            var e = Data(go);
+            Over = go;
+            Input.SetMouseButton(0, true, e.position);
+            Handler<IPointerDownHandler>(go)?.OnPointerDown(e);
+            var drag = Handler<IBeginDragHandler>(go) as Component ?? Handler<IDragHandler>(go) as Component;
+            e.pointerDrag = drag?.gameObject;
+            e.dragging = true;
+            e.eligibleForClick = false;
+            Handler<IInitializePotentialDragHandler>(go)?.OnInitializePotentialDrag(e);
+            (drag as IBeginDragHandler)?.OnBeginDrag(e);
+            var step = new Vector2(dx / steps, dy / steps);
+            for (int i = 0; i < steps; i++)
+            {
+                e.delta = step;
+                e.position += step;
+                Input.SetMouseButton(0, true, e.position);
+                (drag as IDragHandler)?.OnDrag(e);
+                Player.Frame();
+            }
+            (drag as IEndDragHandler)?.OnEndDrag(e);
+            Input.SetMouseButton(0, false, e.position);
+            if (go.activeInHierarchy) Handler<IPointerUpHandler>(go)?.OnPointerUp(e);
+            e.dragging = false;
+            Over = null;
+            return true;
+        }
+    }
+}

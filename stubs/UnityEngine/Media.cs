@@ -1,0 +1,415 @@
+// Stand-in of the Unity engine (not Unity's code): textures and sprites as plain data, fonts, audio
+// clips with their samples (no sound), cameras, the screen, input set by the host or a test, and the
+// device APIs (Android bridge, microphone, battery) as plain stand-ins that record what they are asked
+// and answer nothing of their own.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureWrapMode { Repeat, Clamp }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum BatteryStatus { Unknown, Charging, Discharging, NotCharging, Full }
+    public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, A = 97, Delete = 127, Home = 278, Mouse0 = 323 }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+        public FilterMode filterMode { get; set; }
+        public TextureWrapMode wrapMode { get; set; }
+    }
+
+    /// <summary>Pixels kept as Color32; LoadImage reads the size of a PNG or JPEG (its pixels stay blank).</summary>
+    public class Texture2D : Texture
+    {
+        Color32[] pixels;
+        public TextureFormat format { get; private set; }
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            this.width = width; this.height = height; this.format = format;
+            pixels = new Color32[width * height];
+        }
+        /// <summary>The bytes that LoadImage was given, as they came.</summary>
+        public byte[] rawBytes { get; private set; }
+
+        public bool LoadImage(byte[] data) => LoadImage(data, false);
+        public bool LoadImage(byte[] data, bool markNonReadable)
+        {
+            if (!TryReadSize(data, out int w, out int h)) { Resize(8, 8); return false; }
+            Resize(w, h);
+            rawBytes = data;
+            return true;
+        }
+        public static bool TryReadSize(byte[] d, out int w, out int h)
+        {
+            w = h = 0;
+            if (d == null || d.Length < 24) return false;
+            if (d[0] == 0x89 && d[1] == 'P' && d[2] == 'N' && d[3] == 'G')
+            {
+                w = d[16] << 24 | d[17] << 16 | d[18] << 8 | d[19];
+                h = d[20] << 24 | d[21] << 16 | d[22] << 8 | d[23];
+                return true;
+            }
+            if (d[0] == 0xFF && d[1] == 0xD8)
+            {
+                for (int i = 2; i + 9 < d.Length;)
+                {
+                    if (d[i] != 0xFF) return false;
+                    int marker = d[i + 1], len = d[i + 2] << 8 | d[i + 3];
+                    if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+                    {
+                        h = d[i + 5] << 8 | d[i + 6];
+                        w = d[i + 7] << 8 | d[i + 8];
+                        return true;
+                    }
+                    i += 2 + len;
+                }
+            }
+            if (d[0] == 'G' && d[1] == 'I' && d[2] == 'F') { w = d[6] | d[7] << 8; h = d[8] | d[9] << 8; return true; }
+            return false;
+        }
+        public bool Resize(int w, int h) { width = w; height = h; pixels = new Color32[w * h]; return true; }
+        public void Reinitialize(int w, int h) => Resize(w, h);
+        public Color GetPixel(int x, int y) => pixels[y * width + x];
+        public void SetPixel(int x, int y, Color c) => pixels[y * width + x] = c;
+        public Color[] GetPixels() => pixels.Select(p => (Color)p).ToArray();
+        public Color[] GetPixels(int x, int y, int w, int h)
+        {
+            var r = new Color[w * h];
+            for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j * w + i] = pixels[(y + j) * width + x + i];
+            return r;
+        }
+        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
+        public void SetPixels(Color[] colors) { for (int i = 0; i < pixels.Length && i < colors.Length; i++) pixels[i] = colors[i]; }
+        public void SetPixels32(Color32[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+        public void ReadPixels(Rect source, int destX, int destY) { }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+        public byte[] GetRawTextureData() => pixels.SelectMany(p => new[] { p.r, p.g, p.b, p.a }).ToArray();
+        public byte[] EncodeToJPG() => EncodeToPNG();
+        public byte[] EncodeToJPG(int quality) => EncodeToPNG();
+
+        /// <summary>A real PNG of the pixels (RGBA, 8 bits, no filter).</summary>
+        public byte[] EncodeToPNG()
+        {
+            var raw = new MemoryStream();
+            for (int y = height - 1; y >= 0; y--)
+            {
+                raw.WriteByte(0);
+                for (int x = 0; x < width; x++) { var p = pixels[y * width + x]; raw.Write(new[] { p.r, p.g, p.b, p.a }); }
+            }
+            var z = new MemoryStream();
+            using (var zs = new ZLibStream(z, CompressionLevel.Fastest, true)) raw.WriteTo(zs);
+            var png = new MemoryStream();
+            png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A });
+            var ihdr = new byte[13];
+            Put(ihdr, 0, (uint)width); Put(ihdr, 4, (uint)height);
+            ihdr[8] = 8; ihdr[9] = 6;
+            Chunk(png, "IHDR", ihdr); Chunk(png, "IDAT", z.ToArray()); Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+        static void Put(byte[] b, int i, uint v) { b[i] = (byte)(v >> 24); b[i + 1] = (byte)(v >> 16); b[i + 2] = (byte)(v >> 8); b[i + 3] = (byte)v; }
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            var head = new byte[8];
+            Put(head, 0, (uint)data.Length);
+            for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
+            s.Write(head);
+            s.Write(data);
+            uint crc = 0xFFFFFFFF;
+            foreach (var b in head.Skip(4).Concat(data))
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+            }
+            var c = new byte[4];
+            Put(c, 0, ~crc);
+            s.Write(c);
+        }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Rect textureRect => rect;
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100f;
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
+            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
+        /// <summary>A blank sprite of the given size: the placeholder of missing art.</summary>
+        public static Sprite Blank(string name, int width, int height)
+        {
+            var s = Create(new Texture2D(width, height), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
+            s.name = name;
+            s.texture.name = name;
+            return s;
+        }
+    }
+
+    public class Material : Object
+    {
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { shader = source?.shader; }
+        public Shader shader { get; set; }
+        public Color color { get; set; } = Color.white;
+    }
+    public class Shader : Object { public static Shader Find(string name) => new Shader { name = name }; }
+    public class Font : Object
+    {
+        public Font() { }
+        public Font(string name) { this.name = name; }
+        public Material material { get; set; }
+        public bool dynamic => true;
+    }
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public Material sharedMaterial { get; set; }
+        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+    }
+    public class MeshRenderer : Renderer { }
+    public class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+        public Font font { get; set; }
+        public int fontSize { get; set; }
+        public float characterSize { get; set; } = 1f;
+        public TextAnchor anchor { get; set; }
+        public TextAlignment alignment { get; set; }
+        public Color color { get; set; } = Color.white;
+    }
+    public enum TextAlignment { Left, Center, Right }
+    public class Rigidbody : Component
+    {
+        public bool freezeRotation { get; set; }
+        public bool isKinematic { get; set; }
+        public Vector3 velocity { get; set; }
+    }
+
+    public sealed class AudioClip : Object
+    {
+        float[] data;
+        public int samples { get; private set; }
+        public int channels { get; private set; }
+        public int frequency { get; private set; }
+        public float length => frequency == 0 ? 0 : (float)samples / frequency;
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, data = new float[lengthSamples * channels] };
+        public bool GetData(float[] target, int offsetSamples)
+        {
+            Array.Copy(data, offsetSamples * channels, target, 0, Math.Min(target.Length, data.Length - offsetSamples * channels));
+            return true;
+        }
+        public bool SetData(float[] source, int offsetSamples)
+        {
+            Array.Copy(source, 0, data, offsetSamples * channels, Math.Min(source.Length, data.Length - offsetSamples * channels));
+            return true;
+        }
+    }
+
+    /// <summary>Plays nothing: it keeps its clip and counts the clip's length down with the frames.</summary>
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public float time { get; set; }
+        public bool isPlaying => playing && (loop || time < (clip?.length ?? 0));
+        bool playing;
+        /// <summary>Clips that PlayOneShot was given, in order.</summary>
+        public List<AudioClip> oneShots { get; } = new List<AudioClip>();
+        public void Play() { playing = clip != null; time = 0; }
+        public void Stop() { playing = false; time = 0; }
+        public void Pause() { playing = false; }
+        public void UnPause() { playing = clip != null; }
+        public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1f);
+        public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) oneShots.Add(c); }
+        internal override void EngineUpdate() { if (playing) time += Time.deltaTime; }
+    }
+    public class AudioListener : Behaviour { public static float volume { get; set; } = 1f; }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? FindObjectOfType<Camera>();
+        public CameraClearFlags clearFlags { get; set; }
+        public Color backgroundColor { get; set; }
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+        public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x + Screen.width / 2f, p.y + Screen.height / 2f, p.z);
+        public Vector3 ScreenToWorldPoint(Vector3 p) => new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, p.z);
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 720;
+        public static int height { get; set; } = 1280;
+        public static float dpi { get; set; } = 320f;
+        public static int sleepTimeout { get; set; }
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static bool fullScreen { get; set; } = true;
+        public static Rect safeArea => new Rect(0, 0, width, height);
+    }
+
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+    /// <summary>Input as the host or a test sets it; the pressed and released flags last one frame.</summary>
+    public static class Input
+    {
+        static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
+        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        public static Vector3 mousePosition { get; set; }
+        public static bool GetMouseButton(int button) => held[button];
+        public static bool GetMouseButtonDown(int button) => down[button];
+        public static bool GetMouseButtonUp(int button) => up[button];
+        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
+        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
+        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
+        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => false;
+        public static bool anyKeyDown => keysDown.Count > 0 || down.Any(d => d);
+        public static int touchCount => 0;
+        public static bool multiTouchEnabled { get; set; }
+
+        public static void SetMouseButton(int button, bool pressed, Vector2 position)
+        {
+            mousePosition = position;
+            if (pressed && !held[button]) down[button] = true;
+            if (!pressed && held[button]) up[button] = true;
+            held[button] = pressed;
+        }
+        public static void SetAxis(string axisName, float value) => axes[axisName] = value;
+        public static void PressKey(KeyCode key) => keysDown.Add(key);
+        internal static void EndFrame()
+        {
+            for (int i = 0; i < 3; i++) down[i] = up[i] = false;
+            keysDown.Clear();
+        }
+    }
+
+    public static class SystemInfo
+    {
+        public static float batteryLevel { get; set; } = 1f;
+        public static BatteryStatus batteryStatus { get; set; } = BatteryStatus.Full;
+        public static string deviceUniqueIdentifier { get; set; } = "0000000000000000";
+        public static string deviceModel => "stand-in";
+        public static string operatingSystem => Environment.OSVersion.ToString();
+    }
+
+    public static class Random
+    {
+        static System.Random rng = new System.Random();
+        public static void InitState(int seed) => rng = new System.Random(seed);
+        public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+        public static float value => (float)rng.NextDouble();
+    }
+
+    /// <summary>Records each start and end; the clip it hands out holds the samples that the host or a
+    /// test gives with Feed, and the position counts the samples fed.</summary>
+    public static class Microphone
+    {
+        static AudioClip clip;
+        static int position;
+        public static List<string> Calls { get; } = new List<string>();
+        public static string[] devices { get; set; } = new string[0];
+        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
+        {
+            Calls.Add("Start " + lengthSec + " " + frequency);
+            clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
+            position = 0;
+            return clip;
+        }
+        public static void End(string deviceName) { Calls.Add("End"); clip = null; }
+        public static bool IsRecording(string deviceName) => clip != null;
+        public static int GetPosition(string deviceName) => position;
+        public static void Feed(float[] samples)
+        {
+            if (clip == null) return;
+            clip.SetData(samples, position);
+            position = Math.Min(clip.samples, position + samples.Length);
+        }
+    }
+
+    /// <summary>Android's Java bridge: records every call it is asked to make and answers with defaults.</summary>
+    public class AndroidJavaObject : IDisposable
+    {
+        public static List<string> Calls { get; } = new List<string>();
+        public readonly string className;
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            this.className = className;
+            Record("new", args);
+        }
+        protected void Record(string member, object[] args) =>
+            Calls.Add(className + "." + member + "(" + string.Join(", ", (args ?? new object[0]).Select(a => a?.ToString() ?? "null")) + ")");
+        public void Call(string methodName, params object[] args) => Record(methodName, args);
+        public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return Default<T>(); }
+        public void CallStatic(string methodName, params object[] args) => Record(methodName, args);
+        public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, args); return Default<T>(); }
+        public T Get<T>(string fieldName) { Record("get " + fieldName, null); return Default<T>(); }
+        public T GetStatic<T>(string fieldName) { Record("get " + fieldName, null); return Default<T>(); }
+        public void Set<T>(string fieldName, T value) => Record("set " + fieldName, new object[] { value });
+        public void SetStatic<T>(string fieldName, T value) => Record("set " + fieldName, new object[] { value });
+        static T Default<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default;
+        public void Dispose() { }
+    }
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+
+    /// <summary>Public fields to and from JSON, handed on to System.Text.Json.</summary>
+    public static class JsonUtility
+    {
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
+        public static object FromJson(string json, Type type) => JsonSerializer.Deserialize(json, type, options);
+        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
+        public static string ToJson(object obj, bool prettyPrint) => JsonSerializer.Serialize(obj, obj.GetType(), new JsonSerializerOptions(options) { WriteIndented = prettyPrint });
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+    }
+    public enum LoadSceneMode { Single, Additive }
+
+    /// <summary>No scenes are built: loading one records its name and makes it the active scene.</summary>
+    public static class SceneManager
+    {
+        static Scene active = new Scene { name = "Boot" };
+        public static Scene GetActiveScene() => active;
+        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => active = new Scene { name = sceneName };
+        public static void LoadScene(int sceneBuildIndex) => active = new Scene { name = sceneBuildIndex.ToString(), buildIndex = sceneBuildIndex };
+        public static AsyncOperation LoadSceneAsync(string sceneName) { LoadScene(sceneName); return new AsyncOperation(); }
+    }
+}

@@ -1,0 +1,214 @@
+// Stand-in of the Unity engine (not Unity's code): WWW and UnityWebRequest over real HTTP (and file://
+// reads), done on a worker thread and polled by the coroutine that yields them. Ping answers from the
+// stand-in's device state and sends nothing.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    static class Http
+    {
+        internal static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+
+        /// <summary>Fetches url (GET, or POST when a body is given); returns body, error, status and headers.</summary>
+        internal static async Task<(byte[] body, string error, long code, Dictionary<string, string> headers)> Fetch(
+            string url, string method, byte[] body, Dictionary<string, string> headers)
+        {
+            var h = new Dictionary<string, string>();
+            try
+            {
+                if (url.StartsWith("file://") || (!url.Contains("://") && File.Exists(url)))
+                {
+                    var path = url.StartsWith("file://") ? Uri.UnescapeDataString(url.Substring(7)) : url;
+                    return File.Exists(path) ? (File.ReadAllBytes(path), null, 200L, h) : (new byte[0], "Couldn't open file " + path, 404L, h);
+                }
+                var req = new HttpRequestMessage(new HttpMethod(method ?? (body != null ? "POST" : "GET")), url);
+                if (body != null)
+                {
+                    req.Content = new ByteArrayContent(body);
+                    req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+                }
+                if (headers != null)
+                    foreach (var kv in headers)
+                        if (!req.Headers.TryAddWithoutValidation(kv.Key, kv.Value) && req.Content != null)
+                        {
+                            req.Content.Headers.Remove(kv.Key);
+                            req.Content.Headers.TryAddWithoutValidation(kv.Key, kv.Value);
+                        }
+                using var resp = await Client.SendAsync(req);
+                var data = await resp.Content.ReadAsByteArrayAsync();
+                foreach (var kv in resp.Headers.Concat(resp.Content.Headers)) h[kv.Key.ToUpperInvariant()] = string.Join(", ", kv.Value);
+                h["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
+                return (data, resp.IsSuccessStatusCode ? null : (int)resp.StatusCode + " " + resp.ReasonPhrase, (long)resp.StatusCode, h);
+            }
+            catch (Exception e)
+            {
+                return (new byte[0], e.InnerException?.Message ?? e.Message, 0L, h);
+            }
+        }
+    }
+
+    public class WWWForm
+    {
+        readonly List<(string name, byte[] data, string file, string mime)> fields = new List<(string, byte[], string, string)>();
+        readonly string boundary = "----stand-in-" + Guid.NewGuid().ToString("N");
+        public void AddField(string fieldName, string value) => fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null));
+        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) =>
+            fields.Add((fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
+        bool Multipart => fields.Any(f => f.file != null);
+        public Dictionary<string, string> headers => new Dictionary<string, string>
+        {
+            ["Content-Type"] = Multipart ? "multipart/form-data; boundary=" + boundary : "application/x-www-form-urlencoded"
+        };
+        public byte[] data
+        {
+            get
+            {
+                if (!Multipart)
+                    return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.name) + "=" + Uri.EscapeDataString(Encoding.UTF8.GetString(f.data)))));
+                var s = new MemoryStream();
+                void W(string t) { var b = Encoding.UTF8.GetBytes(t); s.Write(b, 0, b.Length); }
+                foreach (var f in fields)
+                {
+                    W("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.name + "\"");
+                    if (f.file != null) W("; filename=\"" + f.file + "\"\r\nContent-Type: " + f.mime);
+                    W("\r\n\r\n");
+                    s.Write(f.data, 0, f.data.Length);
+                    W("\r\n");
+                }
+                W("--" + boundary + "--\r\n");
+                return s.ToArray();
+            }
+        }
+    }
+
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        readonly Task<(byte[] body, string error, long code, Dictionary<string, string> headers)> task;
+        public string url { get; }
+        public WWW(string url) : this(url, null, null) { }
+        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
+        public WWW(string url, byte[] postData) : this(url, postData, null) { }
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            this.url = url;
+            task = Task.Run(() => Http.Fetch(url, null, postData, headers));
+        }
+        public bool isDone => task.IsCompleted;
+        public override bool keepWaiting => !isDone;
+        public float progress => isDone ? 1f : 0f;
+        public float uploadProgress => isDone ? 1f : 0f;
+        public string error => isDone ? task.Result.error : null;
+        public byte[] bytes => isDone ? task.Result.body : new byte[0];
+        public int size => bytes.Length;
+        public int bytesDownloaded => bytes.Length;
+        public string text => isDone ? Encoding.UTF8.GetString(task.Result.body) : "";
+        public Dictionary<string, string> responseHeaders => isDone ? task.Result.headers : new Dictionary<string, string>();
+        public Texture2D texture
+        {
+            get
+            {
+                var t = new Texture2D(2, 2);
+                t.LoadImage(bytes);
+                return t;
+            }
+        }
+        public Texture2D textureNonReadable => texture;
+        public AudioClip GetAudioClip(bool threeD = false) => AudioClip.Create(url, 0, 1, 8000, false);
+        public void LoadImageIntoTexture(Texture2D tex) => tex.LoadImage(bytes);
+        public void Dispose() { }
+        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
+        public static string EscapeURL(string s, Encoding e) => Uri.EscapeDataString(s);
+        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s.Replace('+', ' '));
+        public static string UnEscapeURL(string s, Encoding e) => UnEscapeURL(s);
+    }
+
+    /// <summary>Answers with the round-trip time that the device state gives (Ping.Answer, -1 for a time-out) and sends nothing.</summary>
+    public sealed class Ping
+    {
+        public static int Answer { get; set; } = 40;
+        public Ping(string address) { ip = address; }
+        public string ip { get; }
+        public bool isDone => true;
+        public int time => Answer;
+        public void DestroyPing() { }
+    }
+}
+
+namespace UnityEngine.Networking
+{
+    public class DownloadHandler : IDisposable
+    {
+        internal byte[] bytes = new byte[0];
+        public byte[] data => bytes;
+        public string text => Encoding.UTF8.GetString(bytes);
+        public bool isDone { get; internal set; }
+        public void Dispose() { }
+    }
+    public class DownloadHandlerBuffer : DownloadHandler { }
+    public class UploadHandler : IDisposable { internal byte[] bytes; public byte[] data => bytes; public void Dispose() { } }
+    public class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] data) { bytes = data; } }
+
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        internal Task work;
+        public UnityWebRequest webRequest { get; internal set; }
+        public override bool isDone => work.IsCompleted;
+    }
+
+    public class UnityWebRequest : IDisposable
+    {
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        readonly Dictionary<string, string> headers = new Dictionary<string, string>();
+        Task work;
+        public string url { get; set; }
+        public string method { get; set; }
+        public int timeout { get; set; }
+        public DownloadHandler downloadHandler { get; set; } = new DownloadHandlerBuffer();
+        public UploadHandler uploadHandler { get; set; }
+        public long responseCode { get; private set; }
+        public string error { get; private set; }
+        public Result result { get; private set; }
+        public bool isDone => work != null && work.IsCompleted;
+        public bool isNetworkError => result == Result.ConnectionError;
+        public bool isHttpError => result == Result.ProtocolError;
+        public float downloadProgress => isDone ? 1f : 0f;
+        Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
+
+        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET");
+        public static UnityWebRequest Post(string uri, WWWForm form)
+        {
+            var r = new UnityWebRequest(uri, "POST") { uploadHandler = new UploadHandlerRaw(form.data) };
+            foreach (var kv in form.headers) r.SetRequestHeader(kv.Key, kv.Value);
+            return r;
+        }
+        public static UnityWebRequest Post(string uri, string postData) =>
+            new UnityWebRequest(uri, "POST") { uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData)) };
+        public void SetRequestHeader(string name, string value) => headers[name] = value;
+        public string GetResponseHeader(string name) => responseHeaders.TryGetValue(name.ToUpperInvariant(), out var v) ? v : null;
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            work = Task.Run(async () =>
+            {
+                var r = await Http.Fetch(url, method, uploadHandler?.bytes, headers);
+                downloadHandler.bytes = r.body;
+                downloadHandler.isDone = true;
+                responseCode = r.code;
+                responseHeaders = r.headers;
+                error = r.error;
+                result = r.error == null ? Result.Success : r.code == 0 ? Result.ConnectionError : Result.ProtocolError;
+            });
+            return new UnityWebRequestAsyncOperation { work = work, webRequest = this };
+        }
+        public UnityWebRequestAsyncOperation Send() => SendWebRequest();
+        public void Dispose() { }
+    }
+}
