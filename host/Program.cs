@@ -1,7 +1,15 @@
 // The host example: plays the Unity player's part. It makes the boot object, runs frames in real time
 // and carries out typed commands, one a line, from its standard input or from a file:
+//   click PATH        press, release and click the object
+//   type PATH TEXT    type into the input field, then end the edit
+//   toggle PATH on|off  click the toggle if it is not already so
+//   drag PATH DX DY   drag the object by DX, DY screen pixels
+//   send OBJECT METHOD [ARG]  a native message, as UnitySendMessage delivers one
+//   dump [PATH]       the active tree under PATH (or all of it) with its texts
 //   wait SECONDS      run frames for that long
 //   quit              end the run
+// PATH is a node's path, whole from its root or its end part (Bg/LoginBut); where several active nodes
+// end so, the one drawn last (in front) is taken.
 // Usage: host [--run FOLDER] [--script FILE]
 using System;
 using System.Collections.Concurrent;
@@ -10,7 +18,11 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Threading;
+using System.Linq;
+using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 static class Program
 {
@@ -61,6 +73,46 @@ static class Program
         }
     }
 
+    static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+    static (string, string) Split(string arg) { int i = arg.IndexOf(' '); return i < 0 ? (arg, "") : (arg.Substring(0, i), arg.Substring(i + 1)); }
+    static void Report(bool done, string what) { if (!done) Console.WriteLine("not found or not active: " + what); }
+
+    static IEnumerable<GameObject> Tree(Transform t)
+    {
+        yield return t.gameObject;
+        foreach (Transform c in t) if (c.gameObject.activeSelf) foreach (var g in Tree(c)) yield return g;
+    }
+    static IEnumerable<GameObject> Active() =>
+        UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(Tree).Where(g => g.activeInHierarchy);
+    static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+    /// <summary>The active node whose path is PATH or ends with /PATH; the one drawn last wins.</summary>
+    static GameObject Resolve(string path) =>
+        Active().LastOrDefault(g => { var p = PathOf(g.transform); return p == path || p.EndsWith("/" + path); });
+
+    /// <summary>The active tree with the texts, inputs and toggles that a person would see.</summary>
+    static string Dump(string path)
+    {
+        var sb = new StringBuilder();
+        var roots = path.Length == 0 ? Active().Where(g => g.transform.parent == null) : new[] { Resolve(path) }.Where(g => g != null);
+        foreach (var root in roots) DumpNode(root.transform, 0, sb);
+        return sb.ToString();
+    }
+    static void DumpNode(Transform t, int depth, StringBuilder sb)
+    {
+        sb.Append(' ', depth * 2).Append(t.name);
+        var input = t.GetComponent<InputField>();
+        var text = t.GetComponent<Text>();
+        var toggle = t.GetComponent<Toggle>();
+        if (input != null) sb.Append(" [input \"").Append(input.text).Append("\"]");
+        else if (text != null && text.text.Length > 0) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+        if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
+        var button = t.GetComponent<Button>();
+        if (button != null && !button.interactable) sb.Append(" [disabled]");
+        sb.AppendLine();
+        foreach (Transform c in t) if (c.gameObject.activeSelf) DumpNode(c, depth + 1, sb);
+    }
+
     static bool Execute(string line)
     {
         if (line.Length == 0 || line.StartsWith("#")) return true;
@@ -72,6 +124,46 @@ static class Program
             {
                 case "quit":
                     return false;
+                case "click":
+                    Report(Pointer.Click(Resolve(arg)), "click " + arg);
+                    RunFrames(1);
+                    return true;
+                case "type":
+                {
+                    var (path, text) = Split(arg);
+                    var field = Resolve(path)?.GetComponent<InputField>();
+                    if (field == null) { Console.WriteLine("no input field at " + path); return true; }
+                    field.Type(text);
+                    RunFrames(1);
+                    return true;
+                }
+                case "toggle":
+                {
+                    var (path, state) = Split(arg);
+                    var toggle = Resolve(path)?.GetComponent<Toggle>();
+                    if (toggle == null) { Console.WriteLine("no toggle at " + path); return true; }
+                    if (toggle.isOn != (state == "on")) Pointer.Click(toggle.gameObject);
+                    RunFrames(1);
+                    return true;
+                }
+                case "drag":
+                {
+                    var p = arg.Split(' ');
+                    Report(Pointer.Drag(Resolve(p[0]), Num(p[1]), Num(p[2])), "drag " + p[0]);
+                    return true;
+                }
+                case "send":
+                {
+                    var p = arg.Split(' ', 3);
+                    var go = GameObject.Find(p[0]);
+                    if (go == null) { Console.WriteLine("no object " + p[0]); return true; }
+                    go.SendMessage(p[1], p.Length > 2 ? p[2] : null, SendMessageOptions.RequireReceiver);
+                    RunFrames(1);
+                    return true;
+                }
+                case "dump":
+                    Console.Write(Dump(arg));
+                    return true;
                 case "wait":
                     RunFrames(Math.Max(1, (int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) / FrameTime)));
                     return true;
