@@ -11,6 +11,13 @@ namespace UnityEngine
         public ContextMenu(string itemName) { menuItem = itemName; }
         public readonly string menuItem;
     }
+    /// <summary>AddComponent adds the required components first when the object lacks them.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public Type m_Type0;
+    }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {

@@ -181,6 +181,7 @@ namespace UnityEngine
         public Material material { get => sharedMaterial; set => sharedMaterial = value; }
     }
     public class MeshRenderer : Renderer { }
+    [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component
     {
         public string text { get; set; } = "";

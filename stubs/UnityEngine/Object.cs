@@ -157,6 +157,8 @@ namespace UnityEngine
                 return transformComponent;
             }
             if (typeof(Transform).IsAssignableFrom(type)) return transformComponent;
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             components.Add(c);

@@ -1,0 +1,93 @@
+// A small replacement of the ShareSDK plug-in (cn.sharesdk.unity3d), not its code: only the members
+// that the program calls. A plain sign-in and share stand-in, no sign-in service: it answers through the
+// handlers that the program registers, on the next frame (UnityEngine.Player.Post), with what the host or
+// a test has given it (SetAccount, UserCancels). With no account given for a platform, signing in and
+// asking for the user's info answer Fail. Shares are recorded in Shares and answered Success.
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace cn.sharesdk.unity3d
+{
+    public enum PlatformType { QZone = 6, WeChat = 22, WeChatMoments = 23, QQ = 24 }
+    public enum ResponseState { Begin = 0, Success = 1, Fail = 2, Cancel = 3 }
+    public enum ContentType { Image = 2, Webpage = 4 }
+
+    public class ShareSDK
+    {
+        public delegate void EventHandler(int reqID, ResponseState state, PlatformType type, Hashtable data);
+
+        public static ShareSDK Instance { get; } = new ShareSDK();
+
+        public EventHandler authHandler;
+        public EventHandler shareHandler;
+        public EventHandler showUserHandler;
+
+        static readonly Dictionary<PlatformType, (Hashtable auth, Hashtable user)> accounts = new Dictionary<PlatformType, (Hashtable, Hashtable)>();
+        static readonly HashSet<PlatformType> authorized = new HashSet<PlatformType>();
+        int lastReqID;
+
+        /// <summary>Whether the user cancels when asked to sign in.</summary>
+        public static bool UserCancels { get; set; }
+        /// <summary>Every share asked for, in order.</summary>
+        public static List<(PlatformType type, ShareContent content)> Shares { get; } = new List<(PlatformType, ShareContent)>();
+
+        /// <summary>The account that signing in on the platform gives: its auth info (userID, token, ...)
+        /// and its user info (nickname, ...). Null for both removes it.</summary>
+        public static void SetAccount(PlatformType type, Hashtable authInfo, Hashtable userInfo)
+        {
+            if (authInfo == null && userInfo == null) { accounts.Remove(type); authorized.Remove(type); }
+            else accounts[type] = (authInfo ?? new Hashtable(), userInfo ?? new Hashtable());
+        }
+
+        /// <summary>Forgets the accounts, the sign-ins, the shares and UserCancels.</summary>
+        public static void Clear()
+        {
+            accounts.Clear(); authorized.Clear(); Shares.Clear();
+            UserCancels = false;
+        }
+
+        public bool IsAuthorized(PlatformType platform) => authorized.Contains(platform);
+        public void CancelAuthorize(PlatformType platform) => authorized.Remove(platform);
+        public Hashtable GetAuthInfo(PlatformType platform) =>
+            authorized.Contains(platform) && accounts.TryGetValue(platform, out var a) ? new Hashtable(a.auth) : new Hashtable();
+
+        public int Authorize(PlatformType platform) => SignIn(platform, () => authHandler, a => a.auth);
+        public int GetUserInfo(PlatformType platform) => SignIn(platform, () => showUserHandler, a => a.user);
+
+        public int ShareContent(PlatformType platform, ShareContent content)
+        {
+            Shares.Add((platform, content));
+            return Answer(() => shareHandler, platform, ResponseState.Success, new Hashtable());
+        }
+
+        int SignIn(PlatformType platform, System.Func<EventHandler> handler, System.Func<(Hashtable auth, Hashtable user), Hashtable> pick)
+        {
+            if (UserCancels) return Answer(handler, platform, ResponseState.Cancel, new Hashtable());
+            if (!accounts.TryGetValue(platform, out var a))
+                return Answer(handler, platform, ResponseState.Fail, new Hashtable { ["msg"] = "no account for " + platform, ["stack"] = "" });
+            authorized.Add(platform);
+            return Answer(handler, platform, ResponseState.Success, new Hashtable(pick(a)));
+        }
+
+        int Answer(System.Func<EventHandler> handler, PlatformType platform, ResponseState state, Hashtable data)
+        {
+            int id = ++lastReqID;
+            Player.Post(() => handler()?.Invoke(id, state, platform, data));
+            return id;
+        }
+    }
+
+    public class ShareContent
+    {
+        /// <summary>What was set: text, title, titleUrl, url, imageUrl, imagePath, type.</summary>
+        public readonly Hashtable fields = new Hashtable();
+        public void SetText(string text) => fields["text"] = text;
+        public void SetTitle(string title) => fields["title"] = title;
+        public void SetTitleUrl(string url) => fields["titleUrl"] = url;
+        public void SetUrl(string url) => fields["url"] = url;
+        public void SetImageUrl(string url) => fields["imageUrl"] = url;
+        public void SetImagePath(string path) => fields["imagePath"] = path;
+        public void SetShareType(int type) => fields["type"] = type;
+    }
+}
