@@ -97,25 +97,20 @@ namespace UnityEngine.UI
 
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
 
-        static float CharWidth(char c, int size) => c >= 0x2E80 ? size : size * 0.5f;
         string Plain => supportRichText ? Regex.Replace(m_Text, "<[^>]+>", "") : m_Text;
-        float LineHeight => fontSize * 1.2f * lineSpacing;
 
-        public virtual float preferredWidth => Plain.Split('\n').Select(l => l.Sum(c => CharWidth(c, fontSize))).DefaultIfEmpty(0f).Max();
-        public virtual float preferredHeight
+        /// <summary>The plain measure of a text, which the text components of the plug-in replacements use
+        /// too: the width of its widest line, and the height of its lines, each wrapped at wrapWidth when
+        /// that is above 0.</summary>
+        public static Vector2 Measure(string plain, float fontSize, float lineSpacing, float wrapWidth)
         {
-            get
-            {
-                float width = rectTransform != null ? rectTransform.rect.width : 0f;
-                int lines = 0;
-                foreach (var line in Plain.Split('\n'))
-                {
-                    float w = line.Sum(c => CharWidth(c, fontSize));
-                    lines += horizontalOverflow == HorizontalWrapMode.Wrap && width > 0 && w > width ? (int)Math.Ceiling(w / width) : 1;
-                }
-                return lines * LineHeight;
-            }
+            var widths = plain.Split('\n').Select(l => l.Sum(c => c >= 0x2E80 ? fontSize : fontSize * 0.5f)).ToArray();
+            int lines = widths.Sum(w => wrapWidth > 0 && w > wrapWidth ? (int)Math.Ceiling(w / wrapWidth) : 1);
+            return new Vector2(widths.DefaultIfEmpty(0f).Max(), lines * fontSize * 1.2f * lineSpacing);
         }
+        public virtual float preferredWidth => Measure(Plain, fontSize, lineSpacing, 0f).x;
+        public virtual float preferredHeight =>
+            Measure(Plain, fontSize, lineSpacing, horizontalOverflow == HorizontalWrapMode.Wrap && rectTransform != null ? rectTransform.rect.width : 0f).y;
         public override void SetNativeSize() { }
     }
 

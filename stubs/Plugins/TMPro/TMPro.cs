@@ -1,9 +1,7 @@
 // A small replacement of the TextMesh Pro plug-in (TMPro), not its code: only the members that the
-// program calls. Nothing is drawn; a text measures itself with the engine stand-in's plain rule (a CJK
-// character is fontSize wide, any other half of it; a line is fontSize * 1.2 high), leaves rich-text tags
-// out and wraps at the width of its rect.
+// program calls. Nothing is drawn; a text measures itself as the engine stand-in's Text does (Text.Measure),
+// without its rich-text tags, wrapped at the width of its rect.
 using System;
-using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Events;
@@ -22,19 +20,9 @@ namespace TMPro
 
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
 
-        string[] Lines => Regex.Replace(m_text, "<[^>]+>", "").Split('\n');
-        float Width(string line) => line.Sum(c => c >= 0x2E80 ? fontSize : fontSize * 0.5f);
-
-        public float preferredWidth => Lines.Select(Width).DefaultIfEmpty(0f).Max();
-        public float preferredHeight
-        {
-            get
-            {
-                float width = rectTransform != null ? rectTransform.rect.width : 0f;
-                int lines = Lines.Sum(l => width > 0 && Width(l) > width ? (int)Math.Ceiling(Width(l) / width) : 1);
-                return lines * fontSize * 1.2f;
-            }
-        }
+        string Plain => Regex.Replace(m_text, "<[^>]+>", "");
+        public float preferredWidth => Text.Measure(Plain, fontSize, 1f, 0f).x;
+        public float preferredHeight => Text.Measure(Plain, fontSize, 1f, rectTransform != null ? rectTransform.rect.width : 0f).y;
     }
 
     /// <summary>A text of the UI (on a canvas).</summary>
