@@ -618,3 +618,34 @@ namespace UnityEngine.UI
         }
     }
 }
+
+namespace UnityEngine
+{
+    /// <summary>Screen points map to world points with the screen's centre at the origin (as Pointer sends them).</summary>
+    public static class RectTransformUtility
+    {
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = rect.InverseTransformPoint(new Vector3(screenPoint.x - Screen.width / 2f, screenPoint.y - Screen.height / 2f, 0));
+            return true;
+        }
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) =>
+            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var p) && rect.rect.Contains(p);
+    }
+
+    public static class LayerMask
+    {
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
+    }
+
+    /// <summary>Draws nothing: the boxes asked for are recorded.</summary>
+    public static class GUI
+    {
+        public static List<string> Drawn { get; } = new List<string>();
+        public static void Box(Rect position, string text) => Drawn.Add(text);
+        public static void Label(Rect position, string text) => Drawn.Add(text);
+    }
+
+    public sealed class GUILayer : Behaviour { }
+}
