@@ -3,7 +3,6 @@ using Framework;
 using LitJson;
 using MySocket;
 using R_Tools;
-using Lorlenix.Runtime;
 using UnityEngine;
 
 public class ChatGameDataMode

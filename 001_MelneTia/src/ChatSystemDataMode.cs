@@ -1,6 +1,5 @@
 using com.talnotia.protocol;
 using CSProtocol;
-using MelneTia.Platform;
 using MelneTia.UI;
 using LitJson;
 using MySocket;

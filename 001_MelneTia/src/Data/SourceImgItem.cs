@@ -1,0 +1,12 @@
+/// <summary>看大图：图片地址及显示它的聊天气泡（缓存图片）</summary>
+public class SourceImgItem
+{
+    public string sourcePath;
+    public DialogeField sourceSpr;
+
+    public SourceImgItem(string sourcePath, DialogeField sourceSpr)
+    {
+        this.sourcePath = sourcePath;
+        this.sourceSpr = sourceSpr;
+    }
+}
