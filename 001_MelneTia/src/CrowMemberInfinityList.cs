@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Framework;
 /// <summary>
 /// Virtualized member list. A fixed pool of rows is bound each frame to the cell rects that overlap
 /// the visible mask, and a new page is asked for after dragging past the end.

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Framework;
 /// <summary>
 /// Member row bound by CrowMemberInfinityList; OnRenderer casts mData, so the data list must hold
 /// only FriendGroupOneMemberInfo.

@@ -4,6 +4,7 @@ using System.Collections;
 using UnityEngine.UI;
 using XLua;
 using System;
+using Framework;
 
 [Hotfix]
 public class CrowMemberOnlineInfinityList : MonoBehaviour

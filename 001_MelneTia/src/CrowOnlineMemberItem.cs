@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using XLua;
 using UnityEngine.Events;
+using Framework;
 
 
 /// <summary>

@@ -10,6 +10,7 @@ using UnityEngine.UI;
 using TMPro;
 using Aliyun.OSS;
 using MelneTia.UI;
+using Framework;
 
 
 /// <summary>

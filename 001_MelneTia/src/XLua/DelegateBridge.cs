@@ -1,5 +1,6 @@
 using XLua;
 using System.Collections.Generic;
+using Configuration;
 
 
 namespace XLua
