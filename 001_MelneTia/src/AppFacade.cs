@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using MySocket;
+using R_Tools;
 using UnityEngine;
 
 /// <summary>
@@ -57,5 +59,16 @@ public class AppFacade
     public T GetManager<T>(string typeName) where T : class
     {
         return GetManager(typeName) as T;
+    }
+
+    /// <summary>
+    /// 消息返回码不为0时记下错误
+    /// </summary>
+    public static void CheckErorrCode(MsgHead head)
+    {
+        if (head.uHandleCode != 0)
+        {
+            Debuger.LogError(string.Format("消息 {0}/{1} 错误码：{2}", head.uMainID, head.uAssistantID, head.uHandleCode));
+        }
     }
 }

@@ -212,7 +212,7 @@ public class CrowMemberInfinityList : MonoBehaviour
     /// 初始化界面并创建数据内容
     /// </summary>
     /// <param name="datas"></param>
-    public void InitFirstDataProvider(IList datas, bool resetPos)
+    public void InitFirstDataProvider(IList datas, bool resetPos = false)
     {
         // resetPos forgets the remembered last cell and returns to the Awake position. Otherwise
         // the list scrolls to where the previous page ended.

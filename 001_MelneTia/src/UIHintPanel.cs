@@ -171,7 +171,7 @@ using Framework;
         /// While the prefab is still loading, further calls return at once and their text and
         /// callbacks are dropped. Only the first call is shown once loading completes.
         /// </summary>
-        public void ShowBox(HintType ht,string mText,Action _canceFun,Action _sureFun)
+        public void ShowBox(HintType ht,string mText,Action _canceFun = null,Action _sureFun = null)
         {
             if (this.gameObject == null)
             {

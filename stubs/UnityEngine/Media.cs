@@ -244,6 +244,13 @@ namespace UnityEngine
         internal override void EngineUpdate() { if (playing) time += Time.deltaTime; }
     }
     public class AudioListener : Behaviour { public static float volume { get; set; } = 1f; }
+    public class GUILayer : Behaviour { }
+    /// <summary>The built-in layers by name.</summary>
+    public struct LayerMask
+    {
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName);
+    }
 
     public class Camera : Behaviour
     {
@@ -277,7 +284,7 @@ namespace UnityEngine
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     /// <summary>Input as the host or a test sets it; the pressed and released flags last one frame.</summary>
-    public static class Input
+    public class Input
     {
         static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();

@@ -150,6 +150,11 @@ namespace MelneTia.UI
             return Util.Get(needcomponent, gameObject, path);  
         }
 
+        public T GetComponeent<T>(string path) where T : Component
+        {
+            return Util.Get<T>(gameObject, path);
+        }
+
         /// <summary>
         /// 切换页面
         /// </summary>

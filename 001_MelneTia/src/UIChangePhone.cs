@@ -1,0 +1,86 @@
+using Framework;
+using LitJson;
+using MelneTia.UI;
+using UnityEngine;
+
+/// <summary>
+/// 更换手机号：新号码收到的验证码通过校验即成功
+/// </summary>
+public partial class UIChangePhone : TTUIPage
+{
+    private bool getCode = false;
+
+    /// <summary>
+    /// 号码为空或不合格式时只提示
+    /// </summary>
+    bool CheckPhone(string phone)
+    {
+        if (phone == string.Empty)
+        {
+            UIBoxPanel.Instance.ShowTip("请输入手机号", FlyType.Fly_Down2Up);
+            return false;
+        }
+        if (!CommonTool.IsMobileNumber(phone))
+        {
+            UIBoxPanel.Instance.ShowTip("手机号不符合格式", FlyType.Fly_Down2Up);
+            return false;
+        }
+        return true;
+    }
+
+    void OnGetAuthCodeBtn()
+    {
+        string phone = InputFieldNum.text.Trim();
+        if (!CheckPhone(phone))
+        {
+            return;
+        }
+        TTUIRoot.Instance.StartCoroutine(CommonTool.RequestWWW(AppConst.GetduanXinCodeAddress(phone), (WWW www) =>
+        {
+            JsonData data = JsonMapper.ToObject(www.text);
+            if (data.Keys.Contains("status") && data["status"].ToString() == "0")
+            {
+                getCode = true;
+                UIBoxPanel.Instance.ShowTip("验证码已发出", FlyType.Fly_Down2Up);
+            }
+            else if (data.Keys.Contains("msg"))
+            {
+                UIBoxPanel.Instance.ShowTip(data["msg"].ToString(), FlyType.Fly_Down2Up);
+            }
+        }));
+    }
+
+    void OnClickSureBtn()
+    {
+        string phone = InputFieldNum.text.Trim();
+        string code = InputFieldAuthCode.text.Trim();
+        if (!CheckPhone(phone))
+        {
+            return;
+        }
+        if (code == string.Empty)
+        {
+            UIBoxPanel.Instance.ShowTip("请输入验证码", FlyType.Fly_Down2Up);
+            return;
+        }
+        if (!getCode)
+        {
+            UIBoxPanel.Instance.ShowTip("请点击获取验证码", FlyType.Fly_Down2Up);
+            return;
+        }
+        TTUIRoot.Instance.StartCoroutine(CommonTool.RequestWWW(AppConst.GetcheckPhoneCodeWeb(phone, code), (WWW www) =>
+        {
+            JsonData data = JsonMapper.ToObject(www.text);
+            if (data.Keys.Contains("status") && data["status"].ToString() == "0")
+            {
+                getCode = false;
+                UIBoxPanel.Instance.ShowTip("手机号已更换", FlyType.Fly_Down2Up);
+                Hide();
+            }
+            else if (data.Keys.Contains("msg"))
+            {
+                UIBoxPanel.Instance.ShowTip(data["msg"].ToString(), FlyType.Fly_Down2Up);
+            }
+        }));
+    }
+}
