@@ -5,11 +5,13 @@
 //   toggle PATH on|off  click the toggle if it is not already so
 //   drag PATH DX DY   drag the object by DX, DY screen pixels
 //   send OBJECT METHOD [ARG]  a native message, as UnitySendMessage delivers one
+//   show PAGE [DATA]  show a page by its class name, with DATA as its Data: the input field at the
+//                     path DATA if there is one, else a number as an int, else the text
 //   dump [PATH]       the active tree under PATH (or all of it) with its texts
 //   wait SECONDS      run frames for that long
 //   quit              end the run
 // PATH is a node's path, whole from its root or its end part (Bg/LoginBut); where several active nodes
-// end so, the one drawn last (in front) is taken.
+// end so, the one drawn last (in front) is taken; failing that, the node that shows the text PATH.
 // Usage: host [--run FOLDER] [--script FILE]
 using System;
 using System.Collections.Concurrent;
@@ -88,7 +90,8 @@ static class Program
 
     /// <summary>The active node whose path is PATH or ends with /PATH; the one drawn last wins.</summary>
     static GameObject Resolve(string path) =>
-        Active().LastOrDefault(g => { var p = PathOf(g.transform); return p == path || p.EndsWith("/" + path); });
+        Active().LastOrDefault(g => { var p = PathOf(g.transform); return p == path || p.EndsWith("/" + path); })
+        ?? Active().LastOrDefault(g => g.GetComponent<Text>()?.text == path);
 
     /// <summary>The active tree with the texts, inputs and toggles that a person would see.</summary>
     static string Dump(string path)
@@ -111,6 +114,13 @@ static class Program
         if (button != null && !button.interactable) sb.Append(" [disabled]");
         sb.AppendLine();
         foreach (Transform c in t) if (c.gameObject.activeSelf) DumpNode(c, depth + 1, sb);
+    }
+
+    static object PageData(string data)
+    {
+        var field = Resolve(data)?.GetComponent<InputField>();
+        if (field != null) return field;
+        return int.TryParse(data, out int n) ? n : data;
     }
 
     static bool Execute(string line)
@@ -158,6 +168,14 @@ static class Program
                     var go = GameObject.Find(p[0]);
                     if (go == null) { Console.WriteLine("no object " + p[0]); return true; }
                     go.SendMessage(p[1], p.Length > 2 ? p[2] : null, SendMessageOptions.RequireReceiver);
+                    RunFrames(1);
+                    return true;
+                }
+                case "show":
+                {
+                    var (page, data) = Split(arg);
+                    if (data.Length == 0) TTUIPageManager.GetInstance().ShowPage(page);
+                    else TTUIPageManager.GetInstance().ShowPageByNameAndData(page, PageData(data));
                     RunFrames(1);
                     return true;
                 }

@@ -49,10 +49,10 @@ public class UIBoxPanel
         InitPrefab();
         gameObject.transform.SetAsLastSibling();
         GameObject tip = GameObject.Instantiate(tipItem, gameObject.transform);
+        tip.SetActive(true);
         Text tipText = tip.GetComponentInChildren<Text>();
         tipText.text = text;
         tipText.color = color;
-        tip.SetActive(true);
         Transform trans = tip.transform;
         switch (type)
         {
