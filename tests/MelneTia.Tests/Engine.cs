@@ -15,6 +15,8 @@ static class Engine
     {
         Debug.Console = null;
         Player.Start(Folder);
+        // A start of the player is a fresh run of the program: no page made yet.
+        typeof(TTUIPageManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
     }
 
     /// <summary>Collects what the engine logs while the returned list is alive in a test.</summary>

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections;
 using UnityEngine;
 
 namespace ABSystem
@@ -10,30 +10,36 @@ namespace ABSystem
     }
 
     /// <summary>
-    /// 资源加载：资源名 "Assets.Art.HotPrefab.A.B.prefab" 对应文件 Assets/Art/HotPrefab/A/B.prefab，加载一次后缓存
+    /// 异步加载资源：资源名 "Assets.Art.HotPrefab.A.B.prefab" 对应文件 Assets/Art/HotPrefab/A/B.prefab，
+    /// 加载完成后（下一帧起）回调
     /// </summary>
     public class AssetBundleManager
     {
         public static AssetBundleManager Instance { get; } = new AssetBundleManager();
 
-        private Dictionary<string, AssetBundleInfo> loaded = new Dictionary<string, AssetBundleInfo>();
+        class Loader : MonoBehaviour { }
+
+        private Loader loader;
 
         public void Load(string assetName, Action<AssetBundleInfo> callBack)
         {
-            AssetBundleInfo info;
-            if (!loaded.TryGetValue(assetName, out info))
+            if (loader == null)
             {
-                int ext = assetName.LastIndexOf('.');
-                string path = assetName.Substring(0, ext).Replace('.', '/') + assetName.Substring(ext);
-                AssetBundle bundle = AssetBundle.LoadFromFile(Application.dataPath + "/" + path.Substring("Assets/".Length));
-                if (bundle == null)
-                {
-                    return;
-                }
-                info = new AssetBundleInfo { mainObject = bundle.mainAsset };
-                loaded[assetName] = info;
+                loader = new GameObject("AssetBundleManager").AddComponent<Loader>();
             }
-            callBack(info);
+            loader.StartCoroutine(LoadAsync(assetName, callBack));
+        }
+
+        IEnumerator LoadAsync(string assetName, Action<AssetBundleInfo> callBack)
+        {
+            int ext = assetName.LastIndexOf('.');
+            string path = assetName.Substring("Assets.".Length, ext - "Assets.".Length).Replace('.', '/') + assetName.Substring(ext);
+            AssetBundleCreateRequest request = AssetBundle.LoadFromFileAsync(Application.dataPath + "/" + path);
+            yield return request;
+            if (request.assetBundle != null)
+            {
+                callBack(new AssetBundleInfo { mainObject = request.assetBundle.mainAsset });
+            }
         }
     }
 }

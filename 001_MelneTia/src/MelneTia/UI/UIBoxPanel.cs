@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using DG.Tweening;
 using MelneTia.UI;
 using UnityEngine;
@@ -13,21 +15,33 @@ public class UIBoxPanel
     const float showTime = 1.5f;
     private GameObject gameObject;
     private GameObject tipItem;
+    private bool isLoading;
+    /// <summary>
+    /// 加载完成前要显示的提示
+    /// </summary>
+    private List<Action> pending = new List<Action>();
 
     /// <summary>
     /// 加载提示层，已加载则什么都不做
     /// </summary>
     public void InitPrefab()
     {
-        if (gameObject != null)
+        if (gameObject != null || isLoading)
         {
             return;
         }
+        isLoading = true;
         ABSystem.AssetBundleManager.Instance.Load("Assets.Art.HotPrefab.Common.UIBoxPanel.prefab", delegate (ABSystem.AssetBundleInfo info)
         {
             gameObject = GameObject.Instantiate(info.mainObject, TTUIRoot.Instance.popupRoot) as GameObject;
             gameObject.name = "UIBoxPanel";
             tipItem = gameObject.transform.Find("Tip").gameObject;
+            isLoading = false;
+            foreach (Action show in pending)
+            {
+                show();
+            }
+            pending.Clear();
         });
     }
 
@@ -46,7 +60,12 @@ public class UIBoxPanel
 
     void ShowTip(string text, FlyType type, Color color)
     {
-        InitPrefab();
+        if (gameObject == null)
+        {
+            pending.Add(() => ShowTip(text, type, color));
+            InitPrefab();
+            return;
+        }
         gameObject.transform.SetAsLastSibling();
         GameObject tip = GameObject.Instantiate(tipItem, gameObject.transform);
         tip.SetActive(true);
