@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using Framework;
 
 public class ChatSystemDataMode
 {
