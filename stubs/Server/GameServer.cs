@@ -42,10 +42,12 @@ namespace StandIn
 
         readonly Dictionary<(int, int), Handler> handlers = new Dictionary<(int, int), Handler>();
         readonly ConcurrentDictionary<Session, bool> sessions = new ConcurrentDictionary<Session, bool>();
-        readonly object dispatchLock = new object();
+        readonly object dispatchLock;
         TcpListener listener;
         public int Port { get; private set; }
         public Action<string> Log = Console.WriteLine;
+
+        public GameServer(object dispatchLock) { this.dispatchLock = dispatchLock; }
 
         public void On(int main, int sub, Handler handler) => handlers[(main, sub)] = handler;
 

@@ -633,12 +633,6 @@ namespace UnityEngine
             ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var p) && rect.rect.Contains(p);
     }
 
-    public static class LayerMask
-    {
-        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-    }
-
     /// <summary>Draws nothing: the boxes asked for are recorded.</summary>
     public static class GUI
     {
@@ -647,5 +641,4 @@ namespace UnityEngine
         public static void Label(Rect position, string text) => Drawn.Add(text);
     }
 
-    public sealed class GUILayer : Behaviour { }
 }

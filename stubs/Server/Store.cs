@@ -1,0 +1,55 @@
+// Stand-in of the game's server (not its code): the in-memory store, seeded from a JSON file.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace StandIn
+{
+    public class User
+    {
+        public int id;
+        public string account = "";
+        public string password = "";
+        public string phone = "";
+        public string name = "";
+        public string headUrl = "";
+        public long money;
+        public int jewels;
+        public string trueName = "";
+        public string payPassword = "";
+        public string openId = "";
+        public string token = "";
+    }
+
+    public class Store
+    {
+        public List<User> users = new List<User>();
+        /// <summary>The last SMS code sent to each phone.</summary>
+        public Dictionary<string, string> smsCodes = new Dictionary<string, string>();
+        public int nextUserId = 20001;
+
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, ReadCommentHandling = JsonCommentHandling.Skip };
+
+        public static Store Load(string path)
+        {
+            var store = JsonSerializer.Deserialize<Store>(File.ReadAllText(path), options);
+            store.nextUserId = Math.Max(store.nextUserId, store.users.Select(u => u.id + 1).DefaultIfEmpty(1).Max());
+            return store;
+        }
+
+        public User User(int id) => users.FirstOrDefault(u => u.id == id);
+        public User ByAccount(string account) => users.FirstOrDefault(u => u.account == account || u.id.ToString() == account);
+        public User ByPhone(string phone) => users.FirstOrDefault(u => u.phone == phone);
+        public User ByOpenId(string openIdMd5) => users.FirstOrDefault(u => u.openId.Length > 0 && Framework.Util.md5(u.openId) == openIdMd5);
+
+        public User Add(string name, string password)
+        {
+            var u = new User { id = nextUserId++, name = name, password = password };
+            u.account = u.id.ToString();
+            users.Add(u);
+            return u;
+        }
+    }
+}
