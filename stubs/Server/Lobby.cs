@@ -14,7 +14,7 @@ namespace StandIn
         static string Text(char[] chars) => new string(chars).TrimEnd('\0');
         static char[] Chars(string s, int n) { var c = new char[n]; (s ?? "").CopyTo(0, c, 0, Math.Min(n, (s ?? "").Length)); return c; }
         static string Md5(string s) => Framework.Util.md5(s);
-        static bool PasswordIs(User u, string md5) => u.password.Length > 0 && (Md5(u.password) == md5 || u.password == md5);
+        static bool PasswordIs(User u, string md5) => u.password.Length > 0 && u.password == md5;
 
         void LobbyHandlers()
         {
@@ -59,7 +59,6 @@ namespace StandIn
                 case 4:
                 {
                     if (!store.smsCodes.TryGetValue(account, out var sent) || sent != code) return null;
-                    store.smsCodes.Remove(account);
                     var u = store.ByPhone(account);
                     if (u == null) { u = store.Add(account, ""); u.phone = account; }
                     return u;
@@ -74,7 +73,7 @@ namespace StandIn
                 default:
                 {
                     var u = store.ByAccount(account);
-                    if (u == null) { u = store.Add(account, ""); u.account = account; u.password = pwd; return u; }
+                    if (u == null) { u = store.Add(account, pwd); u.account = account; return u; }
                     return PasswordIs(u, pwd) ? u : null;
                 }
             }
@@ -89,8 +88,8 @@ namespace StandIn
             money = u.money,
             jewels = u.jewels,
             realName = Chars(u.trueName, 32),
-            payPassWord = Chars(u.payPassword.Length > 0 ? Md5(u.payPassword) : "", 64),
-            logonPassWord = Chars(u.password.Length > 0 ? Md5(u.password) : "", 64),
+            payPassWord = Chars(u.payPassword, 64),
+            logonPassWord = Chars(u.password, 64),
         };
 
         /// <summary>Sends to every session of the user (or to all logged-in sessions when userId is 0).</summary>

@@ -30,6 +30,7 @@ namespace StandIn
             web = new WebServer(dispatchLock);
             game.Log = web.Log = m => Log(m);
             LobbyHandlers();
+            AccountHandlers();
         }
 
         /// <summary>Starts both servers (0 = a free port) and the heartbeat sent every five seconds.</summary>

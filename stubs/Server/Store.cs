@@ -11,6 +11,7 @@ namespace StandIn
     {
         public int id;
         public string account = "";
+        /// <summary>md5 of the login password (the seed file gives it plain).</summary>
         public string password = "";
         public string phone = "";
         public string name = "";
@@ -18,6 +19,7 @@ namespace StandIn
         public long money;
         public int jewels;
         public string trueName = "";
+        /// <summary>md5 of the pay password (the seed file gives it plain).</summary>
         public string payPassword = "";
         public string openId = "";
         public string token = "";
@@ -29,6 +31,8 @@ namespace StandIn
         /// <summary>The last SMS code sent to each phone.</summary>
         public Dictionary<string, string> smsCodes = new Dictionary<string, string>();
         public int nextUserId = 20001;
+        public List<Dictionary<string, object>> notices = new List<Dictionary<string, object>>();
+        public List<Dictionary<string, object>> specialNotices = new List<Dictionary<string, object>>();
 
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, ReadCommentHandling = JsonCommentHandling.Skip };
 
@@ -36,17 +40,21 @@ namespace StandIn
         {
             var store = JsonSerializer.Deserialize<Store>(File.ReadAllText(path), options);
             store.nextUserId = Math.Max(store.nextUserId, store.users.Select(u => u.id + 1).DefaultIfEmpty(1).Max());
+            foreach (var u in store.users)
+            {
+                if (u.password.Length > 0) u.password = Framework.Util.md5(u.password);
+                if (u.payPassword.Length > 0) u.payPassword = Framework.Util.md5(u.payPassword);
+            }
             return store;
         }
 
         public User User(int id) => users.FirstOrDefault(u => u.id == id);
         public User ByAccount(string account) => users.FirstOrDefault(u => u.account == account || u.id.ToString() == account);
         public User ByPhone(string phone) => users.FirstOrDefault(u => u.phone == phone);
-        public User ByOpenId(string openIdMd5) => users.FirstOrDefault(u => u.openId.Length > 0 && Framework.Util.md5(u.openId) == openIdMd5);
 
-        public User Add(string name, string password)
+        public User Add(string name, string passwordMd5)
         {
-            var u = new User { id = nextUserId++, name = name, password = password };
+            var u = new User { id = nextUserId++, name = name, password = passwordMd5 };
             u.account = u.id.ToString();
             users.Add(u);
             return u;
