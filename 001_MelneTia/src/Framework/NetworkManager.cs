@@ -7,7 +7,7 @@ namespace Framework
     /// <summary>
     /// 网络管理：大厅（main）与游戏两条连接。收包在线程上进行，每帧在主线程按主 ID 把消息交给各数据模块。
     /// 连接成功时置上该连接的登录标记并抛出 ConnectNetToLogin（带 UILogin 选定的登录方式）；断开时清除标记。
-    /// 任一条连接收到消息，就把它的心跳计数清零。
+    /// 任一条连接收到消息，就把它的心跳计数清零；登录成功后交给 LoginServe（关闭加载页、发出心跳）。
     /// </summary>
     public class NetworkManager : Manager
     {
@@ -74,7 +74,10 @@ namespace Framework
             {
                 case 1: login.HandleConnect(head, buffer); break;
                 case 100: login.HandleRequst(head, buffer); break;
-                case 101: login.HandleLogin(head, buffer); break;
+                case 101:
+                    login.HandleLogin(head, buffer);
+                    if (head.uHandleCode == 0) login.LoginServe();
+                    break;
                 case 103: login.HandleLoginNotify(head, buffer); break;
                 case 104: PlayerDataMode.GetInstance().HandleLoginOther(head, buffer); break;
                 case 106: ChatSystemDataMode.GetInstance().HandleFriend(head, buffer); break;
