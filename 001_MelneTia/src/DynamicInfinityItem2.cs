@@ -1,5 +1,4 @@
 using System;
-using MelneTia.DebugEx;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using Framework;
 using MelneTia.UI;
 using LitJson;
 using MySocket;
-using R_GameDate;
 using R_Tools;
 using System;
 using System.Collections;

@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Framework;
-using DeliverMessage;
-using JsonForMatedData;
 using LitJson;
 using R_Tools;
 using MelneTia.UI;

@@ -4,7 +4,6 @@ using Framework;
 using MelneTia.UI;
 using LitJson;
 using R_Tools;
-using TableConfig;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using Framework;
-using TableConfig;
 using MelneTia.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using MelneTia.UI;
-using MelneTia.Utility;
 using Framework;
 using LitJson;
 

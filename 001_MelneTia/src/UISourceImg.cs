@@ -1,6 +1,4 @@
-using Framework.Data;
 using MelneTia.UI;
-using QRCode;
 using System;
 using System.Collections;
 using System.Collections.Generic;

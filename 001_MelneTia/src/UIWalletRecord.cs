@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using Framework;
 using MelneTia.UI;
 using System;
-using Framework.coroutine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using LitJson;
 
-using Framework.mode;
 using MelneTia.DataLayer;
 
 /// <summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 using System;
 using Framework;
 using MelneTia.UI;
-using Framework.mode;
 using UnityEngine.UI;
 using MelneTia.DataLayer;
 

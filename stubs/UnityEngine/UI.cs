@@ -284,6 +284,7 @@ namespace UnityEngine.UI
         public CharacterValidation characterValidation;
         public int characterLimit;
         public bool readOnly;
+        public bool shouldHideMobileInput { get; set; }
         public char asteriskChar = '*';
         public int caretPosition { get; set; }
         public bool isFocused { get; private set; }

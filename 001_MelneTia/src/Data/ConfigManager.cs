@@ -23,6 +23,15 @@ namespace Configuration
         public int id;
         public string erorrCode;
     }
+
+    // 以下配置表只在 xLua 的 DelegateBridge 里出现
+    public class IDWordsDesc { }
+    public class Active { }
+    public class GameRule { }
+    public class HuType { }
+    public class QuickChat { }
+    public class SDKTips { }
+    public class ShareInfo { }
 }
 
 /// <summary>
