@@ -1,5 +1,4 @@
 using Framework;
-using R_Tools;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,7 +14,6 @@ public class LoginBrowserMgr : MonoBehaviour
 
     public void Open(string url)
     {
-        Debuger.Log("打开网页：" + url);
         gameObject.SetActive(true);
         Application.OpenURL(url);
     }
