@@ -72,5 +72,7 @@ namespace Framework
         public static string GetAddBankCode(string phone) { return Api("bankcard/code?phone={0}", phone); }
         public static string GetcashMoneyConfigAddress() { return Api("config/cash"); }
         public static string GetRechargeOnelineConfig() { return Api("config/recharge"); }
+        public static string GetVoiceUploadAddress() { return Api("voice/upload"); }
+        public static string GetVoiceDownloadAddress(int voiceId) { return Api("voice/download?voiceId={0}", voiceId); }
     }
 }
