@@ -39,7 +39,7 @@ static class Program
             else if (args[i] == "--script") script = args[i + 1];
         }
         Player.Start(runFolder);
-        new GameObject("Boot");
+        new GameObject("Boot").AddComponent<GameStart>();
 
         var lines = new BlockingCollection<string>();
         var reader = script != null ? new StreamReader(script) : Console.In;

@@ -15,7 +15,7 @@ public class GameStart : MonoBehaviour
         GameObject manager = new GameObject("GameManager");
         manager.AddComponent<NetworkManager>();
         manager.AddComponent<SoundManager>();
-        manager.AddComponent<SDKManager>();
+        manager.AddComponent<SDKManager>()._qqWeixin = manager.AddComponent<QQWeChatAuthLoginShader>();
         manager.AddComponent<PayManager>();
         GameObject canvas = (GameObject)Instantiate(AssetBundle.LoadFromFile(Application.dataPath + "/Art/HotPrefab/Boot/Canvas.prefab").mainAsset);
         canvas.name = "Canvas";
@@ -35,6 +35,7 @@ public class GameStart : MonoBehaviour
             login.needAutoLogin = true;
         }
         login.ConnectMain();
+        HotTip.instatic.loadingProgress.SetActive(false);
     }
 
     void Update()

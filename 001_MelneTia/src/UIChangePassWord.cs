@@ -824,7 +824,7 @@ public class UIChangePassWord : TTUIPage
 
                     if (pInfo != null)
                     {
-                        pInfo.logonPwd = shortInfo.showPwd;
+                        pInfo.logonPwd = shortInfo.md5Pwd;
                         pInfo.logonPassWord = Util.GetStringLenght(shortInfo.md5Pwd, 64);
                     }
                     if (TTUIPageManager.GetInstance().IsActive("UILobby"))

@@ -8,7 +8,7 @@ using MelneTia.UI;
 /// </summary>
 public class UILobby : TTUIPage
 {
-    public UILobby() : base(UIType.Normal, UIMode.DoNothing, UICollider.None, UIMove.None)
+    public UILobby() : base(UIType.Normal, UIMode.HideOther, UICollider.None, UIMove.None)
     {
         uiPath = "UILobby.prefab";
     }

@@ -163,6 +163,7 @@ public class UILogin : TTUIPage
 		accountLoginType = AccountLoginType.LOGIN_ACCOUNT;
 		SetHideMobileInput();
 		BtnLogo = Util.Get<Button>(gameObject, "Bg/Logo");
+		BtnLogo.onClick.AddListener(OnClickBtnLogo);
 	}
 
 	//机器码登录注册
@@ -336,6 +337,7 @@ public class UILogin : TTUIPage
 			{
 				AccLoginPrepare();
                 LoginDataMode.GetInstance().SaveLoginWayInfo(accountLoginType, inpID.text, Util.md5(inpIDPwd.text));
+				PlayerPrefs.SetString("lastID", inpID.text);
 			}
 			else
 			{
@@ -347,6 +349,7 @@ public class UILogin : TTUIPage
 			{
 				PhoneLoginPrepare();
                 LoginDataMode.GetInstance().SaveLoginWayInfo(accountLoginType, inpPhone.text, inpPhoneCode.text);
+				PlayerPrefs.SetString("lastphone", inpPhone.text);
 			}
 			else
 			{

@@ -32,6 +32,7 @@ namespace UnityEngine
         /// <summary>Starts a run in the given folder, with no objects, at time zero.</summary>
         public static void Start(string runFolder)
         {
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             Reset();
             RunFolder = Path.GetFullPath(runFolder);
             Directory.CreateDirectory(Application.persistentDataPath);

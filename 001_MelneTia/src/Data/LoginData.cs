@@ -19,6 +19,16 @@ public class LoginAccountSave
         this.loginType = loginType;
         this.account = account;
         this.password = password;
+        if (loginType == AccountLoginType.LOGIN_WECHAT || loginType == AccountLoginType.LOGIN_QQ)
+        {
+            thirdLoginData.token = SDKInfo.token;
+            thirdLoginData.nickname = SDKInfo.nickname;
+            thirdLoginData.openID = SDKInfo.openID;
+            thirdLoginData.icon = SDKInfo.icon;
+            thirdLoginData.gender = SDKInfo.gender;
+            thirdLoginData.country = SDKInfo.country;
+            thirdLoginData.unionid = SDKInfo.unionid;
+        }
     }
 
     /// <summary>第三方登录得到的资料</summary>
