@@ -66,6 +66,12 @@ namespace StandIn
                         foreach (var s in game.Sessions.ToList()) s.Close();
                         return "closing sent to " + n;
                     }
+                    case "drop":
+                    {
+                        var sessions = game.Sessions.ToList();
+                        foreach (var s in sessions) s.Close();
+                        return "dropped " + sessions.Count;
+                    }
                     case "notice":
                         return "notice sent to " + Push(0, 103, 2, new LogonNotifyNotice { interval = 15, times = 3, type = 1, tile = Chars("系统公告", 24), sizeCount = 512, content = arg.ToCharArray() });
                     case "thunder":

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,12 +13,18 @@ static class Engine
 {
     public static readonly string Folder = Path.Combine(Path.GetTempPath(), "melnetia-tests-" + Environment.ProcessId);
 
+    static Dictionary<FieldInfo, object> initial;
+
+    /// <summary>A fresh run of the program: the player restarted and the program's statics as they first were.</summary>
     public static void Start()
     {
         Debug.Console = null;
         Player.Start(Folder);
-        // A start of the player is a fresh run of the program: no page made yet.
-        typeof(TTUIPageManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        var fields = typeof(LoginDataMode).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly);
+        if (initial == null) initial = fields.ToDictionary(f => f, f => f.GetValue(null));
+        else foreach (var kv in initial) kv.Key.SetValue(null, kv.Value);
     }
 
     /// <summary>Collects what the engine logs while the returned list is alive in a test.</summary>

@@ -1,0 +1,66 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Framework;
+using StandIn;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The program started as the host starts it, against the server stand-in in this process.</summary>
+static class Game
+{
+    public static StandInServer Server;
+
+    public static void Start(Action<Store> seed = null, Action prefs = null)
+    {
+        Engine.Start();
+        PlayerPrefs.DeleteAll();
+        prefs?.Invoke();
+        Server?.Stop();
+        var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
+        seed?.Invoke(store);
+        Server = new StandInServer(store) { Log = _ => { } };
+        Server.Start(0, 0);
+        GameConfigDataMode.GetInstance().currentGame.port = Server.Port;
+        AppConst.Settings["webBase"] = "http://127.0.0.1:" + Server.WebPort;
+        new GameObject("Boot").AddComponent<GameStart>();
+        Frames(3);
+    }
+
+    public static void Frames(int n) { for (int i = 0; i < n; i++) Player.Frame(); }
+
+    /// <summary>Runs frames (network replies arrive in real time) until done holds.</summary>
+    public static void Until(Func<bool> done, float seconds = 10)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+            Player.Frame();
+            Thread.Sleep(2);
+        }
+    }
+
+    static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+    /// <summary>The active node whose path ends with path; the one drawn last wins.</summary>
+    public static GameObject Node(string path) => UnityEngine.Object.FindObjectsOfType<Transform>()
+        .Where(t => t.gameObject.activeInHierarchy && (PathOf(t) + "/").EndsWith("/" + path + "/")).Select(t => t.gameObject).LastOrDefault();
+
+    public static bool Shown(string page) => TTUIPageManager.GetInstance().IsActive(page);
+    public static void Click(string path) { Assert.True(Pointer.Click(Node(path)), path); Player.Frame(); }
+    public static void Type(string path, string text)
+    {
+        var field = Node(path).GetComponent<InputField>();
+        field.text = "";
+        field.Type(text);
+    }
+    public static string Text(string path) => Node(path).GetComponent<Text>().text;
+
+    /// <summary>The texts of the tips floating now.</summary>
+    public static string[] Tips() => Node("PopupRoot/UIBoxPanel")?.GetComponentsInChildren<Text>().Select(t => t.text).ToArray() ?? new string[0];
+}
