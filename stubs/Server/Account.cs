@@ -7,8 +7,9 @@ namespace StandIn
 {
     public partial class StandInServer
     {
+        static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping, IncludeFields = true };
         static string Json(int status, string msg, object data = null) =>
-            JsonSerializer.Serialize(new Dictionary<string, object> { ["status"] = status, ["msg"] = msg, ["data"] = data });
+            JsonSerializer.Serialize(new Dictionary<string, object> { ["status"] = status, ["msg"] = msg, ["data"] = data }, jsonOptions);
         static string Ok(object data = null) => Json(0, "成功", data);
         static string Fail(string msg) => Json(1, msg);
 

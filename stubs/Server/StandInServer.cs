@@ -33,12 +33,16 @@ namespace StandIn
             AccountHandlers();
         }
 
-        /// <summary>Starts both servers (0 = a free port) and the heartbeat sent every five seconds.</summary>
+        /// <summary>Seconds between the heartbeats sent to every logged-in client.</summary>
+        public float HeartbeatSeconds = 5f;
+
+        /// <summary>Starts both servers (0 = a free port) and the heartbeat.</summary>
         public void Start(int port, int webPort)
         {
             game.Start(port);
             web.Start(webPort);
-            heartbeat = new Timer(_ => Push(0, 1, 1, null), null, 5000, 5000);
+            int period = (int)(HeartbeatSeconds * 1000);
+            heartbeat = new Timer(_ => Push(0, 1, 1, null), null, period, period);
         }
 
         public void Stop()

@@ -58,7 +58,7 @@ namespace StandIn
                 HttpListenerContext ctx;
                 try { ctx = listener.GetContext(); }
                 catch (Exception) { return; }
-                ThreadPool.QueueUserWorkItem(_ => Answer(ctx));
+                ThreadPool.QueueUserWorkItem(_ => { try { Answer(ctx); } catch (Exception) { } });
             }
         }
 

@@ -18,7 +18,7 @@ static class Engine
     /// <summary>A fresh run of the program: the player restarted and the program's statics as they first were.</summary>
     public static void Start()
     {
-        Debug.Console = null;
+        Debug.Console = Environment.GetEnvironmentVariable("TEST_LOG") == null ? null : Console.Out;
         Player.Start(Folder);
         var fields = typeof(LoginDataMode).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
             .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -23,7 +23,7 @@ static class Game
         Server?.Stop();
         var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
         seed?.Invoke(store);
-        Server = new StandInServer(store) { Log = _ => { } };
+        Server = new StandInServer(store) { Log = _ => { }, HeartbeatSeconds = 0.2f };
         Server.Start(0, 0);
         GameConfigDataMode.GetInstance().currentGame.port = Server.Port;
         AppConst.Settings["webBase"] = "http://127.0.0.1:" + Server.WebPort;
@@ -43,6 +43,13 @@ static class Game
             Player.Frame();
             Thread.Sleep(2);
         }
+    }
+
+    /// <summary>Runs frames for the given real time, for replies on their way.</summary>
+    public static void Settle(float seconds = 0.3f)
+    {
+        var clock = Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < seconds) { Player.Frame(); Thread.Sleep(2); }
     }
 
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;

@@ -30,7 +30,7 @@ namespace Framework
 
     /// <summary>
     /// 全局事件：任何线程都可排队，事件在主线程的下一帧依次派发；
-    /// 同一事件的监听按优先级从高到低调用，监听返回true则事件不再往下传
+    /// 同一事件的监听按优先级从高到低调用（同一监听只挂一次），监听返回true则事件不再往下传
     /// </summary>
     public class EventMgr : EventDispatcherNode
     {
@@ -79,7 +79,11 @@ namespace Framework
                 list = new List<Listener>();
                 listeners[eventKey] = list;
             }
-            // 同优先级按加入顺序
+            // 同一监听只挂一次；同优先级按加入顺序
+            if (list.Exists(l => l.handler == handler))
+            {
+                return;
+            }
             int index = list.FindIndex(l => l.priority < priority);
             list.Insert(index < 0 ? list.Count : index, new Listener { handler = handler, priority = priority, dispatchOnce = dispatchOnce });
         }

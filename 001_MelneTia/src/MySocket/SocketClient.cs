@@ -54,7 +54,8 @@ namespace MySocket
                     return;
                 }
                 if (client != tcp) { tcp.Close(); return; }
-                stream = tcp.GetStream();
+                try { stream = tcp.GetStream(); }
+                catch (Exception) { return; }
                 Local(3);
                 Receive(tcp);
             }) { IsBackground = true }.Start();
