@@ -102,7 +102,7 @@ namespace StandIn
 
         static int Main(string[] args)
         {
-            int port = 0, webPort = 0;
+            int port = (int)Framework.AppConst.Settings["gamePort"], webPort = new Uri(Framework.AppConst.GetWeb()).Port;
             string seed = Path.Combine(AppContext.BaseDirectory, "seed.json");
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
