@@ -1030,7 +1030,7 @@ public class GroupDataMode
             {
 
                 reqGroupMbList = null;
-                TTUIPageManager.GetInstance().ShowPage("UIGameRuler");
+                TTUIPageManager.GetInstance().ShowPage("UIGameCircle");
 
             }
             if (currentGroupInfo != null)
@@ -1151,9 +1151,8 @@ public class GroupDataMode
         }
 
         // Only messages for the group that is still current get filled in with cached name and
-        // head URL, then stored and announced. GetCurrentGroupId returns 0 when there is no group,
-        // and this check also fails in that case.
-        if (currentGroupInfo != null && currentGroupInfo.iFriendGroupID == currentGroupId)
+        // head URL, then stored and announced.
+        if (currentGroupInfo != null && currentGroupInfo.iFriendGroupID == chatMsg.targetId)
         {
 
             // Safe to index here because the block above adds the sender when missing.

@@ -31,7 +31,6 @@ public class QiangItemCell : DynamicInfinityItem
         mianSiGet.gameObject.SetActive(false);
         normalGet.gameObject.SetActive(false);
         BestLuck.SetActive(false);
-        TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(headUrl, rcData.userId, headIcon.gameObject));
         // Records with userId <= 0 are never looked up. They show the fixed name "免死". State 1
         // uses the mianSi row and any other state uses the normal row.
         if (rcData.userId <= 0)
@@ -92,6 +91,7 @@ public class QiangItemCell : DynamicInfinityItem
                 normoneyText.text = CommonTool.ShowMoneyFenToYuan(rcData.money) + "元";
             }
         }
+        TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(headUrl, rcData.userId, headIcon.gameObject));
 
 
         // Best luck is marked only once grabbing has ended. Every record at or above maxMoney is

@@ -274,6 +274,7 @@ public class RedPacketField : MonoBehaviour
                     // Reward rows are moved to the end so they lay out after the normal rows.
                     rewardGetInFrst.transform.SetAsLastSibling();
                     rewardGetList.Add(rewardGetInFrst);
+                    guideNumber++;
                     if (guideNumber >= ChatGameDataMode.maxScrollCount)
                     {
                         break;

@@ -25,6 +25,7 @@ public class UIGameRuler : TTUIPage
     {
         base.Active();
         CommonTool.HideAllUIGridChild(fanyongGrid.gameObject);
+        InitFanyongData();
     }
 
     /// <summary>
@@ -44,6 +45,7 @@ public class UIGameRuler : TTUIPage
         for (int i = 0; i < fanyongTexts.Length; i++)
         {
             fanyongTexts[i].text = strs[i];
+            fanyongTexts[i].gameObject.SetActive(true);
         }
     }
 

@@ -23,6 +23,7 @@ namespace StandIn
         public string payPassword = "";
         public string openId = "";
         public string token = "";
+        public int luckTimes;
     }
 
     public class Store
@@ -33,6 +34,13 @@ namespace StandIn
         public int nextUserId = 20001;
         public List<Dictionary<string, object>> notices = new List<Dictionary<string, object>>();
         public List<Dictionary<string, object>> specialNotices = new List<Dictionary<string, object>>();
+        public List<Group> groups = new List<Group>();
+        public List<Dictionary<string, object>> plays = new List<Dictionary<string, object>>();
+        public List<Packet> packets = new List<Packet>();
+        public Dictionary<string, object> welfare = new Dictionary<string, object>();
+        public List<string> gameShow = new List<string>();
+        public List<Dictionary<string, object>> luckItems = new List<Dictionary<string, object>>();
+        public List<Dictionary<string, object>> luckRecords = new List<Dictionary<string, object>>();
 
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, ReadCommentHandling = JsonCommentHandling.Skip };
 

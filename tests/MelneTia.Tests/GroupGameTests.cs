@@ -1,0 +1,258 @@
+using System.Linq;
+using System.Reflection;
+using MelneTia.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The game hall, group sessions, the group red-packet chat, sending packets, detail pages and the lucky dial (J7 to J12, J22).</summary>
+public class GroupGameTests
+{
+    /// <summary>Stands for UIPayPwdPanel, which is not this code's: keeps the payment handed to it.</summary>
+    class PayPanel : TTUIPage { public PayPanel() : base(UIType.PopUp, UIMode.DoNothing, UICollider.None) { } }
+
+    static TTUIPageManager Pages => TTUIPageManager.GetInstance();
+    static PayInfoData Paid => (PayInfoData)Pages.GetAllPages()["UIPayPwdPanel"].Data;
+
+    static void InHall(string id = "10001", System.Action<StandIn.Store> seed = null)
+    {
+        Game.Start(seed);
+        Game.Until(() => Game.Shown("UILogin"));
+        Game.Type("Bg/IDLogin/id", id);
+        Game.Type("Bg/IDLogin/password", id == "10003" ? "abc123" : "123456");
+        Game.Click("Bg/LoginBut");
+        Game.Until(() => Game.Shown("UILobby") && !Game.Shown("UILoading"));
+        Game.Click("Bg/BtnGame");
+        Game.Until(() => Game.Node("SubtItem0/Bg/ButOpen") != null);
+    }
+
+    static void InSession(string id = "10001", string cell = "Cell0", System.Action<StandIn.Store> seed = null)
+    {
+        InHall(id, seed);
+        Game.Click("SubtItem0/Bg/ButOpen");
+        Game.Until(() => Game.Node("UIGameCircle(Clone)/Bg/ScrollView/Viewport/Content/" + cell) != null);
+        Game.Click("UIGameCircle(Clone)/Bg/ScrollView/Viewport/Content/" + cell);
+        Game.Until(() => Game.Shown("UIChatGame") && !Game.Shown("UILoading"));
+        Pages.GetAllPages()["UIPayPwdPanel"] = new PayPanel();
+    }
+
+    static RedPacketField Bubble(string msgId)
+    {
+        var cell = ChatGameInfinityList.Instance.GetActiveItemCell(msgId);
+        return cell.selfField.gameObject.activeSelf ? cell.selfField : cell.otherField;
+    }
+    static string[] Rows(RedPacketField f) => f.scrollPanel.GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
+    static string Tip() => Game.Tips().LastOrDefault();
+
+    [Fact]
+    public void HallShowsBannersKeepsFiveWinnersAndOpensRulesOrTips()
+    {
+        InHall();
+        Game.Until(() => Game.Node("ActivityPanel/ScrollView/Viewport/Content/ImageItem(Clone)") != null);
+        Assert.Equal(3, Game.Node("ActivityPanel/ScrollView/Viewport/Content").transform.childCount);
+        for (int i = 1; i <= 6; i++) Game.Server.Command("prize [\"玩家" + i + "\",1000,[3],5,200,1700000000]");
+        Game.Server.Command("thunder [\"p1002\",\"王五\",3,888,1700000000,501]");
+        var kept = (System.Collections.Generic.List<string>)typeof(UIGame).GetField("noticLis", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Pages.GetAllPages()["UIGame"]);
+        Game.Until(() => kept.Count == 5 && kept[4].Contains("3雷:8.88元"));
+        Assert.StartsWith("恭喜玩家：玩家1 10.00-3 中奖", Game.Text("NoticePanel/Text"));
+        Assert.Contains("恭喜玩家：玩家3 ", kept[0]);
+
+        Game.Click("SubtItem1/Bg/ButOpen");
+        Assert.Equal("暂未开放，敬请期待！", Tip());
+        Game.Click("SubtItem0/Bg/BtnRuler");
+        Game.Until(() => Game.Node("fanyongGrid/fanyongText6") != null);
+        Assert.Equal("12%", Game.Text("fanyongGrid/fanyongText1"));
+    }
+
+    [Fact]
+    public void GroupGameListsEnabledSessionsByIdAndEnteringOneShowsItsPackets()
+    {
+        InHall(seed: s => s.groups.Clear());
+        Game.Click("SubtItem0/Bg/ButOpen");
+        Game.Until(() => Tip() == "你不在游戏群中，无法访问！");
+
+        InSession(cell: "Cell1");
+        Assert.Equal("高手场次 - <color=#FF0000>禁抢</color>", Game.Text("gameName"));
+        Assert.Equal(new[] { "新手场次", "高手场次 - <color=#FF0000>禁抢</color>" }, Object.FindObjectsOfType<CrowdItemCell>().Where(c => c.gameObject.activeInHierarchy).OrderBy(c => c.data.id).Select(c => c.CrowdName.text));
+        Assert.Empty(ChatGameDataMode.GetInstance().GetCurrentChatMsgNotifyList());
+        Assert.Null(Game.Node("BtnRedPkFuLi"));
+
+        Game.Click("UIChatGame(Clone)/Bg/TopPanel/BtnBack");
+        Assert.Null(GroupDataMode.GetInstance().selectGroupPlayInfo);
+        Game.Click("SubtItem0/Bg/ButOpen");
+        Game.Until(() => Game.Node("UIGameCircle(Clone)/Bg/ScrollView/Viewport/Content/Cell0") != null);
+        Game.Click("UIGameCircle(Clone)/Bg/ScrollView/Viewport/Content/Cell0");
+        Game.Until(() => Game.Shown("UIChatGame") && ChatGameDataMode.GetInstance().GetCurrentChatMsgNotifyList().Count == 4);
+        Assert.Equal("新手", Game.Text("gameName"));
+        Assert.StartsWith("欢迎来到扫雷一群", Game.Text("broadText"));
+    }
+
+    [Fact]
+    public void GroupChatShowsStatesClaimsAndPushedClaimsAndPackets()
+    {
+        InSession();
+        Game.Until(() => ChatGameInfinityList.Instance.GetActiveItemCell("p1004") != null);
+        Assert.True(Bubble("p1002").img_graped.gameObject.activeSelf);
+        Assert.True(Bubble("p1004").img_graped.gameObject.activeSelf);
+        Assert.True(Bubble("p1003").img_normal.gameObject.activeSelf);
+        Assert.Equal(9, Rows(Bubble("p1002")).Length);
+        Assert.Contains("3雷:+8.88元", Rows(Bubble("p1002")).Last());
+
+        Pointer(Bubble("p1002").BtnScrollPanel);
+        Game.Until(() => Game.Node("QiangPanel/Viewport/Content/Cell0") != null);
+        Assert.Equal("9个红包20.00元,11秒被抢光", Game.Text("qiangShowText"));
+        Assert.Equal("2.23", Game.Text("TopPanel/getMoneyText"));
+        Assert.True(Game.Node("QiangPanel/Viewport/Content/Cell0/BestLuck") != null);
+        Assert.Null(Game.Node("QiangPanel/Viewport/Content/Cell1/BestLuck"));
+        Game.Click("UIGetRedPacketMoney(Clone)/Bg/TopPanel/BtnBack");
+
+        Game.Server.Command("claim p1003 10004");
+        Game.Until(() => Rows(Bubble("p1003")).Length == 3);
+        Assert.StartsWith("玩家10004抢到", Rows(Bubble("p1003"))[2]);
+        var chat = ChatGameDataMode.GetInstance().GetCurrentChatMsgNotifyList();
+        Assert.StartsWith("p1005 sent to", Game.Server.Command("packet 10002 2000 7 4"));
+        Game.Until(() => chat.Count == 5 && ChatGameInfinityList.Instance.GetActiveItemCell("p1005") != null);
+        Assert.Equal("20.00 - 4", Bubble("p1005").showText.text);
+        GroupDataMode.GetInstance().ToCrowdLogonSendChatMsgNotify(new LogonSendChatMsgNotify { msgId = "x1".PadRight(20, '\0').ToCharArray(), senderid = 10002, targettype = 1, targetId = 999 });
+        Assert.Equal(5, chat.Count);
+        var list = ChatGameInfinityList.Instance;
+        Game.Until(() => { list.GetComponent<RectTransform>().anchoredPosition = Vector2.zero; return list.GetActiveItemCell("p1001") != null; });
+        Pointer(Bubble("p1001").BtnScrollPanel);
+        Game.Until(() => Game.Shown("UIGetRedPacketMoney"));
+        Assert.Equal("已领取1/7", Game.Text("qiangShowText"));
+        Assert.Null(Game.Node("TopPanel/getMoneyText"));
+        Game.Click("UIGetRedPacketMoney(Clone)/Bg/TopPanel/BtnBack");
+
+
+        Game.Click("BtnBalance");
+        Game.Until(() => Game.Node("UIAccountMoney(Clone)/Bg/TopPanel/moneyText") != null);
+        Assert.Equal("账户余额:1000.00元，账户积分:0分", Game.Text("UIAccountMoney(Clone)/Bg/TopPanel/moneyText"));
+        Game.Click("UIAccountMoney(Clone)/Bg/TopPanel/BtnBack");
+        Game.Click("BtnKefu");
+        Assert.Contains("oid=10001", Player.OpenedUrls.Last());
+        Game.Click("UIChatGame(Clone)/Bg/TopPanel/BtnBack");
+        Assert.False(Game.Shown("UIGameCircle"));
+    }
+
+    static void Pointer(Button b) { Assert.True(UnityEngine.EventSystems.Pointer.Click(b.gameObject)); Game.Frames(1); }
+
+    [Fact]
+    public void SendingARedPacketChecksAmountPasswordAndMinesThenHandsOverThePayment()
+    {
+        InSession();
+        Game.Click("BtnRedPk");
+        Game.Until(() => Game.Node("UISendRedPacket(Clone)/Bg/ContentPanel/BtnSend") != null);
+        const string send = "UISendRedPacket(Clone)/Bg/ContentPanel/BtnSend";
+        Game.Click(send);
+        Assert.Equal("输入的金额数量有误", Tip());
+        Game.Type("MoneyInput/InputField", "5");
+        Game.Click(send);
+        Assert.Equal("红包发布范围10-500元", Tip());
+        Game.Type("MoneyInput/InputField", "");
+        Game.Click("BtnMoneyInpt");
+        Game.Until(() => Game.Node("KeyPar/Button1") != null);
+        foreach (var k in new[] { 1, 2, 10, 5, 5, 5 }) Game.Click("KeyPar/Button" + k);
+        Assert.Equal("12.55", Game.Node("MoneyInput/InputField").GetComponent<InputField>().text);
+        Game.Click(send);
+        Assert.Equal("输入的雷数量有误", Tip());
+        Game.Type("MineInput/InputField", "11");
+        Game.Click(send);
+        Assert.Equal("输入的雷数有误", Tip());
+        Game.Type("MineInput/InputField", "7");
+        Game.Click(send);
+        Assert.Equal((1255, 7, "7"), (Paid.money, Paid.count, Paid.GetShowMines()));
+
+        var page = (UISendRedPacket)Pages.GetAllPages()["UISendRedPacket"];
+        Game.Click("Toggle1");
+        page.mineSelectTogs[8].isOn = true;
+        Game.Click(send);
+        Assert.Equal("请设置雷数在2-6个", Tip());
+        foreach (int m in new[] { 2, 5, 1, 3, 4, 6 }) page.mineSelectTogs[m].isOn = true;
+        Assert.False(page.mineSelectTogs[6].isOn);
+        Game.Click(send);
+        Assert.Equal((9, "1,2,3,4,5,8"), (Paid.count, Paid.GetShowMines()));
+
+        InSession("10003");
+        Game.Click("BtnRedPk");
+        Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg") != null);
+        Assert.Equal("还未设置支付密码,是否去设置", Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText"));
+    }
+
+    [Fact]
+    public void WelfarePacketIsTheOwnersWithTheWebLimitsAndACount()
+    {
+        InSession();
+        Game.Click("BtnRedPkFuLi");
+        Game.Until(() => Game.Node("MoneyInput/scopeText")?.GetComponent<Text>().text == "红包发布范围10-2000元");
+        const string send = "UISendFuLiRedPacket(Clone)/Bg/ContentPanel/BtnSend";
+        Game.Type("MoneyInput/InputField", "5");
+        Game.Click(send);
+        Assert.Equal("红包发布范围10-2000元", Tip());
+        Game.Type("MoneyInput/InputField", "50");
+        Game.Click(send);
+        Assert.Equal("输入的红包个数有误", Tip());
+        Game.Type("CountInput/InputField", "500");
+        Assert.Equal("100", Game.Node("CountInput/InputField").GetComponent<InputField>().text);
+        Game.Type("CountInput/InputField", "12");
+        Game.Click(send);
+        Assert.Equal((true, 5000, 12), (Paid.isFuLi, Paid.money, Paid.count));
+
+        InSession("10002");
+        Assert.Null(Game.Node("BtnRedPkFuLi"));
+        Pages.ShowPage("UISendFuLiRedPacket");
+        Game.Until(() => Game.Node("MoneyInput/scopeText")?.GetComponent<Text>().text.Length > 0);
+        Assert.Equal("红包发布范围30-20000元", Game.Text("MoneyInput/scopeText"));
+        Game.Click("UISendFuLiRedPacket(Clone)/Bg/ContentPanel/BtnSend");
+        Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg") != null);
+        Assert.Equal("不是群主没有权限", Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText"));
+    }
+
+    [Fact]
+    public void DetailPagesShowTheClaimsTheirCallersBuild()
+    {
+        InSession();
+        var msg = ChatGameDataMode.GetInstance().GetCurrentChatMsgNotifyList().First(m => new string(m.msgId).TrimEnd('\0') == "p1002");
+        Pages.ShowPageByNameAndData("UILuckRedPacketList", msg);
+        Game.Until(() => Game.Node("QiangPanel/baseQiangItem(Clone)") != null);
+        var rows = Game.Node("RecordPanel/QiangPanel").GetComponentsInChildren<Transform>().Where(t => t.name == "baseQiangItem(Clone)").ToArray();
+        Assert.Equal(9, rows.Length);
+        Assert.Equal("免死", rows[8].Find("mianSiGet/NameText").GetComponent<Text>().text);
+        Assert.True(rows[0].Find("BestLuck").gameObject.activeSelf);
+        Assert.Equal("9个红包20.00元,11秒被抢光", Game.Text("UILuckRedPacketList(Clone)/Bg/ScrollPanel/Viewport/Content/RecordPanel/QiangTitleBg/qiangShowText"));
+        Game.Click("UILuckRedPacketList(Clone)/Bg/TopPanel/BtnBack");
+
+        var bag = new BagDetailRobRecord { redmoney = 5000, redData = new BagDetailRobRecord.RedData { isSendRed = true, fuLiRed = true, count = 5, changeMoney = 5000, time = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
+        var list = LitJson.JsonMapper.ToObject(new System.Net.Http.HttpClient().GetStringAsync(Framework.AppConst.GetRedBagDetail(10001, "p1003")).Result)["data"]["list"];
+        for (int i = 0; i < list.Count; i++) { var r = new LuckyMoneyRecord(); r.InitBagDetail(list[i]); bag.userGetRecords[r.userId] = r; }
+        Pages.ShowPageByNameAndData("UIRedPacketDetail", bag);
+        Game.Until(() => Game.Node("UIRedPacketDetail(Clone)/Bg/ScrollPanel/Viewport/Content/RecordPanel/QiangPanel/Viewport/Content/Cell1") != null);
+        Assert.Equal("张三的红包", Game.Text("UIRedPacketDetail(Clone)/Bg/ScrollPanel/Viewport/Content/TopPanel/nameText"));
+        Assert.Equal("已领取2/5", Game.Text("UIRedPacketDetail(Clone)/Bg/ScrollPanel/Viewport/Content/RecordPanel/QiangTitleBg/qiangShowText"));
+        Assert.Null(Game.Node("UIRedPacketDetail(Clone)/Bg/ScrollPanel/Viewport/Content/TopPanel/getMoneyText"));
+    }
+
+    [Fact]
+    public void LuckyDialSpinsToTheDrawnPrizeAndRefusesFewerThanTenPrizes()
+    {
+        InSession();
+        Game.Click("BtnZhuan");
+        Game.Until(() => Game.Node("Concent/RemainText")?.GetComponent<Text>().text == "剩余抽奖次数：2次" && Game.Node("Viewport/Content/Item(Clone)") != null);
+        Assert.Equal("100元", Game.Text("Luck/Bg/Item9/InfoText"));
+        Assert.True(Game.Node("Luck/Bg/Item3/InfoImg") != null);
+        Assert.Null(Game.Node("Luck/Bg/Item4/InfoImg"));
+        Game.Click("Luck/bg2");
+        Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg") != null, 15);
+        string prize = Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText");
+        Assert.Equal(Game.Server.store.luckRecords[0]["prize"].ToString(), prize);
+        Assert.NotEqual(0f, Game.Node("Luck/Bg").transform.localEulerAngles.z + Game.Server.store.luckItems.FindIndex(x => x["name"].ToString() == prize));
+        Game.Until(() => Game.Text("Concent/RemainText") == "剩余抽奖次数：1次");
+        Assert.Contains(Game.Node("Viewport/Content").GetComponentsInChildren<LuckDialItem>(), i => i.nameText.text == "张三" && i.money.text == prize);
+
+        InSession(seed: s => s.luckItems.RemoveAt(0));
+        Game.Click("BtnZhuan");
+        Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg") != null);
+        Assert.Equal("奖品信息有误", Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText"));
+        Game.Click("PopupRoot/UIHintPanel/Bg/bg/SureSingleBtn");
+        Assert.False(Game.Shown("UILuckDial"));
+    }
+}
