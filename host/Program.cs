@@ -1,12 +1,17 @@
 // The host example: plays the Unity player's part. It makes the boot object, runs frames in real time
 // and carries out typed commands, one a line, from its standard input or from a file:
 //   click PATH        press, release and click the object
-//   type PATH TEXT    type into the input field, then end the edit
+//   type PATH TEXT    type into the input field (or TextMesh Pro input field), then end the edit
+//   backspace PATH    delete the last character of the input field
+//   press PATH        press the object and hold it; move DX DY drags the held pointer; release lets go
+//   mic SECONDS       the microphone hears SECONDS of a tone (while it records)
 //   toggle PATH on|off  click the toggle if it is not already so
 //   drag PATH DX DY   drag the object by DX, DY screen pixels
 //   send OBJECT METHOD [ARG]  a native message, as UnitySendMessage delivers one
 //   show PAGE [DATA]  show a page by its class name, with DATA as its Data: the input field at the
 //                     path DATA if there is one, else a number as an int, else the text
+//   chat ID           open the private chat with friend ID, as the larger program's chat list and
+//                     friend page do (ChatSystemDataMode.SendPersonHistoryGetChatMsgReq)
 //   dump [PATH]       the active tree under PATH (or all of it) with its texts
 //   wait SECONDS      run frames for that long
 //   quit              end the run
@@ -107,8 +112,11 @@ static class Program
         var input = t.GetComponent<InputField>();
         var text = t.GetComponent<Text>();
         var toggle = t.GetComponent<Toggle>();
-        if (input != null) sb.Append(" [input \"").Append(input.text).Append("\"]");
+        var tmpInput = t.GetComponent<TMPro.TMP_InputField>();
+        var tmpText = t.GetComponent<TMPro.TMP_Text>();
+        if (input != null || tmpInput != null) sb.Append(" [input \"").Append(input?.text ?? tmpInput.text).Append("\"]");
         else if (text != null && text.text.Length > 0) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+        else if (tmpText != null && tmpText.text.Length > 0) sb.Append(" \"").Append(tmpText.text.Replace("\n", "\\n")).Append('"');
         if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
         var button = t.GetComponent<Button>();
         if (button != null && !button.interactable) sb.Append(" [disabled]");
@@ -141,10 +149,45 @@ static class Program
                 case "type":
                 {
                     var (path, text) = Split(arg);
-                    var field = Resolve(path)?.GetComponent<InputField>();
+                    var go = Resolve(path);
+                    var tmp = go?.GetComponent<TMPro.TMP_InputField>();
+                    if (tmp != null) { tmp.Type(text); RunFrames(1); return true; }
+                    var field = go?.GetComponent<InputField>();
                     if (field == null) { Console.WriteLine("no input field at " + path); return true; }
                     field.Type(text);
                     RunFrames(1);
+                    return true;
+                }
+                case "backspace":
+                {
+                    var go = Resolve(arg);
+                    var tmp = go?.GetComponent<TMPro.TMP_InputField>();
+                    var field = go?.GetComponent<InputField>();
+                    string text = tmp?.text ?? field?.text;
+                    if (string.IsNullOrEmpty(text)) { Console.WriteLine("nothing to delete at " + arg); return true; }
+                    if (tmp != null) tmp.text = text.Substring(0, text.Length - 1);
+                    else field.text = text.Substring(0, text.Length - 1);
+                    RunFrames(1);
+                    return true;
+                }
+                case "press":
+                    Report(Pointer.Press(Resolve(arg)), "press " + arg);
+                    RunFrames(1);
+                    return true;
+                case "move":
+                {
+                    var p = arg.Split(' ');
+                    Report(Pointer.Move(Num(p[0]), Num(p[1])), "move (nothing held)");
+                    return true;
+                }
+                case "release":
+                    Report(Pointer.Release(), "release (nothing held)");
+                    RunFrames(1);
+                    return true;
+                case "mic":
+                {
+                    int n = (int)(Num(arg) * Microphone.Frequency);
+                    Microphone.Feed(Enumerable.Range(0, n).Select(i => 0.5f * (float)Math.Sin(i * 0.3)).ToArray());
                     return true;
                 }
                 case "toggle":
@@ -176,6 +219,15 @@ static class Program
                     var (page, data) = Split(arg);
                     if (data.Length == 0) TTUIPageManager.GetInstance().ShowPage(page);
                     else TTUIPageManager.GetInstance().ShowPageByNameAndData(page, PageData(data));
+                    RunFrames(1);
+                    return true;
+                }
+                case "chat":
+                {
+                    int id = int.Parse(arg);
+                    var friend = FriendDataMode.GetInstance().GetFriendInfoData(id);
+                    if (friend == null) { Console.WriteLine("no friend " + id); return true; }
+                    ChatSystemDataMode.GetInstance().SendPersonHistoryGetChatMsgReq(id, friend);
                     RunFrames(1);
                     return true;
                 }

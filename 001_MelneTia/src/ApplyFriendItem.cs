@@ -27,6 +27,8 @@ public class ApplyFriendItem : MonoBehaviour
         NameText.text = new string(nt.name).TrimEnd(new char[1]);
         ContentText.text = "对方请求添加你为朋友";
 
+        BtnAdd.onClick.RemoveAllListeners();
+        BtnDel.onClick.RemoveAllListeners();
         BtnAdd.onClick.AddListener(() => {
             SendBtnAdd();
         });

@@ -472,8 +472,7 @@ public class ChatSystemDataMode
                     msg.targettype = cache.targettype;
                     msg.type = cache.type;
                     msg.maxIndex = cache.maxIndex;
-                    // This assigns targettype, not targetId.
-                    msg.targetId = cache.targettype;
+                    msg.targetId = cache.targetId;
                     msg.initFlag = cache.initFlag;
                     msg.redpkData = cache.redpkData;
 

@@ -165,7 +165,7 @@ public class UIChatFriend : TTUIPage
 
                     int tiD = -1;
 
-                    if (tarr.Length == 2 && int.TryParse(tarr[1], out tiD))
+                    if (tarr.Length == 2 && int.TryParse(tarr[1], out tiD) && str.EndsWith("<sprite=" + tiD))
                     {
 
 

@@ -248,6 +248,8 @@ public class VoiceBtn : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,IDra
         if (Time.realtimeSinceStartup - startLuYinTime < 2f)
         {
             UIBoxPanel.Instance.ShowTip("录音时间太短", FlyType.Fly_Down2Up);
+            record = false;
+            Microphone.End(null);
 
             Recording.SetActive(false);
 
@@ -378,7 +380,9 @@ public class VoiceBtn : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,IDra
         R_Tools.Debuger.Log("eventData.position.y >> " + eventData.position.y + ",begin_y>>" + begin_y);
 
         // Unity screen y grows upward, so sliding more than 50 pixels up cancels. Sliding back
-        // below that re-arms sending.
+        // below that re-arms sending, only while this press records or was cancelled.
+        if (!record && !moveOut)
+            return;
         if (eventData.position.y - begin_y > 50)
         {
             record = false;

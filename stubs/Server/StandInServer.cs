@@ -31,6 +31,7 @@ namespace StandIn
             game.Log = web.Log = m => Log(m);
             LobbyHandlers();
             AccountHandlers();
+            ChatHandlers();
         }
 
         /// <summary>Seconds between the heartbeats sent to every logged-in client.</summary>
@@ -92,6 +93,9 @@ namespace StandIn
                     }
                     case "config":
                         return "sent to " + Push(0, 103, 19, new LogonNotifyConfigChanged { configType = Arg(0) });
+                    case "chat":
+                    case "friendreq":
+                        return ChatCommand(p[0], arg);
                     case "sms":
                         return store.smsCodes.TryGetValue(arg, out var code) ? code : "no code for " + arg;
                     default:

@@ -33,6 +33,13 @@ namespace StandIn
         public int nextUserId = 20001;
         public List<Dictionary<string, object>> notices = new List<Dictionary<string, object>>();
         public List<Dictionary<string, object>> specialNotices = new List<Dictionary<string, object>>();
+        /// <summary>Pairs of friends, and friend requests [from, to].</summary>
+        public List<int[]> friends = new List<int[]>();
+        public List<int[]> friendRequests = new List<int[]>();
+        /// <summary>Private messages in the order sent; a message's index (from 1) is its id.</summary>
+        public List<ChatMsg> chats = new List<ChatMsg>();
+        /// <summary>Uploaded voice clips (base64 WAV); a clip's index (from 1) is its id.</summary>
+        public List<string> voices = new List<string>();
 
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, ReadCommentHandling = JsonCommentHandling.Skip };
 

@@ -128,6 +128,56 @@ namespace UnityEngine.EventSystems
             return true;
         }
 
+        static PointerEventData held;
+
+        /// <summary>Every active handler on the first object at or above go that has one, as Unity's event system sends them.</summary>
+        static T[] All<T>(GameObject go) where T : class
+        {
+            var first = Handler<T>(go) as Component;
+            return first == null ? new T[0] : first.GetComponents<T>().Where(c => ((Behaviour)(object)c).isActiveAndEnabled).ToArray();
+        }
+
+        /// <summary>Presses the object and holds it until Release; false when it is not active in the hierarchy.</summary>
+        public static bool Press(GameObject go)
+        {
+            if (go == null || !go.activeInHierarchy) return false;
+            held = Data(go);
+            Over = go;
+            Input.SetMouseButton(0, true, held.position);
+            foreach (var h in All<IPointerDownHandler>(go)) h.OnPointerDown(held);
+            return true;
+        }
+
+        /// <summary>Moves the held pointer by (dx, dy) screen pixels in the given number of frames, dragging what it pressed.</summary>
+        public static bool Move(float dx, float dy, int steps = 5)
+        {
+            if (held == null) return false;
+            var drag = All<IDragHandler>(held.pointerEnter);
+            held.dragging = drag.Length > 0;
+            for (int i = 0; i < steps; i++)
+            {
+                held.delta = new Vector2(dx / steps, dy / steps);
+                held.position += held.delta;
+                Input.SetMouseButton(0, true, held.position);
+                foreach (var h in drag) h.OnDrag(held);
+                Player.Frame();
+            }
+            return true;
+        }
+
+        /// <summary>Lets the held pointer go.</summary>
+        public static bool Release()
+        {
+            if (held == null) return false;
+            var e = held;
+            held = null;
+            Input.SetMouseButton(0, false, e.position);
+            if (e.pointerEnter.activeInHierarchy) foreach (var h in All<IPointerUpHandler>(e.pointerEnter)) h.OnPointerUp(e);
+            e.dragging = false;
+            Over = null;
+            return true;
+        }
+
         /// <summary>Presses the object, drags by (dx, dy) screen pixels in the given number of frames, and releases.</summary>
         public static bool Drag(GameObject go, float dx, float dy, int steps = 5)
         {

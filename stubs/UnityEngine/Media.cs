@@ -354,6 +354,8 @@ namespace UnityEngine
         public static void End(string deviceName) { Calls.Add("End"); clip = null; }
         public static bool IsRecording(string deviceName) => clip != null;
         public static int GetPosition(string deviceName) => position;
+        /// <summary>The frequency of the clip being recorded (0 when none).</summary>
+        public static int Frequency => clip?.frequency ?? 0;
         public static void Feed(float[] samples)
         {
             if (clip == null) return;

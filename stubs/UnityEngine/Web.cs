@@ -1,5 +1,7 @@
 // Stand-in of the Unity engine (not Unity's code): WWW and UnityWebRequest over real HTTP (and file://
-// reads), done on a worker thread and polled by the coroutine that yields them. Ping answers from the
+// reads), done on a worker thread and polled by the coroutine that yields them. Only this machine is
+// reached: another host's address is read from the objects that the OSS replacement keeps
+// (persistentDataPath/oss/BUCKET/PATH) or fails as unresolved. Ping answers from the
 // stand-in's device state and sends nothing.
 using System;
 using System.Collections.Generic;
@@ -26,6 +28,13 @@ namespace UnityEngine
                 {
                     var path = url.StartsWith("file://") ? Uri.UnescapeDataString(url.Substring(7)) : url;
                     return File.Exists(path) ? (File.ReadAllBytes(path), null, 200L, h) : (new byte[0], "Couldn't open file " + path, 404L, h);
+                }
+                var uri = new Uri(url);
+                if (!uri.IsLoopback)
+                {
+                    var oss = Path.Combine(Application.persistentDataPath, "oss");
+                    var kept = Directory.Exists(oss) ? Directory.GetDirectories(oss).Select(d => Path.Combine(d, Uri.UnescapeDataString(uri.AbsolutePath).TrimStart('/'))).FirstOrDefault(File.Exists) : null;
+                    return kept != null ? (File.ReadAllBytes(kept), null, 200L, h) : (new byte[0], "Cannot resolve destination host", 0L, h);
                 }
                 var req = new HttpRequestMessage(new HttpMethod(method ?? (body != null ? "POST" : "GET")), url);
                 if (body != null)
