@@ -110,6 +110,7 @@ namespace StandIn
             {
                 var reply = new FriendAddReply();
                 reply.Read(b);
+                Log("user " + s.UserId + " answers the friend request of " + reply.iUserID + (reply.bAgree ? ": yes" : ": no"));
                 if (store.friendRequests.RemoveAll(q => q[0] == reply.iUserID && q[1] == s.UserId) == 0) return;
                 var from = store.User(reply.iUserID);
                 var me = store.User(s.UserId);
