@@ -40,7 +40,7 @@ namespace StandIn
         /// <summary>Handles one request: (session, head, buffer positioned at the body).</summary>
         public delegate void Handler(Session session, MsgHead head, ByteBuffer body);
 
-        readonly Dictionary<(int, int), Handler> handlers = new Dictionary<(int, int), Handler>();
+        readonly Dictionary<(int, int), List<Handler>> handlers = new Dictionary<(int, int), List<Handler>>();
         readonly ConcurrentDictionary<Session, bool> sessions = new ConcurrentDictionary<Session, bool>();
         readonly object dispatchLock;
         TcpListener listener;
@@ -49,7 +49,12 @@ namespace StandIn
 
         public GameServer(object dispatchLock) { this.dispatchLock = dispatchLock; }
 
-        public void On(int main, int sub, Handler handler) => handlers[(main, sub)] = handler;
+        /// <summary>Adds a handler; every handler of an id gets each message, each with its own buffer.</summary>
+        public void On(int main, int sub, Handler handler)
+        {
+            if (!handlers.TryGetValue((main, sub), out var list)) handlers[(main, sub)] = list = new List<Handler>();
+            list.Add(handler);
+        }
 
         public IEnumerable<Session> Sessions => sessions.Keys;
 
@@ -94,15 +99,16 @@ namespace StandIn
                     var all = new byte[Math.Max(head.uMessageSize, (uint)headBytes.Length)];
                     Array.Copy(headBytes, all, headBytes.Length);
                     stream.ReadExactly(all, headBytes.Length, all.Length - headBytes.Length);
-                    var buffer = new ByteBuffer(all);
-                    new MsgHead().Read(buffer);
-                    if (handlers.TryGetValue((head.uMainID, head.uAssistantID), out var handler))
+                    if (handlers.TryGetValue((head.uMainID, head.uAssistantID), out var list))
                     {
                         lock (dispatchLock)
-                        {
-                            try { handler(session, head, buffer); }
-                            catch (Exception e) { Log("error in " + head.uMainID + "/" + head.uAssistantID + ": " + e); }
-                        }
+                            foreach (var handler in list)
+                            {
+                                var buffer = new ByteBuffer(all);
+                                new MsgHead().Read(buffer);
+                                try { handler(session, head, buffer); }
+                                catch (Exception e) { Log("error in " + head.uMainID + "/" + head.uAssistantID + ": " + e); }
+                            }
                     }
                     else Log("no handler for " + head.uMainID + "/" + head.uAssistantID);
                 }

@@ -71,11 +71,11 @@ namespace StandIn
             game.On(106, 12, (s, h, b) => { var m = new FriendGroupEnter(); m.Read(b); s.Send(106, 12, m); });
             game.On(106, 13, (s, h, b) => { var m = new FriendGroupLeave(); m.Read(b); s.Send(106, 13, m); });
             game.On(104, 25, (s, h, b) => { var m = new LogonEnterSession(); m.Read(b); s.Send(104, 25, m); });
-            game.On(109, 4, (s, h, b) => { });
             game.On(109, 2, (s, h, b) =>
             {
                 var req = new LogonGetChatMsgReq();
                 req.Read(b);
+                if (req.targettype == 0) return;
                 var infos = store.packets.Where(p => p.group == req.targeterid && p.session == req.sessionID).OrderBy(p => p.time).TakeLast(Math.Max(1, req.flag))
                     .Select(p => new HistoryOneChatMsgInfo { msgId = Chars(p.id, 20), senderid = p.sender, type = p.type, sendtime = p.time, isGetLuckyMoney = State(p, s.UserId) == 1, content = Chars(Content(p), 1024) }).ToArray();
                 s.Send(109, 2, new HistoryOneChatMsgInfoList { count = infos.Length, chatMsgInfos = infos });
