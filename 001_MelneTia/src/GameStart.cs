@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// 启动：挂在启动物体上。开日志，建起启动场景里的 GameManager（各管理器）与 Canvas（HotTip）、UI 根节点，
-/// 然后按 LoginDataMode 开始登录：读出保存的登录方式，有则自动登录，再连接大厅。
+/// 读入银行列表，然后按 LoginDataMode 开始登录：读出保存的登录方式，有则自动登录，再连接大厅。
 /// </summary>
 public class GameStart : MonoBehaviour
 {
@@ -28,6 +28,7 @@ public class GameStart : MonoBehaviour
         HotTip.instatic.SetLoading("正在登录", 1f);
         LoginDataMode login = LoginDataMode.GetInstance();
         login.InitOtherData();
+        EarningsDataMode.GetInstance().InitBankIconDataDic();
         LoginAccountSave saved = login.LoginAccountSavePro;
         if (saved != null)
         {

@@ -57,7 +57,9 @@ public class PayManager : Manager {
 
     //H5 wx支付for android
     IEnumerator IEBuyShopFromWX_H5(GoodInfo goodData) {
-        yield break;
+        WWW www = new WWW(Framework.AppConst.GetPayOrderAddress(payAction[1], LoginDataMode.GetInstance().mLoginResponse.userId, goodData.consumeNum, WWW.EscapeURL(goodData.buyGoods)));
+        yield return www;
+        CallRequestPayDataH5(goodData, www.text);
     }
 
 
@@ -156,10 +158,12 @@ public class PayManager : Manager {
 
     //从“15173游戏”支付方式进入
     IEnumerator IEBuyShopFromOrder15173(GoodInfo goodData) {
-        yield break;
+        WWW www = new WWW(Framework.AppConst.GetPayOrderAddress(payAction[0], LoginDataMode.GetInstance().mLoginResponse.userId, goodData.consumeNum, WWW.EscapeURL(goodData.buyGoods)));
+        yield return www;
+        CallRequestPayData(goodData, www.text);
     }
 
-    public void ToWeiXinPayBack(string errCode) {
+    public void WeiXinPayBack(string errCode) {
         // Only the exact string "0" is logged as success. Anything else, including null, is logged
         // as a failure.
         if (errCode == "0") {

@@ -179,7 +179,7 @@ public class UITransactionDetail : TTUIPage
             csmoneyText.text = "+" + CommonTool.ShowMoneyFenToYuan(info.cashData.changeMoney) + "元";
         }
         csstatusText.text = CommonTool.GetWithdrawStatusTip(info.cashData.status);
-        csorderText.text = CommonTool.ShowMoneyFenToYuan(info.cashData.money) + "元";
+        csorderText.text = info.cashData.orderNo;
         DateTime dt = CommonTool.GetDataTime((uint)info.cashData.time);
         cstimeText.text = dt.ToString("yyyy-MM-dd HH:mm:ss");
         csmaskText.text = info.cashData.reason_text;

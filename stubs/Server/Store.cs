@@ -25,6 +25,15 @@ namespace StandIn
         public string token = "";
     }
 
+    /// <summary>An order made by the billing stand-in: it stays unpaid unless a test sets paid.</summary>
+    public class PayOrder
+    {
+        public string sn, action, goods;
+        public int userId;
+        public long money;
+        public bool paid;
+    }
+
     public class Store
     {
         public List<User> users = new List<User>();
@@ -33,6 +42,13 @@ namespace StandIn
         public int nextUserId = 20001;
         public List<Dictionary<string, object>> notices = new List<Dictionary<string, object>>();
         public List<Dictionary<string, object>> specialNotices = new List<Dictionary<string, object>>();
+        /// <summary>Wallet records (each with its userId), bound bank cards and commission records (ago: seconds before the start).</summary>
+        public List<Dictionary<string, object>> rechargeRecords = new List<Dictionary<string, object>>(), transferRecords = new List<Dictionary<string, object>>(), cashRecords = new List<Dictionary<string, object>>();
+        public List<Dictionary<string, object>> bankCards = new List<Dictionary<string, object>>(), brokerage = new List<Dictionary<string, object>>();
+        public List<Dictionary<string, object>> goods = new List<Dictionary<string, object>>(), rechargeConfig = new List<Dictionary<string, object>>();
+        public Dictionary<string, object> cashConfig = new Dictionary<string, object>();
+        public List<string> shopBanners = new List<string>();
+        public List<PayOrder> payOrders = new List<PayOrder>();
 
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, ReadCommentHandling = JsonCommentHandling.Skip };
 

@@ -380,7 +380,8 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Drags move the content inside the viewport; after a drag it glides with its velocity and is
-    /// held inside the bounds (Clamped and Elastic both stop at the edge).</summary>
+    /// held inside the bounds: Clamped at once, Elastic at the end of the frame (pulled past an edge, it is
+    /// still there for that frame's Update, as in Unity, and then back at the edge).</summary>
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
@@ -434,7 +435,7 @@ namespace UnityEngine.UI
             if (!horizontal) delta.x = 0;
             if (!vertical) delta.y = 0;
             content.anchoredPosition += delta;
-            if (!dragging && movementType != MovementType.Unrestricted) Clamp();
+            if (!dragging && movementType == MovementType.Clamped) Clamp();
             Notify();
         }
         void Clamp()
@@ -466,9 +467,10 @@ namespace UnityEngine.UI
         public virtual void OnEndDrag(PointerEventData eventData)
         {
             dragging = false;
-            if (content != null && movementType != MovementType.Unrestricted) Clamp();
+            if (content != null && movementType == MovementType.Clamped) Clamp();
             if (!inertia) velocity = Vector2.zero;
         }
+        void LateUpdate() { if (!dragging && content != null && movementType == MovementType.Elastic) { Clamp(); Notify(); } }
         public virtual void OnScroll(PointerEventData eventData) { if (content != null) Move(eventData.scrollDelta * scrollSensitivity); }
 
         internal override void EngineUpdate()

@@ -72,6 +72,7 @@ namespace Framework
         public static string GetAddBankCode(string phone) { return Api("bankcard/code?phone={0}", phone); }
         public static string GetcashMoneyConfigAddress() { return Api("config/cash"); }
         public static string GetRechargeOnelineConfig() { return Api("config/recharge"); }
+        public static string GetPayOrderAddress(string action, int userId, string money, string goods) { return Api("pay/order?action={0}&userId={1}&money={2}&goods={3}", action, userId, money, goods); }
         public static string GetVoiceUploadAddress() { return Api("voice/upload"); }
         public static string GetVoiceDownloadAddress(int voiceId) { return Api("voice/download?voiceId={0}", voiceId); }
     }

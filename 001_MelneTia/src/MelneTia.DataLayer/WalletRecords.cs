@@ -46,6 +46,7 @@ namespace MelneTia.DataLayer
         public int money;
         public int status;
         public int time;
+        public string orderNo;
         public string reason_text;
 
         public void InitData(JsonData jd)
@@ -55,6 +56,7 @@ namespace MelneTia.DataLayer
             money = int.Parse(jd["money"].ToString());
             status = int.Parse(jd["status"].ToString());
             time = int.Parse(jd["time"].ToString());
+            orderNo = jd["orderNo"].ToString();
             reason_text = jd["reason_text"].ToString();
         }
     }
