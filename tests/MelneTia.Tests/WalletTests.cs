@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Framework;
+using MelneTia.UI;
 using StandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -70,5 +71,130 @@ public class WalletTests
         ShowRecords(1, null);
         Assert.NotNull(Game.Node("UIWalletRecord(Clone)/Bg/TopPanel/nonRecordImg"));
         Assert.Null(Game.Node(Cells + "Cell0"));
+    }
+
+    static string LastTip() => Game.Tips().Last();
+
+    [Fact]
+    public void BankCardsListAndABindThatPassesEveryCheckOfItsForm()
+    {
+        LoggedIn("10002");
+        Pages.ShowPage("UIBankCardList");
+        const string list = "UIBankCardList(Clone)/Bg/", add = list + "AddBankPanel/", code = add + "DuanXinInputCell/InptCode";
+        Game.Until(() => Game.Node("Content/Card0") != null);
+        Assert.Equal("**** **** **** 1234", Game.Text("Card0/accountText"));
+        Game.Click("Content/BankCardAdd");
+        foreach (var k in "123456") Game.Click("KeyPar/Button" + k);
+        Assert.Equal("你输入的支付密码有误", LastTip());
+        for (int i = 0; i < 6; i++) Game.Click("KeyPar/Button11");
+        foreach (var k in "654321") Game.Click("KeyPar/Button" + k);
+        Assert.Equal("支付密码验证通过", LastTip());
+        Assert.False(Game.Node(add + "BtnBind").GetComponent<Button>().interactable);
+        Game.Type(add + "InptIdentity", "11010519900307123");
+        void Bind(string tip) { Game.Click(add + "BtnBind"); Assert.Equal(tip, LastTip()); }
+        Game.Type(add + "InptName", "");
+        Bind("持卡人姓名不能为空");
+        Game.Type(add + "InptName", "王五");
+        Bind("持卡人和账号真实名字不一致");
+        Game.Type(add + "InptName", "李四");
+        Game.Type(add + "InptAccount", "12345");
+        Assert.Equal("账号有误,请重新输入", LastTip());
+        Bind("账号不能为空");
+        Game.Type(add + "InptAccount", "6222020200001111");
+        Bind("身份证号码格式有误");
+        Game.Type(add + "InptIdentity", "110105199003071239");
+        Bind("开户行名称不能为空");
+        Game.Type(add + "InptBankName", "工商银行");
+        Bind("请选择一家银行");
+        Game.Click(add + "BtnBankName");
+        var bank = Game.Node(list + "SelectBankPanel/Record").GetComponentsInChildren<SelectBankCardCell>().Single(c => c.nameText.text == "工商银行");
+        Game.Click(list + "SelectBankPanel/BtnSelect");
+        Assert.Equal("请选择一家银行", LastTip());
+        Pointer.Click(bank.gameObject);
+        Game.Frames(1);
+        Pointer.Click(bank.togXinYongKa.gameObject);
+        Game.Click(list + "SelectBankPanel/BtnSelect");
+        Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg/bg/SureBtn") != null);
+        Game.Click("PopupRoot/UIHintPanel/Bg/bg/SureBtn");
+        Assert.Equal("工商银行-信用卡", Game.Node(add + "InptBankName").GetComponent<InputField>().text);
+        Bind("请输入手机验证码");
+        Game.Type(code, "000000");
+        Bind("请点击获取验证码");
+        Game.Click(code + "/BtnGetCode");
+        Game.Until(() => Game.Server.store.smsCodes.ContainsKey("13800000002"));
+        Game.Settle();
+        Game.Click(add + "BtnBind");
+        Game.Until(() => Game.Tips().Contains("验证码错误"));
+        Game.Type(code, Game.Server.store.smsCodes["13800000002"]);
+        Game.Click(add + "BtnBind");
+        Game.Until(() => Game.Node("Content/Card1") != null);
+        Assert.Equal(new[] { "工商银行-信用卡", "信用卡", "**** **** **** 1111" }, new[] { "nameText", "typeText", "accountText" }.Select(t => Game.Text("Card1/" + t)));
+        Assert.Contains("绑定成功", Game.Tips());
+        Assert.Equal("工商银行", Game.Server.store.bankCards.Last()["bankBranch"]);
+    }
+
+    [Fact]
+    public void WithoutARealNameAddingACardLeadsToTheRealNamePageWhichTakesOnlyChinese()
+    {
+        LoggedIn("10001");
+        Pages.ShowPage("UIBankCardList");
+        Game.Until(() => Game.Node("Content/BankCardAdd") != null);
+        Game.Click("Content/BankCardAdd");
+        Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg/bg/SureBtn") != null);
+        Assert.Equal("还未设置真实姓名,是否去设置", Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText"));
+        Game.Click("PopupRoot/UIHintPanel/Bg/bg/SureBtn");
+        Game.Until(() => Game.Node("UIRealName(Clone)/Bg/BtnSure") != null);
+        Assert.False(Game.Shown("UIBankCardList"));
+        var sure = Game.Node("UIRealName(Clone)/Bg/BtnSure").GetComponent<Button>();
+        Assert.False(sure.interactable);
+        Game.Type("UIRealName(Clone)/Bg/InputField", "Tom");
+        Game.Click("UIRealName(Clone)/Bg/BtnSure");
+        Assert.Equal("名字不是汉字，请重新输入名字", LastTip());
+        Game.Type("UIRealName(Clone)/Bg/InputField", "张三");
+        Game.Click("UIRealName(Clone)/Bg/BtnSure");
+        Game.Until(() => !Game.Shown("UIRealName"));
+        Assert.Equal("张三", Game.Server.store.User(10001).trueName);
+        Assert.Contains("成功修改名字", Game.Tips());
+
+        Pages.ShowPage("UIRealName");
+        Game.Until(() => Game.Node("UIRealName(Clone)/Bg/InputField") != null);
+        var field = Game.Node("UIRealName(Clone)/Bg/InputField").GetComponent<InputField>();
+        Assert.Equal("张三", field.text);
+        Assert.False(field.interactable);
+        Assert.Null(Game.Node("UIRealName(Clone)/Bg/BtnSure"));
+    }
+
+    [Fact]
+    public void TodaysAndEarlierCommissionArePagedInAndShownInTheirLists()
+    {
+        LoggedIn("10002", s => s.brokerage.AddRange(Enumerable.Range(0, 60).Select(i =>
+            new Dictionary<string, object> { ["userId"] = 10002, ["id"] = 20000 + i, ["name"] = "用户" + i, ["grade"] = 3, ["money"] = 1, ["ago"] = 300 })));
+        var earnings = EarningsDataMode.GetInstance();
+        bool? today = null;
+        EventMgr.Instance.AttachListener(EventConst.UIGetEarningData, e => { today = (bool)e.value; return false; });
+        earnings.GetCurrBrokerageReq(0, earnings.getBrokerageNum);
+        Game.Until(() => today == true);
+        Assert.Equal(62, earnings.todayEaringList.Count);
+        Assert.Equal(62, earnings.totalTodayNum);
+        earnings.GetYesterdayBrokerageReq(0, earnings.getBrokerageNum);
+        Game.Until(() => today == false);
+        Assert.Equal(500, earnings.yesterdayOneEaringList.Single().money);
+
+        var lists = UnityEngine.Object.Instantiate(AssetBundle.LoadFromFile(Application.dataPath + "/Art/HotPrefab/UserCentre/WalletLists.prefab").mainAsset as GameObject, TTUIRoot.Instance.transform);
+        Game.Frames(1);
+        lists.GetComponentInChildren<EarningsInfinityList>().InitFirstDataProvider(earnings.todayEaringList, true);
+        lists.GetComponentInChildren<MianSiBanlanceDetailInfinityList>().InitFirstDataProvider(new List<MianSiBanlanceRecord>
+        {
+            new MianSiBanlanceRecord { userID = 0, changeMoney = 500, time = "09:30" },
+            new MianSiBanlanceRecord { userID = 1, changeMoney = -200 },
+            new MianSiBanlanceRecord { userID = 10003, grade = 2, changeMoney = 35 },
+        });
+        lists.GetComponentInChildren<DetailInfinityList>().InitFirstDataProvider(new object[] { 1, 2, 3 });
+        Game.Frames(2);
+        Assert.Equal(new[] { "王五", "<color=#FF6B6DFF>+</color>1.20", "1", DateTime.Now.ToString("yyyy-MM-dd") },
+            new[] { "NameText", "MoneyText", "gradeText", "dateText" }.Select(t => Game.Text("Earnings/Content/Cell0/" + t)));
+        Assert.Equal(new[] { "领取红包", "+5.00元", "红包结算", "-2.00元", "2级返佣", "+0.35元" },
+            new[] { 0, 1, 2 }.SelectMany(i => new[] { Game.Text("MianSi/Viewport/Content/Cell" + i + "/NameText"), Game.Text("MianSi/Viewport/Content/Cell" + i + "/totalMoney") }));
+        Assert.Equal(3, lists.transform.Find("Detail/Viewport/Content").Cast<Transform>().Count(c => c.gameObject.activeSelf));
     }
 }
