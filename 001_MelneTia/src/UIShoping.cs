@@ -108,7 +108,7 @@ public class UIShoping : TTUIPage
     {
         base.Active();
         //展示界面的初始位置
-        adPar.GetComponent<RectTransform>().anchoredPosition3D = contentVec;
+        shopItemPar.GetComponent<RectTransform>().anchoredPosition3D = contentVec;
     }
     void InitComponent()
     {

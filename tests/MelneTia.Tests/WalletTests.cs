@@ -197,4 +197,58 @@ public class WalletTests
             new[] { 0, 1, 2 }.SelectMany(i => new[] { Game.Text("MianSi/Viewport/Content/Cell" + i + "/NameText"), Game.Text("MianSi/Viewport/Content/Cell" + i + "/totalMoney") }));
         Assert.Equal(3, lists.transform.Find("Detail/Viewport/Content").Cast<Transform>().Count(c => c.gameObject.activeSelf));
     }
+
+    [Fact]
+    public void ShopTilesBannerAndBuyListThenPurchasesThatTheBillingLeavesUnpaid()
+    {
+        LoggedIn("10001");
+        var log = Engine.CaptureLog();
+        Pages.ShowPage("UIShoping");
+        const string content = "UIShoping(Clone)/Bg/ContenPanel/Viewport/Content";
+        Game.Until(() => Game.Node(content + "/SubtItem(Clone)") != null && !Game.Shown("UILoading"));
+        Assert.Equal(new[] { "保温杯", "1200积分", "蓝牙耳机", "5800积分", "雨伞", "800积分" }, Game.Node(content).GetComponentsInChildren<Text>().Select(t => t.text));
+        Assert.Equal(200, Game.Node(content + "/SubtItem(Clone)/Item0/BgMask/bg").GetComponent<Image>().sprite.texture.width);
+        var banner = Game.Node("Activity/ScrollView").GetComponent<PageView>();
+        int page = 0;
+        banner.OnPageChanged = i => page = i;
+        Game.Until(() => page == 1 && Game.Node("Activity/ScrollView/Viewport/Content").GetComponentsInChildren<Image>().All(i => i.sprite != null));
+        Game.Click(content + "/SubtItem(Clone)/Item0/BgMask/bg");
+        Assert.Contains(log, l => l.text == "没有页面：UIShopingInfo");
+
+        // Shown again, the goods list is back at its start and the banner keeps its page.
+        var goods = Game.Node(content).GetComponent<RectTransform>();
+        var ads = Game.Node("Activity/ScrollView/Viewport/Content").GetComponent<RectTransform>();
+        Pointer.Drag(Game.Node("UIShoping(Clone)/Bg/ContenPanel"), 0, 200);
+        Game.Frames(1);
+        Vector2 adsAt = ads.anchoredPosition;
+        Assert.True(adsAt.x < 0);
+        Assert.True(goods.anchoredPosition.y > 100);
+        Pages.ShowPage("UIShoping");
+        Assert.Equal(0, goods.anchoredPosition.y);
+        Assert.Equal(adsAt, ads.anchoredPosition);
+
+        Pages.ShowPage("UIBuyInfo");
+        Game.Until(() => Game.Node("Content/Item(Clone)") != null);
+        Game.Click("Item(Clone)/Image/AddBtn");
+        Game.Click("Item(Clone)/Image/AddBtn");
+        Assert.Equal("3", Game.Text("Item(Clone)/Image/Text"));
+        for (int i = 0; i < 3; i++) Game.Click("Item(Clone)/Image/MinusBtn");
+        Assert.Null(Game.Node("Content/Item(Clone)"));
+        Game.Click("Content/Dir/Button");
+        Game.Until(() => Game.Node("UIDir(Clone)/Bg/Dir/Button") != null);
+        Assert.Null(Game.Node("UIDir(Clone)/Bg/ProvinceScrollView"));
+
+        PayManager.Instance.BuyGoodInfo(new GoodInfo { consumeNum = "6", buyGoods = "保温杯" });
+        Game.Until(() => Player.OpenedUrls.Count > 0);
+        Assert.Equal("http://127.0.0.1:" + Game.Server.WebPort + "/pay/h5?order_sn=P000001", Player.OpenedUrls.Last());
+        PayManager.Instance.and_buy_channel = 0;
+        PayManager.Instance.BuyGoodInfo(new GoodInfo { consumeNum = "18", buyGoods = "蓝牙耳机" });
+        Game.Until(() => AndroidJavaObject.Calls.Any(c => c.Contains("RequestPay")));
+        string pay = AndroidJavaObject.Calls.Last(c => c.Contains("RequestPay"));
+        Assert.Contains("\"total_fee\":\"1800\"", pay);
+        Assert.Contains("\"order_sn\":\"P000002\"", pay);
+        Assert.Equal(new[] { (10001, 600L, "Order", false), (10001, 1800L, "Order_15173", false) }, Game.Server.store.payOrders.Select(o => (o.userId, o.money, o.action, o.paid)));
+        GameObject.Find("GameManager").SendMessage("WeiXinPayBack", "0", SendMessageOptions.RequireReceiver);
+        Assert.Contains(log, l => l.text == "支付成功...");
+    }
 }
