@@ -33,6 +33,7 @@ namespace StandIn
             AccountHandlers();
             GroupHandlers();
             ChatHandlers();
+            WalletHandlers();
         }
 
         /// <summary>Seconds between the heartbeats sent to every logged-in client.</summary>
