@@ -5,6 +5,9 @@
 //   toggle PATH on|off  click the toggle if it is not already so
 //   drag PATH DX DY   drag the object by DX, DY screen pixels
 //   send OBJECT METHOD [ARG]  a native message, as UnitySendMessage delivers one
+//   network none|wifi|mobile  the device's network, as Application.internetReachability gives it
+//   pause on|off, focus on|off  the app paused or resumed, losing or gaining focus
+//   java CLASS FIELD VALUE  set a static field on the phone's Java side, as its native code does
 //   show PAGE [DATA]  show a page by its class name, with DATA as its Data: the input field at the
 //                     path DATA if there is one, else a number as an int, else the text
 //   dump [PATH]       the active tree under PATH (or all of it) with its texts
@@ -169,6 +172,21 @@ static class Program
                     if (go == null) { Console.WriteLine("no object " + p[0]); return true; }
                     go.SendMessage(p[1], p.Length > 2 ? p[2] : null, SendMessageOptions.RequireReceiver);
                     RunFrames(1);
+                    return true;
+                }
+                case "network":
+                    Player.Reachability = arg == "none" ? NetworkReachability.NotReachable : arg == "mobile" ? NetworkReachability.ReachableViaCarrierDataNetwork : NetworkReachability.ReachableViaLocalAreaNetwork;
+                    RunFrames(1);
+                    return true;
+                case "pause":
+                case "focus":
+                    Player.Broadcast(parts[0] == "pause" ? "OnApplicationPause" : "OnApplicationFocus", arg == "on");
+                    RunFrames(1);
+                    return true;
+                case "java":
+                {
+                    var p = arg.Split(' ', 3);
+                    new AndroidJavaClass(p[0]).SetStatic(p[1], p.Length > 2 ? p[2] : "");
                     return true;
                 }
                 case "show":

@@ -129,6 +129,7 @@ public class HotTip : MonoBehaviour {
         _UIDisplayTips.transform.localPosition = Vector3.zero;
         _UIDisplayTips.SetActive(true);
         Button okbt = Util.Get<Button>(_UIDisplayTips, "BtnSure");
+        okbt.onClick.RemoveAllListeners();
         okbt.onClick.AddListener(() =>
         {
             if (_url != string.Empty)

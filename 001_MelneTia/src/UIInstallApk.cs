@@ -48,7 +48,7 @@ public class UIInstallApk : MonoBehaviour
     {
         InitComponent();
         openUrl = "http://203.0.113.10/download/fx.php";
-        downUrl = "https://downloads.example/DownLoad/app.apk";
+        downUrl = Framework.AppConst.GetWeb() + "/DownLoad/app.apk";
         contentText.text = text;
         BoxPanel.gameObject.SetActive(true);
         ProgPanel.gameObject.SetActive(false);

@@ -31,6 +31,7 @@ namespace StandIn
             game.Log = web.Log = m => Log(m);
             LobbyHandlers();
             AccountHandlers();
+            DownloadHandlers();
         }
 
         /// <summary>Seconds between the heartbeats sent to every logged-in client.</summary>

@@ -33,6 +33,8 @@ namespace StandIn
         public int nextUserId = 20001;
         public List<Dictionary<string, object>> notices = new List<Dictionary<string, object>>();
         public List<Dictionary<string, object>> specialNotices = new List<Dictionary<string, object>>();
+        /// <summary>Files served for download, by their address path, with their content.</summary>
+        public Dictionary<string, string> downloads = new Dictionary<string, string>();
 
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, ReadCommentHandling = JsonCommentHandling.Skip };
 

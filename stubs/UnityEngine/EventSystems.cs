@@ -97,6 +97,9 @@ namespace UnityEngine.EventSystems
             }
             return null;
         }
+        /// <summary>Every active handler on the dragged object itself, as Unity sends a drag to all of them.</summary>
+        static T[] All<T>(GameObject go) where T : class =>
+            go == null ? new T[0] : go.GetComponents<T>().Where(c => ((Behaviour)(object)c).isActiveAndEnabled).ToArray();
         static Vector2 ScreenPoint(GameObject go)
         {
             var p = go.transform.position;
@@ -136,22 +139,22 @@ namespace UnityEngine.EventSystems
             Over = go;
             Input.SetMouseButton(0, true, e.position);
             Handler<IPointerDownHandler>(go)?.OnPointerDown(e);
-            var drag = Handler<IBeginDragHandler>(go) as Component ?? Handler<IDragHandler>(go) as Component;
-            e.pointerDrag = drag?.gameObject;
+            var drag = (Handler<IBeginDragHandler>(go) as Component ?? Handler<IDragHandler>(go) as Component)?.gameObject;
+            e.pointerDrag = drag;
             e.dragging = true;
             e.eligibleForClick = false;
             Handler<IInitializePotentialDragHandler>(go)?.OnInitializePotentialDrag(e);
-            (drag as IBeginDragHandler)?.OnBeginDrag(e);
+            foreach (var h in All<IBeginDragHandler>(drag)) h.OnBeginDrag(e);
             var step = new Vector2(dx / steps, dy / steps);
             for (int i = 0; i < steps; i++)
             {
                 e.delta = step;
                 e.position += step;
                 Input.SetMouseButton(0, true, e.position);
-                (drag as IDragHandler)?.OnDrag(e);
+                foreach (var h in All<IDragHandler>(drag)) h.OnDrag(e);
                 Player.Frame();
             }
-            (drag as IEndDragHandler)?.OnEndDrag(e);
+            foreach (var h in All<IEndDragHandler>(drag)) h.OnEndDrag(e);
             Input.SetMouseButton(0, false, e.position);
             if (go.activeInHierarchy) Handler<IPointerUpHandler>(go)?.OnPointerUp(e);
             e.dragging = false;

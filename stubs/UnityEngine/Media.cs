@@ -362,26 +362,31 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Android's Java bridge: records every call it is asked to make and answers with defaults.</summary>
+    /// <summary>Android's Java bridge: records (and logs) every call it is asked to make and answers with
+    /// defaults; a static field reads back what was set on it (by the code, the host or a test).</summary>
     public class AndroidJavaObject : IDisposable
     {
         public static List<string> Calls { get; } = new List<string>();
+        public static Dictionary<string, object> Statics { get; } = new Dictionary<string, object>();
         public readonly string className;
         public AndroidJavaObject(string className, params object[] args)
         {
             this.className = className;
             Record("new", args);
         }
-        protected void Record(string member, object[] args) =>
+        protected void Record(string member, object[] args)
+        {
             Calls.Add(className + "." + member + "(" + string.Join(", ", (args ?? new object[0]).Select(a => a?.ToString() ?? "null")) + ")");
+            Debug.Log("Android " + Calls[Calls.Count - 1]);
+        }
         public void Call(string methodName, params object[] args) => Record(methodName, args);
         public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return Default<T>(); }
         public void CallStatic(string methodName, params object[] args) => Record(methodName, args);
         public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, args); return Default<T>(); }
         public T Get<T>(string fieldName) { Record("get " + fieldName, null); return Default<T>(); }
-        public T GetStatic<T>(string fieldName) { Record("get " + fieldName, null); return Default<T>(); }
+        public T GetStatic<T>(string fieldName) { Record("get " + fieldName, null); return Statics.TryGetValue(className + "." + fieldName, out var v) && v is T t ? t : Default<T>(); }
         public void Set<T>(string fieldName, T value) => Record("set " + fieldName, new object[] { value });
-        public void SetStatic<T>(string fieldName, T value) => Record("set " + fieldName, new object[] { value });
+        public void SetStatic<T>(string fieldName, T value) { Record("set " + fieldName, new object[] { value }); Statics[className + "." + fieldName] = value; }
         static T Default<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default;
         public void Dispose() { }
     }

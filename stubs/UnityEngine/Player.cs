@@ -39,7 +39,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
 
-        /// <summary>Destroys every object and clears the clock, the posted work and what was recorded.</summary>
+        /// <summary>Destroys every object and clears the clock, the posted work, what was recorded and the device state.</summary>
         public static void Reset()
         {
             foreach (var r in roots.ToArray()) r.DestroyNow();
@@ -48,6 +48,8 @@ namespace UnityEngine
             Time.Reset();
             OpenedUrls.Clear();
             QuitRequested = false;
+            Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            AndroidJavaObject.Statics.Clear();
         }
 
         /// <summary>Runs frames of dt seconds until the given time has passed.</summary>

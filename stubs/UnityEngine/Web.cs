@@ -1,5 +1,6 @@
 // Stand-in of the Unity engine (not Unity's code): WWW and UnityWebRequest over real HTTP (and file://
-// reads), done on a worker thread and polled by the coroutine that yields them. Ping answers from the
+// reads), done on a worker thread and polled by the coroutine that yields them; an address off this
+// machine is answered with an error and not reached. Ping answers from the
 // stand-in's device state and sends nothing.
 using System;
 using System.Collections.Generic;
@@ -27,6 +28,8 @@ namespace UnityEngine
                     var path = url.StartsWith("file://") ? Uri.UnescapeDataString(url.Substring(7)) : url;
                     return File.Exists(path) ? (File.ReadAllBytes(path), null, 200L, h) : (new byte[0], "Couldn't open file " + path, 404L, h);
                 }
+                if (!Uri.TryCreate(url, UriKind.Absolute, out var uri) || !uri.IsLoopback)
+                    return (new byte[0], "Cannot resolve destination host: only this machine is reached", 0L, h);
                 var req = new HttpRequestMessage(new HttpMethod(method ?? (body != null ? "POST" : "GET")), url);
                 if (body != null)
                 {
