@@ -226,9 +226,9 @@ public class CheckPing : MonoBehaviour
 
                         }
 
-                        // Bars change only while the UISignal page is open. signal stays null
-                        // until ChangeSignal has seen Wi-Fi or mobile data.
-                        if (TTUIPageManager.GetInstance().GetAllPages().ContainsKey("UISignal") && TTUIPageManager.GetInstance().GetAllPages()["UISignal"].isActive())
+                        // Bars change only while the UISignal page is open, once ChangeSignal
+                        // has seen Wi-Fi or mobile data.
+                        if (this.signal != null && TTUIPageManager.GetInstance().GetAllPages().ContainsKey("UISignal") && TTUIPageManager.GetInstance().GetAllPages()["UISignal"].isActive())
                         {
                             foreach (var item in this.signal)
                             {

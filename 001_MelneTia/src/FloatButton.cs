@@ -134,7 +134,7 @@ public class FloatButton : MonoBehaviour, IPointerDownHandler, IDragHandler, IPo
         float minValue = 0;
         for (int i = 0; i < dategroup.Length; i++)
         {
-            if (minValue == 0)
+            if (i == 0)
             {
                 minValue = dategroup[i];
                 index = i;

@@ -71,7 +71,7 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         // and 1. With one page the size is 0, so every stop is 0.
         float size = _rectWidth.rect.width * (imageStrCount - 1); //等于滚动的总距离
         Debug.Log(size);
-        for (int i = 0; i < rect.content.transform.childCount; i++)
+        for (int i = 0; i < imageStrCount; i++)
         {//每个位置 = （内容宽度 * 下标 / 滚动总长度）
             posList.Add(size > 0 ? _rectWidth.rect.width * i / size : 0);
         }
@@ -135,7 +135,7 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         posList.Clear();
         float size = _rectWidth.rect.width * (childCount - 1); //等于滚动的总距离
         Debug.Log(size);
-        for (int i = 0; i < rect.content.transform.childCount; i++)
+        for (int i = 0; i < childCount; i++)
         {//每个位置 = （内容宽度 * 下标 / 滚动总长度）
             posList.Add(size > 0 ? _rectWidth.rect.width * i / size : 0);
         }
