@@ -34,6 +34,7 @@ namespace StandIn
             GroupHandlers();
             ChatHandlers();
             WalletHandlers();
+            DownloadHandlers();
         }
 
         /// <summary>Seconds between the heartbeats sent to every logged-in client.</summary>

@@ -64,6 +64,8 @@ namespace StandIn
         public Dictionary<string, object> cashConfig = new Dictionary<string, object>();
         public List<string> shopBanners = new List<string>();
         public List<PayOrder> payOrders = new List<PayOrder>();
+        /// <summary>Files served for download, by their address path, with their content.</summary>
+        public Dictionary<string, string> downloads = new Dictionary<string, string>();
 
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, ReadCommentHandling = JsonCommentHandling.Skip };
 

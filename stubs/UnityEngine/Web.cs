@@ -29,12 +29,11 @@ namespace UnityEngine
                     var path = url.StartsWith("file://") ? Uri.UnescapeDataString(url.Substring(7)) : url;
                     return File.Exists(path) ? (File.ReadAllBytes(path), null, 200L, h) : (new byte[0], "Couldn't open file " + path, 404L, h);
                 }
-                var uri = new Uri(url);
-                if (!uri.IsLoopback)
+                if (!Uri.TryCreate(url, UriKind.Absolute, out var uri) || !uri.IsLoopback)
                 {
                     var oss = Path.Combine(Application.persistentDataPath, "oss");
                     var kept = Directory.Exists(oss) ? Directory.GetDirectories(oss).Select(d => Path.Combine(d, Uri.UnescapeDataString(uri.AbsolutePath).TrimStart('/'))).FirstOrDefault(File.Exists) : null;
-                    return kept != null ? (File.ReadAllBytes(kept), null, 200L, h) : (new byte[0], "Cannot resolve destination host", 0L, h);
+                    return kept != null ? (File.ReadAllBytes(kept), null, 200L, h) : (new byte[0], "Cannot resolve destination host: only this machine is reached", 0L, h);
                 }
                 var req = new HttpRequestMessage(new HttpMethod(method ?? (body != null ? "POST" : "GET")), url);
                 if (body != null)
