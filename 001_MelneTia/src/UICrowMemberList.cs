@@ -279,7 +279,7 @@ public class UICrowMemberList : TTUIPage
     {
         // A null event, as sent by OnClickBtnSearch, only rebuilds the list from the cache.
         FriendGroupOneMemberInfo mInfo = data != null ? (FriendGroupOneMemberInfo)data.value : null;//要操作的群员
-        if (mInfo != null)
+        if (mInfo != null && GroupDataMode.GetInstance().GetCrowMemberInfo(mInfo.iUserID) == null && GroupDataMode.GetInstance().GetCurrentCrowdMemberInfo(mInfo.iUserID) == null)
         {
             GroupDataMode.GetInstance().AddOutCrowFriendInfos(mInfo);
         }

@@ -260,7 +260,7 @@ public class UICrowMemberOnline : TTUIPage
                             oneMb.InitByJsonData(list[idx]);
                             // Only the first tab marks members online; every other tab marks them
                             // offline.
-                            if(recordIndex == 0)
+                            if(index == 0)
                             {
                                 oneMb.isOnline = true;
                             }

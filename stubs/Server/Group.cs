@@ -104,7 +104,7 @@ namespace StandIn
                 var g = GroupsOf(r.Int("userId")).FirstOrDefault(x => x.id == r.Int("groupId"));
                 if (g == null) return NoData("没有此群");
                 int size = Math.Max(1, r.Int("size", 20)), page = Math.Max(1, r.Int("page", 1));
-                var list = g.members.Skip((page - 1) * size).Take(size).Select(m => new Dictionary<string, object> { ["userID"] = m, ["name"] = NameOf(m), ["headURL"] = store.User(m)?.headUrl ?? "", ["power"] = m == g.master ? 3 : 1 });
+                var list = g.members.Skip((page - 1) * size).Take(size).Select(m => new Dictionary<string, object> { ["userID"] = m, ["name"] = NameOf(m), ["headURL"] = store.User(m)?.headUrl ?? "", ["power"] = PowerOf(g, m) });
                 return Ok(new Dictionary<string, object> { ["pagetotal"] = (g.members.Count + size - 1) / size, ["currentPage"] = page, ["count"] = g.members.Count, ["list"] = list });
             });
             web.On("/api/group/welfare", r => store.groups.Any(g => g.master == r.Int("userId")) ? Ok(store.welfare) : NoData("不是群主"));
@@ -164,6 +164,7 @@ namespace StandIn
         public int id, master;
         public string name = "", notice = "";
         public List<int> members = new List<int>();
+        public List<int> managers = new List<int>();
     }
 
     /// <summary>A red packet of a group's session (type 3, or 6 for welfare); claims are [userId, time, money, state].</summary>

@@ -90,6 +90,8 @@ namespace StandIn
             realName = Chars(u.trueName, 32),
             payPassWord = Chars(u.payPassword, 64),
             logonPassWord = Chars(u.password, 64),
+            iGroupID = GroupsOf(u.id).Select(g => g.id).FirstOrDefault(),
+            iPower = GroupsOf(u.id).Select(g => PowerOf(g, u.id)).FirstOrDefault(),
         };
 
         /// <summary>Sends to every session of the user (or to all logged-in sessions when userId is 0).</summary>

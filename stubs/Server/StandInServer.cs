@@ -32,6 +32,7 @@ namespace StandIn
             LobbyHandlers();
             AccountHandlers();
             GroupHandlers();
+            MemberHandlers();
         }
 
         /// <summary>Seconds between the heartbeats sent to every logged-in client.</summary>
@@ -97,6 +98,9 @@ namespace StandIn
                         return SendPacketCommand(arg.Split(' '));
                     case "claim":
                         return ClaimCommand(arg.Split(' '));
+                    case "leave":
+                    case "master":
+                        return MemberCommand(p[0], Arg(0));
                     case "sms":
                         return store.smsCodes.TryGetValue(arg, out var code) ? code : "no code for " + arg;
                     default:

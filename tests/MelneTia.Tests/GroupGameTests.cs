@@ -26,7 +26,7 @@ public class GroupGameTests
         Game.Until(() => Game.Node("SubtItem0/Bg/ButOpen") != null);
     }
 
-    static void InSession(string id = "10001", string cell = "Cell0", System.Action<StandIn.Store> seed = null)
+    internal static void InSession(string id = "10001", string cell = "Cell0", System.Action<StandIn.Store> seed = null)
     {
         InHall(id, seed);
         Game.Click("SubtItem0/Bg/ButOpen");

@@ -1,0 +1,155 @@
+using System.Linq;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Group info and member management (J13, J14).</summary>
+public class MemberTests
+{
+    const string Info = "UICrowdInfo(Clone)/Bg/Record/ScrollPanel/Viewport/Content/", List = "UICrowMemberList(Clone)/Bg/", Online = "UICrowMemberOnline(Clone)/Bg/";
+    static string Tip() => Game.Tips().LastOrDefault();
+    static StandIn.Group Group;
+
+    static void InInfo(string id)
+    {
+        GroupGameTests.InSession(id, seed: s => Group = s.groups[0]);
+        Game.Click("UIChatGame(Clone)/Bg/TopPanel/BtnMenu");
+        Game.Until(() => Game.Shown("UICrowdInfo") && !Game.Shown("UILoading"));
+    }
+
+    static void Edit(string button, string text, string tip)
+    {
+        Game.Click(Info + button);
+        Game.Type("FillInCrowdNamePanel/Bg/InputField", text);
+        Game.Click("FillInCrowdNamePanel/Bg/BtnSubmit");
+        Game.Until(() => Tip() == tip && !Game.Shown("UILoading"));
+    }
+
+    static void InList(string id)
+    {
+        InInfo(id);
+        Game.Click(Info + "ContentPanel/BtnChaKan");
+        Game.Until(() => Game.Node(List + "ContentPanel/List/Cell2/IdText") != null);
+    }
+
+    static string[] Ids(string page) => Game.Node(page + "ContentPanel/List").GetComponentsInChildren<Text>().Where(t => t.name == "IdText").Select(t => t.text).ToArray();
+
+    static void Oper(string cell, string tog)
+    {
+        Game.Click(List + "ContentPanel/List/" + cell + "/BtnMenu");
+        Game.Settle(0.1f);
+        if (tog != null) { Game.Click("TogGroup/" + tog); Game.Click("OperPanel/BtnYes"); }
+    }
+
+    [Fact]
+    public void GroupInfoShowsTheGroupAndTheOwnerRenamesItAndChangesItsNotice()
+    {
+        InInfo("10001");
+        Assert.Equal("扫雷一群", Game.Text(Info + "CrowdName/nameText"));
+        Assert.Equal("501", Game.Text(Info + "CrownID/idText"));
+        Assert.Equal("共3人", Game.Text(Info + "ContentPanel/TitlePanel/renshuText"));
+        Assert.Equal("100****", Game.Text("HeadInoPanel/HeadInfoCell(Clone)/nameText"));
+        Assert.NotNull(Game.Node("HeadInoPanel/HeadInfoCell(Clone)/img_creater"));
+
+        Edit("CrowdName/Image", "扫雷二群", "修改成功");
+        Assert.Equal("扫雷二群", Game.Text(Info + "CrowdName/nameText"));
+        Assert.Equal("扫雷二群", Group.name);
+        Assert.Null(Game.Node("FillInCrowdNamePanel/Bg"));
+        Edit("CrownNotice", "今晚八点福利包", "修改成功");
+        Assert.Equal("今晚八点福利包", Game.Text(Info + "CrownNotice/InfoText"));
+        Edit("CrowdName/Image", "", "修改失败");
+        Assert.NotNull(Game.Node("FillInCrowdNamePanel/Bg"));
+        Assert.Equal(16, Game.Node("FillInCrowdNamePanel/Bg/InputField").GetComponent<InputField>().characterLimit);
+    }
+
+    [Fact]
+    public void OnlyTheOwnerRenamesAndOnlyOwnerOrManagerChangeTheNoticeOrSeeTheMembers()
+    {
+        InInfo("10003");
+        foreach (var b in new[] { "CrowdName/Image", "CrownNotice", "ContentPanel/BtnChaKan" })
+        {
+            Game.Click(Info + b);
+            Assert.Equal("权限不足！", Tip());
+        }
+        Assert.Null(Game.Node("FillInCrowdNamePanel/Bg"));
+        Assert.False(Game.Shown("UICrowMemberList"));
+
+        InInfo("10002");
+        Game.Click(Info + "CrowdName/Image");
+        Assert.Equal("权限不足！", Tip());
+        Edit("CrownNotice", "管理员的公告", "修改成功");
+        Assert.Equal("管理员的公告", Group.notice);
+        Game.Click(Info + "ContentPanel/BtnChaKan");
+        Assert.True(Game.Shown("UICrowMemberList"));
+    }
+
+    [Fact]
+    public void MemberListSearchesSetsManagersAndKicksAndShowsWhoLeft()
+    {
+        InList("10001");
+        Assert.Equal(new[] { "10001", "10002", "10003" }, Ids(List));
+        Oper("Cell0", null);
+        Assert.Equal("不能对自己进行操作", Tip());
+        Assert.Null(Game.Node(List + "OperPanel/BtnYes"));
+
+        Oper("Cell2", "TogSetMn");
+        Game.Until(() => Game.Node(List + "ContentPanel/List/Cell2/img_manager") != null);
+        Assert.Contains(10003, Group.managers);
+        Assert.DoesNotContain(Game.Tips(), t => t.Contains("离开"));
+
+        Game.Type(List + "SearchBg/InpId", "10003");
+        Game.Click(List + "SearchBg/BtnSearch");
+        Game.Settle(0.1f);
+        Assert.Equal(new[] { "10003" }, Ids(List));
+        Game.Type(List + "SearchBg/InpId", "1000");
+        Game.Click(List + "SearchBg/BtnSearch");
+        Game.Settle(0.1f);
+        Assert.Equal(new[] { "10001", "10002", "10003" }, Ids(List));
+
+        Oper("Cell2", "TogKick");
+        Game.Until(() => Ids(List).Length == 2 && Tip() == "王五已经离开了群");
+        Assert.DoesNotContain(10003, Group.members);
+        Game.Server.Command("leave 10002");
+        Game.Until(() => Ids(List).SequenceEqual(new[] { "10001" }) && Tip() == "李四已经离开了群");
+    }
+
+    [Fact]
+    public void AManagerMayOnlyKickMembers()
+    {
+        InList("10002");
+        Oper("Cell0", null);
+        Assert.Equal("不能操作群主", Tip());
+        Oper("Cell2", null);
+        Assert.True(Game.Node(List + "OperPanel/TogGroup/TogSetNor").GetComponent<Toggle>().isOn);
+        Assert.Null(Game.Node(List + "OperPanel/TogGroup/TogSetMn"));
+        Game.Click("OperPanel/BtnYes");
+        Assert.Equal("你不是群主没有权限", Tip());
+        Game.Click("TogGroup/TogKick");
+        Game.Click("OperPanel/BtnYes");
+        Game.Until(() => !Group.members.Contains(10003));
+    }
+
+    [Fact]
+    public void OnlineMembersByTheReplysTabWithTheirOwnSearchAndKick()
+    {
+        InList("10001");
+        Game.Click(List + "TopPanel/BtnMenu");
+        Game.Click(Online + "Group/Tog1");
+        Game.Until(() => Ids(Online).Length == 2 && !Game.Shown("UILoading"));
+        Assert.NotNull(Game.Node(Online + "ContentPanel/List/Cell0/outline"));
+        Game.Click(Online + "Group/Tog0");
+        Game.Until(() => Ids(Online).SequenceEqual(new[] { "10001" }));
+        Assert.NotNull(Game.Node(Online + "ContentPanel/List/Cell0/online"));
+
+        Game.Click(Online + "Group/Tog3");
+        Game.Until(() => Ids(Online).Length == 3 && !Game.Shown("UILoading"));
+        Game.Type(Online + "SearchBg/InpId", "10002");
+        Game.Click(Online + "SearchBg/BtnSearch");
+        Assert.Equal(new[] { "10002" }, Ids(Online));
+        Game.Click(Online + "ContentPanel/List/Cell0/BtnMenu");
+        Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg") != null);
+        Assert.Contains("李四 ID:10002", Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText"));
+        Game.Click("PopupRoot/UIHintPanel/Bg/bg/SureBtn");
+        Game.Until(() => Tip() == "李四已经离开了群" && Ids(Online).Length == 2);
+        Assert.DoesNotContain(10002, Group.members);
+    }
+}
