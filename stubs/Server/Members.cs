@@ -1,5 +1,6 @@
 // Stand-in of the game's server and web server (not their code): a group's members by page and by
-// online tab, one member's info, kicks and leaves, power and master changes, rename and notice.
+// online tab, one member's info, kicks and leaves, power and master changes, rename and notice, join
+// requests.
 using System.Collections.Generic;
 using System.Linq;
 using MySocket;
@@ -80,6 +81,27 @@ namespace StandIn
                 res.NewGroupName = Chars(g.name, 64);
                 res.NewGroupNotice = Chars(g.notice, 256);
                 PushGroup(g, 25, res);
+            });
+            game.On(106, 23, (s, h, b) =>
+            {
+                var req = new GroupEnterManagerCheckList();
+                req.Read(b);
+                var g = GroupById(req.iGroupID);
+                if (g == null || PowerOf(g, s.UserId) < 2) return;
+                var list = store.joinRequests.Where(j => j[0] == g.id).ToList();
+                var body = new ByteBuffer();
+                body.WriteInt(list.Count);
+                foreach (var j in list) new GroupEnterManagerCheck { iGroupID = j[0], iUserID = j[1], iReferee = j[2], name = Chars(NameOf(j[1]), 32), headURL = Chars(store.User(j[1])?.headUrl, 128) }.Write(body);
+                s.Send(106, 21, body.ToBytes());
+            });
+            game.On(106, 22, (s, h, b) =>
+            {
+                var req = new GroupEnterManagerCheckResult();
+                req.Read(b);
+                var g = GroupById(req.iCheckGroupID);
+                if (g == null || PowerOf(g, s.UserId) < 2 || store.joinRequests.RemoveAll(j => j[0] == g.id && j[1] == req.iCheckUserID) == 0 || !req.bAgree) return;
+                g.members.Add(req.iCheckUserID);
+                PushGroup(g, 10, new FriendGroupJoinSuccessNotify { iSuccessFriendGroupID = g.id, iUserID = req.iCheckUserID, name = Chars(NameOf(req.iCheckUserID), 32), headURL = Chars(store.User(req.iCheckUserID)?.headUrl, 128), FriendGroupName = Chars(g.name, 64), FriendGroupNotice = Chars(g.notice, 256) });
             });
         }
 

@@ -41,6 +41,8 @@ namespace StandIn
         public List<string> gameShow = new List<string>();
         public List<Dictionary<string, object>> luckItems = new List<Dictionary<string, object>>();
         public List<Dictionary<string, object>> luckRecords = new List<Dictionary<string, object>>();
+        /// <summary>Requests to join a group: [groupId, userId, referee].</summary>
+        public List<int[]> joinRequests = new List<int[]>();
 
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, ReadCommentHandling = JsonCommentHandling.Skip };
 

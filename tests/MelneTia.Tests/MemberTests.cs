@@ -152,4 +152,19 @@ public class MemberTests
         Game.Until(() => Tip() == "李四已经离开了群" && Ids(Online).Length == 2);
         Assert.DoesNotContain(10002, Group.members);
     }
+
+    [Fact]
+    public void AnAgreedJoinRequestReachesTheMemberListAsAJoin()
+    {
+        InList("10001");
+        var groups = GroupDataMode.GetInstance();
+        groups.ReqGroupEnterManagerCheckList(501);
+        Game.Until(() => groups.groupEnterManagerCheckList.ContainsKey(10004));
+        Assert.Equal(10002, groups.groupEnterManagerCheckList[10004].iReferee);
+        groups.ReqGroupEnterManagerCheckResult(501, 10004, true);
+        Game.Until(() => Tip() == "玩家10004加入游戏");
+        Game.Settle(0.1f);
+        Assert.DoesNotContain(Game.Tips(), t => t.Contains("离开"));
+        Assert.Contains(10004, Group.members);
+    }
 }
