@@ -139,6 +139,9 @@ public class MemberTests
         Game.Click(Online + "Group/Tog0");
         Game.Until(() => Ids(Online).SequenceEqual(new[] { "10001" }));
         Assert.NotNull(Game.Node(Online + "ContentPanel/List/Cell0/online"));
+        Game.Type(Online + "SearchBg/InpId", "10003");
+        Game.Click(Online + "SearchBg/BtnSearch");
+        Game.Until(() => Ids(Online).SequenceEqual(new[] { "10003" }));
 
         Game.Click(Online + "Group/Tog3");
         Game.Until(() => Ids(Online).Length == 3 && !Game.Shown("UILoading"));
