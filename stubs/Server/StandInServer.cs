@@ -35,6 +35,7 @@ namespace StandIn
             ChatHandlers();
             WalletHandlers();
             DownloadHandlers();
+            MemberHandlers();
         }
 
         /// <summary>Seconds between the heartbeats sent to every logged-in client.</summary>
@@ -103,6 +104,9 @@ namespace StandIn
                     case "chat":
                     case "friendreq":
                         return ChatCommand(p[0], arg);
+                    case "leave":
+                    case "master":
+                        return MemberCommand(p[0], Arg(0));
                     case "sms":
                         return store.smsCodes.TryGetValue(arg, out var code) ? code : "no code for " + arg;
                     default:

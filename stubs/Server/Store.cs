@@ -66,6 +66,8 @@ namespace StandIn
         public List<PayOrder> payOrders = new List<PayOrder>();
         /// <summary>Files served for download, by their address path, with their content.</summary>
         public Dictionary<string, string> downloads = new Dictionary<string, string>();
+        /// <summary>Requests to join a group: [groupId, userId, referee].</summary>
+        public List<int[]> joinRequests = new List<int[]>();
 
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, ReadCommentHandling = JsonCommentHandling.Skip };
 
