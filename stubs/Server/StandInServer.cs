@@ -132,7 +132,9 @@ namespace StandIn
             while ((line = Console.ReadLine()) != null)
             {
                 if (line.Trim() == "quit") break;
-                if (line.Trim().Length > 0) Console.WriteLine(server.Command(line));
+                if (line.Trim().Length == 0) continue;
+                try { Console.WriteLine(server.Command(line)); }
+                catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) { Console.WriteLine("bad arguments: " + line); }
             }
             if (line == null) Thread.Sleep(Timeout.Infinite);
             server.Stop();

@@ -15,7 +15,7 @@ namespace UnityEngine
 {
     static class Http
     {
-        internal static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        internal static readonly HttpClient Client = new HttpClient(new SocketsHttpHandler { UseProxy = false, AllowAutoRedirect = false }) { Timeout = TimeSpan.FromSeconds(30) };
 
         /// <summary>Fetches url (GET, or POST when a body is given); returns body, error, status and headers.</summary>
         internal static async Task<(byte[] body, string error, long code, Dictionary<string, string> headers)> Fetch(
@@ -32,7 +32,7 @@ namespace UnityEngine
                 if (!Uri.TryCreate(url, UriKind.Absolute, out var uri) || !uri.IsLoopback)
                 {
                     var oss = Path.Combine(Application.persistentDataPath, "oss");
-                    var kept = Directory.Exists(oss) ? Directory.GetDirectories(oss).Select(d => Path.Combine(d, Uri.UnescapeDataString(uri.AbsolutePath).TrimStart('/'))).FirstOrDefault(File.Exists) : null;
+                    var kept = Directory.Exists(oss) ? Directory.GetDirectories(oss).Select(d => Path.Combine(d, Uri.UnescapeDataString(uri?.AbsolutePath ?? "").TrimStart('/'))).FirstOrDefault(File.Exists) : null;
                     return kept != null ? (File.ReadAllBytes(kept), null, 200L, h) : (new byte[0], "Cannot resolve destination host: only this machine is reached", 0L, h);
                 }
                 var req = new HttpRequestMessage(new HttpMethod(method ?? (body != null ? "POST" : "GET")), url);

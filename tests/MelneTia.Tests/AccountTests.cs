@@ -20,13 +20,6 @@ public class AccountTests
         Game.Until(() => Game.Shown("UILobby") && !Game.Shown("UILoading"));
     }
 
-    static string Code(string phone)
-    {
-        Game.Until(() => Game.Server.store.smsCodes.ContainsKey(phone));
-        Game.Settle();
-        return Game.Server.store.smsCodes[phone];
-    }
-
     static string HintText() => Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText");
 
     [Fact]
@@ -42,7 +35,7 @@ public class AccountTests
         Game.Click("FindLoginPwdPanel/BtnNext");
         Assert.Contains("请输入手机验证码", Game.Tips());
         Game.Click("FindLoginPwdPanel/InptCode/BtnGetCode");
-        Game.Type("FindLoginPwdPanel/InptCode", Code("13800000001"));
+        Game.Type("FindLoginPwdPanel/InptCode", Game.Code("13800000001"));
         Game.Click("FindLoginPwdPanel/BtnNext");
         Game.Until(() => Game.Node("ResetLoginPwdPanel/BtnResetPwd") != null);
         Game.Type("ResetLoginPwdPanel/InptPassword", "newpass1");

@@ -229,6 +229,7 @@ public class ChatFriendTests
     [Fact]
     public void ARepeatedMessageTakesTheStoredOneAndKeepsItsTarget()
     {
+        Engine.Start();
         var first = new LogonSendChatMsgNotify { maxIndex = 7, targetId = 10001, senderid = 10002 };
         Chat.AddLogonSendChatMsgNotify(10002, first);
         var again = new LogonSendChatMsgNotify { maxIndex = 7 };

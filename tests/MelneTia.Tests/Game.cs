@@ -45,6 +45,14 @@ static class Game
         }
     }
 
+    /// <summary>The last SMS code the server sent to the phone, once it has sent one.</summary>
+    public static string Code(string phone)
+    {
+        Until(() => !Server.Command("sms " + phone).StartsWith("no code"));
+        Settle();
+        return Server.Command("sms " + phone);
+    }
+
     /// <summary>Runs frames for the given real time, for replies on their way.</summary>
     public static void Settle(float seconds = 0.3f)
     {

@@ -38,8 +38,9 @@ public class LoginTests
 
         Game.Start(prefs: () => Saved("10001", "123456", daysAgo: 8));
         Game.Until(() => Game.Shown("UILogin"));
-        Game.Frames(30);
-        Assert.Null(Login.mLoginResponse);
+        Assert.Null(Login.LoginAccountSavePro);
+        Assert.False(Login.needAutoLogin);
+        Assert.False(Game.Shown("UILoading"));
     }
 
     [Fact]
@@ -97,11 +98,11 @@ public class LoginTests
         Game.Type("Bg/PhoneLogin/id", "13800000002");
         Game.Click("Bg/PhoneLogin/password/noteBut");
         Assert.Equal("重新获取(59)", Game.Text("noteBut1/Text"));
-        Game.Until(() => Game.Server.store.smsCodes.ContainsKey("13800000002"));
+        string code = Game.Code("13800000002");
         Player.Run(60f);
         Assert.Null(Game.Node("noteBut1"));
         Assert.NotNull(Game.Node("Bg/PhoneLogin/password/noteBut"));
-        Game.Type("Bg/PhoneLogin/password", Game.Server.store.smsCodes["13800000002"]);
+        Game.Type("Bg/PhoneLogin/password", code);
         Game.Click("Bg/LoginBut");
         Game.Until(() => Game.Shown("UILobby"));
         Assert.Equal(10002, Login.mLoginResponse.userId);

@@ -7,6 +7,7 @@ public class ProtocolTableTests
     [Fact]
     public void DescribesKnownPairsAndNothingElse()
     {
+        Engine.Start();
         var map = NetProtoMap.GetInstance();
         Assert.Same(map, NetProtoMap.GetInstance());
         Assert.Equal("\", \"request\":\"LoginRoomRequest\", \"response\":\"LoaderResponseLogon\", \"desc\":\"登录\"", map.GetProtoDesc(500, 1));
@@ -31,6 +32,7 @@ public class ProtocolTableTests
     [Fact]
     public void RepeatedKeysThrow()
     {
+        Engine.Start();
         var map = NetProtoMap.GetInstance();
         Assert.Throws<ArgumentException>(() => map.AddDic(map.GetPtData(7, 101, 1, "", "", "again")));
         map.AddLdGame(map.GetPtData(42, 1, 5, "", "", "first"));

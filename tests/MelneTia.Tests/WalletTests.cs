@@ -121,11 +121,10 @@ public class WalletTests
         Game.Type(code, "000000");
         Bind("请点击获取验证码");
         Game.Click(code + "/BtnGetCode");
-        Game.Until(() => Game.Server.store.smsCodes.ContainsKey("13800000002"));
         Game.Settle();
         Game.Click(add + "BtnBind");
         Game.Until(() => Game.Tips().Contains("验证码错误"));
-        Game.Type(code, Game.Server.store.smsCodes["13800000002"]);
+        Game.Type(code, Game.Code("13800000002"));
         Game.Click(add + "BtnBind");
         Game.Until(() => Game.Node("Content/Card1") != null);
         Assert.Equal(new[] { "工商银行-信用卡", "信用卡", "**** **** **** 1111" }, new[] { "nameText", "typeText", "accountText" }.Select(t => Game.Text("Card1/" + t)));
