@@ -39,17 +39,17 @@ public class CheckMbInfinityList : MonoBehaviour {
     /// 刷新一行数据，聊天室修改用
     /// </summary>
     /// <param name="chatRecord"></param>
-    public void UPdateOneDataProvider(GroupEnterManagerCheck chatRecord) 
+    public void UPdateOneDataProvider(ChatRecordUserData chatRecord) 
     {
         int len = mList_items.Count;
         for (int i = 0; i < len; i++)
         {
             // Only active cells that hold data are compared, and only the first cell with a
-            // matching iUserID is updated.
+            // matching chatUserId is updated.
             if (mList_items[i].gameObject.activeSelf && mList_items[i].GetData() != null)
             {
-                GroupEnterManagerCheck data = (GroupEnterManagerCheck)mList_items[i].GetData();
-                if (data.iUserID == chatRecord.iUserID)
+                ChatRecordUserData data = (ChatRecordUserData)mList_items[i].GetData();
+                if (data.chatUserId == chatRecord.chatUserId)
                 {
                     mList_items[i].SetData(chatRecord);
                     mList_items[i].RefreshContent();

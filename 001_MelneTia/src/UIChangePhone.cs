@@ -74,6 +74,11 @@ public partial class UIChangePhone : TTUIPage
             if (data.Keys.Contains("status") && data["status"].ToString() == "0")
             {
                 getCode = false;
+                LoginResponse user = LoginDataMode.GetInstance().mLoginResponse;
+                if (user != null)
+                {
+                    user.phone = Util.GetStringLenght(phone, user.phone.Length);
+                }
                 UIBoxPanel.Instance.ShowTip("手机号已更换", FlyType.Fly_Down2Up);
                 Hide();
             }

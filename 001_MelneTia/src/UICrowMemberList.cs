@@ -277,7 +277,8 @@ public class UICrowMemberList : TTUIPage
     /// <returns></returns>
     bool EventRefreshData(EventData data)
     {
-        // A null event, as sent by OnClickBtnSearch, only rebuilds the list from the cache.
+        // A null event, as sent by OnClickBtnSearch, only rebuilds the list from the cache. A
+        // member still in either member list (a join or a power change) has not left.
         FriendGroupOneMemberInfo mInfo = data != null ? (FriendGroupOneMemberInfo)data.value : null;//要操作的群员
         if (mInfo != null && GroupDataMode.GetInstance().GetCrowMemberInfo(mInfo.iUserID) == null && GroupDataMode.GetInstance().GetCurrentCrowdMemberInfo(mInfo.iUserID) == null)
         {

@@ -10,15 +10,7 @@ public class AccountTests
 {
     static LoginDataMode Login => LoginDataMode.GetInstance();
 
-    static void LoggedIn(string id = "10001", string password = "123456")
-    {
-        Game.Start();
-        Game.Until(() => Game.Shown("UILogin"));
-        Game.Type("Bg/IDLogin/id", id);
-        Game.Type("Bg/IDLogin/password", password);
-        Game.Click("Bg/LoginBut");
-        Game.Until(() => Game.Shown("UILobby") && !Game.Shown("UILoading"));
-    }
+    static void LoggedIn() => Game.LogIn();
 
     static string HintText() => Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText");
 

@@ -16,15 +16,8 @@ public class ChatFriendTests
     static TMPro.TMP_InputField Input => Game.Node("Bg/BottomInfo/TextInputField").GetComponent<TMPro.TMP_InputField>();
     static string LastSent => Game.Server.store.chats.Last().content;
 
-    static void LoggedIn(int id = 10001)
-    {
-        Game.Start(s => s.users.Add(new StandIn.User { id = 200005, account = "200005", name = "孙七" }));
-        Game.Until(() => Game.Shown("UILogin"));
-        Game.Type("Bg/IDLogin/id", id.ToString());
-        Game.Type("Bg/IDLogin/password", "123456");
-        Game.Click("Bg/LoginBut");
-        Game.Until(() => Game.Shown("UILobby") && !Game.Shown("UILoading"));
-    }
+    static void LoggedIn(int id = 10001) =>
+        Game.LogIn(id.ToString(), seed: s => s.users.Add(new StandIn.User { id = 200005, account = "200005", name = "孙七" }));
 
     static void ChatWith(int friend)
     {

@@ -31,6 +31,17 @@ static class Game
         Frames(3);
     }
 
+    /// <summary>Starts the program and logs in with ID and password from the login page, up to the lobby.</summary>
+    public static void LogIn(string id = "10001", string password = "123456", Action<Store> seed = null)
+    {
+        Start(seed);
+        Until(() => Shown("UILogin"));
+        Type("Bg/IDLogin/id", id);
+        Type("Bg/IDLogin/password", password);
+        Click("Bg/LoginBut");
+        Until(() => Shown("UILobby") && !Shown("UILoading"));
+    }
+
     public static void Frames(int n) { for (int i = 0; i < n; i++) Player.Frame(); }
 
     /// <summary>Runs frames (network replies arrive in real time) until done holds.</summary>

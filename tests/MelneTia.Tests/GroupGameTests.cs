@@ -16,12 +16,7 @@ public class GroupGameTests
 
     static void InHall(string id = "10001", System.Action<StandIn.Store> seed = null)
     {
-        Game.Start(seed);
-        Game.Until(() => Game.Shown("UILogin"));
-        Game.Type("Bg/IDLogin/id", id);
-        Game.Type("Bg/IDLogin/password", id == "10003" ? "abc123" : "123456");
-        Game.Click("Bg/LoginBut");
-        Game.Until(() => Game.Shown("UILobby") && !Game.Shown("UILoading"));
+        Game.LogIn(id, id == "10003" ? "abc123" : "123456", seed);
         Game.Click("Bg/BtnGame");
         Game.Until(() => Game.Node("SubtItem0/Bg/ButOpen") != null);
     }

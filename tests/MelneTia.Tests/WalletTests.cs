@@ -14,15 +14,7 @@ public class WalletTests
 {
     static TTUIPageManager Pages => TTUIPageManager.GetInstance();
 
-    static void LoggedIn(string id, Action<Store> seed = null)
-    {
-        Game.Start(seed);
-        Game.Until(() => Game.Shown("UILogin"));
-        Game.Type("Bg/IDLogin/id", id);
-        Game.Type("Bg/IDLogin/password", "123456");
-        Game.Click("Bg/LoginBut");
-        Game.Until(() => Game.Shown("UILobby") && !Game.Shown("UILoading"));
-    }
+    static void LoggedIn(string id, Action<Store> seed = null) => Game.LogIn(id, seed: seed);
 
     const string Cells = "UIWalletRecord(Clone)/Bg/Record/ScrollPanel/Viewport/Content/";
 
@@ -126,9 +118,9 @@ public class WalletTests
         Game.Until(() => Game.Tips().Contains("验证码错误"));
         Game.Type(code, Game.Code("13800000002"));
         Game.Click(add + "BtnBind");
+        Game.Until(() => Game.Tips().Contains("绑定成功"));
         Game.Until(() => Game.Node("Content/Card1") != null);
         Assert.Equal(new[] { "工商银行-信用卡", "信用卡", "**** **** **** 1111" }, new[] { "nameText", "typeText", "accountText" }.Select(t => Game.Text("Card1/" + t)));
-        Assert.Contains("绑定成功", Game.Tips());
         Assert.Equal("工商银行", Game.Server.store.bankCards.Last()["bankBranch"]);
     }
 
