@@ -11,21 +11,17 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum BatteryStatus { Unknown, Charging, Discharging, NotCharging, Full }
-    public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, A = 97, Delete = 127, Home = 278, Mouse0 = 323 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum FilterMode { Point }
+    public enum TextureWrapMode { Clamp }
+    public enum CameraClearFlags { Depth = 3, Nothing = 4 }
+    public enum BatteryStatus { Unknown, Charging, Discharging, Full }
+    public enum TouchScreenKeyboardType { Default, URL, EmailAddress }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     /// <summary>Pixels kept as Color32; LoadImage reads the size of a PNG or JPEG (its pixels stay blank).</summary>
@@ -42,8 +38,7 @@ namespace UnityEngine
         /// <summary>The bytes that LoadImage was given, as they came.</summary>
         public byte[] rawBytes { get; private set; }
 
-        public bool LoadImage(byte[] data) => LoadImage(data, false);
-        public bool LoadImage(byte[] data, bool markNonReadable)
+        public bool LoadImage(byte[] data)
         {
             if (!TryReadSize(data, out int w, out int h)) { Resize(8, 8); return false; }
             Resize(w, h);
@@ -78,27 +73,19 @@ namespace UnityEngine
             if (d[0] == 'G' && d[1] == 'I' && d[2] == 'F') { w = d[6] | d[7] << 8; h = d[8] | d[9] << 8; return true; }
             return false;
         }
-        public bool Resize(int w, int h) { width = w; height = h; pixels = new Color32[w * h]; return true; }
-        public void Reinitialize(int w, int h) => Resize(w, h);
-        public Color GetPixel(int x, int y) => pixels[y * width + x];
-        public void SetPixel(int x, int y, Color c) => pixels[y * width + x] = c;
-        public Color[] GetPixels() => pixels.Select(p => (Color)p).ToArray();
+        bool Resize(int w, int h) { width = w; height = h; pixels = new Color32[w * h]; return true; }
         public Color[] GetPixels(int x, int y, int w, int h)
         {
             var r = new Color[w * h];
             for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j * w + i] = pixels[(y + j) * width + x + i];
             return r;
         }
-        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
         public void SetPixels(Color[] colors) { for (int i = 0; i < pixels.Length && i < colors.Length; i++) pixels[i] = colors[i]; }
         public void SetPixels32(Color32[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
-        public byte[] GetRawTextureData() => pixels.SelectMany(p => new[] { p.r, p.g, p.b, p.a }).ToArray();
         public byte[] EncodeToJPG() => EncodeToPNG();
-        public byte[] EncodeToJPG(int quality) => EncodeToPNG();
 
         /// <summary>A real PNG of the pixels (RGBA, 8 bits, no filter).</summary>
         public byte[] EncodeToPNG()
@@ -143,7 +130,6 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
@@ -187,7 +173,6 @@ namespace UnityEngine
         public string text { get; set; } = "";
         public Font font { get; set; }
         public int fontSize { get; set; }
-        public float characterSize { get; set; } = 1f;
         public TextAnchor anchor { get; set; }
         public TextAlignment alignment { get; set; }
         public Color color { get; set; } = Color.white;
@@ -196,8 +181,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool freezeRotation { get; set; }
-        public bool isKinematic { get; set; }
-        public Vector3 velocity { get; set; }
     }
 
     public sealed class AudioClip : Object
@@ -228,19 +211,11 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
         public bool isPlaying => playing && (loop || time < (clip?.length ?? 0));
         bool playing;
-        /// <summary>Clips that PlayOneShot was given, in order.</summary>
-        public List<AudioClip> oneShots { get; } = new List<AudioClip>();
         public void Play() { playing = clip != null; time = 0; }
         public void Stop() { playing = false; time = 0; }
-        public void Pause() { playing = false; }
-        public void UnPause() { playing = clip != null; }
-        public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1f);
-        public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) oneShots.Add(c); }
         internal override void EngineUpdate() { if (playing) time += Time.deltaTime; }
     }
     public class AudioListener : Behaviour { public static float volume { get; set; } = 1f; }
@@ -256,65 +231,38 @@ namespace UnityEngine
     {
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? FindObjectOfType<Camera>();
         public CameraClearFlags clearFlags { get; set; }
-        public Color backgroundColor { get; set; }
         public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
-        public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x + Screen.width / 2f, p.y + Screen.height / 2f, p.z);
-        public Vector3 ScreenToWorldPoint(Vector3 p) => new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, p.z);
     }
 
     public static class Screen
     {
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
-        public static float dpi { get; set; } = 320f;
-        public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static bool fullScreen { get; set; } = true;
-        public static Rect safeArea => new Rect(0, 0, width, height);
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     /// <summary>Input as the host or a test sets it; the pressed and released flags last one frame.</summary>
     public class Input
     {
-        static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
+        static readonly bool[] held = new bool[3], up = new bool[3];
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         public static Vector3 mousePosition { get; set; }
-        public static bool GetMouseButton(int button) => held[button];
-        public static bool GetMouseButtonDown(int button) => down[button];
         public static bool GetMouseButtonUp(int button) => up[button];
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool anyKeyDown => keysDown.Count > 0 || down.Any(d => d);
-        public static int touchCount => 0;
-        public static bool multiTouchEnabled { get; set; }
 
         public static void SetMouseButton(int button, bool pressed, Vector2 position)
         {
             mousePosition = position;
-            if (pressed && !held[button]) down[button] = true;
             if (!pressed && held[button]) up[button] = true;
             held[button] = pressed;
         }
         public static void SetAxis(string axisName, float value) => axes[axisName] = value;
-        public static void PressKey(KeyCode key) => keysDown.Add(key);
         internal static void EndFrame()
         {
-            for (int i = 0; i < 3; i++) down[i] = up[i] = false;
-            keysDown.Clear();
+            for (int i = 0; i < 3; i++) up[i] = false;
         }
     }
 
@@ -322,15 +270,11 @@ namespace UnityEngine
     {
         public static float batteryLevel { get; set; } = 1f;
         public static BatteryStatus batteryStatus { get; set; } = BatteryStatus.Full;
-        public static string deviceUniqueIdentifier { get; set; } = "0000000000000000";
-        public static string deviceModel => "stand-in";
-        public static string operatingSystem => Environment.OSVersion.ToString();
     }
 
     public static class Random
     {
         static System.Random rng = new System.Random();
-        public static void InitState(int seed) => rng = new System.Random(seed);
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static float value => (float)rng.NextDouble();
@@ -343,7 +287,6 @@ namespace UnityEngine
         static AudioClip clip;
         static int position;
         public static List<string> Calls { get; } = new List<string>();
-        public static string[] devices { get; set; } = new string[0];
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
             Calls.Add("Start " + lengthSec + " " + frequency);
@@ -404,27 +347,11 @@ namespace UnityEngine
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
         public static object FromJson(string json, Type type) => JsonSerializer.Deserialize(json, type, options);
         public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
-        public static string ToJson(object obj, bool prettyPrint) => JsonSerializer.Serialize(obj, obj.GetType(), new JsonSerializerOptions(options) { WriteIndented = prettyPrint });
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-    }
-    public enum LoadSceneMode { Single, Additive }
-
-    /// <summary>No scenes are built: loading one records its name and makes it the active scene.</summary>
-    public static class SceneManager
-    {
-        static Scene active = new Scene { name = "Boot" };
-        public static Scene GetActiveScene() => active;
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => active = new Scene { name = sceneName };
-        public static void LoadScene(int sceneBuildIndex) => active = new Scene { name = sceneBuildIndex.ToString(), buildIndex = sceneBuildIndex };
-        public static AsyncOperation LoadSceneAsync(string sceneName) { LoadScene(sceneName); return new AsyncOperation(); }
-    }
+    /// <summary>Loads no scene; kept so that the program's `using UnityEngine.SceneManagement` resolves.</summary>
+    public static class SceneManager { }
 }
