@@ -67,8 +67,6 @@ namespace UnityEngine
         readonly string boundary = "----stand-in-" + Guid.NewGuid().ToString("N");
         public void AddField(string fieldName, string value) => fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null));
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) =>
-            fields.Add((fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
         bool Multipart => fields.Any(f => f.file != null);
         public Dictionary<string, string> headers => new Dictionary<string, string>
         {
@@ -102,7 +100,6 @@ namespace UnityEngine
         public string url { get; }
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -111,11 +108,9 @@ namespace UnityEngine
         public bool isDone => task.IsCompleted;
         public override bool keepWaiting => !isDone;
         public float progress => isDone ? 1f : 0f;
-        public float uploadProgress => isDone ? 1f : 0f;
         public string error => isDone ? task.Result.error : null;
         public byte[] bytes => isDone ? task.Result.body : new byte[0];
         public int size => bytes.Length;
-        public int bytesDownloaded => bytes.Length;
         public string text => isDone ? Encoding.UTF8.GetString(task.Result.body) : "";
         public Dictionary<string, string> responseHeaders => isDone ? task.Result.headers : new Dictionary<string, string>();
         public Texture2D texture
@@ -127,12 +122,8 @@ namespace UnityEngine
                 return t;
             }
         }
-        public Texture2D textureNonReadable => texture;
-        public AudioClip GetAudioClip(bool threeD = false) => AudioClip.Create(url, 0, 1, 8000, false);
-        public void LoadImageIntoTexture(Texture2D tex) => tex.LoadImage(bytes);
         public void Dispose() { }
         public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public static string EscapeURL(string s, Encoding e) => Uri.EscapeDataString(s);
         public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s.Replace('+', ' '));
         public static string UnEscapeURL(string s, Encoding e) => UnEscapeURL(s);
     }
@@ -145,78 +136,11 @@ namespace UnityEngine
         public string ip { get; }
         public bool isDone => true;
         public int time => Answer;
-        public void DestroyPing() { }
     }
 }
 
 namespace UnityEngine.Networking
 {
-    public class DownloadHandler : IDisposable
-    {
-        internal byte[] bytes = new byte[0];
-        public byte[] data => bytes;
-        public string text => Encoding.UTF8.GetString(bytes);
-        public bool isDone { get; internal set; }
-        public void Dispose() { }
-    }
-    public class DownloadHandlerBuffer : DownloadHandler { }
-    public class UploadHandler : IDisposable { internal byte[] bytes; public byte[] data => bytes; public void Dispose() { } }
-    public class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] data) { bytes = data; } }
-
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        internal Task work;
-        public UnityWebRequest webRequest { get; internal set; }
-        public override bool isDone => work.IsCompleted;
-    }
-
-    public class UnityWebRequest : IDisposable
-    {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-        readonly Dictionary<string, string> headers = new Dictionary<string, string>();
-        Task work;
-        public string url { get; set; }
-        public string method { get; set; }
-        public int timeout { get; set; }
-        public DownloadHandler downloadHandler { get; set; } = new DownloadHandlerBuffer();
-        public UploadHandler uploadHandler { get; set; }
-        public long responseCode { get; private set; }
-        public string error { get; private set; }
-        public Result result { get; private set; }
-        public bool isDone => work != null && work.IsCompleted;
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
-        public float downloadProgress => isDone ? 1f : 0f;
-        Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
-
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET");
-        public static UnityWebRequest Post(string uri, WWWForm form)
-        {
-            var r = new UnityWebRequest(uri, "POST") { uploadHandler = new UploadHandlerRaw(form.data) };
-            foreach (var kv in form.headers) r.SetRequestHeader(kv.Key, kv.Value);
-            return r;
-        }
-        public static UnityWebRequest Post(string uri, string postData) =>
-            new UnityWebRequest(uri, "POST") { uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData)) };
-        public void SetRequestHeader(string name, string value) => headers[name] = value;
-        public string GetResponseHeader(string name) => responseHeaders.TryGetValue(name.ToUpperInvariant(), out var v) ? v : null;
-
-        public UnityWebRequestAsyncOperation SendWebRequest()
-        {
-            work = Task.Run(async () =>
-            {
-                var r = await Http.Fetch(url, method, uploadHandler?.bytes, headers);
-                downloadHandler.bytes = r.body;
-                downloadHandler.isDone = true;
-                responseCode = r.code;
-                responseHeaders = r.headers;
-                error = r.error;
-                result = r.error == null ? Result.Success : r.code == 0 ? Result.ConnectionError : Result.ProtocolError;
-            });
-            return new UnityWebRequestAsyncOperation { work = work, webRequest = this };
-        }
-        public UnityWebRequestAsyncOperation Send() => SendWebRequest();
-        public void Dispose() { }
-    }
+    /// <summary>Sends nothing; kept so that the program's `using UnityEngine.Networking` resolves.</summary>
+    public class UnityWebRequest { }
 }
