@@ -9,7 +9,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+    public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
@@ -19,19 +19,12 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
 
         public static string persistentDataPath => Path.Combine(Player.RunFolder, "persistent").Replace('\\', '/');
-        public static string temporaryCachePath => Path.Combine(Player.RunFolder, "cache").Replace('\\', '/');
         public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Assets").Replace('\\', '/').TrimEnd('/');
         public static string streamingAssetsPath => dataPath + "/StreamingAssets";
         public static RuntimePlatform platform => Player.Platform;
         public static NetworkReachability internetReachability => Player.Reachability;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static bool isPlaying => true;
-        public static string version => "1.0";
         public static string identifier => "com.melnetia.app";
-        public static string productName => "MelneTia";
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         public static void OpenURL(string url)
         {
@@ -54,10 +47,8 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         internal static void Advance(float dt)
         {
@@ -80,7 +71,6 @@ namespace UnityEngine
     {
         /// <summary>Where the console log goes; null keeps it quiet.</summary>
         public static TextWriter Console { get; set; } = System.Console.Out;
-        public static bool isDebugBuild => true;
 
         static void Write(LogType type, object message, string stack = "")
         {
@@ -93,14 +83,9 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     /// <summary>Kept in PlayerPrefs.json under persistentDataPath, each value with its kind (s, i or f).</summary>
@@ -134,12 +119,9 @@ namespace UnityEngine
             Values.TryGetValue(key, out var v) && v[0] == kind ? v.Substring(2) : null;
 
         public static void SetString(string key, string value) => Set(key, 's', value);
-        public static void SetInt(string key, int value) => Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
         public static void SetFloat(string key, float value) => Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Get(key, 's') ?? defaultValue;
-        public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue) { var v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
         public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) { var v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
         public static bool HasKey(string key) => Values.ContainsKey(key);
