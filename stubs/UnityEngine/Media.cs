@@ -13,10 +13,9 @@ namespace UnityEngine
 {
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum FilterMode { Point }
-    public enum TextureWrapMode { Clamp }
+    public enum TextureWrapMode { Clamp = 1 }
     public enum CameraClearFlags { Depth = 3, Nothing = 4 }
-    public enum BatteryStatus { Unknown, Charging, Discharging, Full }
-    public enum TouchScreenKeyboardType { Default, URL, EmailAddress }
+    public enum BatteryStatus { Unknown, Charging, Discharging, Full = 4 }
 
     public class Texture : Object
     {

@@ -11,20 +11,14 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum TextAnchor { MiddleCenter = 4 }
     public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceCamera = 1 }
 
     public class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public float planeDistance { get; set; } = 100f;
-        public float scaleFactor { get; set; } = 1f;
         public bool pixelPerfect { get; set; }
         public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
         internal override void EngineAwake()
@@ -37,14 +31,7 @@ namespace UnityEngine
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
-    }
-
-    public sealed class CanvasRenderer : Component
-    {
-        public void SetAlpha(float alpha) { }
-        public float GetAlpha() => 1f;
     }
 }
 
@@ -62,38 +49,23 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public Material material { get; set; }
-        public virtual Texture mainTexture => null;
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
-        public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
         public virtual void SetNativeSize() { }
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
-        public virtual void SetLayoutDirty() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color = new Color(color.r, color.g, color.b, alpha); }
-        public void CrossFadeColor(Color target, float duration, bool ignoreTimeScale, bool useAlpha) { color = target; }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        public bool maskable = true;
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Text : MaskableGraphic
     {
         string m_Text = "";
         public Font font;
         public int fontSize = 14;
-        public FontStyle fontStyle;
         public TextAnchor alignment;
         public float lineSpacing = 1f;
         public bool supportRichText = true;
-        public bool resizeTextForBestFit;
-        public bool alignByGeometry;
         public HorizontalWrapMode horizontalOverflow;
-        public VerticalWrapMode verticalOverflow;
 
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
 
@@ -116,59 +88,33 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public Sprite sprite;
         public Sprite overrideSprite { get => m_Override ?? sprite; set => m_Override = value; }
         Sprite m_Override;
-        public Type type;
-        public FillMethod fillMethod;
         public float fillAmount = 1f;
-        public bool fillClockwise = true;
-        public int fillOrigin;
-        public bool preserveAspect;
-        public override Texture mainTexture => sprite?.texture;
         public override void SetNativeSize()
         {
             if (sprite != null && rectTransform != null) rectTransform.sizeDelta = sprite.rect.size;
         }
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
-        public Rect uvRect = new Rect(0, 0, 1, 1);
-        public override Texture mainTexture => texture;
-        public override void SetNativeSize()
-        {
-            if (texture != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height);
-        }
-    }
-
-    public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
-    public class RectMask2D : UIBehaviour { }
-    public class Shadow : UIBehaviour { public Color effectColor = Color.black; public Vector2 effectDistance = new Vector2(1, -1); }
-    public class Outline : Shadow { }
-    public class GraphicRaycaster : BaseRaycaster { public bool ignoreReversedGraphics = true; }
+    public class Mask : UIBehaviour { }
+    public class GraphicRaycaster : BaseRaycaster { }
 
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
+        public enum ScaleMode { ScaleWithScreenSize = 1 }
+        public enum ScreenMatchMode { MatchWidthOrHeight }
         public ScaleMode uiScaleMode;
         public Vector2 referenceResolution = new Vector2(800, 600);
         public ScreenMatchMode screenMatchMode;
         public float matchWidthOrHeight;
-        public float referencePixelsPerUnit = 100f;
-        public float scaleFactor = 1f;
     }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
         bool m_Interactable = true;
         public Graphic targetGraphic;
-        public Transition transition = Transition.ColorTint;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
         public virtual bool IsInteractable()
@@ -197,11 +143,9 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public enum ToggleTransition { None, Fade }
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         public Graphic graphic;
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
         [SerializeField] bool m_IsOn;
         [SerializeField] ToggleGroup m_Group;
 
@@ -256,21 +200,13 @@ namespace UnityEngine.UI
                 }
         }
         public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
-        public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t.isOn);
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = allowSwitchOff; allowSwitchOff = true;
-            foreach (var t in toggles.ToArray()) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
-            allowSwitchOff = old;
-        }
     }
 
     public class InputField : Selectable, IPointerClickHandler
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-        public enum InputType { Standard, AutoCorrect, Password }
-        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
+        public enum ContentType { Standard, IntegerNumber = 2, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin }
+        public enum LineType { SingleLine }
+        public enum InputType { Standard, Password = 2 }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         public OnChangeEvent onValueChanged = new OnChangeEvent();
@@ -280,8 +216,6 @@ namespace UnityEngine.UI
         public ContentType contentType;
         public LineType lineType;
         public InputType inputType;
-        public TouchScreenKeyboardType keyboardType;
-        public CharacterValidation characterValidation;
         public int characterLimit;
         public bool readOnly;
         public bool shouldHideMobileInput { get; set; }
@@ -292,7 +226,6 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = "";
 
         public string text { get => m_Text; set => SetText(value, true); }
-        public void SetTextWithoutNotify(string value) => SetText(value, false);
         void SetText(string value, bool notify)
         {
             value = value ?? "";
@@ -344,17 +277,13 @@ namespace UnityEngine.UI
             isFocused = false;
             onEndEdit.Invoke(m_Text);
         }
-        public void ForceLabelUpdate() => Show();
         public virtual void OnPointerClick(PointerEventData eventData) => ActivateInputField();
     }
 
     public class Slider : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
-        public RectTransform fillRect, handleRect;
-        public Direction direction;
         public float minValue, maxValue = 1f;
         public bool wholeNumbers;
         [SerializeField] float m_Value;
@@ -369,14 +298,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-        public float normalizedValue { get => Mathf.InverseLerp(minValue, maxValue, value); set => this.value = Mathf.Lerp(minValue, maxValue, value); }
-    }
-
-    public class Scrollbar : Selectable
-    {
-        [Serializable] public class ScrollEvent : UnityEvent<float> { }
-        public ScrollEvent onValueChanged = new ScrollEvent();
-        public float value, size = 0.2f;
     }
 
     /// <summary>Drags move the content inside the viewport; after a drag it glides with its velocity and is
@@ -384,17 +305,15 @@ namespace UnityEngine.UI
     /// past an edge, it is still there for that frame's Update, as in Unity, and then back at the edge).</summary>
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public enum MovementType { Elastic = 1, Clamped }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         public RectTransform content;
         public RectTransform viewport;
         public bool horizontal = true, vertical = true;
         public MovementType movementType = MovementType.Elastic;
-        public float elasticity = 0.1f;
         public bool inertia = true;
         public float decelerationRate = 0.135f;
         public float scrollSensitivity = 1f;
-        public Scrollbar horizontalScrollbar, verticalScrollbar;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         public Vector2 velocity { get; set; }
         bool dragging;
@@ -494,13 +413,12 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour
     {
         public bool ignoreLayout;
-        public float minWidth = -1, minHeight = -1, preferredWidth = -1, preferredHeight = -1, flexibleWidth = -1, flexibleHeight = -1;
-        public int layoutPriority = 1;
+        public float preferredWidth = -1, preferredHeight = -1;
     }
 
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public enum FitMode { PreferredSize = 2 }
         public FitMode horizontalFit, verticalFit;
         internal override void EngineUpdate() => Layout.Fit(this);
     }
@@ -508,39 +426,22 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour
     {
         public RectOffset padding = new RectOffset();
-        public TextAnchor childAlignment;
         internal override void EngineUpdate() => Layout.Arrange(this);
     }
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing;
-        public bool childForceExpandWidth = true, childForceExpandHeight = true;
-        public bool childControlWidth, childControlHeight;
+        public bool childForceExpandWidth = true;
         public bool reverseArrangement;
     }
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
-        public enum Axis { Horizontal, Vertical }
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+        public enum Constraint { FixedColumnCount = 1, FixedRowCount }
         public Vector2 cellSize = new Vector2(100, 100);
         public Vector2 spacing;
-        public Corner startCorner;
-        public Axis startAxis;
         public Constraint constraint;
         public int constraintCount = 2;
-    }
-
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
-        {
-            foreach (var g in layoutRoot.GetComponentsInChildren<LayoutGroup>().Reverse()) Layout.Arrange(g);
-            foreach (var f in layoutRoot.GetComponentsInChildren<ContentSizeFitter>().Reverse()) Layout.Fit(f);
-        }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 
     /// <summary>Lays children out top-down or left-right from the top-left corner, as the layout groups do.</summary>
@@ -640,8 +541,6 @@ namespace UnityEngine
             localPoint = rect.InverseTransformPoint(new Vector3(screenPoint.x - Screen.width / 2f, screenPoint.y - Screen.height / 2f, 0));
             return true;
         }
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) =>
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var p) && rect.rect.Contains(p);
     }
 
     /// <summary>Draws nothing: the boxes asked for are recorded.</summary>
@@ -649,7 +548,6 @@ namespace UnityEngine
     {
         public static List<string> Drawn { get; } = new List<string>();
         public static void Box(Rect position, string text) => Drawn.Add(text);
-        public static void Label(Rect position, string text) => Drawn.Add(text);
     }
 
 }
