@@ -29,8 +29,6 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
         public GameObject currentSelectedGameObject { get; private set; }
-        public int pixelDragThreshold = 10;
-        public bool sendNavigationEvents = true;
         internal override void EngineEnable() { current = this; }
         internal override void EngineDisable() { if (current == this) current = null; }
         public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, null);
@@ -42,45 +40,26 @@ namespace UnityEngine.EventSystems
             if (old != null) foreach (var h in old.GetComponents<IDeselectHandler>()) h.OnDeselect(pointer);
             if (selected != null) foreach (var h in selected.GetComponents<ISelectHandler>()) h.OnSelect(pointer);
         }
-        public bool IsPointerOverGameObject() => Pointer.Over != null;
-        public bool IsPointerOverGameObject(int pointerId) => IsPointerOverGameObject();
     }
 
     public abstract class BaseInputModule : UIBehaviour { }
     public class StandaloneInputModule : BaseInputModule { }
     public abstract class BaseRaycaster : UIBehaviour { }
-    public class PhysicsRaycaster : BaseRaycaster { }
 
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public bool used { get; private set; }
-        public void Use() => used = true;
-        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public Vector2 scrollDelta { get; set; }
-        public int pointerId { get; set; } = -1;
-        public int clickCount { get; set; }
-        public float clickTime { get; set; }
-        public InputButton button { get; set; }
         public bool dragging { get; set; }
-        public bool eligibleForClick { get; set; }
-        public bool useDragThreshold { get; set; } = true;
         public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
         public Camera enterEventCamera { get; set; }
-        public Camera pressEventCamera { get; set; }
-        public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
     }
 
     /// <summary>Delivers pointer events to a named object, in the order Unity's input module sends them.</summary>
@@ -104,8 +83,7 @@ namespace UnityEngine.EventSystems
         }
         static PointerEventData Data(GameObject go) => new PointerEventData(EventSystem.current)
         {
-            position = ScreenPoint(go), pressPosition = ScreenPoint(go), pointerEnter = go, clickCount = 1,
-            clickTime = Time.unscaledTime, eligibleForClick = true, pointerId = -1
+            position = ScreenPoint(go), pointerEnter = go
         };
 
         /// <summary>Press, release and click on the object; false when it is not active in the hierarchy.</summary>
@@ -119,7 +97,6 @@ namespace UnityEngine.EventSystems
             var down = Handler<IPointerDownHandler>(go);
             down?.OnPointerDown(e);
             var click = Handler<IPointerClickHandler>(go);
-            e.pointerPress = (click as Component)?.gameObject;
             Input.SetMouseButton(0, false, e.position);
             if (go.activeInHierarchy) Handler<IPointerUpHandler>(go)?.OnPointerUp(e);
             if (click != null && ((Behaviour)click).isActiveAndEnabled) click.OnPointerClick(e);
@@ -187,9 +164,7 @@ namespace UnityEngine.EventSystems
             Input.SetMouseButton(0, true, e.position);
             Handler<IPointerDownHandler>(go)?.OnPointerDown(e);
             var drag = (Handler<IBeginDragHandler>(go) as Component ?? Handler<IDragHandler>(go) as Component)?.gameObject;
-            e.pointerDrag = drag;
             e.dragging = true;
-            e.eligibleForClick = false;
             Handler<IInitializePotentialDragHandler>(go)?.OnInitializePotentialDrag(e);
             foreach (var h in All<IBeginDragHandler>(drag)) h.OnBeginDrag(e);
             var step = new Vector2(dx / steps, dy / steps);
