@@ -38,12 +38,6 @@ namespace UnityEngine
     }
 
     public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
-    public class AssetBundleRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-        public Object[] allAssets => asset == null ? new Object[0] : new[] { asset };
-    }
-    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
     /// <summary>A bundle of one file: a view file gives a prefab, any other file a TextAsset.</summary>
     public class AssetBundle : Object
@@ -60,13 +54,6 @@ namespace UnityEngine
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
         public Object LoadAsset(string name) => mainAsset;
         public T LoadAsset<T>(string name) where T : Object => mainAsset as T;
-        public Object LoadAsset(string name, Type type) => type.IsInstanceOfType(mainAsset) ? mainAsset : null;
-        public AssetBundleRequest LoadAssetAsync(string name) => new AssetBundleRequest { asset = mainAsset };
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => new AssetBundleRequest { asset = mainAsset as T };
-        public Object[] LoadAllAssets() => new[] { mainAsset };
-        public string[] GetAllAssetNames() => new[] { mainAsset.name };
-        public bool Contains(string name) => mainAsset.name == name;
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 
     /// <summary>Loads Assets/Resources/PATH.prefab (a view) or Assets/Resources/PATH.* (a TextAsset).</summary>
@@ -82,11 +69,6 @@ namespace UnityEngine
             return file == null ? null : AssetBundle.LoadFromFile(file).mainAsset;
         }
         public static T Load<T>(string path) where T : Object => Load(path) as T;
-        public static Object Load(string path, Type type) => Load(path) is Object o && type.IsInstanceOfType(o) ? o : null;
-        public static ResourceRequest LoadAsync(string path) => new ResourceRequest { asset = Load(path) };
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { asset = Load<T>(path) };
-        public static void UnloadUnusedAssets() { }
-        public static void UnloadAsset(Object asset) { }
     }
 
     static class ViewLoader
