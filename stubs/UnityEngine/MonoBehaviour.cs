@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine (not Unity's code): Behaviour and MonoBehaviour with their lifecycle
-// messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy), coroutines, Invoke and
+// messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy), coroutines and
 // SendMessage receivers. Player runs them frame by frame.
 using System;
 using System.Collections;
@@ -36,7 +36,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal readonly List<Player.Invocation> invokes = new List<Player.Invocation>();
 
         public static void print(object message) => Debug.Log(message);
 
@@ -60,7 +59,6 @@ namespace UnityEngine
         }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
 
-        public void CancelInvoke() => invokes.Clear();
 
         internal bool Receive(string methodName, object value)
         {

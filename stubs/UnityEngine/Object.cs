@@ -266,7 +266,7 @@ namespace UnityEngine
             if (this is Behaviour b)
             {
                 if (b.onEnableCalled) Player.CallDisable(b);
-                if (b is MonoBehaviour mb) { mb.StopAllCoroutines(); mb.CancelInvoke(); }
+                if (b is MonoBehaviour mb) mb.StopAllCoroutines();
                 Player.CallDestroy(b);
                 Player.Unregister(b);
             }

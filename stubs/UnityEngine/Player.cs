@@ -18,7 +18,6 @@ namespace UnityEngine
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
-        internal class Invocation { public string methodName; public float due; public float repeat; }
 
         /// <summary>The folder of this run: persistentDataPath and temporaryCachePath lie under it.</summary>
         public static string RunFolder { get; private set; } = Path.Combine(Directory.GetCurrentDirectory(), "run");
@@ -59,7 +58,7 @@ namespace UnityEngine
             do Frame(dt); while (Time.time < end - 1e-4f);
         }
 
-        /// <summary>One frame: posted work, Start, Update, coroutines, Invoke, LateUpdate, end of frame, destroys.</summary>
+        /// <summary>One frame: posted work, Start, Update, coroutines, LateUpdate, end of frame, destroys.</summary>
         public static void Frame(float dt = 1f / 30f)
         {
             Time.Advance(dt);
@@ -79,16 +78,7 @@ namespace UnityEngine
                     Call(b, "Update");
                 }
             foreach (var mb in snapshot.OfType<MonoBehaviour>())
-            {
                 foreach (var co in mb.coroutines.ToArray()) if (co.Ready(false)) co.Step();
-                foreach (var inv in mb.invokes.ToArray())
-                {
-                    if (mb.destroyed || Time.time < inv.due) continue;
-                    if (inv.repeat > 0) inv.due += inv.repeat; else mb.invokes.Remove(inv);
-                    var m = FindMethod(mb.GetType(), inv.methodName, 0);
-                    if (m != null) Guard(() => m.Invoke(mb, null));
-                }
-            }
             foreach (var b in snapshot)
                 if (b.isActiveAndEnabled && b is MonoBehaviour m && m.started) Call(b, "LateUpdate");
             foreach (var mb in snapshot.OfType<MonoBehaviour>())
@@ -112,7 +102,6 @@ namespace UnityEngine
         internal static void RemoveRoot(GameObject go) => roots.Remove(go);
         internal static void Register(Behaviour b) { if (!behaviours.Contains(b)) behaviours.Add(b); }
         internal static void Unregister(Behaviour b) => behaviours.Remove(b);
-        internal static void Track(MonoBehaviour mb) => Register(mb);
 
         internal static void ScheduleDestroy(Object obj, float t)
         {
