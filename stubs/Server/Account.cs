@@ -13,6 +13,13 @@ namespace StandIn
         static string Ok(object data = null) => Json(0, "成功", data);
         static string Fail(string msg) => Json(1, msg);
 
+        /// <summary>A new SMS code for the phone, kept in the store and logged as what.</summary>
+        void SendCode(string phone, string what)
+        {
+            store.smsCodes[phone] = rnd.Next(100000, 1000000).ToString();
+            Log(what + " for " + phone + ": " + store.smsCodes[phone]);
+        }
+
         bool CodeIs(string phone, string code) => phone != null && store.smsCodes.TryGetValue(phone, out var sent) && sent == code;
 
         void AccountHandlers()
@@ -21,8 +28,7 @@ namespace StandIn
             {
                 string phone = r["phone"] ?? "";
                 if (phone.Length != 11) return Fail("手机号不符合格式");
-                store.smsCodes[phone] = new System.Random().Next(100000, 1000000).ToString();
-                Log("sms code for " + phone + ": " + store.smsCodes[phone]);
+                SendCode(phone, "sms code");
                 return Ok();
             });
             web.On("/api/sms/check", r => CodeIs(r["phone"], r["code"]) ? Ok() : Fail("验证码错误"));

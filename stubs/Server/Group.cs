@@ -14,6 +14,8 @@ namespace StandIn
     {
         static int Now => (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         readonly Random rnd = new Random();
+        /// <summary>A refusal with no data key at all (Fail's "data": null is read as data by these pages).</summary>
+        static string NoData(string msg) => JsonSerializer.Serialize(new Dictionary<string, object> { ["status"] = 1, ["msg"] = msg }, jsonOptions);
 
         IEnumerable<Group> GroupsOf(int userId) => store.groups.Where(g => g.members.Contains(userId));
         Packet PacketById(char[] msgId) => store.packets.FirstOrDefault(p => p.id == Text(msgId));
@@ -52,8 +54,6 @@ namespace StandIn
             return store.groups.First(g => g.id == p.group).members.Where(m => m != except).Sum(m => Push(m, 110, 3, msg));
         }
 
-        static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
-        static string NoData(string msg) => JsonSerializer.Serialize(new Dictionary<string, object> { ["status"] = 1, ["msg"] = msg }, jsonOptions);
 
         void GroupHandlers()
         {
@@ -115,7 +115,7 @@ namespace StandIn
                 return Ok(new Dictionary<string, object> { ["list"] = p.claims.Select(c => new Dictionary<string, object> { ["userID"] = c[0], ["name"] = NameOf(c[0]), ["headURL"] = store.User(c[0])?.headUrl ?? "", ["money"] = c[2], ["getTime"] = c[1] }) });
             });
             web.On("/download/gameshow/gameshow.txt", r => Ok(store.gameShow));
-            foreach (var f in store.gameShow) web.On("/download/gameshow/" + f, r => BlankPng);
+            foreach (var f in store.gameShow) web.On("/download/gameshow/" + f, r => Png(750, 300));
             web.On("/api/luckdraw/info", r => Ok(store.luckItems));
             web.On("/api/luckdraw/num", r =>
             {

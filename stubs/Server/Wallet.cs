@@ -52,8 +52,7 @@ namespace StandIn
             {
                 string phone = r["phone"] ?? "";
                 if (store.ByPhone(phone) == null) return Fail("该手机号未绑定账号");
-                store.smsCodes[phone] = new Random().Next(100000, 1000000).ToString();
-                Log("bank card code for " + phone + ": " + store.smsCodes[phone]);
+                SendCode(phone, "bank card code");
                 return Ok();
             });
             web.On("/api/bankcard/add", r =>
