@@ -121,11 +121,11 @@ public class ChatFriendTests
         Microphone.Feed(new float[8000 * 3]);
         Player.Run(2.5f);
         Pointer.Release();
-        Game.Until(() => Game.Node("Cell1/Self/BtnYuYinPlay") != null);
-        Assert.Equal("1|4", LastSent);
         Pointer.Press(button);
         Pointer.Release();
         Assert.Contains("录音太频繁,请慢一点", Game.Tips());
+        Game.Until(() => Game.Node("Cell1/Self/BtnYuYinPlay") != null);
+        Assert.Equal("1|4", LastSent);
 
         Game.Click("Cell1/Self/BtnYuYinPlay");
         var play = Game.Node("Cell1/Self/BtnYuYinPlay");
