@@ -11,6 +11,7 @@
 //   network none|wifi|mobile  the device's network, as Application.internetReachability gives it
 //   pause on|off, focus on|off  the app paused or resumed, losing or gaining focus
 //   java CLASS FIELD VALUE  set a static field on the phone's Java side, as its native code does
+//   account PLATFORM OPENID NICKNAME  the account that signing in on WeChat or QQ gives (ShareSDK)
 //   show PAGE [DATA]  show a page by its class name, with DATA as its Data: the input field at the
 //                     path DATA if there is one, else a number as an int, else the text
 //   chat ID           open the private chat with friend ID, as the larger program's chat list and
@@ -30,6 +31,7 @@ using System.IO;
 using System.Threading;
 using System.Linq;
 using System.Text;
+using cn.sharesdk.unity3d;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -230,6 +232,12 @@ static class Program
                 {
                     var p = arg.Split(' ', 3);
                     new AndroidJavaClass(p[0]).SetStatic(p[1], p.Length > 2 ? p[2] : "");
+                    return true;
+                }
+                case "account":
+                {
+                    var p = arg.Split(' ', 3);
+                    ShareSDK.SetAccount(Enum.Parse<PlatformType>(p[0], true), p[1], p[2]);
                     return true;
                 }
                 case "show":

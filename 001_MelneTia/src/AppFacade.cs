@@ -62,13 +62,18 @@ public class AppFacade
     }
 
     /// <summary>
-    /// 消息返回码不为0时记下错误
+    /// 消息返回码不为0时记下错误，并把 TipsCode 表里该码的文字提示给用户
     /// </summary>
     public static void CheckErorrCode(MsgHead head)
     {
         if (head.uHandleCode != 0)
         {
             Debuger.LogError(string.Format("消息 {0}/{1} 错误码：{2}", head.uMainID, head.uAssistantID, head.uHandleCode));
+            Configuration.TipsCode tip;
+            if (ConfigManager.GetTipsCode().TryGetValue((int)head.uHandleCode, out tip))
+            {
+                TTUIPageManager.GetInstance().ShowPageByNameAndData("UIDisplayTips", tip.erorrCode);
+            }
         }
     }
 }

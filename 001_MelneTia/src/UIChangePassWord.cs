@@ -826,18 +826,18 @@ public class UIChangePassWord : TTUIPage
                     {
                         pInfo.logonPwd = shortInfo.md5Pwd;
                         pInfo.logonPassWord = Util.GetStringLenght(shortInfo.md5Pwd, 64);
+                        LoginDataMode.GetInstance().SaveLoginWayInfo(AccountLoginType.LOGIN_ACCOUNT, pInfo.userId.ToString(), pInfo.logonPwd);
                     }
                     if (TTUIPageManager.GetInstance().IsActive("UILobby"))
                     {
                         UIHintPanel.Instance.ShowBox(HintType.Hint_Yes, "修改成功，下次登录请记得使用新密码", null, null);
-                        Hide();
                     }
                     else
                     {
                         //快捷支付,登录成功后，设置新密码
                         EventMgr.Instance.QueueEventData(EventConst.UILogin_FindPwd, shortInfo);
                     }
-                    LoginDataMode.GetInstance().SaveLoginWayInfo(AccountLoginType.LOGIN_ACCOUNT, pInfo.userId.ToString(), pInfo.logonPwd);
+                    Hide();
                 }
                 else
                 {

@@ -1,3 +1,5 @@
+using Framework;
+using LitJson;
 using MelneTia.UI;
 using R_Tools;
 using UnityEngine;
@@ -45,10 +47,28 @@ public partial class UIRestPayPassWords : TTUIPage
 
     }
     /// <summary>
-    /// This currently only logs. No request for a code is sent from here.
+    /// Asks the web server for an SMS code sent to the phone typed in the page.
     /// </summary>
     private void OnGetAuthCodeBtn()
     {
         Debuger.Log("发送验证码");
+        string phone = InputFieldNum.text.Trim();
+        if (!CommonTool.IsMobileNumber(phone))
+        {
+            UIBoxPanel.Instance.ShowTip("手机号不符合格式", FlyType.Fly_Scale);
+            return;
+        }
+        TTUIRoot.Instance.StartCoroutine(CommonTool.RequestWWW(AppConst.GetduanXinCodeAddress(phone), (WWW www) =>
+        {
+            JsonData data = JsonMapper.ToObject(www.text);
+            if (data.Keys.Contains("status") && data["status"].ToString() == "0")
+            {
+                UIBoxPanel.Instance.ShowTip("验证码已发出", FlyType.Fly_Down2Up);
+            }
+            else if (data.Keys.Contains("msg"))
+            {
+                UIBoxPanel.Instance.ShowTip(data["msg"].ToString(), FlyType.Fly_Down2Up);
+            }
+        }));
     }
 }

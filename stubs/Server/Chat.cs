@@ -94,7 +94,7 @@ namespace StandIn
                 var req = new ReqFriendInfo();
                 req.Read(b);
                 var u = store.User(req.iUserID);
-                if (u == null) s.Send(106, 1, new byte[0], 1);
+                if (u == null) s.Send(106, 1, new byte[0], CodeNoUser);
                 else s.Send(106, 1, FriendInfo(u));
             });
             game.On(106, 8, (s, h, b) =>

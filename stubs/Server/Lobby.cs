@@ -8,8 +8,8 @@ namespace StandIn
 {
     public partial class StandInServer
     {
-        /// <summary>Handle codes of a refused login (the client shows TipsCode[code]).</summary>
-        public const uint CodeBadAccount = 10, CodeBadCode = 11;
+        /// <summary>Handle codes of a refused request: ids of the client's TipsCode table, whose text it shows.</summary>
+        public const uint CodeBadAccount = 12, CodeBadCode = 13, CodeNoUser = 14;
 
         static string Text(char[] chars) => new string(chars).TrimEnd('\0');
         static char[] Chars(string s, int n) { var c = new char[n]; (s ?? "").CopyTo(0, c, 0, Math.Min(n, (s ?? "").Length)); return c; }
@@ -60,14 +60,14 @@ namespace StandIn
                 {
                     if (!store.smsCodes.TryGetValue(account, out var sent) || sent != code) return null;
                     var u = store.ByPhone(account);
-                    if (u == null) { u = store.Add(account, ""); u.phone = account; }
+                    if (u == null) { u = store.Add(account, Md5(code)); u.phone = account; }
                     return u;
                 }
                 case 2:
                 case 3:
                 {
                     var u = store.users.FirstOrDefault(x => x.openId.Length > 0 && (Md5(x.openId) == pwd || x.openId == pwd));
-                    if (u == null) { u = store.Add(account, ""); u.openId = pwd; u.headUrl = Text(req.szHeadUrl); }
+                    if (u == null) { u = store.Add(account, pwd); u.openId = pwd; u.headUrl = Text(req.szHeadUrl); }
                     return u;
                 }
                 default:

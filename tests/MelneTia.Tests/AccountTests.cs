@@ -35,10 +35,14 @@ public class AccountTests
         Game.Click("ResetLoginPwdPanel/BtnResetPwd");
         Assert.Contains("两次输入的密码不一致", Game.Tips());
         Game.Type("ResetLoginPwdPanel/InptVeriPassword", "newpass1");
+        var log = Engine.CaptureLog();
         Game.Click("ResetLoginPwdPanel/BtnResetPwd");
         Game.Until(() => Game.Shown("UILobby"));
         Assert.Equal(Util.md5("newpass1"), Game.Server.store.User(10001).password);
         Assert.Equal(10001, Login.mLoginResponse.userId);
+        Assert.DoesNotContain(log, l => l.type == LogType.Exception);
+        Assert.False(Game.Shown("UIChangePassWord"));
+        Assert.Equal(Util.md5("newpass1"), Login.LoginAccountSavePro.password);
     }
 
     [Fact]
@@ -70,9 +74,9 @@ public class AccountTests
         Game.Type("UIRestPayPassWords(Clone)/Bg/InputFieldAuthCode", "123456");
         Game.Click("UIRestPayPassWords(Clone)/Bg/BtnSure");
         Assert.Contains("输入的手机号与预留手机号不一致", Game.Tips());
-        Game.Server.store.smsCodes["13800000001"] = "246810";
         Game.Type("UIRestPayPassWords(Clone)/Bg/InputFieldNum", "13800000001");
-        Game.Type("UIRestPayPassWords(Clone)/Bg/InputFieldAuthCode", "246810");
+        Game.Click("UIRestPayPassWords(Clone)/Bg/InputFieldAuthCode/BtnGetAuthCode");
+        Game.Type("UIRestPayPassWords(Clone)/Bg/InputFieldAuthCode", Game.Code("13800000001"));
         Game.Click("UIRestPayPassWords(Clone)/Bg/BtnSure");
         Game.Until(() => Game.Node("FillInPayPwdPanel/KeyCode/KeyPar/Button1") != null);
         for (int round = 0; round < 2; round++)

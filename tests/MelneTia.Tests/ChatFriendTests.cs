@@ -165,6 +165,11 @@ public class ChatFriendTests
         Assert.Contains("不能添加自己为好友", Game.Tips());
         Game.Type("SearchBg/InputField", "20000");
         Game.Click("SearchBg/SureBtn");
+        Game.Type("SearchBg/InputField", "999999");
+        Game.Click("SearchBg/SureBtn");
+        Game.Until(() => Game.Shown("UIDisplayTips"));
+        Assert.Equal("该用户不存在", Game.Text("UIDisplayTips(Clone)/tipText"));
+        Game.Click("UIDisplayTips(Clone)/BtnSure");
         Game.Type("SearchBg/InputField", "200005");
         Game.Click("SearchBg/SureBtn");
         Game.Until(() => Friends.showFriendInfoData != null);

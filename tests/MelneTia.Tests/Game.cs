@@ -15,16 +15,20 @@ static class Game
 {
     public static StandInServer Server;
 
-    public static void Start(Action<Store> seed = null, Action prefs = null)
+    /// <summary>Starts the program afresh; again keeps the saved prefs and the server as the last run left them.</summary>
+    public static void Start(Action<Store> seed = null, Action prefs = null, bool again = false)
     {
         Engine.Start();
-        PlayerPrefs.DeleteAll();
-        prefs?.Invoke();
-        Server?.Stop();
-        var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
-        seed?.Invoke(store);
-        Server = new StandInServer(store) { Log = _ => { }, HeartbeatSeconds = 0.2f };
-        Server.Start(0, 0);
+        if (!again)
+        {
+            PlayerPrefs.DeleteAll();
+            prefs?.Invoke();
+            Server?.Stop();
+            var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            seed?.Invoke(store);
+            Server = new StandInServer(store) { Log = _ => { }, HeartbeatSeconds = 0.2f };
+            Server.Start(0, 0);
+        }
         GameConfigDataMode.GetInstance().currentGame.port = Server.Port;
         AppConst.Settings["webBase"] = "http://127.0.0.1:" + Server.WebPort;
         new GameObject("Boot").AddComponent<GameStart>();

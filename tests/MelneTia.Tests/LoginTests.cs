@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using cn.sharesdk.unity3d;
 using Framework;
 using LitJson;
 using UnityEngine;
@@ -73,6 +74,8 @@ public class LoginTests
         IdLogin("10001", "wrong1");
         Assert.True(PlayerPrefs.HasKey(LoginDataMode.Key_AccountLoain));
         Game.Until(() => !PlayerPrefs.HasKey(LoginDataMode.Key_AccountLoain));
+        Game.Until(() => Game.Shown("UIDisplayTips"));
+        Assert.Equal("账号或密码错误", Game.Text("UIDisplayTips(Clone)/tipText"));
         Game.Frames(10);
         Assert.Null(Login.mLoginResponse);
         Assert.True(Game.Shown("UILogin"));
@@ -95,30 +98,43 @@ public class LoginTests
         Game.Click("Bg/LoginBut");
         Assert.Contains("手机号不符合格式", Game.Tips());
 
-        Game.Type("Bg/PhoneLogin/id", "13800000002");
+        Game.Type("Bg/PhoneLogin/id", "13900000005");
         Game.Click("Bg/PhoneLogin/password/noteBut");
         Assert.Equal("重新获取(59)", Game.Text("noteBut1/Text"));
-        string code = Game.Code("13800000002");
+        string code = Game.Code("13900000005");
         Player.Run(60f);
         Assert.Null(Game.Node("noteBut1"));
         Assert.NotNull(Game.Node("Bg/PhoneLogin/password/noteBut"));
+        Game.Type("Bg/PhoneLogin/password", "000000");
+        Game.Click("Bg/LoginBut");
+        Game.Until(() => Game.Shown("UIDisplayTips"));
+        Assert.Equal("验证码错误", Game.Text("UIDisplayTips(Clone)/tipText"));
+        Game.Click("UIDisplayTips(Clone)/BtnSure");
         Game.Type("Bg/PhoneLogin/password", code);
         Game.Click("Bg/LoginBut");
         Game.Until(() => Game.Shown("UILobby"));
-        Assert.Equal(10002, Login.mLoginResponse.userId);
-        Assert.Equal("13800000002", PlayerPrefs.GetString("lastphone"));
+        int id = Login.mLoginResponse.userId;
+        Assert.Equal("13900000005", Game.Server.store.User(id).phone);
+        Assert.Equal("13900000005", PlayerPrefs.GetString("lastphone"));
+
+        Game.Start(again: true);
+        Game.Until(() => Game.Shown("UILobby"));
+        Assert.Equal(id, Login.mLoginResponse.userId);
     }
 
     [Fact]
-    public void WeChatLoginTakesTheNativeAnswer()
+    public void WeChatLoginFromItsButtonSignsInAndLogsInByItselfOnTheNextStart()
     {
         Game.Start();
         Game.Until(() => Game.Shown("UILogin"));
+        ShareSDK.SetAccount(PlatformType.WeChat, "wx-openid-new", "小明");
         Game.Click("Bg/Else/WXLogin");
-        var manager = GameObject.Find("GameManager");
-        manager.SendMessage("GetWXLoginData", "{\"openid\":\"wx-openid-10003\",\"access_token\":\"tok\",\"expires_in\":\"7200\"}");
-        manager.SendMessage("GetWXUserData", "{\"openid\":\"wx-openid-10003\",\"nickname\":\"王五\",\"headimgurl\":\"\",\"sex\":\"1\",\"province\":\"\",\"country\":\"CN\",\"unionid\":\"u3\"}");
         Game.Until(() => Game.Shown("UILobby"));
-        Assert.Equal(10003, Login.mLoginResponse.userId);
+        int id = Login.mLoginResponse.userId;
+        Assert.Equal("小明", Game.Server.store.User(id).name);
+
+        Game.Start(again: true);
+        Game.Until(() => Game.Shown("UILobby"));
+        Assert.Equal(id, Login.mLoginResponse.userId);
     }
 }

@@ -1,8 +1,8 @@
 // A small replacement of the ShareSDK plug-in (cn.sharesdk.unity3d), not its code: only the members
 // that the program calls. A plain sign-in and share stand-in, no sign-in service: it answers through the
-// handlers that the program registers, on the next frame (UnityEngine.Player.Post), with what the host or
-// a test has given it (SetAccount, UserCancels). With no account given for a platform, signing in and
-// asking for the user's info answer Fail. Shares are recorded in Shares and answered Success.
+// handlers that the program registers, on the next frame (UnityEngine.Player.Post), with the account that
+// the host (its account command) or a test has set (SetAccount). With no account set for a platform, signing
+// in and asking for the user's info answer Fail. Shares are recorded in Shares and answered Success.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,24 +27,15 @@ namespace cn.sharesdk.unity3d
         static readonly HashSet<PlatformType> authorized = new HashSet<PlatformType>();
         int lastReqID;
 
-        /// <summary>Whether the user cancels when asked to sign in.</summary>
-        public static bool UserCancels { get; set; }
         /// <summary>Every share asked for, in order.</summary>
         public static List<(PlatformType type, ShareContent content)> Shares { get; } = new List<(PlatformType, ShareContent)>();
 
-        /// <summary>The account that signing in on the platform gives: its auth info (userID, token, ...)
-        /// and its user info (nickname, ...). Null for both removes it.</summary>
-        public static void SetAccount(PlatformType type, Hashtable authInfo, Hashtable userInfo)
+        /// <summary>The account that signing in on the platform gives, as the phone's app gives it: the auth
+        /// info (userID, openID, a new token, userGender) and the user info (nickname, openid, pictures, sex).</summary>
+        public static void SetAccount(PlatformType type, string openId, string nickname)
         {
-            if (authInfo == null && userInfo == null) { accounts.Remove(type); authorized.Remove(type); }
-            else accounts[type] = (authInfo ?? new Hashtable(), userInfo ?? new Hashtable());
-        }
-
-        /// <summary>Forgets the accounts, the sign-ins, the shares and UserCancels.</summary>
-        public static void Clear()
-        {
-            accounts.Clear(); authorized.Clear(); Shares.Clear();
-            UserCancels = false;
+            accounts[type] = (new Hashtable { ["userID"] = openId, ["openID"] = openId, ["token"] = System.Guid.NewGuid().ToString("N"), ["userGender"] = "" },
+                new Hashtable { ["nickname"] = nickname, ["openid"] = openId, ["headimgurl"] = "", ["figureurl_qq_2"] = "", ["sex"] = "0" });
         }
 
         public bool IsAuthorized(PlatformType platform) => authorized.Contains(platform);
@@ -63,7 +54,6 @@ namespace cn.sharesdk.unity3d
 
         int SignIn(PlatformType platform, System.Func<EventHandler> handler, System.Func<(Hashtable auth, Hashtable user), Hashtable> pick)
         {
-            if (UserCancels) return Answer(handler, platform, ResponseState.Cancel, new Hashtable());
             if (!accounts.TryGetValue(platform, out var a))
                 return Answer(handler, platform, ResponseState.Fail, new Hashtable { ["msg"] = "no account for " + platform, ["stack"] = "" });
             authorized.Add(platform);
