@@ -223,9 +223,8 @@ public class GroupDataMode
             {
                 mbInfo.headURL = oldMbInfo.headURL;
             }
-            // The stored power always wins over the incoming one. Rights change only through
-            // ExcuteGroupMemberPower and InitGroupNewMaster, not through member refreshes.
-            mbInfo.iPower = oldMbInfo.iPower;
+            // The incoming power replaces the stored one, so the member list's real power wins
+            // over the power a history entry gave.
 
 
             string oldName = CommonTool.GetStringByCharArray(oldMbInfo.name);
@@ -290,8 +289,7 @@ public class GroupDataMode
 
         // Each "info" entry is read by position: 0 user id, 1 bureau count, 2 join count, 3 power,
         // and optionally 4 nickname. Fields that fail to parse stay 0. Entries whose id is not
-        // positive are skipped. The parsed power is not applied; every entry is added as a normal
-        // member.
+        // positive are skipped. Each entry is added with its parsed power.
         if (jd.Keys.Contains("info") && jd["info"].ToString()!= string.Empty)
         {
             JsonData infoList = jd["info"];
@@ -317,7 +315,7 @@ public class GroupDataMode
                 {
 
                     FriendGroupOneMemberInfo otherMbInfo = new FriendGroupOneMemberInfo();
-                    otherMbInfo.InitMemberInfo(iUserId, niceName, string.Empty, (int)(CrowdMemberPower.MemberPower_Normal));
+                    otherMbInfo.InitMemberInfo(iUserId, niceName, string.Empty, iPower);
                     AddChatMemberInfos(otherMbInfo);
 
                 }
@@ -901,17 +899,17 @@ public class GroupDataMode
         GroupMemberPowerUpdate serverMsg = new GroupMemberPowerUpdate();
         serverMsg.Read(buffer);
 
+        if (LoginDataMode.GetInstance().IsMySelfUserId(serverMsg.iSetUserID))
+        {
+            LoginResponse login = LoginDataMode.GetInstance().mLoginResponse;
+            login.iPower = serverMsg.iPower;
+
+        }
         if (crowMemberList.ContainsKey(serverMsg.iSetUserID))
         {
 
             FriendGroupOneMemberInfo member = crowMemberList[serverMsg.iSetUserID];
             member.iPower = serverMsg.iPower;
-            if (LoginDataMode.GetInstance().IsMySelfUserId(serverMsg.iSetUserID))
-            {
-                LoginResponse login = LoginDataMode.GetInstance().mLoginResponse;
-                login.iPower = serverMsg.iPower;
-
-            }
             EventMgr.Instance.QueueEventData(EventConst.UICrowMemberList_RefreshData, member);
         }
 

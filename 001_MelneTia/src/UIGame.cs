@@ -324,9 +324,8 @@ public class UIGame : TTUIPage
     public override void Hide()
     {
         base.Hide();
-        // Assumes a ticker sequence exists; Hide before any notice has played leaves tw null and
-        // this throws.
-        tw.Kill();
+        // Before any notice has played there is no ticker sequence to kill.
+        tw?.Kill();
         EventMgr.Instance.DetachListener(EventConst.ReceiveNotice, GetNoticInfo);
     }
 

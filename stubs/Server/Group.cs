@@ -20,6 +20,10 @@ namespace StandIn
         IEnumerable<Group> GroupsOf(int userId) => store.groups.Where(g => g.members.Contains(userId));
         Packet PacketById(char[] msgId) => store.packets.FirstOrDefault(p => p.id == Text(msgId));
         string NameOf(int userId) => store.User(userId)?.name ?? "玩家" + userId;
+        /// <summary>The session each user last entered (104/25; 0 once they left it).</summary>
+        readonly Dictionary<int, int> entered = new Dictionary<int, int>();
+        /// <summary>The members of the packet's group who are in its session.</summary>
+        IEnumerable<int> InSession(Packet p) => store.groups.First(g => g.id == p.group).members.Where(m => entered.GetValueOrDefault(m) == p.session);
 
         /// <summary>The packet JSON that the client reads: sender, money, count, mines, invalid and the claims.</summary>
         string Content(Packet p)
@@ -43,15 +47,19 @@ namespace StandIn
             var claim = new[] { userId, Now, share, 0 };
             p.claims.Add(claim);
             var u = store.User(userId);
-            if (u != null) u.money += share;
+            if (u != null)
+            {
+                u.money += share;
+                Push(u.id, 103, 5, new LogonNotifyResourceChange { resourceType = 1, value = u.money });
+            }
             return claim;
         }
 
-        /// <summary>Sends a claim to the logged-in members of the packet's group but one.</summary>
+        /// <summary>Sends a claim to the logged-in members in the packet's session but one.</summary>
         int PushClaim(Packet p, int[] c, int except = 0)
         {
             var msg = new UserGetMoneyInfo { msgId = Chars(p.id, 20), senderID = p.sender, userID = c[0], getMoney = c[2], getTime = c[1], name = Chars(NameOf(c[0]), 32) };
-            return store.groups.First(g => g.id == p.group).members.Where(m => m != except).Sum(m => Push(m, 110, 3, msg));
+            return InSession(p).Where(m => m != except).Sum(m => Push(m, 110, 3, msg));
         }
 
 
@@ -70,7 +78,7 @@ namespace StandIn
             });
             game.On(106, 12, (s, h, b) => { var m = new FriendGroupEnter(); m.Read(b); s.Send(106, 12, m); });
             game.On(106, 13, (s, h, b) => { var m = new FriendGroupLeave(); m.Read(b); s.Send(106, 13, m); });
-            game.On(104, 25, (s, h, b) => { var m = new LogonEnterSession(); m.Read(b); s.Send(104, 25, m); });
+            game.On(104, 25, (s, h, b) => { var m = new LogonEnterSession(); m.Read(b); entered[s.UserId] = m.SessionID; s.Send(104, 25, m); });
             game.On(109, 2, (s, h, b) =>
             {
                 var req = new LogonGetChatMsgReq();
@@ -137,7 +145,7 @@ namespace StandIn
             });
         }
 
-        /// <summary>packet SENDER MONEY COUNT MINES [SESSION]: the sender sends a red packet (MINES "3" or "3,5"; 0 for welfare) to their group's session.</summary>
+        /// <summary>packet SENDER MONEY COUNT MINES [SESSION]: the sender sends a red packet (MINES "3" or "3,5"; 0 for welfare) to those in their group's session.</summary>
         string SendPacketCommand(string[] a)
         {
             var g = GroupsOf(int.Parse(a[0])).FirstOrDefault();
@@ -147,10 +155,10 @@ namespace StandIn
             var p = new Packet { id = "p" + (1001 + store.packets.Count), group = g.id, session = session, sender = int.Parse(a[0]), type = mine[0] == 0 ? 6 : 3, money = int.Parse(a[1]), count = int.Parse(a[2]), time = Now, mine = mine };
             store.packets.Add(p);
             var msg = new LogonSendChatMsgNotify { msgId = Chars(p.id, 20), senderid = p.sender, targettype = 1, targetId = g.id, type = p.type, sendtime = p.time, content = Chars(Content(p), 1024) };
-            return p.id + " sent to " + g.members.Sum(m => Push(m, 109, 3, msg));
+            return p.id + " sent to " + InSession(p).Sum(m => Push(m, 109, 3, msg));
         }
 
-        /// <summary>claim MSGID USERID: the user claims a share, pushed to the group.</summary>
+        /// <summary>claim MSGID USERID: the user claims a share, pushed to those in the packet's session.</summary>
         string ClaimCommand(string[] a)
         {
             var p = store.packets.FirstOrDefault(x => x.id == a[0]);

@@ -373,7 +373,12 @@ namespace UnityEngine
             if (value == null) return null;
             if (value is Object o) return map.TryGetValue(o, out var m) ? m : o;
             if (value is string || value.GetType().IsValueType) return value;
-            if (value is Events.UnityEventBase) return Activator.CreateInstance(value.GetType(), true);
+            if (value is Events.UnityEventBase ev)
+            {
+                var copy = (Events.UnityEventBase)Activator.CreateInstance(value.GetType(), true);
+                foreach (var (target, method) in ev.persistent) copy.persistent.Add(((Object)CopyValue(target, null, map, engine), method));
+                return copy;
+            }
             if (value is Array arr)
             {
                 var copy = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);

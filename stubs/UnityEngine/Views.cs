@@ -17,7 +17,9 @@
 // RectOffset, (x,y,w,h) for a Rect, #RRGGBB or #RRGGBBAA for colours, an enum member by name,
 // @a/b (a node of this view by its path under the root; @ alone is the root: a GameObject, Transform or
 // component field gets the node, its transform or its component of that type), $name or $name(w,h)
-// (a blank sprite: art is not shipped), and [v, v, ...] for an array or a List.
+// (a blank sprite: art is not shipped), and [v, v, ...] for an array or a List. An event takes
+// @a/b.Method, a persistent listener: that node's GameObject method called with the event's argument
+// (onValueChanged=@a/b.SetActive shows the node while a toggle is on).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -182,6 +184,14 @@ namespace UnityEngine
                 var list = (IList)Activator.CreateInstance(type);
                 foreach (var x in items) list.Add(x);
                 return list;
+            }
+            if (typeof(Events.UnityEventBase).IsAssignableFrom(type))
+            {
+                int dot = v.LastIndexOf('.');
+                if (!v.StartsWith("@") || dot < 0) throw Error(path, line, "expected @node.Method, found " + v);
+                var ev = (Events.UnityEventBase)Activator.CreateInstance(type, true);
+                ev.persistent.Add(((GameObject)Convert(root, v.Substring(0, dot), typeof(GameObject), path, line), v.Substring(dot + 1)));
+                return ev;
             }
             if (v.StartsWith("@"))
             {

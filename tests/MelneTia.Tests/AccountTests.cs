@@ -85,14 +85,18 @@ public class AccountTests
     public void KickedOutOrServerClosingBringsBackTheLoginPageWithItsBox()
     {
         LoggedIn();
+        Game.Click("Bg/BtnGame");
+        Game.Until(() => Game.Shown("UIGame"));
         Game.Server.Command("kick 10001");
         Game.Until(() => Game.Shown("UILogin") && Game.Node("PopupRoot/UIHintPanel/Bg") != null);
         Assert.Contains("已在其他设备上登录", HintText());
         Assert.False(Login.needAutoLogin);
 
         LoggedIn();
+        Game.Click("Bg/BtnGame");
+        Game.Until(() => Game.Shown("UIGame"));
         Game.Server.Command("close");
-        Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg") != null);
+        Game.Until(() => Game.Shown("UILogin") && Game.Node("PopupRoot/UIHintPanel/Bg") != null);
         Assert.Equal("服务器已经停服维护,请耐心等待", HintText());
     }
 

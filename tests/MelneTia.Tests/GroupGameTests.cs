@@ -99,15 +99,20 @@ public class GroupGameTests
         Assert.Equal("2.23", Game.Text("TopPanel/getMoneyText"));
         Assert.True(Game.Node("QiangPanel/Viewport/Content/Cell0/BestLuck") != null);
         Assert.Null(Game.Node("QiangPanel/Viewport/Content/Cell1/BestLuck"));
+        Assert.True(UnityEngine.EventSystems.Pointer.Drag(Game.Node("QiangPanel/Viewport/Content/Cell0"), 0, 600));
+        Game.Until(() => Game.Node("QiangPanel/Viewport/Content").GetComponentsInChildren<Text>().Any(t => t.text == "免死"));
         Game.Click("UIGetRedPacketMoney(Clone)/Bg/TopPanel/BtnBack");
 
         Game.Server.Command("claim p1003 10004");
         Game.Until(() => Rows(Bubble("p1003")).Length == 3);
         Assert.StartsWith("玩家10004抢到", Rows(Bubble("p1003"))[2]);
         var chat = ChatGameDataMode.GetInstance().GetCurrentChatMsgNotifyList();
-        Assert.StartsWith("p1005 sent to", Game.Server.Command("packet 10002 2000 7 4"));
-        Game.Until(() => chat.Count == 5 && ChatGameInfinityList.Instance.GetActiveItemCell("p1005") != null);
-        Assert.Equal("20.00 - 4", Bubble("p1005").showText.text);
+        Game.Server.Command("packet 10002 2000 7 4 2");
+        Game.Server.Command("packet 10002 2000 7 4 1");
+        Game.Until(() => chat.Count == 5 && ChatGameInfinityList.Instance.GetActiveItemCell("p1006") != null);
+        Assert.Equal("20.00 - 4", Bubble("p1006").showText.text);
+        Game.Server.Command("claim p1006 10001");
+        Game.Until(() => LoginDataMode.GetInstance().mLoginResponse.money > 100000);
         GroupDataMode.GetInstance().ToCrowdLogonSendChatMsgNotify(new LogonSendChatMsgNotify { msgId = "x1".PadRight(20, '\0').ToCharArray(), senderid = 10002, targettype = 1, targetId = 999 });
         Assert.Equal(5, chat.Count);
         var list = ChatGameInfinityList.Instance;
@@ -121,7 +126,7 @@ public class GroupGameTests
 
         Game.Click("BtnBalance");
         Game.Until(() => Game.Node("UIAccountMoney(Clone)/Bg/TopPanel/moneyText") != null);
-        Assert.Equal("账户余额:1000.00元，账户积分:0分", Game.Text("UIAccountMoney(Clone)/Bg/TopPanel/moneyText"));
+        Assert.Equal("账户余额:" + CommonTool.ShowMoneyFenToYuan(Game.Server.store.User(10001).money) + "元，账户积分:0分", Game.Text("UIAccountMoney(Clone)/Bg/TopPanel/moneyText"));
         Game.Click("UIAccountMoney(Clone)/Bg/TopPanel/BtnBack");
         Game.Click("BtnKefu");
         Assert.Contains("oid=10001", Player.OpenedUrls.Last());
@@ -157,13 +162,13 @@ public class GroupGameTests
         Game.Click(send);
         Assert.Equal((1255, 7, "7"), (Paid.money, Paid.count, Paid.GetShowMines()));
 
-        var page = (UISendRedPacket)Pages.GetAllPages()["UISendRedPacket"];
         Game.Click("Toggle1");
-        page.mineSelectTogs[8].isOn = true;
+        Assert.Null(Game.Node("Red7Panel"));
+        Game.Click("MineGroup/tog8");
         Game.Click(send);
         Assert.Equal("请设置雷数在2-6个", Tip());
-        foreach (int m in new[] { 2, 5, 1, 3, 4, 6 }) page.mineSelectTogs[m].isOn = true;
-        Assert.False(page.mineSelectTogs[6].isOn);
+        foreach (int m in new[] { 2, 5, 1, 3, 4, 6 }) Game.Click("MineGroup/tog" + m);
+        Assert.False(Game.Node("MineGroup/tog6").GetComponent<Toggle>().isOn);
         Game.Click(send);
         Assert.Equal((9, "1,2,3,4,5,8"), (Paid.count, Paid.GetShowMines()));
 
@@ -216,14 +221,18 @@ public class GroupGameTests
         Assert.Equal("9个红包20.00元,11秒被抢光", Game.Text("UILuckRedPacketList(Clone)/Bg/ScrollPanel/Viewport/Content/RecordPanel/QiangTitleBg/qiangShowText"));
         Game.Click("UILuckRedPacketList(Clone)/Bg/TopPanel/BtnBack");
 
-        var bag = new BagDetailRobRecord { redmoney = 5000, redData = new BagDetailRobRecord.RedData { isSendRed = true, fuLiRed = true, count = 5, changeMoney = 5000, time = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
+        var bag = new BagDetailRobRecord { redmoney = 5000, redData = new BagDetailRobRecord.RedData { isSendRed = true, fuLiRed = true, count = 10, changeMoney = 5000, time = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
         var list = LitJson.JsonMapper.ToObject(new System.Net.Http.HttpClient().GetStringAsync(Framework.AppConst.GetRedBagDetail(10001, "p1003")).Result)["data"]["list"];
         for (int i = 0; i < list.Count; i++) { var r = new LuckyMoneyRecord(); r.InitBagDetail(list[i]); bag.userGetRecords[r.userId] = r; }
+        for (int i = 1; i <= 4; i++) bag.userGetRecords[20000 + i] = new LuckyMoneyRecord { userId = 20000 + i, money = 100 * i, getTime = 5 - i };
         Pages.ShowPageByNameAndData("UIRedPacketDetail", bag);
         Game.Until(() => Game.Node("UIRedPacketDetail(Clone)/Bg/ScrollPanel/Viewport/Content/RecordPanel/QiangPanel/Viewport/Content/Cell1") != null);
         Assert.Equal("张三的红包", Game.Text("UIRedPacketDetail(Clone)/Bg/ScrollPanel/Viewport/Content/TopPanel/nameText"));
-        Assert.Equal("已领取2/5", Game.Text("UIRedPacketDetail(Clone)/Bg/ScrollPanel/Viewport/Content/RecordPanel/QiangTitleBg/qiangShowText"));
+        Assert.Equal("已领取6/10", Game.Text("UIRedPacketDetail(Clone)/Bg/ScrollPanel/Viewport/Content/RecordPanel/QiangTitleBg/qiangShowText"));
         Assert.Null(Game.Node("UIRedPacketDetail(Clone)/Bg/ScrollPanel/Viewport/Content/TopPanel/getMoneyText"));
+        Assert.DoesNotContain(Game.Node("QiangPanel/Viewport/Content").GetComponentsInChildren<Text>(), t => t.text == "4.00元");
+        Assert.True(UnityEngine.EventSystems.Pointer.Drag(Game.Node("QiangPanel/Viewport/Content/Cell0"), 0, 600));
+        Game.Until(() => Game.Node("QiangPanel/Viewport/Content").GetComponentsInChildren<Text>().Any(t => t.text == "4.00元"));
     }
 
     [Fact]

@@ -49,6 +49,7 @@ public class MemberTests
         Assert.Equal("共3人", Game.Text(Info + "ContentPanel/TitlePanel/renshuText"));
         Assert.Equal("100****", Game.Text("HeadInoPanel/HeadInfoCell(Clone)/nameText"));
         Assert.NotNull(Game.Node("HeadInoPanel/HeadInfoCell(Clone)/img_creater"));
+        Assert.NotNull(Game.Node("HeadInoPanel/HeadInfoCell(Clone)/img_manager"));
 
         Edit("CrowdName/Image", "扫雷二群", "修改成功");
         Assert.Equal("扫雷二群", Game.Text(Info + "CrowdName/nameText"));
@@ -72,6 +73,10 @@ public class MemberTests
         }
         Assert.Null(Game.Node("FillInCrowdNamePanel/Bg"));
         Assert.False(Game.Shown("UICrowMemberList"));
+        Game.Server.Push(10003, 106, 20, new GroupMemberPowerUpdate { iSetUserID = 10003, iPower = 2 });
+        Game.Until(() => LoginDataMode.GetInstance().mLoginResponse.iPower == 2);
+        Game.Click(Info + "ContentPanel/BtnChaKan");
+        Assert.True(Game.Shown("UICrowMemberList"));
 
         InInfo("10002");
         Game.Click(Info + "CrowdName/Image");
