@@ -13,8 +13,8 @@
 //   java CLASS FIELD VALUE  set a static field on the phone's Java side, as its native code does
 //   show PAGE [DATA]  show a page by its class name, with DATA as its Data: the input field at the
 //                     path DATA if there is one, else a number as an int, else the text
-//   chat ID           open the private chat with friend ID, as the larger program's chat list and
-//                     friend page do (ChatSystemDataMode.SendPersonHistoryGetChatMsgReq)
+//   chat ID           open the private chat with friend ID, as a recent chat on the lobby and the
+//                     larger program's friend page do (ChatSystemDataMode.SendPersonHistoryGetChatMsgReq)
 //   dump [PATH]       the active tree under PATH (or all of it) with its texts
 //   wait SECONDS      run frames for that long
 //   quit              end the run

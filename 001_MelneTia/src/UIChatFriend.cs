@@ -591,7 +591,7 @@ public class UIChatFriend : TTUIPage
        
 
         //上传的缩略图
-        string text =  "https://chat-bucket.oss.example/u3d/Sprits/"+name+ ",https://chat-bucket.oss.example/u3d/Sprits/" + name1;
+        string text =  SDKManager.ossSpritPath+name+ "," + SDKManager.ossSpritPath + name1;
 
 
         ChatSystemDataMode.GetInstance().SendLogonSendChatMsgReq(text,friendData.iUserID, CHAT_TYPE.Person,CHAT_Content.Image);

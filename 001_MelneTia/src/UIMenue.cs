@@ -163,14 +163,21 @@ public class UIMenue : TTUIPage
     }
     public void WXShare()
     {
-        // AppConst.shareWeb is a format string whose {0} receives the logged-in user id.
-        string url = string.Format(Framework.AppConst.shareWeb, LoginDataMode.GetInstance().mLoginResponse.userId);
-        SDKManager.instatic.WeChatWebShare("众信-你的私密聊天空间", "我在众信等你，快来一起聊吧", url, string.Empty, isWXfriend);
+        Share(SDKManager.instatic.WeChatWebShare, isWXfriend);
     }
 
     //QQ分享
     void QQshare()
     {
+        Share(SDKManager.instatic.QQShare, isQQfriend);
+    }
+
+    //微信与QQ分享同样的标题、内容与网址
+    void Share(System.Action<string, string, string, string, bool> share, bool isFriend)
+    {
+        // AppConst.shareWeb is a format string whose {0} receives the logged-in user id.
+        string url = string.Format(Framework.AppConst.shareWeb, LoginDataMode.GetInstance().mLoginResponse.userId);
+        share("众信-你的私密聊天空间", "我在众信等你，快来一起聊吧", url, string.Empty, isFriend);
     }
 
     public override void Hide()

@@ -150,8 +150,8 @@ public class VoiceBtn : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,IDra
                 count = 0.0f;
             }
 
-            // At 15 s the clip is uploaded without waiting for release. UploadVoice clears record,
-            // so the later release does not send again.
+            // At 15 s the recording is stopped and uploaded without waiting for release. UploadVoice
+            // clears record, so the later release does not send again.
             if (time >= 15f)
             {
                 time = 0f;
@@ -160,6 +160,7 @@ public class VoiceBtn : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,IDra
                 Recording.SetActive(false);
 
                 R_Tools.Debuger.Log("超时........ 15秒15秒 ");
+                StopRecoding();
                 UploadVoice();
             }
 

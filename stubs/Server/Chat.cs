@@ -141,7 +141,9 @@ namespace StandIn
             if (u == null || store.User(to) == null) return "no such user";
             if (cmd == "chat") return "message " + Index(Relay(from, to, 0, p.Length > 2 ? p[2] : "")) + " sent";
             if (!store.friendRequests.Any(q => q[0] == from && q[1] == to)) store.friendRequests.Add(new[] { from, to });
-            return "sent to " + Push(to, 106, 3, new FriendAddNotify { iUserID = from, name = Chars(u.name, 32), headURL = Chars(u.headUrl, 128) });
+            return "sent to " + Push(to, 106, 3, AddNotify(u));
         }
+
+        static FriendAddNotify AddNotify(User u) => new FriendAddNotify { iUserID = u.id, name = Chars(u.name, 32), headURL = Chars(u.headUrl, 128) };
     }
 }

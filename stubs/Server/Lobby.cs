@@ -1,5 +1,5 @@
-// Stand-in of the game's server (not its code): registering, logging in, the heartbeat and the
-// notices that the server sends unasked.
+// Stand-in of the game's server (not its code): registering, logging in (with the friend requests
+// that wait for the user), the heartbeat and the notices that the server sends unasked.
 using System;
 using System.Linq;
 using MySocket;
@@ -41,6 +41,7 @@ namespace StandIn
                 }
                 s.UserId = user.id;
                 s.Send(101, 1, Profile(user));
+                s.Send(106, 24, new FriendAddNotifyList { notifies = store.friendRequests.Where(q => q[1] == user.id).Select(q => store.User(q[0])).Where(u => u != null).Select(AddNotify).ToList() });
                 Log("user " + user.id + " logged in");
             });
         }

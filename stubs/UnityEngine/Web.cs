@@ -1,8 +1,8 @@
 // Stand-in of the Unity engine (not Unity's code): WWW and UnityWebRequest over real HTTP (and file://
 // reads), done on a worker thread and polled by the coroutine that yields them. Only this machine is
-// reached: another host's address is read from the objects that the OSS replacement keeps
-// (persistentDataPath/oss/BUCKET/PATH) or fails as unresolved. Ping answers from the
-// stand-in's device state and sends nothing.
+// reached: another host's address, https://BUCKET.DOMAIN/PATH, is read from the object that the OSS
+// replacement keeps in that bucket (persistentDataPath/oss/BUCKET/PATH) or fails as unresolved. Ping
+// answers from the stand-in's device state and sends nothing.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,9 +31,8 @@ namespace UnityEngine
                 }
                 if (!Uri.TryCreate(url, UriKind.Absolute, out var uri) || !uri.IsLoopback)
                 {
-                    var oss = Path.Combine(Application.persistentDataPath, "oss");
-                    var kept = Directory.Exists(oss) ? Directory.GetDirectories(oss).Select(d => Path.Combine(d, Uri.UnescapeDataString(uri?.AbsolutePath ?? "").TrimStart('/'))).FirstOrDefault(File.Exists) : null;
-                    return kept != null ? (File.ReadAllBytes(kept), null, 200L, h) : (new byte[0], "Cannot resolve destination host: only this machine is reached", 0L, h);
+                    var kept = uri == null ? null : Path.Combine(Application.persistentDataPath, "oss", uri.Host.Split('.')[0], Uri.UnescapeDataString(uri.AbsolutePath).TrimStart('/'));
+                    return kept != null && File.Exists(kept) ? (File.ReadAllBytes(kept), null, 200L, h) : (new byte[0], "Cannot resolve destination host: only this machine is reached", 0L, h);
                 }
                 var req = new HttpRequestMessage(new HttpMethod(method ?? (body != null ? "POST" : "GET")), url);
                 if (body != null)

@@ -23,7 +23,7 @@ public class ChatFriendTests
     {
         Game.Until(() => Friends.GetFriendInfoData(friend) != null);
         Chat.SendPersonHistoryGetChatMsgReq(friend, Friends.GetFriendInfoData(friend));
-        Game.Until(() => Game.Shown("UIChatFriend") && Game.Node("Cell0") != null);
+        Game.Until(() => Game.Shown("UIChatFriend") && Game.Node("ContentPanel/List/Cell0") != null);
     }
 
     static string[] Bubbles() => Game.Node("Bg/ContentPanel/List").GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToArray();
@@ -32,24 +32,28 @@ public class ChatFriendTests
         Object.Instantiate((GameObject)AssetBundle.LoadFromFile(Application.dataPath + "/Art/HotPrefab/ChatSystem/" + name + ".prefab").mainAsset);
 
     [Fact]
-    public void PrivateChatShowsHistorySendsTextAndRecordsWhatArrives()
+    public void ARecentChatOpensThePrivateChatWhichShowsHistorySendsTextAndRecordsWhatArrives()
     {
         LoggedIn();
-        ChatWith(10002);
+        Game.Until(() => Game.Node("ChatList/Cell0/NameText")?.GetComponent<Text>().text == "李四");
+        Game.Server.Command("chat 10002 10001 在家");
+        Game.Until(() => Game.Text("ChatList/Cell0/ContentText") == "在家");
+        Assert.NotNull(Game.Node("ChatList/Cell0/RedPoint"));
+        Game.Click("ChatList/Cell0");
+        Game.Until(() => Game.Shown("UIChatFriend") && Game.Node("ContentPanel/List/Cell1") != null);
         Assert.Equal("李四", Game.Text("Bg/TopPanel/friendName"));
-        Assert.Equal(new[] { "在吗" }, Bubbles());
-        Game.Click("Bg/BottomInfo/BtnSend");
-        Assert.Contains("输入信息为空", Game.Tips());
+        Assert.Equal(new[] { "在吗", "在家" }, Bubbles());
+        Assert.Null(Game.Node("Bg/BottomInfo/BtnSend"));
         Game.Click("Bg/BottomInfo/BtnBiaoQing");
         Game.Click("Face2");
         Input.Type("好");
         Game.Click("Bg/BottomInfo/BtnSend");
-        Game.Until(() => Bubbles().Length == 2);
+        Game.Until(() => Bubbles().Length == 3);
         Assert.Equal("<size=150%><sprite=2></size>好", LastSent);
         Assert.Equal("", Input.text);
 
         Game.Server.Command("chat 10002 10001 收到");
-        Game.Until(() => Bubbles().Length == 3 && Game.Server.store.chats.Last().echoed);
+        Game.Until(() => Bubbles().Length == 4 && Game.Server.store.chats.Last().echoed);
         Assert.True(Chat.GetChatRecordUserData(10002).isRead);
         Game.Click("Bg/TopPanel/BtnBack");
         Game.Server.Command("chat 10002 10001 人呢");
@@ -57,7 +61,7 @@ public class ChatFriendTests
         Assert.False(Chat.GetChatRecordUserData(10002).isRead);
 
         Chat.SendPersonHistoryGetChatMsgReq(10002, Friends.GetFriendInfoData(10002));
-        Game.Until(() => Bubbles().Length == 4);
+        Game.Until(() => Bubbles().Length == 5);
     }
 
     [Fact]
@@ -95,7 +99,7 @@ public class ChatFriendTests
         manager.SendMessage("SourcePhoto", Png("big.png", 1500, 1000));
         manager.SendMessage("ScalePhoto", Png("small.png", 300, 200));
         Game.Until(() => Game.Node("Cell1/Self/SpritArea/sprit")?.GetComponent<Image>().sprite != null);
-        Assert.Matches(@"^https://\S+0\.jpg,https://\S+1\.jpg$", LastSent);
+        Assert.Matches("^" + SDKManager.ossSpritPath + @"\S+0\.jpg," + SDKManager.ossSpritPath + @"\S+1\.jpg$", LastSent);
         Game.Click("Cell1/Self/SpritArea/sprit");
         Game.Until(() => Game.Shown("UISourceImg") && Game.Text("UISourceImg(Clone)/Bg/LoadingTxt") == "");
         Assert.Equal(0.5f, Game.Node("Bg/PictureImg").transform.localScale.x);
@@ -144,6 +148,8 @@ public class ChatFriendTests
         Microphone.Feed(new float[8000 * 15]);
         Player.Run(15.5f);
         Game.Until(() => Game.Server.store.voices.Count == 1);
+        Game.Until(() => LastSent.Contains('|'));
+        Assert.Equal("1|16", LastSent);
         Pointer.Move(0, 100);
         Pointer.Move(0, -100);
         Pointer.Release();
@@ -172,29 +178,36 @@ public class ChatFriendTests
     }
 
     [Fact]
-    public void AFriendRequestIsShownAndAnsweredOnceAndTheAddressBookRowsShowIt()
+    public void FriendRequestsWaitingAtLoginOrPushedAreAnsweredFromTheAddressBook()
     {
-        LoggedIn();
+        Game.LogIn(seed: s =>
+        {
+            s.users.Add(new StandIn.User { id = 200005, account = "200005", name = "孙七" });
+            s.friendRequests.Add(new[] { 100004, 10001 });
+        });
         var log = new List<string>();
         Game.Server.Log = log.Add;
-        Game.Server.Command("friendreq 100004 10001");
-        Game.Until(() => Friends.mFriendAddNfDic.ContainsKey(100004));
-        var fixedRow = Row("AddrBookMbCell").GetComponent<AddrBookMbCell>();
-        fixedRow.SetData(new FriendInfoData { index = 0 });
-        Assert.Equal("新的社友", fixedRow.NameText.text);
-        Assert.Equal("1", fixedRow.RedPoint.GetComponentInChildren<Text>().text);
+        Game.Until(() => Game.Node("AddrBookList/Cell0/RedPoint") != null);
+        Assert.Equal("新的社友", Game.Text("AddrBookList/Cell0/NameText"));
+        Assert.Equal("1", Game.Text("AddrBookList/Cell0/RedPoint/Text"));
+        Assert.Equal("群聊", Game.Text("AddrBookList/Cell1/NameText"));
+        Game.Server.Command("friendreq 200005 10001");
+        Game.Until(() => Friends.mFriendAddNfDic.ContainsKey(200005));
 
-        var row = Row("ApplyFriendItem").GetComponent<ApplyFriendItem>();
-        row.InitData(Friends.mFriendAddNfDic[100004]);
-        row.InitData(Friends.mFriendAddNfDic[100004]);
-        Assert.Equal("赵六", row.NameText.text);
-        Pointer.Click(row.BtnAdd.gameObject);
-        Game.Until(() => Friends.GetFriendInfoData(100004) != null);
+        Game.Click("AddrBookList/Cell0");
+        Game.Until(() => Game.Shown("UIApplyFriendList"));
+        Game.Click("UIApplyFriendList(Clone)/Bg/TopPanel/BtnBack");
+        Game.Click("AddrBookList/Cell0");
+        var rows = Game.Node("UIApplyFriendList(Clone)/Bg/ScrollPanel/Content").GetComponentsInChildren<ApplyFriendItem>();
+        Assert.Equal(new[] { "赵六", "孙七" }, rows.Select(r => r.NameText.text));
+        Pointer.Click(rows[0].BtnAdd.gameObject);
+        Pointer.Click(rows[1].BtnDel.gameObject);
+        Assert.True(rows[0].TextYiTianJia.activeSelf);
+        Assert.False(rows[0].BtnAdd.gameObject.activeSelf);
+        Game.Until(() => Game.Node("AddrBookList/Cell3/NameText")?.GetComponent<Text>().text == "赵六");
         Assert.Single(log, l => l.Contains("answers the friend request of 100004: yes"));
-        fixedRow.SetData(new FriendInfoData { index = 0 });
-        Assert.False(fixedRow.RedPoint.activeSelf);
-        fixedRow.SetData(new FriendInfoData { index = 1 });
-        Assert.Equal("群聊", fixedRow.NameText.text);
+        Assert.Single(log, l => l.Contains("answers the friend request of 200005: no"));
+        Assert.Null(Game.Node("AddrBookList/Cell0/RedPoint"));
 
         var found = Row("SeachAddMbCell").GetComponent<SeachAddMbCell>();
         found.InitData(Friends.GetFriendInfoData(100004), "00");
@@ -202,7 +215,7 @@ public class ChatFriendTests
     }
 
     [Fact]
-    public void TheMenuAddsFriendsScansAndSharesToWeChat()
+    public void TheMenuAddsFriendsScansAndSharesToWeChatAndQQ()
     {
         LoggedIn();
         Game.Click("Bg/BtnMenue");
@@ -217,6 +230,17 @@ public class ChatFriendTests
         var share = ShareSDK.Shares.Last();
         Assert.Equal(PlatformType.WeChatMoments, share.type);
         Assert.False(Game.Shown("UIMenue"));
+        foreach (var (button, type) in new[] { ("QQshare", PlatformType.QQ), ("QQZone", PlatformType.QZone) })
+        {
+            Game.Click("Bg/BtnMenue");
+            Game.Until(() => Game.Node("BtnGroup/ShareBtn") != null);
+            Game.Click("BtnGroup/ShareBtn");
+            Game.Click("SharePannel/bg/" + button);
+            var qq = ShareSDK.Shares.Last();
+            Assert.Equal(type, qq.type);
+            Assert.Equal(new[] { share.content.fields["title"], share.content.fields["text"], share.content.fields["url"] },
+                new[] { qq.content.fields["title"], qq.content.fields["text"], qq.content.fields["titleUrl"] });
+        }
     }
 
     [Fact]
