@@ -202,14 +202,14 @@ public class WalletRecordInfinityList : MonoBehaviour
     }
 
     /// <summary>
-    /// 松手时内容已拉过底部超过遮罩高度的十分之一，请求下一页
+    /// 松手时内容已拉过底部超过遮罩高度的十分之一，请求下一页；内容不高于遮罩时拉不动，不请求
     /// </summary>
     public void ReqPageData()
     {
         if (Input.GetMouseButtonUp(0) && mDict_dRect != null)
         {
             RectTransform rt = GetComponent<RectTransform>();
-            if (rt.anchoredPosition3D.y + mMaskSize.y - rt.sizeDelta.y >= mMaskSize.y * 0.1f)
+            if (rt.rect.height > mMaskSize.y && rt.anchoredPosition3D.y + mMaskSize.y - rt.sizeDelta.y >= mMaskSize.y * 0.1f)
             {
                 if (mDict_dRect.Count > 0)
                 {

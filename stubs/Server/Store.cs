@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace StandIn
 {
@@ -63,7 +64,8 @@ namespace StandIn
         public List<Dictionary<string, object>> goods = new List<Dictionary<string, object>>(), rechargeConfig = new List<Dictionary<string, object>>();
         public Dictionary<string, object> cashConfig = new Dictionary<string, object>();
         public List<string> shopBanners = new List<string>();
-        public List<PayOrder> payOrders = new List<PayOrder>();
+        /// <summary>Made only by the pay order address; a seed gives none.</summary>
+        [JsonIgnore] public List<PayOrder> payOrders = new List<PayOrder>();
         /// <summary>Files served for download, by their address path, with their content.</summary>
         public Dictionary<string, string> downloads = new Dictionary<string, string>();
         /// <summary>Requests to join a group: [groupId, userId, referee].</summary>

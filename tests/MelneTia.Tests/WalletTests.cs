@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Framework;
 using MelneTia.UI;
@@ -39,6 +40,8 @@ public class WalletTests
         Game.Until(() => content.sizeDelta.y == 35 * 130);
         Game.Click("UIWalletRecord(Clone)/Bg/TopPanel/BtnBack");
 
+        // A list shorter than its view asks for no next page on a click.
+        var log = Engine.CaptureLog();
         ShowRecords(3, "CashObj");
         Assert.Equal("提现失败", Game.Text(Cells + "Cell0/CashObj/descTip"));
         Assert.False(Game.Node(Cells + "Cell0/TransferObj") != null);
@@ -57,6 +60,7 @@ public class WalletTests
         Assert.Equal(new[] { "充值成功", "R20240301001", "100.00" }, new[] { "statusText", "orderText", "moneyText" }.Select(t => Game.Text("RechargePanel/Cell" + (t == "statusText" ? "Status/" : t == "orderText" ? "Order/" : "Money/") + t)));
         Game.Click("UITransactionDetail(Clone)/Bg/TopPanel/BtnBack");
         Game.Click("UIWalletRecord(Clone)/Bg/TopPanel/BtnBack");
+        Assert.DoesNotContain(log, l => l.text.Contains("page=2"));
 
         // Closing empties the list; with no records the no-record image stays.
         Game.Server.store.rechargeRecords.Clear();
@@ -161,19 +165,27 @@ public class WalletTests
         LoggedIn("10002", s => s.brokerage.AddRange(Enumerable.Range(0, 60).Select(i =>
             new Dictionary<string, object> { ["userId"] = 10002, ["id"] = 20000 + i, ["name"] = "用户" + i, ["grade"] = 3, ["money"] = 1, ["ago"] = 300 })));
         var earnings = EarningsDataMode.GetInstance();
-        bool? today = null;
-        EventMgr.Instance.AttachListener(EventConst.UIGetEarningData, e => { today = (bool)e.value; return false; });
-        earnings.GetCurrBrokerageReq(0, earnings.getBrokerageNum);
-        Game.Until(() => today == true);
+        const string page = "UIWalletEarnings(Clone)/Bg/";
+        Pages.ShowPage("UIWalletEarnings");
+        Game.Until(() => Game.Node(page + "Earnings/Content") != null);
+        var list = Game.Node(page + "Earnings/Content").GetComponent<EarningsInfinityList>();
+        Game.Until(() => list.GetDataProvider()?.Count == 63);
         Assert.Equal(62, earnings.todayEaringList.Count);
         Assert.Equal(62, earnings.totalTodayNum);
-        earnings.GetYesterdayBrokerageReq(0, earnings.getBrokerageNum);
-        Game.Until(() => today == false);
-        Assert.Equal(500, earnings.yesterdayOneEaringList.Single().money);
+        Assert.Equal("2.15", Game.Text(page + "totalMoneyText"));
+        Assert.Equal(500, ((EarningsRecordData)list.GetDataProvider()[62]).money);
+        Game.Frames(1);
+        Assert.Equal(new[] { "王五", "<color=#FF6B6DFF>+</color>1.20", "1", DateTime.Now.ToString("yyyy-MM-dd") },
+            new[] { "NameText", "MoneyText", "gradeText", "dateText" }.Select(t => Game.Text("Earnings/Content/Cell0/" + t)));
+
+        // With no commission today the data mode writes only the page's total, half a second later.
+        Pages.ClosePage("UIWalletEarnings");
+        Game.Server.store.brokerage.RemoveAll(x => x["ago"].ToString() != "172800");
+        Pages.ShowPage("UIWalletEarnings");
+        Game.Until(() => Game.Text(page + "totalMoneyText") == "0.00" && list.GetDataProvider().Count == 1);
 
         var lists = UnityEngine.Object.Instantiate(AssetBundle.LoadFromFile(Application.dataPath + "/Art/HotPrefab/UserCentre/WalletLists.prefab").mainAsset as GameObject, TTUIRoot.Instance.transform);
         Game.Frames(1);
-        lists.GetComponentInChildren<EarningsInfinityList>().InitFirstDataProvider(earnings.todayEaringList, true);
         lists.GetComponentInChildren<MianSiBanlanceDetailInfinityList>().InitFirstDataProvider(new List<MianSiBanlanceRecord>
         {
             new MianSiBanlanceRecord { userID = 0, changeMoney = 500, time = "09:30" },
@@ -182,8 +194,6 @@ public class WalletTests
         });
         lists.GetComponentInChildren<DetailInfinityList>().InitFirstDataProvider(new object[] { 1, 2, 3 });
         Game.Frames(2);
-        Assert.Equal(new[] { "王五", "<color=#FF6B6DFF>+</color>1.20", "1", DateTime.Now.ToString("yyyy-MM-dd") },
-            new[] { "NameText", "MoneyText", "gradeText", "dateText" }.Select(t => Game.Text("Earnings/Content/Cell0/" + t)));
         Assert.Equal(new[] { "领取红包", "+5.00元", "红包结算", "-2.00元", "2级返佣", "+0.35元" },
             new[] { 0, 1, 2 }.SelectMany(i => new[] { Game.Text("MianSi/Viewport/Content/Cell" + i + "/NameText"), Game.Text("MianSi/Viewport/Content/Cell" + i + "/totalMoney") }));
         Assert.Equal(3, lists.transform.Find("Detail/Viewport/Content").Cast<Transform>().Count(c => c.gameObject.activeSelf));
@@ -192,7 +202,13 @@ public class WalletTests
     [Fact]
     public void ShopTilesBannerAndBuyListThenPurchasesThatTheBillingLeavesUnpaid()
     {
-        LoggedIn("10001");
+        // A seed's paid order is not taken: orders come only from the pay order address.
+        string seed = Path.Combine(Engine.Folder, "paid-order.json");
+        LoggedIn("10001", s =>
+        {
+            File.WriteAllText(seed, "{\"payOrders\": [{\"sn\": \"P000001\", \"userId\": 10001, \"money\": 600, \"paid\": true}]}");
+            s.payOrders.AddRange(Store.Load(seed).payOrders);
+        });
         var log = Engine.CaptureLog();
         Pages.ShowPage("UIShoping");
         const string content = "UIShoping(Clone)/Bg/ContenPanel/Viewport/Content";
