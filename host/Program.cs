@@ -48,6 +48,8 @@ static class Program
         }
         Player.Start(runFolder);
         new GameObject("Boot").AddComponent<GameStart>();
+        // The first page (login or loading) shows a few frames in; commands, a script's too, wait for it (5 s at most).
+        for (int i = 0; i < 150 && !TTUIPageManager.GetInstance().GetAllPages().Values.Any(p => p.isActive()); i++) RunFrames(1);
 
         var lines = new BlockingCollection<string>();
         var reader = script != null ? new StreamReader(script) : Console.In;
@@ -250,8 +252,12 @@ static class Program
                     return true;
                 }
                 case "dump":
-                    Console.Write(Dump(arg));
+                {
+                    string tree = Dump(arg);
+                    Report(tree.Length > 0, "dump " + arg);
+                    Console.Write(tree);
                     return true;
+                }
                 case "wait":
                     RunFrames(Math.Max(1, (int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) / FrameTime)));
                     return true;

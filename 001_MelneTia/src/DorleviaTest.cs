@@ -28,7 +28,7 @@ public class DorleviaTest : MonoBehaviour
 
     public void TestSigeWeb22()
     {
-        var webAddress = "http://203.0.113.10/hm_ucenter/web/index.php?";
+        var webAddress = AppConst.GetWeb() + "/hm_ucenter/web/index.php?";
         //需签名参数
         Dictionary<string, string> argDic = new Dictionary<string, string>();
         argDic.Add("api", "notice");
@@ -100,7 +100,7 @@ public class DorleviaTest : MonoBehaviour
         var rValue = UnityEngine.Random.Range(1, 33);
         var randomVal = rValue.ToString();
 
-        var webAddress = "http://ht.zalsaria.example/hm_ucenter/web/index.php?";
+        var webAddress = AppConst.GetWeb() + "/hm_ucenter/web/index.php?";
         //需签名参数
         Dictionary<string, string> argDic = new Dictionary<string, string>();
         argDic.Add("api", "notice");

@@ -36,6 +36,8 @@ namespace StandIn
             web.On("/api/user/findPayPwd", r => FindPassword(r, true));
             web.On("/api/notice/list", r => Ok(store.notices));
             web.On("/api/notice/special", r => Ok(store.specialNotices));
+            // The developer test's signed notice requests (DorleviaTest); the sign is not checked.
+            web.On("/hm_ucenter/web/index.php", r => r["api"] != "notice" ? null : Ok(r["action"] == "specialNoticeList" ? store.specialNotices : store.notices));
 
             game.On(104, 18, (s, h, b) =>
             {

@@ -1,6 +1,6 @@
 // Stand-in of the Unity engine (not Unity's code): Application, Time, Debug and PlayerPrefs.
-// Paths lie under the run folder that Player.Start sets; PlayerPrefs are kept in a file there; the
-// clock advances only with the frames that Player runs.
+// Paths lie under the run folder that Player.Start sets, persistentDataPath in an Android device's
+// shape; PlayerPrefs are kept in a file there; the clock advances only with the frames that Player runs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,7 +18,7 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
 
-        public static string persistentDataPath => Path.Combine(Player.RunFolder, "persistent").Replace('\\', '/');
+        public static string persistentDataPath => Path.Combine(Player.RunFolder, "storage/emulated/0/Android/data", identifier, "files").Replace('\\', '/');
         public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Assets").Replace('\\', '/').TrimEnd('/');
         public static string streamingAssetsPath => dataPath + "/StreamingAssets";
         public static RuntimePlatform platform => Player.Platform;

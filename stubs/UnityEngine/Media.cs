@@ -279,21 +279,19 @@ namespace UnityEngine
         public static float value => (float)rng.NextDouble();
     }
 
-    /// <summary>Records each start and end; the clip it hands out holds the samples that the host or a
-    /// test gives with Feed, and the position counts the samples fed.</summary>
+    /// <summary>The clip it hands out holds the samples that the host or a test gives with Feed, and the
+    /// position counts the samples fed.</summary>
     public static class Microphone
     {
         static AudioClip clip;
         static int position;
-        public static List<string> Calls { get; } = new List<string>();
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
-            Calls.Add("Start " + lengthSec + " " + frequency);
             clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
             position = 0;
             return clip;
         }
-        public static void End(string deviceName) { Calls.Add("End"); clip = null; }
+        public static void End(string deviceName) { clip = null; }
         public static bool IsRecording(string deviceName) => clip != null;
         public static int GetPosition(string deviceName) => position;
         /// <summary>The frequency of the clip being recorded (0 when none).</summary>

@@ -58,7 +58,7 @@ namespace UnityEngine
             do Frame(dt); while (Time.time < end - 1e-4f);
         }
 
-        /// <summary>One frame: posted work, Start, Update, coroutines, LateUpdate, end of frame, destroys.</summary>
+        /// <summary>One frame: posted work, Start, Update, coroutines, LateUpdate, OnGUI, end of frame, destroys.</summary>
         public static void Frame(float dt = 1f / 30f)
         {
             Time.Advance(dt);
@@ -81,6 +81,9 @@ namespace UnityEngine
                 foreach (var co in mb.coroutines.ToArray()) if (co.Ready(false)) co.Step();
             foreach (var b in snapshot)
                 if (b.isActiveAndEnabled && b is MonoBehaviour m && m.started) Call(b, "LateUpdate");
+            GUI.Drawn.Clear();
+            foreach (var b in snapshot)
+                if (b.isActiveAndEnabled && b is MonoBehaviour m && m.started) Call(b, "OnGUI");
             foreach (var mb in snapshot.OfType<MonoBehaviour>())
                 foreach (var co in mb.coroutines.ToArray()) if (co.Ready(true)) co.Step();
             foreach (var d in destroyQueue.ToArray())

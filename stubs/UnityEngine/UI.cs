@@ -543,7 +543,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Draws nothing: the boxes asked for are recorded.</summary>
+    /// <summary>Draws nothing: the boxes that OnGUI asked for in the last frame are recorded.</summary>
     public static class GUI
     {
         public static List<string> Drawn { get; } = new List<string>();

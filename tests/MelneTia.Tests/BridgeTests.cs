@@ -71,11 +71,11 @@ public class BridgeTests
     [Fact]
     public void NativeMessagesReachTheEventsAndTheBridgeSharesSavesAndUploads()
     {
-        string phone = Path.Combine(Path.GetTempPath(), "melnetia-phone", "0");
+        string phone = Engine.Folder + "/storage/emulated/0";
         string shots = phone + "/DCIM/Screenshots/";
         if (Directory.Exists(phone + "/截屏")) Directory.Delete(phone + "/截屏", true);
         Directory.CreateDirectory(shots);
-        LoggedIn(() => Player.Start(Path.Combine(phone, System.Environment.ProcessId.ToString())));
+        LoggedIn();
         object photos = null, contacts = null;
         int thirdLogins = 0;
         EventMgr.Instance.AttachListener(EventConst.UIChatFriend_PhotoCallBack, e => { photos = e.value; return false; });

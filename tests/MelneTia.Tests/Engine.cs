@@ -11,7 +11,8 @@ using Xunit;
 /// <summary>One run folder for the whole test run; each test starts the player afresh in it.</summary>
 static class Engine
 {
-    public static readonly string Folder = Path.Combine(Path.GetTempPath(), "melnetia-tests-" + Environment.ProcessId);
+    /// <summary>Its path holds no "0" (the process id in letters): the screenshot finds the device's root by its first "0".</summary>
+    public static readonly string Folder = Path.Combine(Path.GetTempPath(), "melnetia-tests-" + string.Concat(Environment.ProcessId.ToString().Select(c => (char)(c - '0' + 'a'))));
 
     static Dictionary<FieldInfo, object> initial;
 

@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using Framework;
+using MySocket;
 using UnityEngine;
 using Xunit;
 
@@ -18,15 +21,15 @@ public class ProtocolTableTests
     }
 
     [Fact]
-    public void PrintsAHitAndLogsAnErrorForAMiss()
+    public void TheNetworkLayerNamesWhatItSendsAndReceivesAndLogsAnErrorForAMiss()
     {
-        Engine.Start();
         var log = Engine.CaptureLog();
-        var map = NetProtoMap.GetInstance();
-        map.PrintProtocol(104, 18);
-        Assert.Contains(log, e => e.type == LogType.Log && e.text.Contains("修改登录密码"));
-        map.PrintProtocol(503, 1);
-        Assert.Contains(("Can't Finde Proto id:503,sub_id:1", LogType.Error), log);
+        Game.LogIn();
+        // The login request sent and its reply received.
+        Assert.Equal(2, log.Count(e => e == ("Proto id:101,sub_id:1,request:,response:,desc:通过账号(用户名)登录", LogType.Log)));
+        var network = (NetworkManager)AppFacade.Instance.GetManager("NetworkManager");
+        network.SendMessage(MsgHead.Pack(999, 1, 0, new byte[0]), true);
+        Assert.Contains(("Can't Finde Proto id:999,sub_id:1", LogType.Error), log);
     }
 
     [Fact]

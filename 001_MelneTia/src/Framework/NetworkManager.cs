@@ -8,6 +8,7 @@ namespace Framework
     /// 网络管理：大厅（main）与游戏两条连接。收包在线程上进行，每帧在主线程按主 ID 把消息交给各数据模块。
     /// 连接成功时置上该连接的登录标记并抛出 ConnectNetToLogin（带 UILogin 选定的登录方式）；断开时清除标记。
     /// 任一条连接收到消息，就把它的心跳计数清零；登录成功后交给 LoginServe（关闭加载页、发出心跳）。
+    /// 收发的每条消息都经 NetProtoMap 记下它的名称（表中没有的记一条错误）。
     /// </summary>
     public class NetworkManager : Manager
     {
@@ -34,6 +35,9 @@ namespace Framework
 
         public void SendMessage(ByteBuffer buffer, bool isMain)
         {
+            MsgHead head = new MsgHead();
+            head.Read(new ByteBuffer(buffer.ToBytes()));
+            NetProtoMap.GetInstance().PrintProtocol(head.uMainID, head.uAssistantID);
             Socket(isMain).Send(buffer);
         }
 
@@ -59,6 +63,7 @@ namespace Framework
 
         void Dispatch(MsgHead head, ByteBuffer buffer, bool isMain)
         {
+            NetProtoMap.GetInstance().PrintProtocol(head.uMainID, head.uAssistantID);
             LoginDataMode login = LoginDataMode.GetInstance();
             if (isMain) GameDate.mainHeart = 0; else GameDate.gameHeart = 0;
             if (head.uMainID == 1 && head.uAssistantID != 1)

@@ -1,7 +1,7 @@
 // A small replacement of the Aliyun OSS SDK (Aliyun.OSS), not its code: only the members that the
-// program calls. PutObject keeps the object in a local folder, Folder/<bucket>/<key> (by default
-// Application.persistentDataPath + "/oss"), and answers with its ETag: the MD5 of the content in upper
-// case hex, as OSS gives it for a simple upload. No network.
+// program calls. PutObject keeps the object in a local folder, Application.persistentDataPath +
+// "/oss/<bucket>/<key>", and answers with its ETag: the MD5 of the content in upper case hex, as OSS
+// gives it for a simple upload. No network.
 using System;
 using System.IO;
 using System.Security.Cryptography;
@@ -11,9 +11,6 @@ namespace Aliyun.OSS
 {
     public class OssClient
     {
-        /// <summary>Where the buckets are kept; null for Application.persistentDataPath + "/oss".</summary>
-        public static string Folder { get; set; }
-
         /// <summary>The endpoint and keys are not used: objects stay on this machine.</summary>
         public OssClient(string endpoint, string accessKeyId, string accessKeySecret) { }
 
@@ -24,7 +21,7 @@ namespace Aliyun.OSS
                 if (part == "" || part == "." || part == "..") throw new ArgumentException("invalid object key: " + key);
             var data = new MemoryStream();
             content.CopyTo(data);
-            var path = Path.Combine(Folder ?? Application.persistentDataPath + "/oss", bucketName, key);
+            var path = Path.Combine(Application.persistentDataPath, "oss", bucketName, key);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllBytes(path, data.ToArray());
             return new PutObjectResult { ETag = Convert.ToHexString(MD5.HashData(data.ToArray())) };

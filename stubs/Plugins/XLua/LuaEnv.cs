@@ -39,7 +39,7 @@ namespace XLua
 
         public LuaEnv()
         {
-            state = new KLua(true);
+            state = new KLua(true) { Encoding = System.Text.Encoding.UTF8 };
             rawL = state.Handle;
             translator = new ObjectTranslator(this, state);
             if (state.LoadString(Boot, "xlua") != LuaStatus.OK)
