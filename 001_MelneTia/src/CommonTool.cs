@@ -223,6 +223,26 @@ public static class CommonTool
         callBack(www);
     }
 
+    /// <summary>
+    /// 请服务端给手机发验证码：发出后回调 sent 并提示，否则提示服务端的消息
+    /// </summary>
+    public static void RequestSmsCode(string phone, Action sent)
+    {
+        MelneTia.UI.TTUIRoot.Instance.StartCoroutine(RequestWWW(Framework.AppConst.GetduanXinCodeAddress(phone), (WWW www) =>
+        {
+            LitJson.JsonData data = LitJson.JsonMapper.ToObject(www.text);
+            if (data.Keys.Contains("status") && data["status"].ToString() == "0")
+            {
+                sent?.Invoke();
+                UIBoxPanel.Instance.ShowTip("验证码已发出", FlyType.Fly_Down2Up);
+            }
+            else if (data.Keys.Contains("msg"))
+            {
+                UIBoxPanel.Instance.ShowTip(data["msg"].ToString(), FlyType.Fly_Down2Up);
+            }
+        }));
+    }
+
     public static IEnumerator LoadSprit(string url, Action<Sprite> callBack)
     {
         yield return RequestWWW(url, www =>

@@ -35,19 +35,7 @@ public partial class UIChangePhone : TTUIPage
         {
             return;
         }
-        TTUIRoot.Instance.StartCoroutine(CommonTool.RequestWWW(AppConst.GetduanXinCodeAddress(phone), (WWW www) =>
-        {
-            JsonData data = JsonMapper.ToObject(www.text);
-            if (data.Keys.Contains("status") && data["status"].ToString() == "0")
-            {
-                getCode = true;
-                UIBoxPanel.Instance.ShowTip("验证码已发出", FlyType.Fly_Down2Up);
-            }
-            else if (data.Keys.Contains("msg"))
-            {
-                UIBoxPanel.Instance.ShowTip(data["msg"].ToString(), FlyType.Fly_Down2Up);
-            }
-        }));
+        CommonTool.RequestSmsCode(phone, () => getCode = true);
     }
 
     void OnClickSureBtn()

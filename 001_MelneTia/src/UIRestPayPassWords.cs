@@ -1,5 +1,3 @@
-using Framework;
-using LitJson;
 using MelneTia.UI;
 using R_Tools;
 using UnityEngine;
@@ -58,17 +56,6 @@ public partial class UIRestPayPassWords : TTUIPage
             UIBoxPanel.Instance.ShowTip("手机号不符合格式", FlyType.Fly_Scale);
             return;
         }
-        TTUIRoot.Instance.StartCoroutine(CommonTool.RequestWWW(AppConst.GetduanXinCodeAddress(phone), (WWW www) =>
-        {
-            JsonData data = JsonMapper.ToObject(www.text);
-            if (data.Keys.Contains("status") && data["status"].ToString() == "0")
-            {
-                UIBoxPanel.Instance.ShowTip("验证码已发出", FlyType.Fly_Down2Up);
-            }
-            else if (data.Keys.Contains("msg"))
-            {
-                UIBoxPanel.Instance.ShowTip(data["msg"].ToString(), FlyType.Fly_Down2Up);
-            }
-        }));
+        CommonTool.RequestSmsCode(phone, null);
     }
 }
