@@ -22,6 +22,7 @@ public class UIWalletEarnings : TTUIPage
         base.Awake(go);
         totalMoneyText = Util.Get<Text>(gameObject, "Bg/totalMoneyText");
         earningsList = Util.Get<EarningsInfinityList>(gameObject, "Bg/Earnings/Content");
+        Util.Get<Button>(gameObject, "Bg/TopPanel/BtnBack").onClick.AddListener(Hide);
     }
 
     public override void Active()

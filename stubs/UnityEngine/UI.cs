@@ -365,7 +365,7 @@ namespace UnityEngine.UI
                 float hidden = Math.Max(0f, content.rect.size[axis] - View.rect.size[axis]);
                 float offset = View.rect.min[axis] - ContentMin[axis];
                 float fixedOffset = Mathf.Clamp(offset, 0f, hidden);
-                if (axis == 1 && hidden == 0) fixedOffset = View.rect.max[axis] - (ContentMin[axis] + content.rect.size[axis]) + offset;
+                if (axis == 1 && hidden == 0) fixedOffset = ContentMin[axis] + content.rect.size[axis] - View.rect.max[axis] + offset;
                 if (Math.Abs(fixedOffset - offset) > 0.001f) { p[axis] -= fixedOffset - offset; velocity = new Vector2(axis == 0 ? 0 : velocity.x, axis == 1 ? 0 : velocity.y); }
             }
             content.anchoredPosition = p;
@@ -435,6 +435,7 @@ namespace UnityEngine.UI
         public bool reverseArrangement;
     }
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
     public class GridLayoutGroup : LayoutGroup
     {
         public enum Constraint { FixedColumnCount = 1, FixedRowCount }

@@ -127,13 +127,15 @@ namespace UnityEngine
         public static string UnEscapeURL(string s, Encoding e) => UnEscapeURL(s);
     }
 
-    /// <summary>Answers with the round-trip time that the device state gives (Ping.Answer, -1 for a time-out) and sends nothing.</summary>
+    /// <summary>Answers with the round-trip time that the device state gives (Ping.Answer) on a later frame than it is made,
+    /// and sends nothing; -1, a time-out, never answers.</summary>
     public sealed class Ping
     {
         public static int Answer { get; set; } = 40;
         public Ping(string address) { ip = address; }
         public string ip { get; }
-        public bool isDone => true;
+        readonly int frame = Time.frameCount;
+        public bool isDone => Answer >= 0 && Time.frameCount > frame;
         public int time => Answer;
     }
 }

@@ -28,13 +28,26 @@ public class ChatFriendTests
 
     static string[] Bubbles() => Game.Node("Bg/ContentPanel/List").GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToArray();
 
+    /// <summary>Five more friends of 10001, each with an older message: more rows than the lobby's lists show at once.</summary>
+    static void FiveFriends(StandIn.Store s)
+    {
+        for (int id = 20001; id <= 20005; id++)
+        {
+            s.users.Add(new StandIn.User { id = id, account = id.ToString(), name = "友" + id });
+            s.friends.Add(new[] { 10001, id });
+            s.chats.Add(new StandIn.ChatMsg { from = id, to = 10001, time = 1600000000 + id, content = "早" });
+        }
+    }
+
+    static bool Listed(string list, string name) => Game.Node(list).GetComponentsInChildren<Text>().Any(t => t.text == name);
+
     static GameObject Row(string name) =>
         Object.Instantiate((GameObject)AssetBundle.LoadFromFile(Application.dataPath + "/Art/HotPrefab/ChatSystem/" + name + ".prefab").mainAsset);
 
     [Fact]
     public void ARecentChatOpensThePrivateChatWhichShowsHistorySendsTextAndRecordsWhatArrives()
     {
-        LoggedIn();
+        Game.LogIn(seed: FiveFriends);
         Game.Until(() => Game.Node("ChatList/Cell0/NameText")?.GetComponent<Text>().text == "李四");
         Game.Server.Command("chat 10002 10001 在家");
         Game.Until(() => Game.Text("ChatList/Cell0/ContentText") == "在家");
@@ -56,6 +69,10 @@ public class ChatFriendTests
         Game.Until(() => Bubbles().Length == 4 && Game.Server.store.chats.Last().echoed);
         Assert.True(Chat.GetChatRecordUserData(10002).isRead);
         Game.Click("Bg/TopPanel/BtnBack");
+        Assert.False(Listed("ChatList", "友20001"));
+        Pointer.Drag(Game.Node("Bg/ChatPanel"), 0, 200);
+        Game.Settle();
+        Assert.True(Listed("ChatList", "友20001"));
         Game.Server.Command("chat 10002 10001 人呢");
         Game.Until(() => Chat.GetChatRecordUserData(10002).content == "人呢");
         Assert.False(Chat.GetChatRecordUserData(10002).isRead);
@@ -189,6 +206,7 @@ public class ChatFriendTests
         {
             s.users.Add(new StandIn.User { id = 200005, account = "200005", name = "孙七" });
             s.friendRequests.Add(new[] { 100004, 10001 });
+            FiveFriends(s);
         });
         var log = new List<string>();
         Game.Server.Log = log.Add;
@@ -209,7 +227,12 @@ public class ChatFriendTests
         Pointer.Click(rows[1].BtnDel.gameObject);
         Assert.True(rows[0].TextYiTianJia.activeSelf);
         Assert.False(rows[0].BtnAdd.gameObject.activeSelf);
-        Game.Until(() => Game.Node("AddrBookList/Cell3/NameText")?.GetComponent<Text>().text == "赵六");
+        Game.Until(() => Friends.GetFriendInfoData(100004) != null);
+        Game.Frames(1);
+        Assert.False(Listed("AddrBookList", "赵六"));
+        Pointer.Drag(Game.Node("Bg/AddrBookPanel"), 0, 300);
+        Game.Settle();
+        Assert.True(Listed("AddrBookList", "赵六"));
         Assert.Single(log, l => l.Contains("answers the friend request of 100004: yes"));
         Assert.Single(log, l => l.Contains("answers the friend request of 200005: no"));
         Assert.Null(Game.Node("AddrBookList/Cell0/RedPoint"));

@@ -44,7 +44,13 @@ public class GroupGameTests
     {
         InHall();
         Game.Until(() => Game.Node("ActivityPanel/ScrollView/Viewport/Content/ImageItem(Clone)") != null);
-        Assert.Equal(3, Game.Node("ActivityPanel/ScrollView/Viewport/Content").transform.childCount);
+        var ads = Game.Node("ActivityPanel/ScrollView/Viewport/Content").GetComponent<RectTransform>();
+        Assert.Equal(3, ads.childCount);
+        Player.Run(7.5f);
+        Assert.Equal(-1500, ads.anchoredPosition.x, 1);
+        UnityEngine.EventSystems.Pointer.Drag(Game.Node("ActivityPanel/ScrollView"), 400, 0);
+        Player.Run(0.5f);
+        Assert.Equal(-750, ads.anchoredPosition.x, 1);
         for (int i = 1; i <= 6; i++) Game.Server.Command("prize [\"玩家" + i + "\",1000,[3],5,200,1700000000]");
         Game.Server.Command("thunder [\"p1002\",\"王五\",3,888,1700000000,501]");
         var kept = (System.Collections.Generic.List<string>)typeof(UIGame).GetField("noticLis", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Pages.GetAllPages()["UIGame"]);
@@ -101,6 +107,7 @@ public class GroupGameTests
         Assert.Null(Game.Node("QiangPanel/Viewport/Content/Cell1/BestLuck"));
         Assert.True(UnityEngine.EventSystems.Pointer.Drag(Game.Node("QiangPanel/Viewport/Content/Cell0"), 0, 600));
         Game.Until(() => Game.Node("QiangPanel/Viewport/Content").GetComponentsInChildren<Text>().Any(t => t.text == "免死"));
+        SpringsBack("UIGetRedPacketMoney");
         Game.Click("UIGetRedPacketMoney(Clone)/Bg/TopPanel/BtnBack");
 
         Game.Server.Command("claim p1003 10004");
@@ -132,6 +139,15 @@ public class GroupGameTests
         Assert.Contains("oid=10001", Player.OpenedUrls.Last());
         Game.Click("UIChatGame(Clone)/Bg/TopPanel/BtnBack");
         Assert.False(Game.Shown("UIGameCircle"));
+    }
+
+    /// <summary>A detail page's outer content, no taller than its view, springs back to the top after a drag.</summary>
+    static void SpringsBack(string page)
+    {
+        var content = Game.Node(page + "(Clone)/Bg/ScrollPanel/Viewport/Content").GetComponent<RectTransform>();
+        UnityEngine.EventSystems.Pointer.Drag(content.Find("TopPanel").gameObject, 0, 100);
+        Game.Frames(10);
+        Assert.Equal(0, content.anchoredPosition.y, 1);
     }
 
     static void Pointer(Button b) { Assert.True(UnityEngine.EventSystems.Pointer.Click(b.gameObject)); Game.Frames(1); }
@@ -219,6 +235,10 @@ public class GroupGameTests
         Assert.Equal("免死", rows[8].Find("mianSiGet/NameText").GetComponent<Text>().text);
         Assert.True(rows[0].Find("BestLuck").gameObject.activeSelf);
         Assert.Equal("9个红包20.00元,11秒被抢光", Game.Text("UILuckRedPacketList(Clone)/Bg/ScrollPanel/Viewport/Content/RecordPanel/QiangTitleBg/qiangShowText"));
+        var content = Game.Node("UILuckRedPacketList(Clone)/Bg/ScrollPanel/Viewport/Content").GetComponent<RectTransform>();
+        UnityEngine.EventSystems.Pointer.Drag(content.Find("TopPanel").gameObject, 0, 600);
+        Game.Frames(30);
+        Assert.Equal(content.rect.height - 1200, content.anchoredPosition.y, 1);
         Game.Click("UILuckRedPacketList(Clone)/Bg/TopPanel/BtnBack");
 
         var bag = new BagDetailRobRecord { redmoney = 5000, redData = new BagDetailRobRecord.RedData { isSendRed = true, fuLiRed = true, count = 10, changeMoney = 5000, time = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
@@ -233,6 +253,7 @@ public class GroupGameTests
         Assert.DoesNotContain(Game.Node("QiangPanel/Viewport/Content").GetComponentsInChildren<Text>(), t => t.text == "4.00元");
         Assert.True(UnityEngine.EventSystems.Pointer.Drag(Game.Node("QiangPanel/Viewport/Content/Cell0"), 0, 600));
         Game.Until(() => Game.Node("QiangPanel/Viewport/Content").GetComponentsInChildren<Text>().Any(t => t.text == "4.00元"));
+        SpringsBack("UIRedPacketDetail");
     }
 
     [Fact]

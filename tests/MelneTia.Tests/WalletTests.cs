@@ -179,7 +179,8 @@ public class WalletTests
             new[] { "NameText", "MoneyText", "gradeText", "dateText" }.Select(t => Game.Text("Earnings/Content/Cell0/" + t)));
 
         // With no commission today the data mode writes only the page's total, half a second later.
-        Pages.ClosePage("UIWalletEarnings");
+        Game.Click(page + "TopPanel/BtnBack");
+        Assert.False(Game.Shown("UIWalletEarnings"));
         Game.Server.store.brokerage.RemoveAll(x => x["ago"].ToString() != "172800");
         Pages.ShowPage("UIWalletEarnings");
         Game.Until(() => Game.Text(page + "totalMoneyText") == "0.00" && list.GetDataProvider().Count == 1);

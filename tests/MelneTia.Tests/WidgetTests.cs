@@ -101,6 +101,8 @@ public class WidgetTests
         TTUIPageManager.GetInstance().GetAllPages()["UISignal"] = new UISignal(bar);
         Transform Node(string path) => bar.transform.Find(path);
         bool[] Bars(string set) => Enumerable.Range(0, 3).Select(i => Node(set).GetChild(i).gameObject.activeSelf).ToArray();
+        int lines = 0;
+        Application.LogCallback endless = (text, stack, type) => { if (++lines == 1000) throw new System.Exception("the frame never ends"); };
         try
         {
             ping.StartCoroutine(ping.Check());
@@ -130,9 +132,21 @@ public class WidgetTests
             Player.Run(41f);
             Assert.True(CheckPing.timeOut);
             Assert.Equal(new[] { true, false, false }, Bars("Flow"));
+
+            // A ping that times out never answers: the check counts it slow at 3 s and gives up at 8 s.
+            Ping.Answer = -1;
+            Application.logMessageReceived += endless;
+            ping.StartCoroutine(ping.Check());
+            Player.Run(3.5f);
+            Assert.Contains(log, e => e.text == "delaycount1");
+            Assert.False(CheckPing.timeOut);
+            Player.Run(5f);
+            Assert.True(CheckPing.timeOut);
+            Assert.Contains(log, e => e.text == "ping没有回");
         }
         finally
         {
+            Application.logMessageReceived -= endless;
             Ping.Answer = 40;
             SystemInfo.batteryLevel = 1f;
             SystemInfo.batteryStatus = BatteryStatus.Full;
