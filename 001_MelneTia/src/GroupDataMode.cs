@@ -223,8 +223,10 @@ public class GroupDataMode
             {
                 mbInfo.headURL = oldMbInfo.headURL;
             }
-            // The incoming power replaces the stored one, so the member list's real power wins
-            // over the power a history entry gave.
+            // The stored power always wins over the incoming one. Rights change only through
+            // ExcuteGroupMemberPower, InitGroupNewMaster and the two member lists, which set each
+            // member's real power after this call, not through other member refreshes.
+            mbInfo.iPower = oldMbInfo.iPower;
 
 
             string oldName = CommonTool.GetStringByCharArray(oldMbInfo.name);
@@ -289,7 +291,8 @@ public class GroupDataMode
 
         // Each "info" entry is read by position: 0 user id, 1 bureau count, 2 join count, 3 power,
         // and optionally 4 nickname. Fields that fail to parse stay 0. Entries whose id is not
-        // positive are skipped. Each entry is added with its parsed power.
+        // positive are skipped. The parsed power is not applied; every entry is added as a normal
+        // member.
         if (jd.Keys.Contains("info") && jd["info"].ToString()!= string.Empty)
         {
             JsonData infoList = jd["info"];
@@ -315,7 +318,7 @@ public class GroupDataMode
                 {
 
                     FriendGroupOneMemberInfo otherMbInfo = new FriendGroupOneMemberInfo();
-                    otherMbInfo.InitMemberInfo(iUserId, niceName, string.Empty, iPower);
+                    otherMbInfo.InitMemberInfo(iUserId, niceName, string.Empty, (int)(CrowdMemberPower.MemberPower_Normal));
                     AddChatMemberInfos(otherMbInfo);
 
                 }
@@ -852,8 +855,10 @@ public class GroupDataMode
 
 
                 FriendGroupOneMemberInfo memberInfo = serverMsg.memberList[i];
+                int iPower = memberInfo.iPower;
 
                 AddChatMemberInfos(memberInfo);
+                memberInfo.iPower = iPower;
 
                 // Group and power from the member list are taken only while the login has a
                 // negative group id, so an assigned group is not overwritten.
@@ -1219,7 +1224,9 @@ public class GroupDataMode
 
 									FriendGroupOneMemberInfo oneInfo = new FriendGroupOneMemberInfo ();
 									oneInfo.InitByJsonData (listData [i]);
+									int iPower = oneInfo.iPower;
 									AddChatMemberInfos (oneInfo);
+									oneInfo.iPower = iPower;
 
 								}
 							}

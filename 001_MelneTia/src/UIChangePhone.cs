@@ -4,7 +4,7 @@ using MelneTia.UI;
 using UnityEngine;
 
 /// <summary>
-/// 更换手机号：新号码收到的验证码通过校验即成功
+/// 更换手机号：服务器校验新号码收到的验证码，并记下新号码
 /// </summary>
 public partial class UIChangePhone : TTUIPage
 {
@@ -56,17 +56,14 @@ public partial class UIChangePhone : TTUIPage
             UIBoxPanel.Instance.ShowTip("请点击获取验证码", FlyType.Fly_Down2Up);
             return;
         }
-        TTUIRoot.Instance.StartCoroutine(CommonTool.RequestWWW(AppConst.GetcheckPhoneCodeWeb(phone, code), (WWW www) =>
+        LoginResponse user = LoginDataMode.GetInstance().mLoginResponse;
+        TTUIRoot.Instance.StartCoroutine(CommonTool.RequestWWW(AppConst.GetchangePhoneAddress(user.userId, phone, code), (WWW www) =>
         {
             JsonData data = JsonMapper.ToObject(www.text);
             if (data.Keys.Contains("status") && data["status"].ToString() == "0")
             {
                 getCode = false;
-                LoginResponse user = LoginDataMode.GetInstance().mLoginResponse;
-                if (user != null)
-                {
-                    user.phone = Util.GetStringLenght(phone, user.phone.Length);
-                }
+                user.phone = Util.GetStringLenght(phone, user.phone.Length);
                 UIBoxPanel.Instance.ShowTip("手机号已更换", FlyType.Fly_Down2Up);
                 Hide();
             }

@@ -9,6 +9,7 @@ using MelneTia.UI;
 public class UILobby : TTUIPage
 {
     private ChatMemberInfinityList chatList;
+    private AddrBookInfinityList addrBook;
 
     public UILobby() : base(UIType.Normal, UIMode.HideOther, UICollider.None, UIMove.None)
     {
@@ -21,6 +22,7 @@ public class UILobby : TTUIPage
         Util.Get<Button>(gameObject, "Bg/BtnGame").onClick.AddListener(() => ShowPage("UIGame"));
         Util.Get<Button>(gameObject, "Bg/BtnMenue").onClick.AddListener(() => ShowPage("UIMenue"));
         chatList = Util.Get<ChatMemberInfinityList>(gameObject, "Bg/ChatPanel/ChatList");
+        addrBook = Util.Get<AddrBookInfinityList>(gameObject, "Bg/AddrBookPanel/AddrBookList");
     }
 
     public override void Active()
@@ -31,11 +33,19 @@ public class UILobby : TTUIPage
         EventMgr.Instance.AttachListener(EventConst.UIChatRecord_AddChatRecord, EventChatRecord);
         EventMgr.Instance.AttachListener(EventConst.UIChatRecord_UpdateChatRecord, EventChatRecord);
         EventMgr.Instance.AttachListener(EventConst.UILogin_RedPoint, EventChatRecord);
+        // 加好友申请到达（在线推送或登录时的列表）时重新显示通讯录，新的社友显示等待的个数
+        EventMgr.Instance.AttachListener(EventConst.UILogin_ADDfRDNotify, EventAddFriendNotify);
     }
 
     private bool EventChatRecord(EventData data)
     {
         chatList.RefreshDataProviders();
+        return false;
+    }
+
+    private bool EventAddFriendNotify(EventData data)
+    {
+        addrBook.InitFirstDataProvider(FriendDataMode.GetInstance().friendList);
         return false;
     }
 
@@ -45,5 +55,6 @@ public class UILobby : TTUIPage
         EventMgr.Instance.DetachListener(EventConst.UIChatRecord_AddChatRecord, EventChatRecord);
         EventMgr.Instance.DetachListener(EventConst.UIChatRecord_UpdateChatRecord, EventChatRecord);
         EventMgr.Instance.DetachListener(EventConst.UILogin_RedPoint, EventChatRecord);
+        EventMgr.Instance.DetachListener(EventConst.UILogin_ADDfRDNotify, EventAddFriendNotify);
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in of the game's server and web server (not their code): SMS codes, finding and changing
-// passwords, real name and nickname, and the notice lists.
+// passwords, changing the phone, real name and nickname, and the notice lists.
 using System.Collections.Generic;
 using System.Text.Json;
 
@@ -34,6 +34,14 @@ namespace StandIn
             web.On("/api/sms/check", r => CodeIs(r["phone"], r["code"]) ? Ok() : Fail("验证码错误"));
             web.On("/api/user/findLoginPwd", r => FindPassword(r, false));
             web.On("/api/user/findPayPwd", r => FindPassword(r, true));
+            web.On("/api/user/changePhone", r =>
+            {
+                var u = store.User(r.Int("userId"));
+                if (u == null) return Fail("用户不存在");
+                if (!CodeIs(r["phone"], r["code"])) return Fail("验证码错误");
+                u.phone = r["phone"];
+                return Ok();
+            });
             web.On("/api/notice/list", r => Ok(store.notices));
             web.On("/api/notice/special", r => Ok(store.specialNotices));
             // The developer test's signed notice requests (DorleviaTest); the sign is not checked.

@@ -65,18 +65,29 @@ public class AccountTests
     }
 
     [Fact]
-    public void ResettingThePayPasswordWithPhoneAndCode()
+    public void ChangingThePhoneThenResettingThePayPasswordWithTheNewOne()
     {
         LoggedIn();
+        TTUIPageManager.GetInstance().ShowPage("UIChangePhone");
+        Game.Until(() => Game.Node("UIChangePhone(Clone)/Bg/BtnSure") != null);
+        Game.Type("UIChangePhone(Clone)/Bg/InputFieldNum", "13800000009");
+        Game.Click("UIChangePhone(Clone)/Bg/InputFieldAuthCode/BtnGetAuthCode");
+        string code = Game.Code("13800000009");
+        Game.Type("UIChangePhone(Clone)/Bg/InputFieldAuthCode", code);
+        Game.Click("UIChangePhone(Clone)/Bg/BtnSure");
+        Game.Until(() => Game.Tips().Contains("手机号已更换"));
+        Assert.Equal("13800000009", Game.Server.store.User(10001).phone);
+
         TTUIPageManager.GetInstance().ShowPage("UIRestPayPassWords");
         Game.Until(() => Game.Node("UIRestPayPassWords(Clone)/Bg/BtnSure") != null);
-        Game.Type("UIRestPayPassWords(Clone)/Bg/InputFieldNum", "13800000009");
+        Game.Type("UIRestPayPassWords(Clone)/Bg/InputFieldNum", "13800000001");
         Game.Type("UIRestPayPassWords(Clone)/Bg/InputFieldAuthCode", "123456");
         Game.Click("UIRestPayPassWords(Clone)/Bg/BtnSure");
         Assert.Contains("输入的手机号与预留手机号不一致", Game.Tips());
-        Game.Type("UIRestPayPassWords(Clone)/Bg/InputFieldNum", "13800000001");
+        Game.Type("UIRestPayPassWords(Clone)/Bg/InputFieldNum", "13800000009");
         Game.Click("UIRestPayPassWords(Clone)/Bg/InputFieldAuthCode/BtnGetAuthCode");
-        Game.Type("UIRestPayPassWords(Clone)/Bg/InputFieldAuthCode", Game.Code("13800000001"));
+        Game.Until(() => Game.Server.Command("sms 13800000009") != code);
+        Game.Type("UIRestPayPassWords(Clone)/Bg/InputFieldAuthCode", Game.Code("13800000009"));
         Game.Click("UIRestPayPassWords(Clone)/Bg/BtnSure");
         Game.Until(() => Game.Node("FillInPayPwdPanel/KeyCode/KeyPar/Button1") != null);
         for (int round = 0; round < 2; round++)

@@ -197,7 +197,7 @@ public class ChatFriendTests
         Assert.Equal("1", Game.Text("AddrBookList/Cell0/RedPoint/Text"));
         Assert.Equal("群聊", Game.Text("AddrBookList/Cell1/NameText"));
         Game.Server.Command("friendreq 200005 10001");
-        Game.Until(() => Friends.mFriendAddNfDic.ContainsKey(200005));
+        Game.Until(() => Game.Node("AddrBookList/Cell0/RedPoint/Text")?.GetComponent<Text>().text == "2");
 
         Game.Click("AddrBookList/Cell0");
         Game.Until(() => Game.Shown("UIApplyFriendList"));

@@ -50,6 +50,13 @@ public class MemberTests
         Assert.Equal("100****", Game.Text("HeadInoPanel/HeadInfoCell(Clone)/nameText"));
         Assert.NotNull(Game.Node("HeadInoPanel/HeadInfoCell(Clone)/img_creater"));
         Assert.NotNull(Game.Node("HeadInoPanel/HeadInfoCell(Clone)/img_manager"));
+        Game.Server.Command("packet 10003 1000 5 3 1");
+        Game.Server.Command("claim p1005 10002");
+        Game.Until(() => ChatGameDataMode.GetInstance().getLuckyMoneyRespDict.ContainsKey("p1005"));
+        Game.Server.Command("leave 10003");
+        Game.Until(() => !GroupDataMode.GetInstance().chatMemberInfoDic.ContainsKey(10003));
+        Game.Settle(0.1f);
+        Assert.NotNull(Game.Node("HeadInoPanel/HeadInfoCell(Clone)/img_manager"));
 
         Edit("CrowdName/Image", "扫雷二群", "修改成功");
         Assert.Equal("扫雷二群", Game.Text(Info + "CrowdName/nameText"));

@@ -51,6 +51,7 @@ namespace Framework
         public static string GetduanXinCodeAddress(string phone) { return Api("sms/code?phone={0}", phone); }
         public static string GetcheckPhoneCodeWeb(string phone, string code) { return Api("sms/check?phone={0}&code={1}", phone, code); }
         public static string GetfindLoginPwdCodeAddress(string phone, string code, string pwd, string confirmPwd) { return Api("user/findLoginPwd?phone={0}&code={1}&pwd={2}&confirmPwd={3}", phone, code, pwd, confirmPwd); }
+        public static string GetchangePhoneAddress(int userId, string phone, string code) { return Api("user/changePhone?userId={0}&phone={1}&code={2}", userId, phone, code); }
         public static string GetfindPayPwdCodeAddress(string phone, string code, string pwd, string confirmPwd) { return Api("user/findPayPwd?phone={0}&code={1}&pwd={2}&confirmPwd={3}", phone, code, pwd, confirmPwd); }
         public static string GetRedBagDetail(int userId, string bagId) { return Api("redbag/detail?userId={0}&bagId={1}", userId, bagId); }
         public static string GetGroupWelfare(int userId) { return Api("group/welfare?userId={0}", userId); }
