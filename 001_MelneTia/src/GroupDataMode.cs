@@ -202,7 +202,7 @@ public class GroupDataMode
 
     }
 
-    public void AddChatMemberInfos(FriendGroupOneMemberInfo mbInfo)
+    public void AddChatMemberInfos(FriendGroupOneMemberInfo mbInfo, bool realPower = false)
     {
         LoginResponse login = LoginDataMode.GetInstance().mLoginResponse;
         // The logged-in user is never stored through this path, and neither are ids of 0 or below.
@@ -224,9 +224,9 @@ public class GroupDataMode
                 mbInfo.headURL = oldMbInfo.headURL;
             }
             // The stored power always wins over the incoming one. Rights change only through
-            // ExcuteGroupMemberPower, InitGroupNewMaster and the two member lists, which set each
-            // member's real power after this call, not through other member refreshes.
-            mbInfo.iPower = oldMbInfo.iPower;
+            // ExcuteGroupMemberPower, InitGroupNewMaster and the two member lists, which bring each
+            // member's real power (realPower), not through other member refreshes.
+            if (!realPower) mbInfo.iPower = oldMbInfo.iPower;
 
 
             string oldName = CommonTool.GetStringByCharArray(oldMbInfo.name);
@@ -855,10 +855,8 @@ public class GroupDataMode
 
 
                 FriendGroupOneMemberInfo memberInfo = serverMsg.memberList[i];
-                int iPower = memberInfo.iPower;
 
-                AddChatMemberInfos(memberInfo);
-                memberInfo.iPower = iPower;
+                AddChatMemberInfos(memberInfo, true);
 
                 // Group and power from the member list are taken only while the login has a
                 // negative group id, so an assigned group is not overwritten.
@@ -1224,9 +1222,7 @@ public class GroupDataMode
 
 									FriendGroupOneMemberInfo oneInfo = new FriendGroupOneMemberInfo ();
 									oneInfo.InitByJsonData (listData [i]);
-									int iPower = oneInfo.iPower;
-									AddChatMemberInfos (oneInfo);
-									oneInfo.iPower = iPower;
+									AddChatMemberInfos (oneInfo, true);
 
 								}
 							}
