@@ -166,7 +166,7 @@ public class FriendDataMode
     }
 
     //通讯录打开着就重新显示好友
-    private void RefreshAddrBook()
+    public void RefreshAddrBook()
     {
         if (AddrBookInfinityList.Instance != null && AddrBookInfinityList.Instance.gameObject.activeInHierarchy)
         {

@@ -9,7 +9,6 @@ using MelneTia.UI;
 public class UILobby : TTUIPage
 {
     private ChatMemberInfinityList chatList;
-    private AddrBookInfinityList addrBook;
 
     public UILobby() : base(UIType.Normal, UIMode.HideOther, UICollider.None, UIMove.None)
     {
@@ -22,7 +21,6 @@ public class UILobby : TTUIPage
         Util.Get<Button>(gameObject, "Bg/BtnGame").onClick.AddListener(() => ShowPage("UIGame"));
         Util.Get<Button>(gameObject, "Bg/BtnMenue").onClick.AddListener(() => ShowPage("UIMenue"));
         chatList = Util.Get<ChatMemberInfinityList>(gameObject, "Bg/ChatPanel/ChatList");
-        addrBook = Util.Get<AddrBookInfinityList>(gameObject, "Bg/AddrBookPanel/AddrBookList");
     }
 
     public override void Active()
@@ -45,7 +43,7 @@ public class UILobby : TTUIPage
 
     private bool EventAddFriendNotify(EventData data)
     {
-        addrBook.InitFirstDataProvider(FriendDataMode.GetInstance().friendList);
+        FriendDataMode.GetInstance().RefreshAddrBook();
         return false;
     }
 
