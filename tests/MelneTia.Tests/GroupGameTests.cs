@@ -98,6 +98,9 @@ public class GroupGameTests
         Assert.True(Bubble("p1003").img_normal.gameObject.activeSelf);
         Assert.Equal(9, Rows(Bubble("p1002")).Length);
         Assert.Contains("3雷:+8.88元", Rows(Bubble("p1002")).Last());
+        var rows = Bubble("p1002").scrollPanel.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+        Stacked(10, new[] { Bubble("p1002").BtnRedPacket.transform }.Concat(rows).ToArray());
+        Assert.True(Bottom(rows.Last()) >= Bottom(ChatGameInfinityList.Instance.GetActiveItemCell("p1002").transform));
 
         Pointer(Bubble("p1002").BtnScrollPanel);
         Game.Until(() => Game.Node("QiangPanel/Viewport/Content/Cell0") != null);
@@ -141,10 +144,19 @@ public class GroupGameTests
         Assert.False(Game.Shown("UIGameCircle"));
     }
 
-    /// <summary>A detail page's outer content, no taller than its view, springs back to the top after a drag.</summary>
+    static float Top(Transform t) => t.position.y + ((RectTransform)t).rect.yMax;
+    static float Bottom(Transform t) => t.position.y + ((RectTransform)t).rect.yMin;
+    /// <summary>Each node lies at least gap below the one before it.</summary>
+    static void Stacked(float gap, params Transform[] nodes)
+    {
+        for (int i = 1; i < nodes.Length; i++) Assert.True(Top(nodes[i]) <= Bottom(nodes[i - 1]) - gap + 0.5f, nodes[i].name + " overlaps " + nodes[i - 1].name);
+    }
+
+    /// <summary>A detail page's panels stack from the top, and its outer content, no taller than its view, springs back to the top after a drag.</summary>
     static void SpringsBack(string page)
     {
         var content = Game.Node(page + "(Clone)/Bg/ScrollPanel/Viewport/Content").GetComponent<RectTransform>();
+        Stacked(0, new[] { "TopPanel", "RecordPanel/QiangTitleBg", "RecordPanel/QiangPanel", "RecordPanel/BtnRecord" }.Select(n => content.Find(n)).Where(t => t != null).ToArray());
         UnityEngine.EventSystems.Pointer.Drag(content.Find("TopPanel").gameObject, 0, 100);
         Game.Frames(10);
         Assert.Equal(0, content.anchoredPosition.y, 1);
