@@ -12,8 +12,6 @@ public class AccountTests
 
     static void LoggedIn() => Game.LogIn();
 
-    static string HintText() => Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText");
-
     [Fact]
     public void FindingTheLoginPasswordByPhoneSetsItAndLogsIn()
     {
@@ -104,7 +102,7 @@ public class AccountTests
         Game.Until(() => Game.Shown("UIGame"));
         Game.Server.Command("kick 10001");
         Game.Until(() => Game.Shown("UILogin") && Game.Node("PopupRoot/UIHintPanel/Bg") != null);
-        Assert.Contains("已在其他设备上登录", HintText());
+        Assert.Contains("已在其他设备上登录", Game.HintText());
         Assert.False(Login.needAutoLogin);
 
         LoggedIn();
@@ -112,7 +110,7 @@ public class AccountTests
         Game.Until(() => Game.Shown("UIGame"));
         Game.Server.Command("close");
         Game.Until(() => Game.Shown("UILogin") && Game.Node("PopupRoot/UIHintPanel/Bg") != null);
-        Assert.Equal("服务器已经停服维护,请耐心等待", HintText());
+        Assert.Equal("服务器已经停服维护,请耐心等待", Game.HintText());
     }
 
     [Fact]

@@ -93,4 +93,6 @@ static class Game
 
     /// <summary>The texts of the tips floating now.</summary>
     public static string[] Tips() => Node("PopupRoot/UIBoxPanel")?.GetComponentsInChildren<Text>().Select(t => t.text).ToArray() ?? new string[0];
+    /// <summary>The text of the hint box showing now.</summary>
+    public static string HintText() => Text("PopupRoot/UIHintPanel/Bg/bg/contentText");
 }

@@ -203,7 +203,7 @@ public class GroupGameTests
         InSession("10003");
         Game.Click("BtnRedPk");
         Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg") != null);
-        Assert.Equal("还未设置支付密码,是否去设置", Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText"));
+        Assert.Equal("还未设置支付密码,是否去设置", Game.HintText());
     }
 
     [Fact]
@@ -232,7 +232,7 @@ public class GroupGameTests
         Assert.Equal("红包发布范围30-20000元", Game.Text("MoneyInput/scopeText"));
         Game.Click("UISendFuLiRedPacket(Clone)/Bg/ContentPanel/BtnSend");
         Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg") != null);
-        Assert.Equal("不是群主没有权限", Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText"));
+        Assert.Equal("不是群主没有权限", Game.HintText());
     }
 
     [Fact]
@@ -279,7 +279,7 @@ public class GroupGameTests
         Assert.Null(Game.Node("Luck/Bg/Item4/InfoImg"));
         Game.Click("Luck/bg2");
         Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg") != null, 15);
-        string prize = Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText");
+        string prize = Game.HintText();
         Assert.Equal(Game.Server.store.luckRecords[0]["prize"].ToString(), prize);
         Assert.NotEqual(0f, Game.Node("Luck/Bg").transform.localEulerAngles.z + Game.Server.store.luckItems.FindIndex(x => x["name"].ToString() == prize));
         Game.Until(() => Game.Text("Concent/RemainText") == "剩余抽奖次数：1次");
@@ -288,7 +288,7 @@ public class GroupGameTests
         InSession(seed: s => s.luckItems.RemoveAt(0));
         Game.Click("BtnZhuan");
         Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg") != null);
-        Assert.Equal("奖品信息有误", Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText"));
+        Assert.Equal("奖品信息有误", Game.HintText());
         Game.Click("PopupRoot/UIHintPanel/Bg/bg/SureSingleBtn");
         Assert.False(Game.Shown("UILuckDial"));
     }

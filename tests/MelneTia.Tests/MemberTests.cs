@@ -162,7 +162,7 @@ public class MemberTests
         Assert.Equal(new[] { "10002" }, Ids(Online));
         Game.Click(Online + "ContentPanel/List/Cell0/BtnMenu");
         Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg") != null);
-        Assert.Contains("李四 ID:10002", Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText"));
+        Assert.Contains("李四 ID:10002", Game.HintText());
         Game.Click("PopupRoot/UIHintPanel/Bg/bg/SureBtn");
         Game.Until(() => Tip() == "李四已经离开了群" && Ids(Online).Length == 2);
         Assert.DoesNotContain(10002, Group.members);

@@ -136,7 +136,7 @@ public class WalletTests
         Game.Until(() => Game.Node("Content/BankCardAdd") != null);
         Game.Click("Content/BankCardAdd");
         Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg/bg/SureBtn") != null);
-        Assert.Equal("还未设置真实姓名,是否去设置", Game.Text("PopupRoot/UIHintPanel/Bg/bg/contentText"));
+        Assert.Equal("还未设置真实姓名,是否去设置", Game.HintText());
         Game.Click("PopupRoot/UIHintPanel/Bg/bg/SureBtn");
         Game.Until(() => Game.Node("UIRealName(Clone)/Bg/BtnSure") != null);
         Assert.False(Game.Shown("UIBankCardList"));
