@@ -124,9 +124,9 @@ public class AddrBookInfinityList : MonoBehaviour
 
     private void _SetListRenderSize(int count)
     {
-        // Height is rows times block height. Example: 7 items in 2 columns is 4 rows, and 4 × 120
-        // = 480. chaYSpace is not added here.
-        mRectTransformContainer.sizeDelta = new Vector2(mRectTransformContainer.sizeDelta.x, Mathf.CeilToInt(count * 1f / ColumnCount) * GetBlockSizeY());
+        // Height is rows times block height, plus chaYSpace once slots from 2 on are pushed down.
+        // Example: 7 items in 2 columns is 4 rows, and 4 × 120 + 20 = 500.
+        mRectTransformContainer.sizeDelta = new Vector2(mRectTransformContainer.sizeDelta.x, Mathf.CeilToInt(count * 1f / ColumnCount) * GetBlockSizeY() + (count > 2 ? chaYSpace : 0));
 
         // The mask in container space runs from y = -height to 0; UpdateRender later shifts it by
         // the scroll offset.

@@ -39,7 +39,12 @@ public class ChatFriendTests
         }
     }
 
-    static bool Listed(string list, string name) => Game.Node(list).GetComponentsInChildren<Text>().Any(t => t.text == name);
+    /// <summary>Whether the lobby's list shows the row of that name wholly inside its view.</summary>
+    static bool Listed(string list, string name)
+    {
+        var rows = Game.Node(list).transform;
+        return rows.GetComponentsInChildren<Text>().Any(t => t.text == name && Game.InView(t.transform.parent, rows.parent));
+    }
 
     static GameObject Row(string name) =>
         Object.Instantiate((GameObject)AssetBundle.LoadFromFile(Application.dataPath + "/Art/HotPrefab/ChatSystem/" + name + ".prefab").mainAsset);
@@ -49,6 +54,7 @@ public class ChatFriendTests
     {
         Game.LogIn(seed: FiveFriends);
         Game.Until(() => Game.Node("ChatList/Cell0/NameText")?.GetComponent<Text>().text == "李四");
+        Game.AtTop("ChatList/Cell0", "Bg/ChatPanel");
         Game.Server.Command("chat 10002 10001 在家");
         Game.Until(() => Game.Text("ChatList/Cell0/ContentText") == "在家");
         Assert.NotNull(Game.Node("ChatList/Cell0/RedPoint"));
@@ -212,6 +218,7 @@ public class ChatFriendTests
         Game.Server.Log = log.Add;
         Game.Until(() => Game.Node("AddrBookList/Cell0/RedPoint") != null);
         Assert.Equal("新的社友", Game.Text("AddrBookList/Cell0/NameText"));
+        Game.AtTop("AddrBookList/Cell0", "Bg/AddrBookPanel");
         Assert.Equal("1", Game.Text("AddrBookList/Cell0/RedPoint/Text"));
         Assert.Equal("群聊", Game.Text("AddrBookList/Cell1/NameText"));
         Game.Server.Command("friendreq 200005 10001");

@@ -95,4 +95,11 @@ static class Game
     public static string[] Tips() => Node("PopupRoot/UIBoxPanel")?.GetComponentsInChildren<Text>().Select(t => t.text).ToArray() ?? new string[0];
     /// <summary>The text of the hint box showing now.</summary>
     public static string HintText() => Text("PopupRoot/UIHintPanel/Bg/bg/contentText");
+
+    public static float Top(Transform t) => t.position.y + ((RectTransform)t).rect.yMax;
+    public static float Bottom(Transform t) => t.position.y + ((RectTransform)t).rect.yMin;
+    /// <summary>Whether the node lies wholly inside the view, as a row of a scrolled list is seen.</summary>
+    public static bool InView(Transform node, Transform view) => Top(node) <= Top(view) + 0.5f && Bottom(node) >= Bottom(view) - 0.5f;
+    /// <summary>A list's first row starts gap below its view's top.</summary>
+    public static void AtTop(string row, string view, float gap = 0) => Assert.Equal(Top(Node(view).transform) - gap, Top(Node(row).transform), 1);
 }

@@ -93,6 +93,8 @@ public class GroupGameTests
     {
         InSession();
         Game.Until(() => ChatGameInfinityList.Instance.GetActiveItemCell("p1004") != null);
+        var view = Game.Node("UIChatGame(Clone)/Bg/ContentPanel").transform;
+        Assert.True(Game.InView(ChatGameInfinityList.Instance.GetActiveItemCell("p1004").transform, view));
         Assert.True(Bubble("p1002").img_graped.gameObject.activeSelf);
         Assert.True(Bubble("p1004").img_graped.gameObject.activeSelf);
         Assert.True(Bubble("p1003").img_normal.gameObject.activeSelf);
@@ -100,7 +102,7 @@ public class GroupGameTests
         Assert.Contains("3雷:+8.88元", Rows(Bubble("p1002")).Last());
         var rows = Bubble("p1002").scrollPanel.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
         Stacked(10, new[] { Bubble("p1002").BtnRedPacket.transform }.Concat(rows).ToArray());
-        Assert.True(Bottom(rows.Last()) >= Bottom(ChatGameInfinityList.Instance.GetActiveItemCell("p1002").transform));
+        Assert.True(Game.Bottom(rows.Last()) >= Game.Bottom(ChatGameInfinityList.Instance.GetActiveItemCell("p1002").transform));
 
         Pointer(Bubble("p1002").BtnScrollPanel);
         Game.Until(() => Game.Node("QiangPanel/Viewport/Content/Cell0") != null);
@@ -108,8 +110,7 @@ public class GroupGameTests
         Assert.Equal("2.23", Game.Text("TopPanel/getMoneyText"));
         Assert.True(Game.Node("QiangPanel/Viewport/Content/Cell0/BestLuck") != null);
         Assert.Null(Game.Node("QiangPanel/Viewport/Content/Cell1/BestLuck"));
-        Assert.True(UnityEngine.EventSystems.Pointer.Drag(Game.Node("QiangPanel/Viewport/Content/Cell0"), 0, 600));
-        Game.Until(() => Game.Node("QiangPanel/Viewport/Content").GetComponentsInChildren<Text>().Any(t => t.text == "免死"));
+        ClaimsScrollToTheEnd("免死");
         SpringsBack("UIGetRedPacketMoney");
         Game.Click("UIGetRedPacketMoney(Clone)/Bg/TopPanel/BtnBack");
 
@@ -126,7 +127,10 @@ public class GroupGameTests
         GroupDataMode.GetInstance().ToCrowdLogonSendChatMsgNotify(new LogonSendChatMsgNotify { msgId = "x1".PadRight(20, '\0').ToCharArray(), senderid = 10002, targettype = 1, targetId = 999 });
         Assert.Equal(5, chat.Count);
         var list = ChatGameInfinityList.Instance;
-        Game.Until(() => { list.GetComponent<RectTransform>().anchoredPosition = Vector2.zero; return list.GetActiveItemCell("p1001") != null; });
+        UnityEngine.EventSystems.Pointer.Drag(view.gameObject, 0, -3000);
+        Game.Until(() => list.GetActiveItemCell("p1001") != null);
+        Game.Settle();
+        Assert.Equal(Game.Top(view) - 20, Game.Top(list.GetActiveItemCell("p1001").transform), 1);
         Pointer(Bubble("p1001").BtnScrollPanel);
         Game.Until(() => Game.Shown("UIGetRedPacketMoney"));
         Assert.Equal("已领取1/7", Game.Text("qiangShowText"));
@@ -144,12 +148,10 @@ public class GroupGameTests
         Assert.False(Game.Shown("UIGameCircle"));
     }
 
-    static float Top(Transform t) => t.position.y + ((RectTransform)t).rect.yMax;
-    static float Bottom(Transform t) => t.position.y + ((RectTransform)t).rect.yMin;
     /// <summary>Each node lies at least gap below the one before it.</summary>
     static void Stacked(float gap, params Transform[] nodes)
     {
-        for (int i = 1; i < nodes.Length; i++) Assert.True(Top(nodes[i]) <= Bottom(nodes[i - 1]) - gap + 0.5f, nodes[i].name + " overlaps " + nodes[i - 1].name);
+        for (int i = 1; i < nodes.Length; i++) Assert.True(Game.Top(nodes[i]) <= Game.Bottom(nodes[i - 1]) - gap + 0.5f, nodes[i].name + " overlaps " + nodes[i - 1].name);
     }
 
     /// <summary>A detail page's panels stack from the top, and its outer content, no taller than its view, springs back to the top after a drag.</summary>
@@ -161,6 +163,18 @@ public class GroupGameTests
         Game.Frames(10);
         Assert.Equal(0, content.anchoredPosition.y, 1);
     }
+
+    /// <summary>A detail page's claim list starts at its view's top, and a drag to its end brings the claim that shows last, its last row, wholly into view.</summary>
+    static void ClaimsScrollToTheEnd(string last)
+    {
+        Game.AtTop("QiangPanel/Viewport/Content/Cell0", "QiangPanel/Viewport");
+        Assert.Null(ClaimRow(last));
+        Assert.True(UnityEngine.EventSystems.Pointer.Drag(Game.Node("QiangPanel/Viewport/Content/Cell0"), 0, 600));
+        Game.Until(() => ClaimRow(last) != null);
+        Game.Settle();
+        Assert.True(Game.InView(ClaimRow(last), Game.Node("QiangPanel/Viewport").transform));
+    }
+    static Transform ClaimRow(string text) => Game.Node("QiangPanel/Viewport/Content").GetComponentsInChildren<Text>().FirstOrDefault(t => t.text == text)?.GetComponentInParent<QiangItemCell>().transform;
 
     static void Pointer(Button b) { Assert.True(UnityEngine.EventSystems.Pointer.Click(b.gameObject)); Game.Frames(1); }
 
@@ -262,9 +276,7 @@ public class GroupGameTests
         Assert.Equal("张三的红包", Game.Text("UIRedPacketDetail(Clone)/Bg/ScrollPanel/Viewport/Content/TopPanel/nameText"));
         Assert.Equal("已领取6/10", Game.Text("UIRedPacketDetail(Clone)/Bg/ScrollPanel/Viewport/Content/RecordPanel/QiangTitleBg/qiangShowText"));
         Assert.Null(Game.Node("UIRedPacketDetail(Clone)/Bg/ScrollPanel/Viewport/Content/TopPanel/getMoneyText"));
-        Assert.DoesNotContain(Game.Node("QiangPanel/Viewport/Content").GetComponentsInChildren<Text>(), t => t.text == "4.00元");
-        Assert.True(UnityEngine.EventSystems.Pointer.Drag(Game.Node("QiangPanel/Viewport/Content/Cell0"), 0, 600));
-        Game.Until(() => Game.Node("QiangPanel/Viewport/Content").GetComponentsInChildren<Text>().Any(t => t.text == "4.00元"));
+        ClaimsScrollToTheEnd("4.00元");
         SpringsBack("UIRedPacketDetail");
     }
 

@@ -9,9 +9,14 @@ public class MemberTests
     static string Tip() => Game.Tips().LastOrDefault();
     static StandIn.Group Group;
 
-    static void InInfo(string id)
+    /// <summary>In the group's info, with more members after the three seeded ones.</summary>
+    static void InInfo(string id, int more = 0)
     {
-        GroupGameTests.InSession(id, seed: s => Group = s.groups[0]);
+        GroupGameTests.InSession(id, seed: s =>
+        {
+            Group = s.groups[0];
+            for (int m = 20001; m <= 20000 + more; m++) { s.users.Add(new StandIn.User { id = m, account = m.ToString(), name = "员" + m }); Group.members.Add(m); }
+        });
         Game.Click("UIChatGame(Clone)/Bg/TopPanel/BtnMenu");
         Game.Until(() => Game.Shown("UICrowdInfo") && !Game.Shown("UILoading"));
     }
@@ -24,9 +29,9 @@ public class MemberTests
         Game.Until(() => Tip() == tip && !Game.Shown("UILoading"));
     }
 
-    static void InList(string id)
+    static void InList(string id, int more = 0)
     {
-        InInfo(id);
+        InInfo(id, more);
         Game.Click(Info + "ContentPanel/BtnChaKan");
         Game.Until(() => Game.Node(List + "ContentPanel/List/Cell2/IdText") != null);
     }
@@ -98,6 +103,7 @@ public class MemberTests
     public void MemberListSearchesSetsManagersAndKicksAndShowsWhoLeft()
     {
         InList("10001");
+        Game.AtTop(List + "ContentPanel/List/Cell0", List + "ContentPanel");
         Assert.Equal(new[] { "10001", "10002", "10003" }, Ids(List));
         Oper("Cell0", null);
         Assert.Equal("不能对自己进行操作", Tip());
@@ -127,7 +133,7 @@ public class MemberTests
     [Fact]
     public void AManagerMayOnlyKickMembers()
     {
-        InList("10002");
+        InList("10002", 9);
         Oper("Cell0", null);
         Assert.Equal("不能操作群主", Tip());
         Oper("Cell2", null);
@@ -137,7 +143,10 @@ public class MemberTests
         Assert.Equal("你不是群主没有权限", Tip());
         Game.Click("TogGroup/TogKick");
         Game.Click("OperPanel/BtnYes");
-        Game.Until(() => !Group.members.Contains(10003));
+        Game.Until(() => !Group.members.Contains(10003) && !Ids(List).Contains("10003"));
+        UnityEngine.EventSystems.Pointer.Drag(Game.Node(List + "ContentPanel"), 0, 600);
+        Game.Settle();
+        Assert.True(Game.InView(Game.Node(List + "ContentPanel/List").GetComponentsInChildren<Text>().First(t => t.text == "20009").transform.parent, Game.Node(List + "ContentPanel").transform));
     }
 
     [Fact]
@@ -147,6 +156,7 @@ public class MemberTests
         Game.Click(List + "TopPanel/BtnMenu");
         Game.Click(Online + "Group/Tog1");
         Game.Until(() => Ids(Online).Length == 2 && !Game.Shown("UILoading"));
+        Game.AtTop(Online + "ContentPanel/List/Cell0", Online + "ContentPanel");
         Assert.NotNull(Game.Node(Online + "ContentPanel/List/Cell0/outline"));
         Game.Click(Online + "Group/Tog0");
         Game.Until(() => Ids(Online).SequenceEqual(new[] { "10001" }));
