@@ -40,11 +40,7 @@ public class ChatFriendTests
     }
 
     /// <summary>Whether the lobby's list shows the row of that name wholly inside its view.</summary>
-    static bool Listed(string list, string name)
-    {
-        var rows = Game.Node(list).transform;
-        return rows.GetComponentsInChildren<Text>().Any(t => t.text == name && Game.InView(t.transform.parent, rows.parent));
-    }
+    static bool Listed(string list, string name) => Game.Row(list, name) is Transform row && Game.InView(row, Game.Node(list).transform.parent);
 
     static GameObject Row(string name) =>
         Object.Instantiate((GameObject)AssetBundle.LoadFromFile(Application.dataPath + "/Art/HotPrefab/ChatSystem/" + name + ".prefab").mainAsset);

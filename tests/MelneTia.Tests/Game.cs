@@ -100,6 +100,9 @@ static class Game
     public static float Bottom(Transform t) => t.position.y + ((RectTransform)t).rect.yMin;
     /// <summary>Whether the node lies wholly inside the view, as a row of a scrolled list is seen.</summary>
     public static bool InView(Transform node, Transform view) => Top(node) <= Top(view) + 0.5f && Bottom(node) >= Bottom(view) - 0.5f;
+    /// <summary>The list's drawn row that shows the text, or null.</summary>
+    public static Transform Row(string list, string text) =>
+        Node(list).transform.Cast<Transform>().FirstOrDefault(r => r.gameObject.activeSelf && r.GetComponentsInChildren<Text>().Any(t => t.text == text));
     /// <summary>A list's first row starts gap below its view's top.</summary>
     public static void AtTop(string row, string view, float gap = 0) => Assert.Equal(Top(Node(view).transform) - gap, Top(Node(row).transform), 1);
 }

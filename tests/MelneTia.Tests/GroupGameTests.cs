@@ -174,7 +174,7 @@ public class GroupGameTests
         Game.Settle();
         Assert.True(Game.InView(ClaimRow(last), Game.Node("QiangPanel/Viewport").transform));
     }
-    static Transform ClaimRow(string text) => Game.Node("QiangPanel/Viewport/Content").GetComponentsInChildren<Text>().FirstOrDefault(t => t.text == text)?.GetComponentInParent<QiangItemCell>().transform;
+    static Transform ClaimRow(string text) => Game.Row("QiangPanel/Viewport/Content", text);
 
     static void Pointer(Button b) { Assert.True(UnityEngine.EventSystems.Pointer.Click(b.gameObject)); Game.Frames(1); }
 

@@ -146,7 +146,7 @@ public class MemberTests
         Game.Until(() => !Group.members.Contains(10003) && !Ids(List).Contains("10003"));
         UnityEngine.EventSystems.Pointer.Drag(Game.Node(List + "ContentPanel"), 0, 600);
         Game.Settle();
-        Assert.True(Game.InView(Game.Node(List + "ContentPanel/List").GetComponentsInChildren<Text>().First(t => t.text == "20009").transform.parent, Game.Node(List + "ContentPanel").transform));
+        Assert.True(Game.InView(Game.Row(List + "ContentPanel/List", "20009"), Game.Node(List + "ContentPanel").transform));
     }
 
     [Fact]
