@@ -542,11 +542,11 @@ public class ChatGameInfinityList:  MonoBehaviour
             int tempY = 0;
             int tempHeight = 0;
 
-            // Row 0 starts one cell height below the top. If the previous index has no cached
+            // Row 0 starts where GetCacheDynamicRectY starts it. If the previous index has no cached
             // rect, tempHeight stays 0 and nothing is changed.
             if (copyI < 0)
             {
-                tempY = -(int)CellSize.y;
+                tempY = GetCacheDynamicRectY(copyI);
                 tempHeight = chatCell.GetCellHeigh();
             }
             else if (mDict_dRect.ContainsKey(copyI))
@@ -556,6 +556,8 @@ public class ChatGameInfinityList:  MonoBehaviour
             }
             if (tempHeight > 0)
             {
+                // The row's old height is already in the panel height, so only the difference is added.
+                int oldHeight = (int)chatCell.GetDRect().mRect.height;
                 DynamicRect mRect = new DynamicRect(0, tempY, CellSize.x, tempHeight, chatCell.GetDRect().Index);
                 mDict_dRect[chatCell.GetDRect().Index] = mRect;
                 chatCell.SetDRect(mRect);
@@ -564,7 +566,7 @@ public class ChatGameInfinityList:  MonoBehaviour
 
                 //更新面板高度
                 Vector2 sizeDetlaValue = mRectTransformContainer.sizeDelta;
-                sizeDetlaValue = new Vector2(sizeDetlaValue.x,  sizeDetlaValue.y + tempHeight);
+                sizeDetlaValue = new Vector2(sizeDetlaValue.x,  sizeDetlaValue.y + tempHeight - oldHeight);
                 mRectTransformContainer.sizeDelta = sizeDetlaValue;
                 Debuger.LogError("333 mRectTransformContainer.sizeDelta>>" + mRectTransformContainer.sizeDelta);
                 mScrollRect.vertical =   mRectTransformContainer.sizeDelta.y > mMaskSize.y;

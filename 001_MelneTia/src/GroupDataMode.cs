@@ -1125,6 +1125,7 @@ public class GroupDataMode
 
 		}
 
+        FriendGroupOneMemberInfo mbInfo = null;
         if (!chatMemberInfoDic.ContainsKey(chatMsg.senderid))
         {
 
@@ -1145,7 +1146,7 @@ public class GroupDataMode
             {
                 url = jd["url"].ToString();
             }
-            FriendGroupOneMemberInfo mbInfo = new FriendGroupOneMemberInfo();
+            mbInfo = new FriendGroupOneMemberInfo();
             mbInfo.InitMemberInfo(chatMsg.senderid, name, url, (int)(CrowdMemberPower.MemberPower_Normal));
             AddChatMemberInfos(mbInfo);
 
@@ -1156,10 +1157,9 @@ public class GroupDataMode
         if (currentGroupInfo != null && currentGroupInfo.iFriendGroupID == chatMsg.targetId)
         {
 
-            // Safe to index here because the block above adds the sender when missing.
-            // AddChatMemberInfos skips the logged-in user and ids of 0 or below, so such senders
-            // must already be in the dictionary.
-            FriendGroupOneMemberInfo oneInfo = chatMemberInfoDic[chatMsg.senderid];
+            // The block above adds the sender when missing. AddChatMemberInfos skips the logged-in
+            // user and ids of 0 or below, so such a sender missing here takes the info read above.
+            FriendGroupOneMemberInfo oneInfo = chatMemberInfoDic.ContainsKey(chatMsg.senderid) ? chatMemberInfoDic[chatMsg.senderid] : mbInfo;
             chatMsg.name = CommonTool.GetStringByCharArray(oneInfo.name);
             chatMsg.headURL = CommonTool.GetStringByCharArray(oneInfo.headURL);
             chatMsg.targetId = currentGroupId;
@@ -1800,7 +1800,7 @@ public class GroupDataMode
 
                 int moneys = mine[j];
                 LuckyMoneyRecord lrdInfo = item;
-                if (CommonTool.IsBombMoney(moneys, lrdInfo.money))
+                if (CommonTool.IsBombMoney(moneys, lrdInfo.money) && System.Array.IndexOf(mine, moneys) == j)
                 {
 
                     mineDic[moneys]++;

@@ -264,7 +264,7 @@ public class RedPacketField : MonoBehaviour
             int luckyCount = logonResp.luckRobMoneyList.Count;
             if (luckyCount > 0)
             {
-                for (int j = 0; j < luckyCount; j++)
+                for (int j = 0; j < luckyCount && guideNumber < ChatGameDataMode.maxScrollCount; j++)
                 {
                     GameObject rewardGetInFrst = CommonTool.GetUIGridChildByChildPrefabButNameDic(scrollPanel.gameObject, RedPacketExtraCell, fileterNormalGetCellDic);
                     //预制cell名字以itemType区分
@@ -389,7 +389,14 @@ public class RedPacketField : MonoBehaviour
             }
             else
             {
-                // Non-welfare packets count every record with no cap.
+                // Non-welfare packets show normal rows only to a grabber or the sender, and both row
+                // kinds share the cap, as the rows under the packet do.
+                if (!logonResp.userGetRecords.ContainsKey(userId) && userId != logonResp.senderID)
+                {
+                    itemNormalCount = 0;
+                }
+                itemNormalCount = System.Math.Min(itemNormalCount, ChatGameDataMode.maxScrollCount);
+                itemLuckCount = System.Math.Min(itemLuckCount, ChatGameDataMode.maxScrollCount - itemNormalCount);
                 if (itemLuckCount > 0)
                 {
                     compHeight += itemLuckCount * (RewardGetHeigh + NormalSpaceHeigh);
@@ -467,6 +474,14 @@ public class RedPacketField : MonoBehaviour
             }
             else
             {
+                // Non-welfare packets show normal rows only to a grabber or the sender, and both row
+                // kinds share the cap, as the rows under the packet do.
+                if (!logonResp.userGetRecords.ContainsKey(userId) && userId != logonResp.senderID)
+                {
+                    itemNormalCount = 0;
+                }
+                itemNormalCount = System.Math.Min(itemNormalCount, ChatGameDataMode.maxScrollCount);
+                itemLuckCount = System.Math.Min(itemLuckCount, ChatGameDataMode.maxScrollCount - itemNormalCount);
                 if (itemNormalCount > 0)
                 {
                     compHeight += itemNormalCount * (NormalGetHeiht + NormalSpaceHeigh);

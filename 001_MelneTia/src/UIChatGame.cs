@@ -58,6 +58,7 @@ public class UIChatGame : TTUIPage
     public Text broadText;
     public Vector3 broadTextPos;
     public Tweener broadTween=null;//公告文字滚动动画
+    private Tween bombTween = null;
 
     [HideInInspector]
     public Dictionary<string, string> sendFaceDic = new Dictionary<string, string>();
@@ -594,9 +595,13 @@ public class UIChatGame : TTUIPage
         SoundManager.Instance.SoundPlay("bombSound.mp3", 1f, true);
 
 
-        // The panel always closes 2.5 s later. A second bomb within that time starts another
-        // timer, and the first timer still closes the panel early.
-        CommonTool.DelayExcuteCallBack(2.5f, delegate ()
+        // The panel closes 2.5 s after the last bomb: a second bomb within that time cancels the
+        // first timer.
+        if (bombTween != null)
+        {
+            bombTween.Kill(false);
+        }
+        bombTween = CommonTool.DelayExcuteCallBack(2.5f, delegate ()
         {
             HideEffectPanel();
         });

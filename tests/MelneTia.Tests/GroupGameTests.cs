@@ -98,8 +98,8 @@ public class GroupGameTests
         Assert.True(Bubble("p1002").img_graped.gameObject.activeSelf);
         Assert.True(Bubble("p1004").img_graped.gameObject.activeSelf);
         Assert.True(Bubble("p1003").img_normal.gameObject.activeSelf);
-        Assert.Equal(9, Rows(Bubble("p1002")).Length);
-        Assert.Contains("3雷:+8.88元", Rows(Bubble("p1002")).Last());
+        Assert.Equal(8, Rows(Bubble("p1002")).Length);
+        Assert.Equal("玩家10009抢到3.13元", Rows(Bubble("p1002")).Last());
         var rows = Bubble("p1002").scrollPanel.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
         Stacked(10, new[] { Bubble("p1002").BtnRedPacket.transform }.Concat(rows).ToArray());
         Assert.True(Game.Bottom(rows.Last()) >= Game.Bottom(ChatGameInfinityList.Instance.GetActiveItemCell("p1002").transform));
@@ -126,11 +126,15 @@ public class GroupGameTests
         Game.Until(() => LoginDataMode.GetInstance().mLoginResponse.money > 100000);
         GroupDataMode.GetInstance().ToCrowdLogonSendChatMsgNotify(new LogonSendChatMsgNotify { msgId = "x1".PadRight(20, '\0').ToCharArray(), senderid = 10002, targettype = 1, targetId = 999 });
         Assert.Equal(5, chat.Count);
+        GroupDataMode.GetInstance().ToCrowdLogonSendChatMsgNotify(new LogonSendChatMsgNotify { msgId = "x2".PadRight(20, '\0').ToCharArray(), senderid = 0, targettype = 1, targetId = 501, type = 3, content = "{\"name\":\"系统\",\"money\":1000,\"count\":7,\"mine\":[3]}".ToCharArray() });
+        Assert.Equal("系统", chat.Last().name);
         var list = ChatGameInfinityList.Instance;
         UnityEngine.EventSystems.Pointer.Drag(view.gameObject, 0, -3000);
         Game.Until(() => list.GetActiveItemCell("p1001") != null);
         Game.Settle();
         Assert.Equal(Game.Top(view) - 20, Game.Top(list.GetActiveItemCell("p1001").transform), 1);
+        Assert.Empty(Rows(Bubble("p1001")));
+        Assert.Equal(Game.Bottom(Bubble("p1001").BtnRedPacket.transform), Game.Bottom(list.GetActiveItemCell("p1001").transform), 1);
         Pointer(Bubble("p1001").BtnScrollPanel);
         Game.Until(() => Game.Shown("UIGetRedPacketMoney"));
         Assert.Equal("已领取1/7", Game.Text("qiangShowText"));
