@@ -209,7 +209,7 @@ public class DetailInfinityList : MonoBehaviour
             {
                 // Scrolls so the previous page's last cell sits at the bottom edge of the mask.
                 // For example, with decrease 1000 and a mask height of 600, the target y is 400.
-                Vector2 v2Pos = new Vector2(lastRect.mRect.x, decrease - mMaskSize.y); //计算到合能的位置   
+                Vector2 v2Pos = new Vector2(startPos.x, decrease - mMaskSize.y); //计算到合能的位置   
                 Debug.Log("lastRect >>>>>>>" + v2Pos);
                 mScrollRect.StopMovement();
                 StartMoveToPos(startPos, v2Pos, 1);

@@ -201,7 +201,7 @@ public class RedPacketRobInfinityList : MonoBehaviour
             if (startDelay >= mMaskSize.y)
             {
 
-                v2Pos = new Vector2(lastRect.mRect.x, startDelay - mMaskSize.y);
+                v2Pos = new Vector2(vec1.x, startDelay - mMaskSize.y);
                 Debug.Log("lastRect >>>>>>>" + v2Pos);
                 mScrollRect.StopMovement();
                 StartMoveToPos(vec1, v2Pos, 1);

@@ -323,11 +323,11 @@ public class UIGetRedPacketMoney : TTUIPage
 
         string showMoneyText = string.Empty;
 
-        if (aa.redpkData.isFuLi)
+        if (aa.redpkData != null && aa.redpkData.isFuLi)
         {
             showMoneyText = CommonTool.ShowMoneyFenToYuan(aa.redpkData.money);
         }
-        else
+        else if (aa.redpkData != null)
         {
             // The amount is stored in fen and shown in yuan; non-bonus packets also append
             // GetShowMines.
@@ -337,7 +337,7 @@ public class UIGetRedPacketMoney : TTUIPage
         moneyText.text = showMoneyText;
 
         getMoneyText.text = "0.00";
-        string showStr = "已领取0/" + aa.redpkData.count;
+        string showStr = "已领取0/" + (aa.redpkData?.count ?? 0);
         qiangShowText.text = showStr;
 
         TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(aa.headURL, aa.senderid, headIcon.gameObject));

@@ -112,6 +112,7 @@ public class UILuckRedPacketList : TTUIPage
         else
         {
             CommonTool.HideAllUIGridChild(QiangPanel);
+            TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(aa.headURL, aa.senderid, headIcon.gameObject));
 
             string showMoneyText = string.Empty;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Framework;
 using R_Tools;
 using UnityEngine;
@@ -192,7 +193,7 @@ public class UIRedPacketDetail : TTUIPage
             int leng = tempRecords.Count;
             // Time from first grab to last grab: newest time minus oldest. It is clamped to at
             // least 1 second so the text never says "0 seconds".
-            int lseSe = tempRecords[0].getTime - tempRecords[leng - 1].getTime;
+            int lseSe = tempRecords[0].getTime - tempRecords.Min(r => r.getTime);
             if (lseSe <= 0)
             {
                 lseSe = 1;

@@ -224,10 +224,10 @@ public class UISendFuLiRedPacket : TTUIPage
                 UIBoxPanel.Instance.ShowTip(this.scopeText.text, FlyType.Fly_Down2Up);
                 return;
             }
-            // Yuan to fen. The float product is truncated, so 30.01 can become 3000 fen if the
+            // Yuan to fen. The float product is rounded, so 30.01 stays 3001 fen even if the
             // product falls just below 3001.
             float fynMoney = money0 * 100;
-            int intMoney0 = (int)fynMoney;
+            int intMoney0 = Mathf.RoundToInt(fynMoney);
             if (LoginDataMode.GetInstance().IsEnouchMoney(intMoney0) == false)
             {
                 UIHintPanel.Instance.ShowBox(HintType.Hint_Yes, "金额不足，请及时充值", null, null);

@@ -207,6 +207,9 @@ public class GroupGameTests
         Game.Type("MineInput/InputField", "7");
         Game.Click(send);
         Assert.Equal((1255, 7, "7"), (Paid.money, Paid.count, Paid.GetShowMines()));
+        Game.Type("MoneyInput/InputField", "10.11");
+        Game.Click(send);
+        Assert.Equal(1011, Paid.money);
 
         Game.Click("Toggle1");
         Assert.Null(Game.Node("Red7Panel"));
@@ -242,6 +245,9 @@ public class GroupGameTests
         Game.Type("CountInput/InputField", "12");
         Game.Click(send);
         Assert.Equal((true, 5000, 12), (Paid.isFuLi, Paid.money, Paid.count));
+        Game.Type("MoneyInput/InputField", "10.11");
+        Game.Click(send);
+        Assert.Equal(1011, Paid.money);
 
         InSession("10002");
         Assert.Null(Game.Node("BtnRedPkFuLi"));
@@ -307,5 +313,28 @@ public class GroupGameTests
         Assert.Equal("奖品信息有误", Game.HintText());
         Game.Click("PopupRoot/UIHintPanel/Bg/bg/SureSingleBtn");
         Assert.False(Game.Shown("UILuckDial"));
+    }
+
+    [Fact]
+    public void DetailPagesFillTheHeaderOfAPacketWithNoCachedClaimsOrOfAMessageWithNoPacket()
+    {
+        InSession();
+        var chat = ChatGameDataMode.GetInstance().GetCurrentChatMsgNotifyList();
+        LogonSendChatMsgNotify Msg(string id) => chat.First(m => new string(m.msgId).TrimEnd('\0') == id);
+        var face = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        PlayerDataMode.GetInstance().AddCacheHeadSprite(10003, face, null);
+        Pages.ShowPageByNameAndData("UILuckRedPacketList", Msg("p1002"));
+        Game.Until(() => Game.Node("UILuckRedPacketList(Clone)/Bg/ScrollPanel/Viewport/Content/TopPanel/HeadIcon/Img") != null);
+        var head = Game.Node("UILuckRedPacketList(Clone)/Bg/ScrollPanel/Viewport/Content/TopPanel/HeadIcon/Img").GetComponent<CircleImage>();
+        Assert.Same(face, head.overrideSprite);
+        ChatGameDataMode.GetInstance().getLuckyMoneyRespDict.Remove("p1001");
+        Pages.ShowPageByNameAndData("UILuckRedPacketList", Msg("p1001"));
+        Assert.Equal("已领取0/7", Game.Text("UILuckRedPacketList(Clone)/Bg/ScrollPanel/Viewport/Content/RecordPanel/QiangTitleBg/qiangShowText"));
+        Assert.NotSame(face, head.overrideSprite);
+
+        Pages.ShowPageByNameAndData("UIGetRedPacketMoney", new LogonSendChatMsgNotify { name = "李四", senderid = 10002 });
+        Game.Until(() => Game.Node("UIGetRedPacketMoney(Clone)/Bg/ScrollPanel/Viewport/Content/TopPanel/nameText") != null);
+        Assert.Equal("李四的红包", Game.Text("UIGetRedPacketMoney(Clone)/Bg/ScrollPanel/Viewport/Content/TopPanel/nameText"));
+        Assert.Equal("已领取0/0", Game.Text("UIGetRedPacketMoney(Clone)/Bg/ScrollPanel/Viewport/Content/RecordPanel/QiangTitleBg/qiangShowText"));
     }
 }

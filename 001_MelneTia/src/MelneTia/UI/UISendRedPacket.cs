@@ -419,10 +419,10 @@ namespace MelneTia.UI
                 }
 
                 // The entered amount is in yuan and the balance check and payment use fen, so
-                // 12.34 becomes 1234; the cast truncates, so any float error just below a whole
-                // fen loses that fen.
+                // 12.34 becomes 1234; rounding keeps a float error just below a whole fen from
+                // losing that fen.
                 float actMoney = curMoney * 100;
-                int price = (int)actMoney;
+                int price = Mathf.RoundToInt(actMoney);
                 if (LoginDataMode.GetInstance().IsEnouchMoney(price))
                 {
 
