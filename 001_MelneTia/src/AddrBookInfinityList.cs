@@ -284,8 +284,8 @@ public class AddrBookInfinityList : MonoBehaviour
         }
 
         // Caps the target so the list does not scroll past its end. Example: 30 items and 6
-        // renderers gives at most 26. Short lists then clamp to 0.
-        index = Math.Min(index, mDataProviders.Count - this.mRendererCount + 2);
+        // renderers in one column gives at most 25. Short lists then clamp to 0.
+        index = Math.Min(index, mDataProviders.Count - this.mRendererCount + ColumnCount);
         index = Math.Max(0, index);
 
 

@@ -215,7 +215,7 @@ public class CrowMemberInfinityList : MonoBehaviour
     public void InitFirstDataProvider(IList datas, bool resetPos = false)
     {
         // resetPos forgets the remembered last cell and returns to the Awake position. Otherwise
-        // the list scrolls to where the previous page ended.
+        // the list scrolls once to where the previous page ended, after a page request.
         if (resetPos)
         {
             lastRect = null;
@@ -229,9 +229,10 @@ public class CrowMemberInfinityList : MonoBehaviour
             // Bottom edge of the last cell. At y -480 and height 100 that is 580, and with mask
             // 600 no scroll happens. At 700 the target is 100.
             int a = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));
+            lastRect = null;
             if (a >= mMaskSize.y)
             {
-                Vector2 v2Pos = new Vector2(lastRect.mRect.x, a - mMaskSize.y);
+                Vector2 v2Pos = new Vector2(pos.x, a - mMaskSize.y);
                 Debug.Log("lastRect >>>>>>>" + v2Pos);
                 mScrollRect.StopMovement();
                 StartMoveToPos(pos, v2Pos, 1f);

@@ -211,8 +211,8 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
         
         InitRendererList(null, null);
         SetDataProvider(datas);
-        // lastRect is set only by ReqPageData, and resetPos clears it, so this scroll-back runs
-        // only after a page request.
+        // lastRect is set only by ReqPageData and cleared here once used (or by resetPos), so
+        // this scroll-back runs only once after a page request.
         if(lastRect!= null)
         {
             Vector2 localPosition = mRectTransformContainer.anchoredPosition;
@@ -220,9 +220,10 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
             // gives y -990, so 1090. With a 500 mask the list scrolls to 590, which puts that row
             // at the bottom of the view.
             int y = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));
+            lastRect = null;
             if(y>= mMaskSize.y)
             {
-                Vector2 v2Pos = new Vector2(lastRect.mRect.x, y- mMaskSize.y);
+                Vector2 v2Pos = new Vector2(localPosition.x, y- mMaskSize.y);
                 Debug.Log("lastRect >>>>>>>"+ v2Pos);
                 mScrollRect.StopMovement();
                 StartMoveToPos(localPosition, v2Pos, 1.0f);

@@ -92,10 +92,9 @@ public class UIAddFriends : TTUIPage
     {
         int uId;
       bool sss= int.TryParse(input.text, out uId);
-        // Only positive values of six or more digits pass; a leading minus or zeros change the
-        // count, e.g. "-12345" gives 6 characters and passes, while "000123" parses to 123 and
-        // fails.
-        if (sss&&uId.ToString().Length>=6 )
+        // Only positive values of six or more digits pass; leading zeros change the count, e.g.
+        // "000123" parses to 123 and fails.
+        if (sss&&uId>0&&uId.ToString().Length>=6 )
         {
             if (LoginDataMode.GetInstance().IsMySelfUserId(uId))
             {

@@ -217,6 +217,7 @@ public class UICrowMemberOnline : TTUIPage
         Debug.Log("群成员列表连接codeUrl：" + codeUrl);
         TTUIRoot.Instance.StartCoroutine(CommonTool.RequestWWW(codeUrl, (WWW www) =>
         {
+            TTUIPageManager.GetInstance().ClosePageHide("UILoading");
             Debug.Log("ReqGetRecordList >>" + www.text.Trim());
             JsonData data = JsonMapper.ToObject(www.text);
             if (data.Keys.Contains("data"))

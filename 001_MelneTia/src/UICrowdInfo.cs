@@ -320,15 +320,12 @@ public class UICrowdInfo : TTUIPage
 
         var currentGroupInfo = GroupDataMode.GetInstance().currentGroupInfo;
 
-        // currentGroupInfo is read here before the null check below, so it must not be null at
-        // this point.
-        renshuText.text = "共" + GroupDataMode.GetInstance().currentGroupInfo.count + "人";
-
         // Placeholder name, replaced whenever group info is present.
         nameText.text = "众信火火火";
 
         if (currentGroupInfo != null)
         {
+            renshuText.text = "共" + currentGroupInfo.count + "人";
             nameText.text = CommonTool.GetStringByCharArray(currentGroupInfo.FriendGroupName);
             noticeText.text = CommonTool.GetStringByCharArray(currentGroupInfo.FriendGroupNotice);
         }

@@ -75,6 +75,15 @@ public class MemberTests
     }
 
     [Fact]
+    public void GroupInfoWithoutAGroupShowsItsPlaceholder()
+    {
+        Game.LogIn("100004");
+        TTUIPageManager.GetInstance().ShowPage("UICrowdInfo");
+        Game.Frames(2);
+        Assert.Equal("众信火火火", Game.Text(Info + "CrowdName/nameText"));
+    }
+
+    [Fact]
     public void OnlyTheOwnerRenamesAndOnlyOwnerOrManagerChangeTheNoticeOrSeeTheMembers()
     {
         InInfo("10003");
@@ -176,6 +185,39 @@ public class MemberTests
         Game.Click("PopupRoot/UIHintPanel/Bg/bg/SureBtn");
         Game.Until(() => Tip() == "李四已经离开了群" && Ids(Online).Length == 2);
         Assert.DoesNotContain(10002, Group.members);
+    }
+
+    [Fact]
+    public void AKickAfterANextPageLeavesTheOnlineListWhereItIs()
+    {
+        InList("10001", 210);
+        Game.Click(List + "TopPanel/BtnMenu");
+        Game.Click(Online + "Group/Tog3");
+        Game.Until(() => Ids(Online).Length > 0 && !Game.Shown("UILoading"));
+        var view = Game.Node(Online + "ContentPanel");
+        // Pulled past the end until the next page comes; the list then scrolls back to where the first ended.
+        Game.Until(() => { UnityEngine.EventSystems.Pointer.Drag(view, 0, 30000); Game.Settle(); return ((UnityEngine.RectTransform)view.transform.GetChild(0)).sizeDelta.y == 213 * 120; });
+        Game.Settle(1.2f);
+        UnityEngine.EventSystems.Pointer.Drag(view, 0, -30000);
+        Game.Settle();
+        UnityEngine.EventSystems.Pointer.Click(Game.Row(Online + "ContentPanel/List", "10003").Find("BtnMenu").gameObject);
+        Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg") != null);
+        Game.Click("PopupRoot/UIHintPanel/Bg/bg/SureBtn");
+        Game.Until(() => Tip() == "王五已经离开了群");
+        Game.Settle(1.2f);
+        Assert.True(Game.Row(Online + "ContentPanel/List", "10002") is UnityEngine.Transform row && Game.InView(row, view.transform));
+    }
+
+    [Fact]
+    public void AnOnlineTabAnsweredWithAnErrorClosesTheLoadingPage()
+    {
+        InList("10001");
+        Game.Click(List + "TopPanel/BtnMenu");
+        Game.Until(() => Ids(Online).Length == 1 && !Game.Shown("UILoading"));
+        Group.members.Remove(10001);
+        Game.Click(Online + "Group/Tog1");
+        Assert.True(Game.Shown("UILoading"));
+        Game.Until(() => !Game.Shown("UILoading"), 3);
     }
 
     [Fact]
