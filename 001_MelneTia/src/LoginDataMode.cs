@@ -892,9 +892,9 @@ public class LoginDataMode
         string userId = user.userId.ToString();
         string headUrl = CommonTool.GetStringByCharArray(user.headURL);
         string name = CommonTool.GetStringByCharArray(user.name.ToCharArray());
-        sb.Append("&avatar=").Append(headUrl);
+        sb.Append("&avatar=").Append(WWW.EscapeURL(headUrl));
         sb.Append("&oid=").Append(userId);
-        sb.Append("&nickname=").Append(name);
+        sb.Append("&nickname=").Append(WWW.EscapeURL(name));
         string v5Url = sb.ToString();
         Debuger.LogError("v5Url>>" + v5Url);
         Application.OpenURL(v5Url);

@@ -276,10 +276,12 @@ public class QQWeChatAuthLoginShader : MonoBehaviour
         else if (state == ResponseState.Fail)
         {
             Debuger.Log("fail! throwable stack = " + result["stack"] + "; error msg = " + result["msg"]);
+            TTUIPageManager.GetInstance().ClosePage("UILoading");
         }
         else if (state == ResponseState.Cancel)
         {
             Debuger.Log("cancel !");
+            TTUIPageManager.GetInstance().ClosePage("UILoading");
         }
     }
     #endregion
@@ -308,7 +310,7 @@ public class QQWeChatAuthLoginShader : MonoBehaviour
 
 
             JsonData qqopenid = JsonMapper.ToObject(result);
-            if (qqopenid["openid"] != null)
+            if (qqopenid.Keys.Contains("openid"))
             {
                 SDKInfo.openID = qqopenid["openid"].ToString();
                 Debuger.LogError("222android openID>>>:" + SDKInfo.openID);

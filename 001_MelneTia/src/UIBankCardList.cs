@@ -64,16 +64,6 @@ public class UIBankCardList : TTUIPage {
 		
 		 base.Awake(go);
         InitComponent();
-        InptAccount.onEndEdit.AddListener((string str) =>
-        {
-            if (str.Length == 0)
-                return;
-            if (str.Length < 10)
-            {
-                InptAccount.text = string.Empty;
-                UIBoxPanel.Instance.ShowTip("账号有误,请重新输入", FlyType.Fly_Down2Up);
-            }
-        });
         InptIdentity.onEndEdit.AddListener((string str) =>
         {
             if (str.Length == 0)
@@ -494,17 +484,24 @@ public class UIBankCardList : TTUIPage {
                 string pwdStr = GetPwdStr();
                 if (LoginDataMode.GetInstance().IsExistPayPassWord())
                 {
-                    string md = Util.md5(pwdStr);
-                    if (md != LoginDataMode.GetInstance().mLoginResponse.payPwd)
-                    {
-                        UIBoxPanel.Instance.ShowTip("你输入的支付密码有误", FlyType.Fly_Down2Up);
-                        return;
-                    }
-                    UIBoxPanel.Instance.ShowTip("支付密码验证通过", FlyType.Fly_Down2Up);
-                    ShowAddBankPanel();
+                    PlayerDataMode.GetInstance().SendVerifyPassword(2, pwdStr);
                 }
             }
         }
+    }
+    bool EventVerPayPwd(EventData data)
+    {
+        VerifyPasswordRes verRes = (VerifyPasswordRes)data.value;
+        if (verRes.iType != 2)
+            return false;
+        if (!verRes.bSuccess)
+        {
+            UIBoxPanel.Instance.ShowTip("你输入的支付密码有误", FlyType.Fly_Down2Up);
+            return false;
+        }
+        UIBoxPanel.Instance.ShowTip("支付密码验证通过", FlyType.Fly_Down2Up);
+        ShowAddBankPanel();
+        return false;
     }
     public void ShowAddBankPanel()
     {
@@ -644,6 +641,7 @@ public class UIBankCardList : TTUIPage {
         EarningsDataMode.GetInstance().GetBankcardsList();
         EventMgr.Instance.AttachListener(EventConst.BinkCard_List, EventBinkCardList);
         EventMgr.Instance.AttachListener(EventConst.Update_SelectBank, EventUpdateSelectBank);
+        EventMgr.Instance.AttachListener(EventConst.UIAccountSafety_VerLoginPwd, EventVerPayPwd);
     }
     private bool EventUpdateSelectBank(EventData data)
     {
@@ -698,6 +696,7 @@ public class UIBankCardList : TTUIPage {
         DownTimeCode.SetActive(false);
         EventMgr.Instance.DetachListener(EventConst.BinkCard_List, EventBinkCardList);
         EventMgr.Instance.DetachListener(EventConst.Update_SelectBank, EventUpdateSelectBank);
+        EventMgr.Instance.DetachListener(EventConst.UIAccountSafety_VerLoginPwd, EventVerPayPwd);
         base.Hide();
     }
     #endregion

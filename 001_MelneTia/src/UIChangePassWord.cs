@@ -226,11 +226,6 @@ public class UIChangePassWord : TTUIPage
     //点击下一步
     public void CheckFpBtnNextPhoneCode()
     {
-        if (fppayFindTw != null)
-        {
-            fppayFindTw.Kill(true);
-            fppayFindTw = null;
-        }
         string phoneTxt = fpPhoneInp.text;
         string codeTxt = fpInptCode.text;
         if (codeTxt == null || codeTxt == string.Empty)
@@ -242,6 +237,11 @@ public class UIChangePassWord : TTUIPage
         {
             UIBoxPanel.Instance.ShowTip("请点击获取验证码", FlyType.Fly_Down2Up);
             return;
+        }
+        if (fppayFindTw != null)
+        {
+            fppayFindTw.Kill(true);
+            fppayFindTw = null;
         }
         string codeUrl = AppConst.GetcheckPhoneCodeWeb(phoneTxt, codeTxt);
         TTUIRoot.Instance.StartCoroutine(CommonTool.RequestWWW(codeUrl, (WWW www) =>

@@ -95,9 +95,7 @@ public class UIDir : TTUIPage
     {
         this.cityDir.gameObject.SetActive(false);
         Debug.Log("点击：" + cityDir);
-        // Data is cast without a null check here, unlike in Active, so this assumes Data was set
-        // when the page opened.
-        if ((EnumManager.DirType)Data == EnumManager.DirType.OnlyShowDir)
+        if (Data != null && (EnumManager.DirType)Data == EnumManager.DirType.OnlyShowDir)
         {
             //显示地址后，直接关闭弹窗
             Hide();

@@ -87,6 +87,14 @@ public class PageTests
         ClickText(bg + "CityScrollView", "北京市");
         Assert.True(Pages.IsActive("UIDir"));
         Assert.False(Node(bg + "CityScrollView").activeSelf);
+
+        // Shown with no Data: a city closes the city list alone, as for the buy page.
+        Click(bg + "Top/CancelBtn");
+        Show("UIDir");
+        Click(bg + "Dir/Button");
+        ClickText(bg + "ProvinceScrollView", "北京市");
+        ClickText(bg + "CityScrollView", "北京市");
+        Assert.True(Pages.IsActive("UIDir"));
     }
 
     [Fact]

@@ -75,16 +75,17 @@ public class WalletTests
     public void BankCardsListAndABindThatPassesEveryCheckOfItsForm()
     {
         LoggedIn("10002");
+        Game.Server.store.User(10002).payPassword = Util.md5("112233"); // reset on another phone since this login
         Pages.ShowPage("UIBankCardList");
         const string list = "UIBankCardList(Clone)/Bg/", add = list + "AddBankPanel/", code = add + "DuanXinInputCell/InptCode";
         Game.Until(() => Game.Node("Content/Card0") != null);
         Assert.Equal("**** **** **** 1234", Game.Text("Card0/accountText"));
         Game.Click("Content/BankCardAdd");
-        foreach (var k in "123456") Game.Click("KeyPar/Button" + k);
-        Assert.Equal("你输入的支付密码有误", LastTip());
-        for (int i = 0; i < 6; i++) Game.Click("KeyPar/Button11");
         foreach (var k in "654321") Game.Click("KeyPar/Button" + k);
-        Assert.Equal("支付密码验证通过", LastTip());
+        Game.Until(() => Game.Tips().Contains("你输入的支付密码有误"));
+        for (int i = 0; i < 6; i++) Game.Click("KeyPar/Button11");
+        foreach (var k in "112233") Game.Click("KeyPar/Button" + k);
+        Game.Until(() => Game.Tips().Contains("支付密码验证通过"));
         Assert.False(Game.Node(add + "BtnBind").GetComponent<Button>().interactable);
         Game.Type(add + "InptIdentity", "11010519900307123");
         void Bind(string tip) { Game.Click(add + "BtnBind"); Assert.Equal(tip, LastTip()); }
