@@ -100,6 +100,11 @@ using Framework;
             ABSystem.AssetBundleManager.Instance.Load(head + uiPath, delegate (ABSystem.AssetBundleInfo abInfo) {
                 lock (UIHintPanel.obj)
                 {
+                    //显示时已经加载了面板
+                    if (this.gameObject != null)
+                    {
+                        return;
+                    }
                     //初始化UI预设体
                     GameObject uiObj = GameObject.Instantiate(abInfo.mainObject) as GameObject;
                     //添加到对应的层级
@@ -186,8 +191,8 @@ using Framework;
                 ABSystem.AssetBundleManager.Instance.Load(head + uiPath, delegate (ABSystem.AssetBundleInfo abInfo) {
                     lock (UIHintPanel.obj)
                     {
-                        //初始化UI预设体
-                        GameObject uiObj = GameObject.Instantiate(abInfo.mainObject) as GameObject;
+                        //初始化UI预设体（预加载已完成时沿用预加载的面板）
+                        GameObject uiObj = this.gameObject != null ? this.gameObject : GameObject.Instantiate(abInfo.mainObject) as GameObject;
                         //添加到对应的层级
                         if (TTUIRoot.Instance == null)
                         {
@@ -259,6 +264,32 @@ using Framework;
 
         public void ShowTitle(HintType ht, string mText, Action _canceFun, Action _sureFun, string cancelText = "", string sureText = "",string tlText="")
         {
+            // Loads the prefab first, like Show, and comes back here once it is loaded.
+            if (this.gameObject == null)
+            {
+                if (isLoading == true)
+                {
+                    return;
+                }
+                isLoading = true;
+                ABSystem.AssetBundleManager.Instance.Load("Assets.Art.HotPrefab." + uiPath, delegate (ABSystem.AssetBundleInfo abInfo) {
+                    lock (UIHintPanel.obj)
+                    {
+                        //初始化UI预设体（预加载已完成时沿用预加载的面板）
+                        GameObject uiObj = this.gameObject != null ? this.gameObject : GameObject.Instantiate(abInfo.mainObject) as GameObject;
+                        if (TTUIRoot.Instance == null)
+                        {
+                            return;
+                        }
+                        uiObj.transform.SetParent(TTUIRoot.Instance.popupRoot);
+                        uiObj.SetActive(false);
+                        UIHintPanel.Instance.Awake(uiObj);
+                        this.ShowTitle(ht, mText, _canceFun, _sureFun, cancelText, sureText, tlText);
+                        isLoading = false;
+                    }
+                });
+                return;
+            }
             // Only an empty string falls back to the default title. Show and ShowBox never set the
             // title, so it stays for later calls.
             if (tlText!= string.Empty)
@@ -291,8 +322,8 @@ using Framework;
                 ABSystem.AssetBundleManager.Instance.Load(head + uiPath, delegate (ABSystem.AssetBundleInfo abInfo) {
                     lock (UIHintPanel.obj)
                     {
-                        //初始化UI预设体
-                        GameObject uiObj = GameObject.Instantiate(abInfo.mainObject) as GameObject;
+                        //初始化UI预设体（预加载已完成时沿用预加载的面板）
+                        GameObject uiObj = this.gameObject != null ? this.gameObject : GameObject.Instantiate(abInfo.mainObject) as GameObject;
                         //添加到对应的层级
                         if (TTUIRoot.Instance == null)
                         {
@@ -396,33 +427,36 @@ using Framework;
         public void OnClickCancelBtn()
         {
             R_Tools.Debuger.Log("UIHintPanel OnClickCancelBtn取消");
-            // A callback runs only if it matches the type shown. It runs before Hide, so a popup
-            // opened from inside it is hidden and its callbacks cleared right after.
-            if(this.currentType== HintType.Hint_YesAndNo&&canceFun!=null)
-            {
-                canceFun();
-            }
+            // A callback runs only if it matches the type shown. It runs after Hide, so a popup
+            // opened from inside it stays with its own callbacks.
+            Action fun = canceFun;
             this.Hide();
+            if(this.currentType== HintType.Hint_YesAndNo&&fun!=null)
+            {
+                fun();
+            }
         }
 
         public void OnClickSureBtn()
         {
             R_Tools.Debuger.Log("UIHintPanel OnClickCancelBtn同意");
-            if (this.currentType == HintType.Hint_YesAndNo && sureFun != null)
-            {
-                sureFun();
-            }
+            Action fun = sureFun;
             this.Hide();
+            if (this.currentType == HintType.Hint_YesAndNo && fun != null)
+            {
+                fun();
+            }
         }
 
         public void OnClickSureSingleBtn()
         {
             R_Tools.Debuger.Log("UIHintPanel OnClickSureSingleBtn同意");
-            if (this.currentType == HintType.Hint_Yes && sureFun != null)
-            {
-                sureFun();
-            }
+            Action fun = sureFun;
             this.Hide();
+            if (this.currentType == HintType.Hint_Yes && fun != null)
+            {
+                fun();
+            }
         }
 
         public void ButtonClick(GameObject click)

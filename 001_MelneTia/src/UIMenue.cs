@@ -149,13 +149,14 @@ public class UIMenue : TTUIPage
     {
         // The first call only starts the asynchronous bundle load and returns, and the instance is
         // created in the callback. Later calls reactivate the cached object. While scanObj is
-        // still null, every call starts another load.
+        // still null, every call starts another load, and only the first to finish creates it.
         if (scanObj == null)
         {
             ABSystem.AssetBundleManager.Instance.Load("Assets.Art.HotPrefab.DeviceCamera.prefab"
                      , (ABSystem.AssetBundleInfo a) =>
                      {
-                         scanObj = GameObject.Instantiate(a.mainObject) as GameObject;
+                         if (scanObj == null)
+                             scanObj = GameObject.Instantiate(a.mainObject) as GameObject;
                      });
             return;
         }

@@ -114,6 +114,19 @@ public class AccountTests
     }
 
     [Fact]
+    public void TheKickBoxAfterAnAutomaticLoginCloses()
+    {
+        LoggedIn();
+        Game.Start(again: true);
+        Game.Until(() => Game.Shown("UILobby") && !Game.Shown("UILoading"));
+        Game.Server.Command("kick 10001");
+        Game.Until(() => Game.Shown("UILogin") && Game.Node("PopupRoot/UIHintPanel/Bg") != null);
+        Game.Settle();
+        Game.Click("PopupRoot/UIHintPanel/Bg/bg/SureSingleBtn");
+        Assert.Null(Game.Node("PopupRoot/UIHintPanel/Bg"));
+    }
+
+    [Fact]
     public void ADroppedConnectionReconnectsAndAfterFiveFailuresShowsTip33()
     {
         LoggedIn();

@@ -135,6 +135,20 @@ public class PageTests
     }
 
     [Fact]
+    public void HintPanelShowsATitledBoxFirstAndABoxOpenedFromACallback()
+    {
+        Engine.Start();
+        var hint = UIHintPanel.Instance;
+        const string bg = "PopupRoot/UIHintPanel/Bg/bg/";
+        hint.ShowTitle(HintType.Hint_YesAndNo, "今晚八点福利包", null, () => hint.ShowBox(HintType.Hint_Yes, "已领取"), "", "", "群公告");
+        Player.Frame();
+        Assert.Equal("群公告", Get<Text>(bg + "titleText").text);
+        Click(bg + "SureBtn");
+        Assert.True(Node("PopupRoot/UIHintPanel").activeSelf);
+        Assert.Equal("已领取", Get<Text>(bg + "contentText").text);
+    }
+
+    [Fact]
     public void DisplayTipsActsByItsTipsCode()
     {
         Engine.Start();

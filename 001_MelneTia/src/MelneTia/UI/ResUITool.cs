@@ -187,10 +187,10 @@ namespace MelneTia.UI
             float width = Screen.width;
             float height = Screen.height;
 
-            // The ratio is height divided by width, so the thresholds assume landscape. For
-            // example, 2340x1080 gives 0.46, which returns 2, and 1920x1080 gives 0.5625, which
+            // The ratio is the short side divided by the long side, in portrait or landscape. For
+            // example, 1080x2340 gives 0.46, which returns 2, and 1080x1920 gives 0.5625, which
             // returns 1.
-            float screen_ratio = (float)height / width;
+            float screen_ratio = Math.Min(width, height) / Math.Max(width, height);
 
             // Checks run from the narrowest ratio up, so each one applies only when all the
             // earlier checks failed.
@@ -210,8 +210,7 @@ namespace MelneTia.UI
                 return 1;
             }
 
-            // A ratio above 0.6, including every portrait screen where the ratio is over 1,
-            // returns 0.
+            // A ratio above 0.6 returns 0.
             if (screen_ratio <= 0.8f)
             {
                 return 0;

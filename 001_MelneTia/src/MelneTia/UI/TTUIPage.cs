@@ -312,9 +312,9 @@ namespace MelneTia.UI
                     }
                 });
             }
-            // Runs for a page that is already loaded, and also right after the callback above when
-            // Load calls back before returning.
-            if (gameObject != null)
+            // Runs only for a page that is already loaded; a first load is activated by the callback
+            // above, even when Load calls back before returning.
+            else if (gameObject != null)
             {
                 //激活
                 Active();
