@@ -161,7 +161,11 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         // When there are more stops than dots, no dot can be selected, so every dot is hidden
         // instead.
         if (maxCount <= count)
-            pageToggles[targetIndex].isOn = true;
+        {
+            // No dot is there to select with no pages, or for a page of an earlier, longer init.
+            if (targetIndex < count)
+                pageToggles[targetIndex].isOn = true;
+        }
         else
         {
             Debug.LogWarning("===================");

@@ -115,12 +115,13 @@ public class UILuckDial : TTUIPage
     #region 网络
     private void GetLuckDialRecord()
     {
-        // Cleared before the request so records don't pile up across activations.
-        luckRecordItemList.Clear();
         string tAddress = AppConst.GetLuckdrawRecord(LoginDataMode.GetInstance().mLoginResponse.userId);
 
         TTUIRoot.Instance.StartCoroutine(CommonTool.RequestWWW(tAddress, (www) =>
         {
+            // Cleared when the answer arrives so records don't pile up across activations, even
+            // when a second request was sent before the first answered.
+            luckRecordItemList.Clear();
             JsonData tJsonData = JsonMapper.ToObject(www.text);
             Debug.Log(www.text);
             // Without "data" the list is left empty and the scroller is not refreshed.
@@ -272,6 +273,7 @@ public class UILuckDial : TTUIPage
             }
             else
             {
+                TTUIPageManager.GetInstance().ClosePage("UILoading");
                 UIHintPanel.Instance.ShowBox(HintType.Hint_Yes, "奖品信息有误", null, () => {
                     Hide();
                 });

@@ -169,7 +169,7 @@ public class UIShoping : TTUIPage
     void InitShopItemNum(int num)
     {
         // Only the difference is created or hidden. E.g. 3 existing and 7 wanted creates 4; 7
-        // existing and 3 wanted hides entries from index 4 on.
+        // existing and 3 wanted hides entries from index 3 on.
         if (num > shopItemProperties.Count)
         {
             num -= shopItemProperties.Count;
@@ -177,9 +177,6 @@ public class UIShoping : TTUIPage
         }
         else
         {
-            // num becomes the count of surplus entries, which HideShopItem uses as its start
-            // index.
-            num = shopItemProperties.Count - num;
             HideShopItem(num);
         }
     }
@@ -207,9 +204,9 @@ public class UIShoping : TTUIPage
                 else
                 {
                     Transform tran = itemPar.GetChild(j);
-                    // Goods index is row × slots per row + slot, so with 2 slots row 1, slot 0
-                    // maps to goods 2. The index starts from 0, not from the existing item count.
-                    ShopItemProperty shopItemProperty = new ShopItemProperty(tran, goodsInfos.list[i * childCount + j]);
+                    // Each new slot takes the next goods after the existing items, so with 2 slots
+                    // and none existing row 1, slot 0 maps to goods 2.
+                    ShopItemProperty shopItemProperty = new ShopItemProperty(tran, goodsInfos.list[shopItemProperties.Count]);
                     shopItemProperties.Add(shopItemProperty);
                 }
             }

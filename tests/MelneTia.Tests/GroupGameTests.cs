@@ -313,6 +313,11 @@ public class GroupGameTests
         Assert.Equal("奖品信息有误", Game.HintText());
         Game.Click("PopupRoot/UIHintPanel/Bg/bg/SureSingleBtn");
         Assert.False(Game.Shown("UILuckDial"));
+
+        InSession(seed: s => s.downloads["/api/luckdraw/info"] = "{\"status\":1,\"msg\":\"没有奖品\"}");
+        Game.Click("BtnZhuan");
+        Game.Until(() => Game.Node("PopupRoot/UIHintPanel/Bg") != null);
+        Assert.False(Game.Shown("UILoading"));
     }
 
     [Fact]

@@ -86,6 +86,11 @@ public class WidgetTests
         Player.Run(6.2f);
         Assert.Equal(0f, scroll.horizontalNormalizedPosition, 2);
         Assert.Equal(new[] { true, false }, Dots().Select(t => t.isOn));
+        Player.Run(3.1f);
+        Init(1);
+        Assert.Equal(new[] { true }, Dots().Select(t => t.isOn));
+        Init(0);
+        Assert.Empty(Dots());
     }
 
     [Fact]
