@@ -271,9 +271,9 @@ public class CheckPing : MonoBehaviour
 
 
 
-                        // Checked only when the latest sample is 500 ms or more, or a slow batch
-                        // came before; a batch averaging under 500 clears the slow state.
-                        if (pingList[pingList.Count - 1] >= 500 || (slow && pingList[pingList.Count - 1] < 500))
+                        // Checked when the batch averages or its latest sample is 500 ms or more, or a
+                        // slow batch came before; a batch averaging under 500 clears the slow state.
+                        if (pingList[pingList.Count - 1] >= 500 || (slow && pingList[pingList.Count - 1] < 500) || num / pingList.Count >= 500)
                         {
 
                             if (num / pingList.Count >= 500)

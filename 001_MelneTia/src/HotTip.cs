@@ -60,7 +60,7 @@ public class HotTip : MonoBehaviour {
         {
             WWW www = new WWW(wwwPath);
             yield return www;
-            if (www.isDone)
+            if (www.error == null)
             {
                 File.WriteAllBytes(sNewPath, www.bytes);
             }

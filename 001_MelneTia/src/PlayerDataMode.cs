@@ -137,6 +137,7 @@ public class PlayerDataMode
             }
             loadingUserImageDic.Remove(userId);
         }
+        www.Dispose();
     }
 
     public static PlayerDataMode GetInstance()
@@ -192,6 +193,7 @@ public class PlayerDataMode
             textured.SetPixels(sprite.texture.GetPixels((int)sprite.rect.xMin, (int)sprite.rect.yMin, (int)sprite.rect.width, (int)sprite.rect.height));
             textured.Apply();
             var bytes = textured.EncodeToPNG();
+            UnityEngine.Object.Destroy(textured);
             File.WriteAllBytes(path, bytes);
         }
         return;

@@ -120,12 +120,18 @@ public class SDKManager : Manager
     public void PutObject(string path, string ossPath, string name)
     {
         // OpenOrCreate makes an empty file when the path does not exist, and an empty object is
-        // then uploaded. The stream is not closed if PutObject throws.
+        // then uploaded.
         FileStream fileStream = new FileStream(path, FileMode.OpenOrCreate);
         ObjectMetadata metadata = new ObjectMetadata();
-        var result = ossClient.PutObject(bucketName, ossPath + name, fileStream, metadata);
-        fileStream.Close();
-        Debug.Log(result.ETag);
+        try
+        {
+            var result = ossClient.PutObject(bucketName, ossPath + name, fileStream, metadata);
+            Debug.Log(result.ETag);
+        }
+        finally
+        {
+            fileStream.Close();
+        }
     }
 
     private void PickImageCallBack_Base64(string base64)
@@ -294,6 +300,7 @@ public class SDKManager : Manager
         shot.ReadPixels(mRect, 0, 0);
         shot.Apply();
         var bytes = shot.EncodeToJPG();
+        Destroy(shot);
         var filename = Application.persistentDataPath + "/1.jpg";
         R_Tools.Debuger.LogError("filename:" + filename);
         File.WriteAllBytes(filename, bytes);
@@ -428,8 +435,7 @@ public class SDKManager : Manager
         string imgname = name;
         if (string.IsNullOrEmpty(name))
         {
-            // Fields are not zero-padded. For example, 1 Feb 2024 at 3:04:05 gives "202412345", so
-            // two different times can produce the same name.
+            // Fields are zero-padded: 1 Feb 2024 at 3:04:05 gives "20240201030405".
             imgname = "Screenshot_" + GetCurTime() + ".png";
         }
         R_Tools.Debuger.Log("图片保存地址:" + imgname);
@@ -535,11 +541,11 @@ public class SDKManager : Manager
     private string GetCurTime()
     {
         return DateTime.Now.Year.ToString() +
-               DateTime.Now.Month.ToString() +
-               DateTime.Now.Day.ToString() +
-               DateTime.Now.Hour.ToString() +
-               DateTime.Now.Minute.ToString() +
-               DateTime.Now.Second.ToString();
+               DateTime.Now.Month.ToString("00") +
+               DateTime.Now.Day.ToString("00") +
+               DateTime.Now.Hour.ToString("00") +
+               DateTime.Now.Minute.ToString("00") +
+               DateTime.Now.Second.ToString("00");
     }
     #endregion
 }

@@ -85,6 +85,7 @@ public class UIInstallApk : MonoBehaviour
         if (www.error != null)
         {
             Debug.Log("Loading error:" + www.url + "\n" + www.error);
+            ShowInstallApk("下载失败：" + www.error);
         }
         else
         {
@@ -107,8 +108,10 @@ public class UIInstallApk : MonoBehaviour
             catch (System.Exception e)
             {
                 Debug.Log(e);
+                ShowInstallApk("安装失败：" + e.Message);
             }
         }
+        www.Dispose();
     }
 
 }

@@ -205,6 +205,7 @@ public class VoiceBtn : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,IDra
         }
 
         record = true;
+        moveOut = false;
 
         //防止上次的数据占用，在这里关闭一下
 
@@ -250,7 +251,7 @@ public class VoiceBtn : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,IDra
         {
             UIBoxPanel.Instance.ShowTip("录音时间太短", FlyType.Fly_Down2Up);
             record = false;
-            Microphone.End(null);
+            StopRecoding();
 
             Recording.SetActive(false);
 

@@ -134,9 +134,11 @@ public class ChatFriendTests
         var button = Game.Node("Bg/BottomInfo/BtnYuYinSend");
         Pointer.Press(button);
         Player.Run(1);
+        Pointer.Move(0, 100);
         Pointer.Release();
         Assert.Contains("录音时间太短", Game.Tips());
         Assert.False(Microphone.IsRecording(null));
+        Assert.Equal(1f, Framework.SoundManager.Instance.GetComponent<AudioSource>().volume);
         Player.Run(16);
         Assert.Empty(Game.Server.store.voices);
 
