@@ -64,6 +64,16 @@ public class UIBankCardList : TTUIPage {
 		
 		 base.Awake(go);
         InitComponent();
+        InptAccount.onEndEdit.AddListener((string str) =>
+        {
+            if (str.Length == 0)
+                return;
+            if (str.Length < 10)
+            {
+                InptAccount.text = string.Empty;
+                UIBoxPanel.Instance.ShowTip("账号有误,请重新输入", FlyType.Fly_Down2Up);
+            }
+        });
         InptIdentity.onEndEdit.AddListener((string str) =>
         {
             if (str.Length == 0)

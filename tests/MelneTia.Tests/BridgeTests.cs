@@ -40,8 +40,14 @@ public class BridgeTests
         Player.Run(1.1f);
         Assert.Equal(1, Quits(log));
 
+        string package = Game.Server.store.downloads["/DownLoad/app.apk"];
+        Game.Server.store.downloads.Remove("/DownLoad/app.apk");
         HotTip.instatic.ShowInstallApk("修复若干问题");
         Assert.Equal("修复若干问题", Game.Text("UIInstallApk/BoxPanel/Content"));
+        Game.Click("UIInstallApk/BoxPanel/BtnSure");
+        Game.Until(() => Game.Node("UIInstallApk/BoxPanel") != null);
+        Assert.StartsWith("下载失败：", Game.Text("UIInstallApk/BoxPanel/Content"));
+        Game.Server.store.downloads["/DownLoad/app.apk"] = package;
         Game.Click("UIInstallApk/BoxPanel/BtnSure");
         Assert.Null(Game.Node("UIInstallApk/BoxPanel"));
         Game.Until(() => Game.Text("UIInstallApk/ProgPanel/Tip2") == "100/100");
