@@ -217,8 +217,9 @@ public class ChatSystemDataMode
 
         //再从服务端加载数据到你本地，对比时间节点做拼接
         hisChatContentList.Clear();
-        // Fetches page 1 of the server history. RealHistoryPersonChat runs when the last page
-        // arrives and merges it with tempRecordsDic.
+        hisoryChatPage = 0;
+        // Fetches page 1 of the server history. RealHistoryPersonChat runs when every page has
+        // arrived and merges it with tempRecordsDic.
         GetChatToFriendHistory(1);
     }
 
@@ -371,8 +372,8 @@ public class ChatSystemDataMode
                         }
 
                         // Only the reply for page 1 starts the requests for the other pages. A
-                        // later page finishes the list only when it is the last page number, even
-                        // if earlier pages have not replied yet.
+                        // later page finishes the list once every page has replied, in whatever
+                        // order they arrive.
                         if (currentPage == 1)
                         {
                             if (currentPage < pagetotal)
@@ -391,7 +392,7 @@ public class ChatSystemDataMode
                         }
                         else
                         {
-                            if (currentPage >= pagetotal)
+                            if (hisoryChatPage >= pagetotal)
                             {
                                 RealHistoryPersonChat();
                             }

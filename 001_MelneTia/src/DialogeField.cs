@@ -378,7 +378,7 @@ public class DialogeField : MonoBehaviour {
             sourcePath = path[1];
 
             //如果这个图片已经加载过了的话，那么就可以直接拿来现实用了
-            if (PlayerDataMode.GetInstance().IsChatSprContin(path[0]))
+            if (PlayerDataMode.GetInstance().IsChatSprContin(path[0]) && PlayerDataMode.GetInstance().GetChatSpr(path[0]) != null)
             {
                 if (sourcePath == null)
                 {
@@ -397,6 +397,10 @@ public class DialogeField : MonoBehaviour {
                 LoadLocalSpert(path[0], (o) =>
                 {
                     PlayerDataMode.GetInstance().AddChatSpr(path[0], o);
+                    if (chatData != _data)
+                    {
+                        return;
+                    }
                     sprit.sprite = o;
                     sprit.gameObject.SetActive(true);
                     spritText.gameObject.SetActive(false);
@@ -702,5 +706,6 @@ public class DialogeField : MonoBehaviour {
                    act(spriet);
                 }
             }
+            www.Dispose();
     }
 }

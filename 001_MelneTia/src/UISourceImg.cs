@@ -64,6 +64,11 @@ public class UISourceImg : TTUIPage
     void LoadComplete(SourceImgItem sourceImgItem,Sprite sprite)
     {
         Debug.Log("=============");
+        if (sprite == null)
+        {
+            loadingText.text = "图片已经损坏！";
+            return;
+        }
         loadingText.text = string.Empty;
         sourceImg.sprite = sprite;
         // Caching on the item lets the next Active skip the download.
@@ -86,10 +91,11 @@ public class UISourceImg : TTUIPage
             Debug.Log(www.progress);
             yield return www;
         }
-        // On error the callback is never called, so the loading text stays on screen.
+        // On error the callback gets null.
         if (www.error != null)
         {
             Debug.LogError(www.error);
+            if (act != null) { act(null); }
         }
         else
         {
@@ -101,6 +107,7 @@ public class UISourceImg : TTUIPage
             Debug.Log(  www.size/1024+"kb");
             if (act != null) { act(sprie); }
         }
+        www.Dispose();
     }
     public void SetView()
     {
