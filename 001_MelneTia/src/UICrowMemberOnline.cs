@@ -238,7 +238,6 @@ public class UICrowMemberOnline : TTUIPage
                 if (totalCount <= 0)
                 {
                     this.mbInfinityList.InitFirstDataProvider(info.GetFriendGroupMbList(), true);
-                    TTUIPageManager.GetInstance().ClosePageHide("UILoading");
                     nonRecordPanel.SetActive(true);
                     return;
                 }
@@ -297,7 +296,6 @@ public class UICrowMemberOnline : TTUIPage
                     {
                         nonRecordPanel.SetActive(true);
                     }
-                    TTUIPageManager.GetInstance().ClosePageHide("UILoading");
                 }
             }
         }));
