@@ -291,8 +291,7 @@ namespace R_Tools
 
         public static void LogWarningColor(object message)
         {
-            string messageColor = message.ToString();
-            LogColor(messageColor, Color.red, LogType.Warning);
+            LogColor(message.ToString(), Color.red, LogType.Warning);
         }
 
         public static void LogWarningColor(object message, Color color)
@@ -312,8 +311,7 @@ namespace R_Tools
 
         public static void LogColor(object message, Color color, LogType logType)
         {
-            bool isOpen = m_IsOpenConsoleLog;
-            if (isOpen)
+            if (m_IsOpenConsoleLog)
             {
                 // Wraps the text in a rich-text color tag that the engine console renders. A space
                 // is added after the opening tag.
