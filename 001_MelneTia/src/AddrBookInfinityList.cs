@@ -304,7 +304,7 @@ public class AddrBookInfinityList : MonoBehaviour
     /// <summary>
     /// Any running move is stopped first so only one tween writes the position.
     /// </summary>
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         if (m_Coroutine != null)
         {
@@ -312,7 +312,7 @@ public class AddrBookInfinityList : MonoBehaviour
             m_Coroutine = null;
         }
 
-        m_Coroutine = this.StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = this.StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
 

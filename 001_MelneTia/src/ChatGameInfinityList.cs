@@ -102,14 +102,14 @@ public class ChatGameInfinityList:  MonoBehaviour
    /// <summary>
    /// 动态计算偏移值 红包字段
    /// </summary>
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         if (m_Coroutine != null)
         {
             StopCoroutine(m_Coroutine);
             m_Coroutine = null;
         }
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     /// <summary>

@@ -245,7 +245,7 @@ public class ChatMemberInfinityList : MonoBehaviour
         StartMoveToPos(pos, v2Pos, 0.1f);
     }
 
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         // Stop any running tween so two never write anchoredPosition in the same frame.
         if (m_Coroutine != null)
@@ -253,7 +253,7 @@ public class ChatMemberInfinityList : MonoBehaviour
             StopCoroutine(m_Coroutine);
             m_Coroutine = null;
         }
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)

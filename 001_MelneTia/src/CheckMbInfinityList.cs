@@ -261,7 +261,7 @@ public class CheckMbInfinityList : MonoBehaviour {
         StartMoveToPos(v2, v2Pos, delay);
     }
 
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         // Stops an earlier glide so two coroutines never write anchoredPosition at once.
         if (m_Coroutine != null)
@@ -270,7 +270,7 @@ public class CheckMbInfinityList : MonoBehaviour {
             m_Coroutine = null;
         }
 
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     protected Coroutine m_Coroutine = null;

@@ -325,7 +325,7 @@ public class CrowMemberInfinityList : MonoBehaviour
     }
 
 
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         // The running tween is stopped first so two tweens don't fight over anchoredPosition.
         if (m_Coroutine != null)
@@ -334,7 +334,7 @@ public class CrowMemberInfinityList : MonoBehaviour
             m_Coroutine = null;
         }
 
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     protected Coroutine m_Coroutine;

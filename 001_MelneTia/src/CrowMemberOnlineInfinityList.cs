@@ -308,10 +308,10 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
     /// <summary>
     /// 移动到位置
     /// </summary>
-    /// <param name="vec1"></param>
+    /// <param name="startPos"></param>
     /// <param name="v2Pos"></param>
     /// <param name="delay"></param>
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay) 
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay) 
     {
         // Only one tween may drive the container at a time.
         if (m_Coroutine != null)
@@ -319,7 +319,7 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
           StopCoroutine(m_Coroutine);
           m_Coroutine = null;
         }
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos,delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos,delay));
     }
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
     {

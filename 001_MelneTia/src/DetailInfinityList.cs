@@ -290,7 +290,7 @@ public class DetailInfinityList : MonoBehaviour
     }
 
     //开始移动到某个位置
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         // Only one tween runs at a time, and a new move cancels the one before it.
         if (m_Coroutine != null)
@@ -299,7 +299,7 @@ public class DetailInfinityList : MonoBehaviour
             m_Coroutine = null;
         }
 
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     //移动到某个位子

@@ -336,7 +336,7 @@ public class EarningsInfinityList : MonoBehaviour
         StartMoveToPos(curPos, pos, delay);
     }
 
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         // Only one scroll tween runs; a new target replaces the old one.
         if (m_Coroutine != null)
@@ -345,7 +345,7 @@ public class EarningsInfinityList : MonoBehaviour
             m_Coroutine = null;
         }
 
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
     /// <summary>
     /// 滚动方式 ： Transform TweenType

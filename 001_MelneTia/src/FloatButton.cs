@@ -188,18 +188,18 @@ public class FloatButton : MonoBehaviour, IPointerDownHandler, IDragHandler, IPo
         screenSize.x = parent.rect.width / 2;
         screenSize.y = parent.rect.height / 2;
         canvas = transform.parent.GetComponent<RectTransform>();
-        var vec1 = imgRect.anchoredPosition;
-        var vec2 = Vector2.zero;
-        vec2.x = screenSize.x - imgRect.rect.width / 2;
+        var startPos = imgRect.anchoredPosition;
+        var endPos = Vector2.zero;
+        endPos.x = screenSize.x - imgRect.rect.width / 2;
         // The default spot is three quarters of the way down from center. For a 768-high parent
         // that is y = -288.
-        vec2.y = -screenSize.y * 0.75f;
-        StartMoveToPos(vec1, vec2, 0.2f);
+        endPos.y = -screenSize.y * 0.75f;
+        StartMoveToPos(startPos, endPos, 0.2f);
     }
 
     #region 位移动画
 
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
 
         // Stops any running slide first, so two coroutines never write anchoredPosition in the
@@ -209,7 +209,7 @@ public class FloatButton : MonoBehaviour, IPointerDownHandler, IDragHandler, IPo
             base.StopCoroutine(m_Coroutine);
             m_Coroutine = null;
         }
-        m_Coroutine = base.StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = base.StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)

@@ -266,7 +266,7 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
         StartMoveToPos(pos, vec2, delay);
     }
 
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         // Stops a glide that is still running so two coroutines never write the position at once.
         if (m_Coroutine != null)
@@ -275,7 +275,7 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
             m_Coroutine = null;
         }
 
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)

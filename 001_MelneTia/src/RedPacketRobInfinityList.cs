@@ -176,7 +176,7 @@ public class RedPacketRobInfinityList : MonoBehaviour
     //显示第一个页面的时候
     public void InitFirstDataProvider(IList datas, bool resetPos = true)
     {
-        Vector2 vec1, v2Pos;
+        Vector2 startPos, v2Pos;
         // Holds the whole-number distance used as the glide trigger and the target offset.
         int startDelay;
         if (resetPos)
@@ -193,7 +193,7 @@ public class RedPacketRobInfinityList : MonoBehaviour
         SetDataProvider(datas);
         if (lastRect != null)
         {
-            vec1 = mRectTransformContainer.anchoredPosition;//物体滚动的距离;
+            startPos = mRectTransformContainer.anchoredPosition;//物体滚动的距离;
             // Distance from the container top to the bottom edge of the last cell; a glide only
             // starts when this reaches the mask height, meaning the list overflows the view.
             startDelay = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));//滚动的距离
@@ -201,24 +201,24 @@ public class RedPacketRobInfinityList : MonoBehaviour
             if (startDelay >= mMaskSize.y)
             {
 
-                v2Pos = new Vector2(vec1.x, startDelay - mMaskSize.y);
+                v2Pos = new Vector2(startPos.x, startDelay - mMaskSize.y);
                 Debug.Log("lastRect >>>>>>>" + v2Pos);
                 mScrollRect.StopMovement();
-                StartMoveToPos(vec1, v2Pos, 1);
+                StartMoveToPos(startPos, v2Pos, 1);
             }
         }
     }
 
     protected Coroutine m_Coroutine;
 
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         if (m_Coroutine != null)
         {
             StopCoroutine(m_Coroutine);
             m_Coroutine = null;
         }
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     /// <summary>
@@ -296,11 +296,11 @@ public class RedPacketRobInfinityList : MonoBehaviour
         // pool; the result is forced back to zero or above on the next line.
         index = Math.Min(index, (mDataProviders.Count - mRendererCount + 2));
         index = Math.Max(0, index);
-        Vector2 vec1 = mRectTransformContainer.anchoredPosition;//物体滚动的距离;
+        Vector2 startPos = mRectTransformContainer.anchoredPosition;//物体滚动的距离;
         int ln = index / ColumnCount;
         //计算出滚动列数，最后一行物体的Y轴移动的位置，向上移动了一格就开始滚动
-        Vector2 v2Pos = new Vector2(vec1.x, ln * GetBlockSizeY());
-        StartMoveToPos(vec1, v2Pos, delay);
+        Vector2 v2Pos = new Vector2(startPos.x, ln * GetBlockSizeY());
+        StartMoveToPos(startPos, v2Pos, delay);
     }
 
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
