@@ -315,14 +315,14 @@ public class ChatMemberInfinityList : MonoBehaviour
         {
             if (GetDynmicItem(it) == null)
             {
-                tempSubItem2 = GetNullDynmicItem();
-                tempSubItem2.SetDRect(it);
-                _UpdateChildTransformPos(tempSubItem2.gameObject, it.Index);
+                freeItem = GetNullDynmicItem();
+                freeItem.SetDRect(it);
+                _UpdateChildTransformPos(freeItem.gameObject, it.Index);
                 // Rects can outnumber the data list, for example while still sized by
                 // mRendererCount before any data is set.
                 if (mDataProviders != null && it.Index < mDataProviders.Count)
                 {
-                    tempSubItem2.SetData(mDataProviders[it.Index]);
+                    freeItem.SetData(mDataProviders[it.Index]);
                 }
             }
         }
@@ -331,7 +331,7 @@ public class ChatMemberInfinityList : MonoBehaviour
     private Dictionary<int, DynamicRect> inOverlaps = new Dictionary<int, DynamicRect>();
 
     SubChatItem tempSubItem;
-    SubChatItem tempSubItem2;
+    SubChatItem freeItem;
 
     /// <summary>
     /// Throws when every cell is bound to a rect.

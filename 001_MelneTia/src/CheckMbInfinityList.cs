@@ -343,12 +343,12 @@ public class CheckMbInfinityList : MonoBehaviour {
             // and is not rebound every frame.
             if (GetDynmicItem(i) == null)
             {
-                tempSubItem2 = GetNullDynmicItem();
-                tempSubItem2.SetDRect(i);
-                _UpdateChildTransformPos(tempSubItem2.gameObject, i.Index);
+                freeItem = GetNullDynmicItem();
+                freeItem.SetDRect(i);
+                _UpdateChildTransformPos(freeItem.gameObject, i.Index);
                 if (mDataProviders != null && i.Index < mDataProviders.Count)
                 {
-                    tempSubItem2.SetData(mDataProviders[i.Index]);
+                    freeItem.SetData(mDataProviders[i.Index]);
                 }
             }
         }
@@ -392,7 +392,7 @@ public class CheckMbInfinityList : MonoBehaviour {
     }
 
     private DynamicInfinityItem tempSubItem;
-    private DynamicInfinityItem tempSubItem2;
+    private DynamicInfinityItem freeItem;
     private Dictionary<int, DynamicRect> inOverlaps = new Dictionary<int, DynamicRect>();
 
     private void Update()

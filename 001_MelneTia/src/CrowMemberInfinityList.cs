@@ -406,15 +406,15 @@ public class CrowMemberInfinityList : MonoBehaviour
             if (GetDynmicItem(rect) == null)
             {
                 //找到Null的渲染者
-                tempSubItem2 = GetNullDynmicItem();
+                freeItem = GetNullDynmicItem();
                 //将脏矩形信息与渲染者绑定
-                tempSubItem2.SetDRect(rect);
+                freeItem.SetDRect(rect);
                 //更新位置
-                _UpdateChildTransformPos(tempSubItem2.gameObject, rect.Index);
+                _UpdateChildTransformPos(freeItem.gameObject, rect.Index);
                 //渲染数据
                 if (mDataProviders != null && rect.Index < mDataProviders.Count)
                 {
-                    tempSubItem2.SetData(mDataProviders[rect.Index]);
+                    freeItem.SetData(mDataProviders[rect.Index]);
                 }
             }
         }
@@ -427,7 +427,7 @@ public class CrowMemberInfinityList : MonoBehaviour
 
 
     private CrowMemberItem tempSubItem;
-    private CrowMemberItem tempSubItem2;
+    private CrowMemberItem freeItem;
     private DynamicRect lastRect;
     // 获取没有被渲染的Item
     public CrowMemberItem GetNullDynmicItem()

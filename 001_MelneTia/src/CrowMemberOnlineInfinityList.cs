@@ -44,7 +44,7 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
     protected Coroutine m_Coroutine;
     private Dictionary<int, DynamicRect> inOverlaps = new Dictionary<int, DynamicRect>();
     private CrowOnlineMemberItem tempSubItem;
-    private CrowOnlineMemberItem tempSubItem2;
+    private CrowOnlineMemberItem freeItem;
     private DynamicRect lastRect;
 
     private void Awake()
@@ -377,17 +377,17 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
             // Items that already hold a visible rect keep their data and are not rebound.
             if (GetDynmicItem(r) == null)
             {
-                tempSubItem2 = GetNullDynmicItem();
-                tempSubItem2.SetDRect(r);
+                freeItem = GetNullDynmicItem();
+                freeItem.SetDRect(r);
 
-                _UpdateChildTransformPos(tempSubItem2.gameObject, r.Index);
+                _UpdateChildTransformPos(freeItem.gameObject, r.Index);
 
                 // Rects built in InitRendererList are counted from mRendererCount, not from the
                 // data, so an index may lie past the data.
                 if (mDataProviders != null)
                     if (r.Index < mDataProviders.Count)
                     {
-                        tempSubItem2.SetData(mDataProviders[r.Index]);
+                        freeItem.SetData(mDataProviders[r.Index]);
                     }
             }
         }

@@ -370,14 +370,14 @@ public class DetailInfinityList : MonoBehaviour
             // visible cells take a free item and get SetData.
             if (GetDynmicItem(tRectItem) == null)
             {
-                tempSubItem2 = GetNullDynmicItem();
-                tempSubItem2.SetDRect(tRectItem);
-                _UpdateChildTransformPos(tempSubItem2.gameObject, tRectItem.Index);
+                freeItem = GetNullDynmicItem();
+                freeItem.SetDRect(tRectItem);
+                _UpdateChildTransformPos(freeItem.gameObject, tRectItem.Index);
                 // The index can exceed the data count when the rects were built from
                 // mRendererCount at init, before any data was set.
                 if (mDataProviders != null && tRectItem.Index < mDataProviders.Count)
                 {
-                    tempSubItem2.SetData(mDataProviders[tRectItem.Index]);
+                    freeItem.SetData(mDataProviders[tRectItem.Index]);
                 }
             }
         }
@@ -466,6 +466,6 @@ public class DetailInfinityList : MonoBehaviour
 
     private Dictionary<int, DynamicRect> inOverlaps = new Dictionary<int, DynamicRect>();
     private DynamicInfinityItem tempSubItem;
-    private DynamicInfinityItem tempSubItem2;
+    private DynamicInfinityItem freeItem;
     private DynamicRect lastRect = null;
 }

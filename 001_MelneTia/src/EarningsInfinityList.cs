@@ -53,7 +53,7 @@ public class EarningsInfinityList : MonoBehaviour
     /// </summary>
     private Dictionary<int, DynamicRect> inOverlaps = new Dictionary<int, DynamicRect>();
     private EarningsItem tempSubItem;
-    private EarningsItem tempSubItem2;
+    private EarningsItem freeItem;
     private DynamicRect lastRect;
 
     void Awake()
@@ -421,12 +421,12 @@ public class EarningsInfinityList : MonoBehaviour
             // provider.
             if (GetDynmicItem(dr) == null)
             {
-                tempSubItem2 = GetNullDynmicItem();
-                tempSubItem2.SetDRect(dr);
-                _UpdateChildTransformPos(tempSubItem2.gameObject, dr.Index);
+                freeItem = GetNullDynmicItem();
+                freeItem.SetDRect(dr);
+                _UpdateChildTransformPos(freeItem.gameObject, dr.Index);
                 if (mDataProviders != null && dr.Index < mDataProviders.Count)
                 {
-                    tempSubItem2.SetData(mDataProviders[dr.Index]);
+                    freeItem.SetData(mDataProviders[dr.Index]);
                 }
             }
         }

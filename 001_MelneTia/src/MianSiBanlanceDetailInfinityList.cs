@@ -359,14 +359,14 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
             if (GetDynmicItem(rect) == null)
             {
                 // 没有就重新设置
-                tempSubItem2 = GetNullDynmicItem();
-                tempSubItem2.SetDRect(rect);
+                freeItem = GetNullDynmicItem();
+                freeItem.SetDRect(rect);
                 // Moves the reused cell to its record's slot.
-                _UpdateChildTransformPos(tempSubItem2.gameObject, rect.Index);
+                _UpdateChildTransformPos(freeItem.gameObject, rect.Index);
                 // 设置数据项
                 if (mDataProviders != null && rect.Index < mDataProviders.Count)
                 {
-                    tempSubItem2.SetData(mDataProviders[rect.Index]);
+                    freeItem.SetData(mDataProviders[rect.Index]);
                 }
             }
         }
@@ -396,7 +396,7 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
     // 一个临时变量，避免多次申请内存
     private Dictionary<int, DynamicRect> inOverlaps = new Dictionary<int, DynamicRect>();
     private DynamicInfinityItem tempSubItem;
-    private DynamicInfinityItem tempSubItem2;
+    private DynamicInfinityItem freeItem;
 
     private DynamicInfinityItem GetDynmicItem(DynamicRect rect)
     {

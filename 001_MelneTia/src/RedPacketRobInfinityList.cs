@@ -386,21 +386,21 @@ public class RedPacketRobInfinityList : MonoBehaviour
             }
 
             //没有的话
-            tempSubItem2 = GetNullDynmicItem();
+            freeItem = GetNullDynmicItem();
             //与tempsubitme绑定矩形
-            tempSubItem2.SetDRect(dRect);
+            freeItem.SetDRect(dRect);
             //移动位置
-            _UpdateChildTransformPos(tempSubItem2.gameObject, dRect.Index);
+            _UpdateChildTransformPos(freeItem.gameObject, dRect.Index);
 
             //当预设值不为空，并且矩形的index小于预设数量
             if (mDataProviders != null && dRect.Index < mDataProviders.Count)
             {
                 //外部可覆写，一般都是预设设置值的方法
-                tempSubItem2.SetData(mDataProviders[dRect.Index]);
+                freeItem.SetData(mDataProviders[dRect.Index]);
             }
         }
     }
-    DynamicInfinityItem tempSubItem2;
+    DynamicInfinityItem freeItem;
 
 
     public DynamicInfinityItem GetNullDynmicItem()
