@@ -682,10 +682,10 @@ public class ChatGameInfinityList:  MonoBehaviour
     /// </summary>
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
     {
-        bool isFinish = true;
+        bool isMoving = true;
         float t = 0f;
         Vector2 curPos;
-        while (isFinish)
+        while (isMoving)
         {
             //先等待渲染桢循环间隔
             yield return new WaitForEndOfFrame();
@@ -694,7 +694,7 @@ public class ChatGameInfinityList:  MonoBehaviour
             if (t >= delay)
             {
                 curPos = v2Pos;
-                isFinish = false;
+                isMoving = false;
                 if (m_Coroutine != null)
                 {
                     StopCoroutine(m_Coroutine);

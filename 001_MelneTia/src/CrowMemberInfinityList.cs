@@ -347,14 +347,14 @@ public class CrowMemberInfinityList : MonoBehaviour
         float tick = 0f;
 
         Vector2 val = Vector2.zero;
-        bool result = true;
-        while (result)
+        bool isMoving = true;
+        while (isMoving)
         {
             tick += Time.deltaTime;
             if (tick >= delay)
             {
                 val = v2Pos;
-                result = false;
+                isMoving = false;
                 StopCoroutine(m_Coroutine);
                 m_Coroutine = null;
             }

@@ -323,10 +323,10 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
     }
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
     {
-        var isDrag = true;
+        var isMoving = true;
         var f = 0.0f;
         Vector2 current;
-        while (isDrag)
+        while (isMoving)
         {
             yield return new WaitForEndOfFrame();
             {
@@ -335,7 +335,7 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
                 if (f >= delay)
                 {
                     current = v2Pos;
-                    isDrag = false;
+                    isMoving = false;
                     StopCoroutine(m_Coroutine);
                     m_Coroutine = null;
                 }

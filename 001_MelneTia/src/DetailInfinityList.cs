@@ -307,14 +307,14 @@ public class DetailInfinityList : MonoBehaviour
     {
         bool flag = true;
 
-        float i = 0f;
+        float time = 0f;
         Vector2 newPos;
         while (flag)
         {
-            i += Time.deltaTime;
+            time += Time.deltaTime;
             // When delay is zero or less, the first frame snaps straight to the target. Otherwise
             // the position is lerped over delay seconds.
-            if (i >= delay)
+            if (time >= delay)
             {
                 newPos = v2Pos;
                 flag = false;
@@ -323,7 +323,7 @@ public class DetailInfinityList : MonoBehaviour
             }
             else
             {
-                newPos = Vector2.Lerp(pos, v2Pos, i / delay);
+                newPos = Vector2.Lerp(pos, v2Pos, time / delay);
             }
 
             mRectTransformContainer.anchoredPosition = newPos;

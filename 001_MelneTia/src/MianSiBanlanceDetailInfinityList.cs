@@ -280,10 +280,10 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
 
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
     {
-        var isNormal = true;
+        var isMoving = true;
         var time = 0.0f;
 
-        while (isNormal)
+        while (isMoving)
         {
             yield return new WaitForEndOfFrame();
 
@@ -294,7 +294,7 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
             if (time >= delay)
             {
                 nextPos = v2Pos;
-                isNormal = false;
+                isMoving = false;
                 StopCoroutine(m_Coroutine);
                 // Cleared so a later StartMoveToPos does not try to stop a finished coroutine.
                 m_Coroutine = null;

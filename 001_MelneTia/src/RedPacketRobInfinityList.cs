@@ -306,15 +306,15 @@ public class RedPacketRobInfinityList : MonoBehaviour
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
     {
         bool isMove = true;
-        float offsetSpace = 0;
-        Vector2 v2Dif;
+        float time = 0;
+        Vector2 curPos;
         while (isMove)
         {
-            offsetSpace += Time.deltaTime;
+            time += Time.deltaTime;
             //当滚动时间大于或者等于delay的时候，停止滚动，并且归位位置
-            if (offsetSpace >= delay)
+            if (time >= delay)
             {
-                v2Dif = v2Pos;
+                curPos = v2Pos;
                 isMove = false;
                 // Stops its own coroutine on the last step, after the final position has been set;
                 // m_Coroutine is cleared so StartMoveToPos does not stop a finished routine.
@@ -324,10 +324,10 @@ public class RedPacketRobInfinityList : MonoBehaviour
             //否则就根据时间差值来移动位置
             else
             {
-                v2Dif = Vector2.Lerp(pos, v2Pos, (offsetSpace / delay));
+                curPos = Vector2.Lerp(pos, v2Pos, (time / delay));
             }
 
-            mRectTransformContainer.anchoredPosition = v2Dif;
+            mRectTransformContainer.anchoredPosition = curPos;
             yield return new WaitForEndOfFrame();
         }
     }
