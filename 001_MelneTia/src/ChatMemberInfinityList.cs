@@ -260,7 +260,6 @@ public class ChatMemberInfinityList : MonoBehaviour
     {
         bool isMoving = true;
         float time = 0;
-        var startPos = pos;
         Vector2 tempPos;
         while (isMoving)
         {
@@ -278,7 +277,7 @@ public class ChatMemberInfinityList : MonoBehaviour
             }
             else
             {
-                tempPos = Vector2.Lerp(startPos, v2Pos, time / delay);
+                tempPos = Vector2.Lerp(pos, v2Pos, time / delay);
             }
             mRectTransformContainer.anchoredPosition = tempPos;
         }

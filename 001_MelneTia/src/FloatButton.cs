@@ -231,8 +231,7 @@ public class FloatButton : MonoBehaviour, IPointerDownHandler, IDragHandler, IPo
             }
             else
             {
-                float _t = t / delay;
-                vec2 = Vector2.Lerp(pos, v2Pos, _t);
+                vec2 = Vector2.Lerp(pos, v2Pos, t / delay);
             }
             imgRect.anchoredPosition = vec2;
             // Advances one step per rendered frame, so the slide takes about delay seconds

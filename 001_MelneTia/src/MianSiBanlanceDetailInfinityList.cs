@@ -242,8 +242,7 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
     /// <param name="delay">时间</param>
     public virtual void LocateRenderItemAtTarget(object target, float delay)
     {
-        var index = mDataProviders.IndexOf(target);
-        LocateRenderItemAtIndex(index, delay);
+        LocateRenderItemAtIndex(mDataProviders.IndexOf(target), delay);
     }
 
     public virtual void LocateRenderItemAtIndex(int index, float delay)
@@ -301,8 +300,7 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
             }
             else
             {
-                var lp = time / delay;
-                nextPos = Vector2.Lerp(pos, v2Pos, lp);
+                nextPos = Vector2.Lerp(pos, v2Pos, time / delay);
             }
 
             mRectTransformContainer.anchoredPosition = nextPos;
