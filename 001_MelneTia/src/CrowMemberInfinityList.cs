@@ -228,11 +228,11 @@ public class CrowMemberInfinityList : MonoBehaviour
             Vector2 pos = mRectTransformContainer.anchoredPosition;
             // Bottom edge of the last cell. At y -480 and height 100 that is 580, and with mask
             // 600 no scroll happens. At 700 the target is 100.
-            int a = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));
+            int lastBottom = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));
             lastRect = null;
-            if (a >= mMaskSize.y)
+            if (lastBottom >= mMaskSize.y)
             {
-                Vector2 v2Pos = new Vector2(pos.x, a - mMaskSize.y);
+                Vector2 v2Pos = new Vector2(pos.x, lastBottom - mMaskSize.y);
                 Debug.Log("lastRect >>>>>>>" + v2Pos);
                 mScrollRect.StopMovement();
                 StartMoveToPos(pos, v2Pos, 1f);

@@ -204,12 +204,12 @@ public class DetailInfinityList : MonoBehaviour
             // Takes the distance from the top to the bottom edge of the last cell of the previous
             // page, since mRect.y is negative downward. For example, a y of -900 and a height of
             // 100 give 1000.
-            int decrease = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));
-            if (decrease >= mMaskSize.y)
+            int lastBottom = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));
+            if (lastBottom >= mMaskSize.y)
             {
                 // Scrolls so the previous page's last cell sits at the bottom edge of the mask.
-                // For example, with decrease 1000 and a mask height of 600, the target y is 400.
-                Vector2 v2Pos = new Vector2(startPos.x, decrease - mMaskSize.y); //计算到合能的位置   
+                // For example, with lastBottom 1000 and a mask height of 600, the target y is 400.
+                Vector2 v2Pos = new Vector2(startPos.x, lastBottom - mMaskSize.y); //计算到合能的位置   
                 Debug.Log("lastRect >>>>>>>" + v2Pos);
                 mScrollRect.StopMovement();
                 StartMoveToPos(startPos, v2Pos, 1);

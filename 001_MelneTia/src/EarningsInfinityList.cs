@@ -245,14 +245,14 @@ public class EarningsInfinityList : MonoBehaviour
             // Distance from the content top to the bottom edge of the remembered cell. Example: y
             // -1080 and height 100 give 1180. With a 600 mask the target is 580, which puts that
             // cell at the viewport bottom.
-            int index3 = Math.Abs((int) (lastRect.mRect.y - lastRect.mRect.height));
-            if (index3 >= mMaskSize.y)
+            int lastBottom = Math.Abs((int) (lastRect.mRect.y - lastRect.mRect.height));
+            if (lastBottom >= mMaskSize.y)
             {
-                Vector2 index = new Vector2(lastRect.mRect.x, index3 - mMaskSize.y);
-                Debug.Log("lastRect >>>>>>>" + index);
+                Vector2 targetPos = new Vector2(lastRect.mRect.x, lastBottom - mMaskSize.y);
+                Debug.Log("lastRect >>>>>>>" + targetPos);
 
                 mScrollRect.StopMovement();
-                StartMoveToPos(curPos, index, 1.0f);
+                StartMoveToPos(curPos, targetPos, 1.0f);
             }
         }
     }

@@ -178,7 +178,7 @@ public class RedPacketRobInfinityList : MonoBehaviour
     {
         Vector2 startPos, v2Pos;
         // Holds the whole-number distance used as the glide trigger and the target offset.
-        int startDelay;
+        int lastBottom;
         if (resetPos)
         {
             // Clearing lastRect on a reset skips the glide to the last row below.
@@ -196,12 +196,12 @@ public class RedPacketRobInfinityList : MonoBehaviour
             startPos = mRectTransformContainer.anchoredPosition;//物体滚动的距离;
             // Distance from the container top to the bottom edge of the last cell; a glide only
             // starts when this reaches the mask height, meaning the list overflows the view.
-            startDelay = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));//滚动的距离
+            lastBottom = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));//滚动的距离
             //计算出滚动列数，最后一行物体的Y轴移动的位置，向上移动了一格就开始滚动
-            if (startDelay >= mMaskSize.y)
+            if (lastBottom >= mMaskSize.y)
             {
 
-                v2Pos = new Vector2(startPos.x, startDelay - mMaskSize.y);
+                v2Pos = new Vector2(startPos.x, lastBottom - mMaskSize.y);
                 Debug.Log("lastRect >>>>>>>" + v2Pos);
                 mScrollRect.StopMovement();
                 StartMoveToPos(startPos, v2Pos, 1);
