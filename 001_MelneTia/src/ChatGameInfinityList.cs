@@ -59,8 +59,8 @@ public class ChatGameInfinityList:  MonoBehaviour
                 {
                     // Assumes every bound cell holds a LogonSendChatMsgNotify; the cast throws for
                     // any other data type.
-                    LogonSendChatMsgNotify nt1= (LogonSendChatMsgNotify)mList_items[i].GetData();
-                    if(CommonTool.GetStringByCharArray(nt1.msgId)== msgId )
+                    LogonSendChatMsgNotify msg= (LogonSendChatMsgNotify)mList_items[i].GetData();
+                    if(CommonTool.GetStringByCharArray(msg.msgId)== msgId )
                     {
                         return mList_items[i]; 
                     }
@@ -131,12 +131,12 @@ public class ChatGameInfinityList:  MonoBehaviour
             mHeigh = RedPacketField.RedPacketHeigh + RedPacketField.timeBgBorder;
         }
         //添加最下面的高度
-        LogonGetLuckyMoneyResp nt1= ChatGameDataMode.GetInstance().GetLogonGetLuckyMoneyResp(data.msgId);
-        if (nt1 != null)
+        LogonGetLuckyMoneyResp luckyMoneyResp= ChatGameDataMode.GetInstance().GetLogonGetLuckyMoneyResp(data.msgId);
+        if (luckyMoneyResp != null)
         {
-            int luckyCount=nt1.luckRobMoneyList.Count;
-            int normalCount=nt1.normalRobMoneyDic.Count;
-            if (nt1.isFuliRed)//福利红包
+            int luckyCount=luckyMoneyResp.luckRobMoneyList.Count;
+            int normalCount=luckyMoneyResp.normalRobMoneyDic.Count;
+            if (luckyMoneyResp.isFuliRed)//福利红包
             {
                 // For welfare packets at most maxScrollCount rows are measured. If the total fits,
                 // every normal and lucky row counts.
@@ -538,20 +538,20 @@ public class ChatGameInfinityList:  MonoBehaviour
         {
 
             LogonSendChatMsgNotify chatData = (LogonSendChatMsgNotify)chatCell.GetData();
-            int copyI = chatCell.GetDRect().Index - 1;
+            int prevIndex = chatCell.GetDRect().Index - 1;
             int tempY = 0;
             int tempHeight = 0;
 
             // Row 0 starts where GetCacheDynamicRectY starts it. If the previous index has no cached
             // rect, tempHeight stays 0 and nothing is changed.
-            if (copyI < 0)
+            if (prevIndex < 0)
             {
-                tempY = GetCacheDynamicRectY(copyI);
+                tempY = GetCacheDynamicRectY(prevIndex);
                 tempHeight = chatCell.GetCellHeigh();
             }
-            else if (mDict_dRect.ContainsKey(copyI))
+            else if (mDict_dRect.ContainsKey(prevIndex))
             {
-                tempY = (int)(mDict_dRect[(int)(copyI)].mRect.y - mDict_dRect[(int)(copyI)].mRect.height);
+                tempY = (int)(mDict_dRect[prevIndex].mRect.y - mDict_dRect[prevIndex].mRect.height);
                 tempHeight = chatCell.GetCellHeigh();
             }
             if (tempHeight > 0)
