@@ -128,7 +128,7 @@ public class CrowMemberInfinityList : MonoBehaviour
         // left.
         for (int i = 0, max = mRendererCount + 2; i < max; i++)
         {
-            var ins = GameObject.Instantiate(RenderGO) as GameObject;
+            var ins = GameObject.Instantiate(RenderGO);
             ins.transform.SetParent(this.transform);
             ins.transform.localRotation = Quaternion.identity;
             ins.transform.localScale = Vector3.one;
