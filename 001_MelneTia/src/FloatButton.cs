@@ -143,7 +143,7 @@ public class FloatButton : MonoBehaviour, IPointerDownHandler, IDragHandler, IPo
             {
                 if (dategroup[i] < minValue)
                 {
-                    minValue = minValue = dategroup[i];
+                    minValue = dategroup[i];
                     index = i;
                 }
             }
