@@ -23,7 +23,7 @@ public class DynamicInfinityItem2 : MonoBehaviour
     {
         mDRect = value;
 
-        gameObject.SetActive(value == null ? false : true);
+        gameObject.SetActive(value != null);
     }
 
     // 框架处理，一般不需要外部调用
