@@ -317,10 +317,10 @@ public class CheckMbInfinityList : MonoBehaviour {
         inOverlaps.Clear();
         for (int i = 0, imax = listRect.Count; i < imax; i++)
         {
-            var i1 = listRect[i];
-            if ((i1.Overlaps(mRectMask)))
+            var rect = listRect[i];
+            if ((rect.Overlaps(mRectMask)))
             {
-                inOverlaps.Add(i1.Index, i1);
+                inOverlaps.Add(rect.Index, rect);
             }
         }
 

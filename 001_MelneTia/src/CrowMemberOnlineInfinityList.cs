@@ -299,9 +299,9 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
         index = Math.Max(0, index);
 
         Vector2 localPosition = mRectTransformContainer.anchoredPosition;
-        int tarr = index / ColumnCount;
+        int row = index / ColumnCount;
         // Positive container y scrolls down, because rows sit at negative y.
-        Vector2 v2Pos = new Vector2(localPosition.x, tarr * GetBlockSizeY());
+        Vector2 v2Pos = new Vector2(localPosition.x, row * GetBlockSizeY());
         StartMoveToPos(localPosition, v2Pos, delay);
     }
 

@@ -455,8 +455,8 @@ public class DetailInfinityList : MonoBehaviour
                 {
                     // Remembers the last current cell so InitFirstDataProvider can scroll back to
                     // it once the next page is loaded.
-                    var dicCount = mDict_dRect.Count - 1;
-                    lastRect = mDict_dRect[dicCount];
+                    var lastIndex = mDict_dRect.Count - 1;
+                    lastRect = mDict_dRect[lastIndex];
                 }
                 
                 EventMgr.Instance.QueueEvent(EventConst.UIMoneyDetail_NextPage);  //滚动到超过某个范围后

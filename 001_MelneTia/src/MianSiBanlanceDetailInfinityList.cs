@@ -96,14 +96,14 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
             temp.transform.localRotation = Quaternion.identity;
             temp.transform.localScale = Vector3.one;
             temp.layer = gameObject.layer;
-            var dii = temp.GetComponent<MianSiBanlanceItem>();
+            var item = temp.GetComponent<MianSiBanlanceItem>();
             temp.name = "Cell" + i;
-            if (dii == null)
+            if (item == null)
             {
                 throw new System.Exception("Render must extend DynamicInfinityItem");
             }
 
-            mList_items.Add(dii);
+            mList_items.Add(item);
             // The two extra cells have no rect yet, so they start out free.
             if (mDict_dRect.ContainsKey(i))
             {
