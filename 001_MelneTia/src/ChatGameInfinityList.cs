@@ -59,8 +59,8 @@ public class ChatGameInfinityList:  MonoBehaviour
                 {
                     // Assumes every bound cell holds a LogonSendChatMsgNotify; the cast throws for
                     // any other data type.
-                    LogonSendChatMsgNotify nt1= (LogonSendChatMsgNotify)mList_items[i].GetData();
-                    if(CommonTool.GetStringByCharArray(nt1.msgId)== msgId )
+                    LogonSendChatMsgNotify msg= (LogonSendChatMsgNotify)mList_items[i].GetData();
+                    if(CommonTool.GetStringByCharArray(msg.msgId)== msgId )
                     {
                         return mList_items[i]; 
                     }
@@ -102,14 +102,14 @@ public class ChatGameInfinityList:  MonoBehaviour
    /// <summary>
    /// 动态计算偏移值 红包字段
    /// </summary>
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         if (m_Coroutine != null)
         {
             StopCoroutine(m_Coroutine);
             m_Coroutine = null;
         }
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     /// <summary>
@@ -131,12 +131,12 @@ public class ChatGameInfinityList:  MonoBehaviour
             mHeigh = RedPacketField.RedPacketHeigh + RedPacketField.timeBgBorder;
         }
         //添加最下面的高度
-        LogonGetLuckyMoneyResp nt1= ChatGameDataMode.GetInstance().GetLogonGetLuckyMoneyResp(data.msgId);
-        if (nt1 != null)
+        LogonGetLuckyMoneyResp luckyMoneyResp= ChatGameDataMode.GetInstance().GetLogonGetLuckyMoneyResp(data.msgId);
+        if (luckyMoneyResp != null)
         {
-            int luckyCount=nt1.luckRobMoneyList.Count;
-            int normalCount=nt1.normalRobMoneyDic.Count;
-            if (nt1.isFuliRed)//福利红包
+            int luckyCount=luckyMoneyResp.luckRobMoneyList.Count;
+            int normalCount=luckyMoneyResp.normalRobMoneyDic.Count;
+            if (luckyMoneyResp.isFuliRed)//福利红包
             {
                 // For welfare packets at most maxScrollCount rows are measured. If the total fits,
                 // every normal and lucky row counts.
@@ -538,20 +538,20 @@ public class ChatGameInfinityList:  MonoBehaviour
         {
 
             LogonSendChatMsgNotify chatData = (LogonSendChatMsgNotify)chatCell.GetData();
-            int copyI = chatCell.GetDRect().Index - 1;
+            int prevIndex = chatCell.GetDRect().Index - 1;
             int tempY = 0;
             int tempHeight = 0;
 
             // Row 0 starts where GetCacheDynamicRectY starts it. If the previous index has no cached
             // rect, tempHeight stays 0 and nothing is changed.
-            if (copyI < 0)
+            if (prevIndex < 0)
             {
-                tempY = GetCacheDynamicRectY(copyI);
+                tempY = GetCacheDynamicRectY(prevIndex);
                 tempHeight = chatCell.GetCellHeigh();
             }
-            else if (mDict_dRect.ContainsKey(copyI))
+            else if (mDict_dRect.ContainsKey(prevIndex))
             {
-                tempY = (int)(mDict_dRect[(int)(copyI)].mRect.y - mDict_dRect[(int)(copyI)].mRect.height);
+                tempY = (int)(mDict_dRect[prevIndex].mRect.y - mDict_dRect[prevIndex].mRect.height);
                 tempHeight = chatCell.GetCellHeigh();
             }
             if (tempHeight > 0)
@@ -682,10 +682,10 @@ public class ChatGameInfinityList:  MonoBehaviour
     /// </summary>
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
     {
-        bool isFinish = true;
+        bool isMoving = true;
         float t = 0f;
         Vector2 curPos;
-        while (isFinish)
+        while (isMoving)
         {
             //先等待渲染桢循环间隔
             yield return new WaitForEndOfFrame();
@@ -694,7 +694,7 @@ public class ChatGameInfinityList:  MonoBehaviour
             if (t >= delay)
             {
                 curPos = v2Pos;
-                isFinish = false;
+                isMoving = false;
                 if (m_Coroutine != null)
                 {
                     StopCoroutine(m_Coroutine);

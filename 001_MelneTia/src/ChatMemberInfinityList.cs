@@ -245,7 +245,7 @@ public class ChatMemberInfinityList : MonoBehaviour
         StartMoveToPos(pos, v2Pos, 0.1f);
     }
 
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         // Stop any running tween so two never write anchoredPosition in the same frame.
         if (m_Coroutine != null)
@@ -253,14 +253,13 @@ public class ChatMemberInfinityList : MonoBehaviour
             StopCoroutine(m_Coroutine);
             m_Coroutine = null;
         }
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
     {
         bool isMoving = true;
         float time = 0;
-        var startPos = pos;
         Vector2 tempPos;
         while (isMoving)
         {
@@ -278,7 +277,7 @@ public class ChatMemberInfinityList : MonoBehaviour
             }
             else
             {
-                tempPos = Vector2.Lerp(startPos, v2Pos, time / delay);
+                tempPos = Vector2.Lerp(pos, v2Pos, time / delay);
             }
             mRectTransformContainer.anchoredPosition = tempPos;
         }
@@ -315,14 +314,14 @@ public class ChatMemberInfinityList : MonoBehaviour
         {
             if (GetDynmicItem(it) == null)
             {
-                tempSubItem2 = GetNullDynmicItem();
-                tempSubItem2.SetDRect(it);
-                _UpdateChildTransformPos(tempSubItem2.gameObject, it.Index);
+                freeItem = GetNullDynmicItem();
+                freeItem.SetDRect(it);
+                _UpdateChildTransformPos(freeItem.gameObject, it.Index);
                 // Rects can outnumber the data list, for example while still sized by
                 // mRendererCount before any data is set.
                 if (mDataProviders != null && it.Index < mDataProviders.Count)
                 {
-                    tempSubItem2.SetData(mDataProviders[it.Index]);
+                    freeItem.SetData(mDataProviders[it.Index]);
                 }
             }
         }
@@ -331,7 +330,7 @@ public class ChatMemberInfinityList : MonoBehaviour
     private Dictionary<int, DynamicRect> inOverlaps = new Dictionary<int, DynamicRect>();
 
     SubChatItem tempSubItem;
-    SubChatItem tempSubItem2;
+    SubChatItem freeItem;
 
     /// <summary>
     /// Throws when every cell is bound to a rect.

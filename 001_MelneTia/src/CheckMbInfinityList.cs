@@ -261,7 +261,7 @@ public class CheckMbInfinityList : MonoBehaviour {
         StartMoveToPos(v2, v2Pos, delay);
     }
 
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         // Stops an earlier glide so two coroutines never write anchoredPosition at once.
         if (m_Coroutine != null)
@@ -270,7 +270,7 @@ public class CheckMbInfinityList : MonoBehaviour {
             m_Coroutine = null;
         }
 
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     protected Coroutine m_Coroutine = null;
@@ -317,10 +317,10 @@ public class CheckMbInfinityList : MonoBehaviour {
         inOverlaps.Clear();
         for (int i = 0, imax = listRect.Count; i < imax; i++)
         {
-            var i1 = listRect[i];
-            if ((i1.Overlaps(mRectMask)))
+            var rect = listRect[i];
+            if ((rect.Overlaps(mRectMask)))
             {
-                inOverlaps.Add(i1.Index, i1);
+                inOverlaps.Add(rect.Index, rect);
             }
         }
 
@@ -343,12 +343,12 @@ public class CheckMbInfinityList : MonoBehaviour {
             // and is not rebound every frame.
             if (GetDynmicItem(i) == null)
             {
-                tempSubItem2 = GetNullDynmicItem();
-                tempSubItem2.SetDRect(i);
-                _UpdateChildTransformPos(tempSubItem2.gameObject, i.Index);
+                freeItem = GetNullDynmicItem();
+                freeItem.SetDRect(i);
+                _UpdateChildTransformPos(freeItem.gameObject, i.Index);
                 if (mDataProviders != null && i.Index < mDataProviders.Count)
                 {
-                    tempSubItem2.SetData(mDataProviders[i.Index]);
+                    freeItem.SetData(mDataProviders[i.Index]);
                 }
             }
         }
@@ -392,7 +392,7 @@ public class CheckMbInfinityList : MonoBehaviour {
     }
 
     private DynamicInfinityItem tempSubItem;
-    private DynamicInfinityItem tempSubItem2;
+    private DynamicInfinityItem freeItem;
     private Dictionary<int, DynamicRect> inOverlaps = new Dictionary<int, DynamicRect>();
 
     private void Update()

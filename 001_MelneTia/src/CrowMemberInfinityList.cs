@@ -128,7 +128,7 @@ public class CrowMemberInfinityList : MonoBehaviour
         // left.
         for (int i = 0, max = mRendererCount + 2; i < max; i++)
         {
-            var ins = GameObject.Instantiate(RenderGO) as GameObject;
+            var ins = GameObject.Instantiate(RenderGO);
             ins.transform.SetParent(this.transform);
             ins.transform.localRotation = Quaternion.identity;
             ins.transform.localScale = Vector3.one;
@@ -228,11 +228,11 @@ public class CrowMemberInfinityList : MonoBehaviour
             Vector2 pos = mRectTransformContainer.anchoredPosition;
             // Bottom edge of the last cell. At y -480 and height 100 that is 580, and with mask
             // 600 no scroll happens. At 700 the target is 100.
-            int a = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));
+            int lastBottom = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));
             lastRect = null;
-            if (a >= mMaskSize.y)
+            if (lastBottom >= mMaskSize.y)
             {
-                Vector2 v2Pos = new Vector2(pos.x, a - mMaskSize.y);
+                Vector2 v2Pos = new Vector2(pos.x, lastBottom - mMaskSize.y);
                 Debug.Log("lastRect >>>>>>>" + v2Pos);
                 mScrollRect.StopMovement();
                 StartMoveToPos(pos, v2Pos, 1f);
@@ -325,7 +325,7 @@ public class CrowMemberInfinityList : MonoBehaviour
     }
 
 
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         // The running tween is stopped first so two tweens don't fight over anchoredPosition.
         if (m_Coroutine != null)
@@ -334,7 +334,7 @@ public class CrowMemberInfinityList : MonoBehaviour
             m_Coroutine = null;
         }
 
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     protected Coroutine m_Coroutine;
@@ -347,14 +347,14 @@ public class CrowMemberInfinityList : MonoBehaviour
         float tick = 0f;
 
         Vector2 val = Vector2.zero;
-        bool result = true;
-        while (result)
+        bool isMoving = true;
+        while (isMoving)
         {
             tick += Time.deltaTime;
             if (tick >= delay)
             {
                 val = v2Pos;
-                result = false;
+                isMoving = false;
                 StopCoroutine(m_Coroutine);
                 m_Coroutine = null;
             }
@@ -406,15 +406,15 @@ public class CrowMemberInfinityList : MonoBehaviour
             if (GetDynmicItem(rect) == null)
             {
                 //找到Null的渲染者
-                tempSubItem2 = GetNullDynmicItem();
+                freeItem = GetNullDynmicItem();
                 //将脏矩形信息与渲染者绑定
-                tempSubItem2.SetDRect(rect);
+                freeItem.SetDRect(rect);
                 //更新位置
-                _UpdateChildTransformPos(tempSubItem2.gameObject, rect.Index);
+                _UpdateChildTransformPos(freeItem.gameObject, rect.Index);
                 //渲染数据
                 if (mDataProviders != null && rect.Index < mDataProviders.Count)
                 {
-                    tempSubItem2.SetData(mDataProviders[rect.Index]);
+                    freeItem.SetData(mDataProviders[rect.Index]);
                 }
             }
         }
@@ -427,7 +427,7 @@ public class CrowMemberInfinityList : MonoBehaviour
 
 
     private CrowMemberItem tempSubItem;
-    private CrowMemberItem tempSubItem2;
+    private CrowMemberItem freeItem;
     private DynamicRect lastRect;
     // 获取没有被渲染的Item
     public CrowMemberItem GetNullDynmicItem()

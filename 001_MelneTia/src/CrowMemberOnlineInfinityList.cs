@@ -44,7 +44,7 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
     protected Coroutine m_Coroutine;
     private Dictionary<int, DynamicRect> inOverlaps = new Dictionary<int, DynamicRect>();
     private CrowOnlineMemberItem tempSubItem;
-    private CrowOnlineMemberItem tempSubItem2;
+    private CrowOnlineMemberItem freeItem;
     private DynamicRect lastRect;
 
     private void Awake()
@@ -299,19 +299,19 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
         index = Math.Max(0, index);
 
         Vector2 localPosition = mRectTransformContainer.anchoredPosition;
-        int tarr = index / ColumnCount;
+        int row = index / ColumnCount;
         // Positive container y scrolls down, because rows sit at negative y.
-        Vector2 v2Pos = new Vector2(localPosition.x, tarr * GetBlockSizeY());
+        Vector2 v2Pos = new Vector2(localPosition.x, row * GetBlockSizeY());
         StartMoveToPos(localPosition, v2Pos, delay);
     }
 
     /// <summary>
     /// 移动到位置
     /// </summary>
-    /// <param name="vec1"></param>
+    /// <param name="startPos"></param>
     /// <param name="v2Pos"></param>
     /// <param name="delay"></param>
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay) 
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay) 
     {
         // Only one tween may drive the container at a time.
         if (m_Coroutine != null)
@@ -319,14 +319,14 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
           StopCoroutine(m_Coroutine);
           m_Coroutine = null;
         }
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos,delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos,delay));
     }
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
     {
-        var isDrag = true;
+        var isMoving = true;
         var f = 0.0f;
         Vector2 current;
-        while (isDrag)
+        while (isMoving)
         {
             yield return new WaitForEndOfFrame();
             {
@@ -335,7 +335,7 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
                 if (f >= delay)
                 {
                     current = v2Pos;
-                    isDrag = false;
+                    isMoving = false;
                     StopCoroutine(m_Coroutine);
                     m_Coroutine = null;
                 }
@@ -377,17 +377,17 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
             // Items that already hold a visible rect keep their data and are not rebound.
             if (GetDynmicItem(r) == null)
             {
-                tempSubItem2 = GetNullDynmicItem();
-                tempSubItem2.SetDRect(r);
+                freeItem = GetNullDynmicItem();
+                freeItem.SetDRect(r);
 
-                _UpdateChildTransformPos(tempSubItem2.gameObject, r.Index);
+                _UpdateChildTransformPos(freeItem.gameObject, r.Index);
 
                 // Rects built in InitRendererList are counted from mRendererCount, not from the
                 // data, so an index may lie past the data.
                 if (mDataProviders != null)
                     if (r.Index < mDataProviders.Count)
                     {
-                        tempSubItem2.SetData(mDataProviders[r.Index]);
+                        freeItem.SetData(mDataProviders[r.Index]);
                     }
             }
         }

@@ -204,12 +204,12 @@ public class DetailInfinityList : MonoBehaviour
             // Takes the distance from the top to the bottom edge of the last cell of the previous
             // page, since mRect.y is negative downward. For example, a y of -900 and a height of
             // 100 give 1000.
-            int decrease = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));
-            if (decrease >= mMaskSize.y)
+            int lastBottom = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));
+            if (lastBottom >= mMaskSize.y)
             {
                 // Scrolls so the previous page's last cell sits at the bottom edge of the mask.
-                // For example, with decrease 1000 and a mask height of 600, the target y is 400.
-                Vector2 v2Pos = new Vector2(startPos.x, decrease - mMaskSize.y); //计算到合能的位置   
+                // For example, with lastBottom 1000 and a mask height of 600, the target y is 400.
+                Vector2 v2Pos = new Vector2(startPos.x, lastBottom - mMaskSize.y); //计算到合能的位置   
                 Debug.Log("lastRect >>>>>>>" + v2Pos);
                 mScrollRect.StopMovement();
                 StartMoveToPos(startPos, v2Pos, 1);
@@ -290,7 +290,7 @@ public class DetailInfinityList : MonoBehaviour
     }
 
     //开始移动到某个位置
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         // Only one tween runs at a time, and a new move cancels the one before it.
         if (m_Coroutine != null)
@@ -299,7 +299,7 @@ public class DetailInfinityList : MonoBehaviour
             m_Coroutine = null;
         }
 
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     //移动到某个位子
@@ -307,14 +307,14 @@ public class DetailInfinityList : MonoBehaviour
     {
         bool flag = true;
 
-        float i = 0f;
+        float time = 0f;
         Vector2 newPos;
         while (flag)
         {
-            i += Time.deltaTime;
+            time += Time.deltaTime;
             // When delay is zero or less, the first frame snaps straight to the target. Otherwise
             // the position is lerped over delay seconds.
-            if (i >= delay)
+            if (time >= delay)
             {
                 newPos = v2Pos;
                 flag = false;
@@ -323,7 +323,7 @@ public class DetailInfinityList : MonoBehaviour
             }
             else
             {
-                newPos = Vector2.Lerp(pos, v2Pos, i / delay);
+                newPos = Vector2.Lerp(pos, v2Pos, time / delay);
             }
 
             mRectTransformContainer.anchoredPosition = newPos;
@@ -370,14 +370,14 @@ public class DetailInfinityList : MonoBehaviour
             // visible cells take a free item and get SetData.
             if (GetDynmicItem(tRectItem) == null)
             {
-                tempSubItem2 = GetNullDynmicItem();
-                tempSubItem2.SetDRect(tRectItem);
-                _UpdateChildTransformPos(tempSubItem2.gameObject, tRectItem.Index);
+                freeItem = GetNullDynmicItem();
+                freeItem.SetDRect(tRectItem);
+                _UpdateChildTransformPos(freeItem.gameObject, tRectItem.Index);
                 // The index can exceed the data count when the rects were built from
                 // mRendererCount at init, before any data was set.
                 if (mDataProviders != null && tRectItem.Index < mDataProviders.Count)
                 {
-                    tempSubItem2.SetData(mDataProviders[tRectItem.Index]);
+                    freeItem.SetData(mDataProviders[tRectItem.Index]);
                 }
             }
         }
@@ -455,8 +455,8 @@ public class DetailInfinityList : MonoBehaviour
                 {
                     // Remembers the last current cell so InitFirstDataProvider can scroll back to
                     // it once the next page is loaded.
-                    var dicCount = mDict_dRect.Count - 1;
-                    lastRect = mDict_dRect[dicCount];
+                    var lastIndex = mDict_dRect.Count - 1;
+                    lastRect = mDict_dRect[lastIndex];
                 }
                 
                 EventMgr.Instance.QueueEvent(EventConst.UIMoneyDetail_NextPage);  //滚动到超过某个范围后
@@ -466,6 +466,6 @@ public class DetailInfinityList : MonoBehaviour
 
     private Dictionary<int, DynamicRect> inOverlaps = new Dictionary<int, DynamicRect>();
     private DynamicInfinityItem tempSubItem;
-    private DynamicInfinityItem tempSubItem2;
+    private DynamicInfinityItem freeItem;
     private DynamicRect lastRect = null;
 }

@@ -53,7 +53,7 @@ public class EarningsInfinityList : MonoBehaviour
     /// </summary>
     private Dictionary<int, DynamicRect> inOverlaps = new Dictionary<int, DynamicRect>();
     private EarningsItem tempSubItem;
-    private EarningsItem tempSubItem2;
+    private EarningsItem freeItem;
     private DynamicRect lastRect;
 
     void Awake()
@@ -245,14 +245,14 @@ public class EarningsInfinityList : MonoBehaviour
             // Distance from the content top to the bottom edge of the remembered cell. Example: y
             // -1080 and height 100 give 1180. With a 600 mask the target is 580, which puts that
             // cell at the viewport bottom.
-            int index3 = Math.Abs((int) (lastRect.mRect.y - lastRect.mRect.height));
-            if (index3 >= mMaskSize.y)
+            int lastBottom = Math.Abs((int) (lastRect.mRect.y - lastRect.mRect.height));
+            if (lastBottom >= mMaskSize.y)
             {
-                Vector2 index = new Vector2(lastRect.mRect.x, index3 - mMaskSize.y);
-                Debug.Log("lastRect >>>>>>>" + index);
+                Vector2 targetPos = new Vector2(lastRect.mRect.x, lastBottom - mMaskSize.y);
+                Debug.Log("lastRect >>>>>>>" + targetPos);
 
                 mScrollRect.StopMovement();
-                StartMoveToPos(curPos, index, 1.0f);
+                StartMoveToPos(curPos, targetPos, 1.0f);
             }
         }
     }
@@ -336,7 +336,7 @@ public class EarningsInfinityList : MonoBehaviour
         StartMoveToPos(curPos, pos, delay);
     }
 
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         // Only one scroll tween runs; a new target replaces the old one.
         if (m_Coroutine != null)
@@ -345,7 +345,7 @@ public class EarningsInfinityList : MonoBehaviour
             m_Coroutine = null;
         }
 
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
     /// <summary>
     /// 滚动方式 ： Transform TweenType
@@ -421,12 +421,12 @@ public class EarningsInfinityList : MonoBehaviour
             // provider.
             if (GetDynmicItem(dr) == null)
             {
-                tempSubItem2 = GetNullDynmicItem();
-                tempSubItem2.SetDRect(dr);
-                _UpdateChildTransformPos(tempSubItem2.gameObject, dr.Index);
+                freeItem = GetNullDynmicItem();
+                freeItem.SetDRect(dr);
+                _UpdateChildTransformPos(freeItem.gameObject, dr.Index);
                 if (mDataProviders != null && dr.Index < mDataProviders.Count)
                 {
-                    tempSubItem2.SetData(mDataProviders[dr.Index]);
+                    freeItem.SetData(mDataProviders[dr.Index]);
                 }
             }
         }

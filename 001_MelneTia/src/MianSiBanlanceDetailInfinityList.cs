@@ -96,14 +96,14 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
             temp.transform.localRotation = Quaternion.identity;
             temp.transform.localScale = Vector3.one;
             temp.layer = gameObject.layer;
-            var dii = temp.GetComponent<MianSiBanlanceItem>();
+            var item = temp.GetComponent<MianSiBanlanceItem>();
             temp.name = "Cell" + i;
-            if (dii == null)
+            if (item == null)
             {
                 throw new System.Exception("Render must extend DynamicInfinityItem");
             }
 
-            mList_items.Add(dii);
+            mList_items.Add(item);
             // The two extra cells have no rect yet, so they start out free.
             if (mDict_dRect.ContainsKey(i))
             {
@@ -242,8 +242,7 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
     /// <param name="delay">时间</param>
     public virtual void LocateRenderItemAtTarget(object target, float delay)
     {
-        var index = mDataProviders.IndexOf(target);
-        LocateRenderItemAtIndex(index, delay);
+        LocateRenderItemAtIndex(mDataProviders.IndexOf(target), delay);
     }
 
     public virtual void LocateRenderItemAtIndex(int index, float delay)
@@ -266,7 +265,7 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
         StartMoveToPos(pos, vec2, delay);
     }
 
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         // Stops a glide that is still running so two coroutines never write the position at once.
         if (m_Coroutine != null)
@@ -275,15 +274,15 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
             m_Coroutine = null;
         }
 
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
     {
-        var isNormal = true;
+        var isMoving = true;
         var time = 0.0f;
 
-        while (isNormal)
+        while (isMoving)
         {
             yield return new WaitForEndOfFrame();
 
@@ -294,15 +293,14 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
             if (time >= delay)
             {
                 nextPos = v2Pos;
-                isNormal = false;
+                isMoving = false;
                 StopCoroutine(m_Coroutine);
                 // Cleared so a later StartMoveToPos does not try to stop a finished coroutine.
                 m_Coroutine = null;
             }
             else
             {
-                var lp = time / delay;
-                nextPos = Vector2.Lerp(pos, v2Pos, lp);
+                nextPos = Vector2.Lerp(pos, v2Pos, time / delay);
             }
 
             mRectTransformContainer.anchoredPosition = nextPos;
@@ -359,14 +357,14 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
             if (GetDynmicItem(rect) == null)
             {
                 // 没有就重新设置
-                tempSubItem2 = GetNullDynmicItem();
-                tempSubItem2.SetDRect(rect);
+                freeItem = GetNullDynmicItem();
+                freeItem.SetDRect(rect);
                 // Moves the reused cell to its record's slot.
-                _UpdateChildTransformPos(tempSubItem2.gameObject, rect.Index);
+                _UpdateChildTransformPos(freeItem.gameObject, rect.Index);
                 // 设置数据项
                 if (mDataProviders != null && rect.Index < mDataProviders.Count)
                 {
-                    tempSubItem2.SetData(mDataProviders[rect.Index]);
+                    freeItem.SetData(mDataProviders[rect.Index]);
                 }
             }
         }
@@ -396,7 +394,7 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
     // 一个临时变量，避免多次申请内存
     private Dictionary<int, DynamicRect> inOverlaps = new Dictionary<int, DynamicRect>();
     private DynamicInfinityItem tempSubItem;
-    private DynamicInfinityItem tempSubItem2;
+    private DynamicInfinityItem freeItem;
 
     private DynamicInfinityItem GetDynmicItem(DynamicRect rect)
     {

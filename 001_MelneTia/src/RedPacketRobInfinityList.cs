@@ -176,9 +176,9 @@ public class RedPacketRobInfinityList : MonoBehaviour
     //显示第一个页面的时候
     public void InitFirstDataProvider(IList datas, bool resetPos = true)
     {
-        Vector2 vec1, v2Pos;
+        Vector2 startPos, v2Pos;
         // Holds the whole-number distance used as the glide trigger and the target offset.
-        int startDelay;
+        int lastBottom;
         if (resetPos)
         {
             // Clearing lastRect on a reset skips the glide to the last row below.
@@ -193,32 +193,32 @@ public class RedPacketRobInfinityList : MonoBehaviour
         SetDataProvider(datas);
         if (lastRect != null)
         {
-            vec1 = mRectTransformContainer.anchoredPosition;//物体滚动的距离;
+            startPos = mRectTransformContainer.anchoredPosition;//物体滚动的距离;
             // Distance from the container top to the bottom edge of the last cell; a glide only
             // starts when this reaches the mask height, meaning the list overflows the view.
-            startDelay = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));//滚动的距离
+            lastBottom = Mathf.Abs((int)(lastRect.mRect.y - lastRect.mRect.height));//滚动的距离
             //计算出滚动列数，最后一行物体的Y轴移动的位置，向上移动了一格就开始滚动
-            if (startDelay >= mMaskSize.y)
+            if (lastBottom >= mMaskSize.y)
             {
 
-                v2Pos = new Vector2(vec1.x, startDelay - mMaskSize.y);
+                v2Pos = new Vector2(startPos.x, lastBottom - mMaskSize.y);
                 Debug.Log("lastRect >>>>>>>" + v2Pos);
                 mScrollRect.StopMovement();
-                StartMoveToPos(vec1, v2Pos, 1);
+                StartMoveToPos(startPos, v2Pos, 1);
             }
         }
     }
 
     protected Coroutine m_Coroutine;
 
-    public void StartMoveToPos(Vector2 vec1, Vector2 v2Pos, float delay)
+    public void StartMoveToPos(Vector2 startPos, Vector2 v2Pos, float delay)
     {
         if (m_Coroutine != null)
         {
             StopCoroutine(m_Coroutine);
             m_Coroutine = null;
         }
-        m_Coroutine = StartCoroutine(TweenMoveToPos(vec1, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(startPos, v2Pos, delay));
     }
 
     /// <summary>
@@ -296,25 +296,25 @@ public class RedPacketRobInfinityList : MonoBehaviour
         // pool; the result is forced back to zero or above on the next line.
         index = Math.Min(index, (mDataProviders.Count - mRendererCount + 2));
         index = Math.Max(0, index);
-        Vector2 vec1 = mRectTransformContainer.anchoredPosition;//物体滚动的距离;
+        Vector2 startPos = mRectTransformContainer.anchoredPosition;//物体滚动的距离;
         int ln = index / ColumnCount;
         //计算出滚动列数，最后一行物体的Y轴移动的位置，向上移动了一格就开始滚动
-        Vector2 v2Pos = new Vector2(vec1.x, ln * GetBlockSizeY());
-        StartMoveToPos(vec1, v2Pos, delay);
+        Vector2 v2Pos = new Vector2(startPos.x, ln * GetBlockSizeY());
+        StartMoveToPos(startPos, v2Pos, delay);
     }
 
     protected IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
     {
         bool isMove = true;
-        float offsetSpace = 0;
-        Vector2 v2Dif;
+        float time = 0;
+        Vector2 curPos;
         while (isMove)
         {
-            offsetSpace += Time.deltaTime;
+            time += Time.deltaTime;
             //当滚动时间大于或者等于delay的时候，停止滚动，并且归位位置
-            if (offsetSpace >= delay)
+            if (time >= delay)
             {
-                v2Dif = v2Pos;
+                curPos = v2Pos;
                 isMove = false;
                 // Stops its own coroutine on the last step, after the final position has been set;
                 // m_Coroutine is cleared so StartMoveToPos does not stop a finished routine.
@@ -324,10 +324,10 @@ public class RedPacketRobInfinityList : MonoBehaviour
             //否则就根据时间差值来移动位置
             else
             {
-                v2Dif = Vector2.Lerp(pos, v2Pos, (offsetSpace / delay));
+                curPos = Vector2.Lerp(pos, v2Pos, (time / delay));
             }
 
-            mRectTransformContainer.anchoredPosition = v2Dif;
+            mRectTransformContainer.anchoredPosition = curPos;
             yield return new WaitForEndOfFrame();
         }
     }
@@ -386,21 +386,21 @@ public class RedPacketRobInfinityList : MonoBehaviour
             }
 
             //没有的话
-            tempSubItem2 = GetNullDynmicItem();
+            freeItem = GetNullDynmicItem();
             //与tempsubitme绑定矩形
-            tempSubItem2.SetDRect(dRect);
+            freeItem.SetDRect(dRect);
             //移动位置
-            _UpdateChildTransformPos(tempSubItem2.gameObject, dRect.Index);
+            _UpdateChildTransformPos(freeItem.gameObject, dRect.Index);
 
             //当预设值不为空，并且矩形的index小于预设数量
             if (mDataProviders != null && dRect.Index < mDataProviders.Count)
             {
                 //外部可覆写，一般都是预设设置值的方法
-                tempSubItem2.SetData(mDataProviders[dRect.Index]);
+                freeItem.SetData(mDataProviders[dRect.Index]);
             }
         }
     }
-    DynamicInfinityItem tempSubItem2;
+    DynamicInfinityItem freeItem;
 
 
     public DynamicInfinityItem GetNullDynmicItem()
