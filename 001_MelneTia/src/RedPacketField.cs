@@ -178,7 +178,6 @@ public class RedPacketField : MonoBehaviour
         CommonTool.HideAllUIGridChild(scrollPanel.gameObject);
         SetRedPacketImagState(0);
 
-        string enId = CommonTool.GetStringByCharArray(chatData.msgId);
         // Only the Logon_Get state shows the normal image. Every other state shows the grabbed
         // image.
         if (chatData.byState == (int)QiangHongBaoState.Logon_Get)
@@ -195,16 +194,14 @@ public class RedPacketField : MonoBehaviour
         if (chatData.type == (int)LOGON_SEND_CHAT_TYPE_TAG.Logon_chat_type_LuckMessage)
         {
             //显示钱和雷公数
-            string consumeNumAndMineStr = CommonTool.ShowMoneyFenToYuan(chatData.redpkData.money) + " - "
+            showText.text = CommonTool.ShowMoneyFenToYuan(chatData.redpkData.money) + " - "
                  + chatData.redpkData.GetShowMines();
-            showText.text = consumeNumAndMineStr;
             tipText.text = "领取红包";
         }
         else if (chatData.type == (int)LOGON_SEND_CHAT_TYPE_TAG.Logon_chat_type_WelfareMessage)
         {
             //显示钱
-            string consumeNumAndMineStr = CommonTool.ShowMoneyFenToYuan(chatData.redpkData.money);
-            showText.text = consumeNumAndMineStr;
+            showText.text = CommonTool.ShowMoneyFenToYuan(chatData.redpkData.money);
             tipText.text = "福利红包";
         }
 
@@ -221,7 +218,7 @@ public class RedPacketField : MonoBehaviour
         normalGetList.Clear();
         rewardGetList.Clear();
 
-        int guideNumber = 0;
+        int rowCount = 0;
         LogonGetLuckyMoneyResp logonResp = ChatGameDataMode.GetInstance().GetLogonGetLuckyMoneyResp(chatData.msgId);
         if (logonResp != null)
         {
@@ -237,12 +234,10 @@ public class RedPacketField : MonoBehaviour
                     //显示正常抢到的红包
                     foreach (KeyValuePair<int, string> data in logonResp.normalRobMoneyDic)
                     {
-                        int playerId = data.Key;
-                        string showText7 = data.Value;
                         //预制cell名字以itemType区分
                         GameObject normalGetIns = CommonTool.GetUIGridChildByChildPrefabButNameDic(scrollPanel.gameObject, RedPacketGetCell, fileterRewardGetCellDic);
                         normalGetIns.name = RedPacketField.NormalGetCellName;
-                        (normalGetIns.transform.Find("Text")).GetComponent<Text>().text = showText7;
+                        (normalGetIns.transform.Find("Text")).GetComponent<Text>().text = data.Value;
 
                         // Cell width is the text's preferred width plus 40 of padding.
                         float moneyWith = (normalGetIns.transform.Find("Text")).GetComponent<Text>().preferredWidth + 40;
@@ -250,9 +245,9 @@ public class RedPacketField : MonoBehaviour
                         temp.x = moneyWith;
                         normalGetIns.transform.GetComponent<RectTransform>().sizeDelta = temp;
                         normalGetList.Add(normalGetIns);
-                        guideNumber++;
+                        rowCount++;
                         // Normal rows stop at ChatGameDataMode.maxScrollCount.
-                        if (guideNumber >= ChatGameDataMode.maxScrollCount)
+                        if (rowCount >= ChatGameDataMode.maxScrollCount)
                         {
                             break;
                         }
@@ -264,18 +259,18 @@ public class RedPacketField : MonoBehaviour
             int luckyCount = logonResp.luckRobMoneyList.Count;
             if (luckyCount > 0)
             {
-                for (int j = 0; j < luckyCount && guideNumber < ChatGameDataMode.maxScrollCount; j++)
+                for (int j = 0; j < luckyCount && rowCount < ChatGameDataMode.maxScrollCount; j++)
                 {
-                    GameObject rewardGetInFrst = CommonTool.GetUIGridChildByChildPrefabButNameDic(scrollPanel.gameObject, RedPacketExtraCell, fileterNormalGetCellDic);
+                    GameObject rewardGetIns = CommonTool.GetUIGridChildByChildPrefabButNameDic(scrollPanel.gameObject, RedPacketExtraCell, fileterNormalGetCellDic);
                     //预制cell名字以itemType区分
-                    rewardGetInFrst.name = RedPacketField.RewardGetCellName;
-                    (rewardGetInFrst.transform.Find("Text")).GetComponent<Text>().text = logonResp.luckRobMoneyList[j];
-                    rewardGetInFrst.gameObject.SetActive(true);
+                    rewardGetIns.name = RedPacketField.RewardGetCellName;
+                    (rewardGetIns.transform.Find("Text")).GetComponent<Text>().text = logonResp.luckRobMoneyList[j];
+                    rewardGetIns.gameObject.SetActive(true);
                     // Reward rows are moved to the end so they lay out after the normal rows.
-                    rewardGetInFrst.transform.SetAsLastSibling();
-                    rewardGetList.Add(rewardGetInFrst);
-                    guideNumber++;
-                    if (guideNumber >= ChatGameDataMode.maxScrollCount)
+                    rewardGetIns.transform.SetAsLastSibling();
+                    rewardGetList.Add(rewardGetIns);
+                    rowCount++;
+                    if (rowCount >= ChatGameDataMode.maxScrollCount)
                     {
                         break;
                     }
