@@ -285,8 +285,7 @@ public class DialogeField : MonoBehaviour {
 
     private void OpenSourceSprte()
     {
-        SourceImgItem item = null;
-        item = new SourceImgItem(sourcePath, this);
+        SourceImgItem item = new SourceImgItem(sourcePath, this);
         TTUIPageManager.GetInstance().ShowPageByNameAndData("UISourceImg", item);
     }
 
@@ -294,7 +293,7 @@ public class DialogeField : MonoBehaviour {
     public void InitWordText(LogonSendChatMsgNotify _data)
     {
         // Reads chatData, so InitContent must have run first.
-        if (chatData.type == 0)
+        if (chatData.type == (int)CHAT_Content.Word)
         {
 
             SetIsActive();
@@ -309,7 +308,7 @@ public class DialogeField : MonoBehaviour {
         MelneTia.UI.TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(chatData.headURL, chatData.senderid, headIcon.gameObject));
 
 
-        if ( chatData.type == 0)
+        if ( chatData.type == (int)CHAT_Content.Word)
         {
 
             SetIsActive();
@@ -356,7 +355,6 @@ public class DialogeField : MonoBehaviour {
                 content.alignment = TextAlignmentOptions.TopLeft;
             }
 
-            Vector2 talkBgSize1 = talkBg.transform.GetComponent<RectTransform>().sizeDelta;
             talkBg.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(labelWidth, labelHeigh);
             Vector2 contentSize = content.transform.GetComponent<RectTransform>().sizeDelta;
             content.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(contentSize.x, labelHeigh);
@@ -366,7 +364,7 @@ public class DialogeField : MonoBehaviour {
 
         }
         //图片聊天
-        else if (chatData.type ==2)
+        else if (chatData.type == (int)CHAT_Content.Image)
         {
             SetIsActive();
 
@@ -413,7 +411,7 @@ public class DialogeField : MonoBehaviour {
 
         //语音处理
 
-        else if (chatData.type == 1)
+        else if (chatData.type == (int)CHAT_Content.Audio)
         {
 
             SetIsActive();
@@ -477,7 +475,7 @@ public class DialogeField : MonoBehaviour {
             SetIsActive();
         }
         //大厅得到赠送红包 type 4
-        else if (chatData.type == 4)
+        else if (chatData.type == (int)CHAT_Content.Transfer)
         {
             SetIsActive();
 
@@ -509,7 +507,7 @@ public class DialogeField : MonoBehaviour {
                 int time = CommonTool.GetLocSystemTime();
                 if ((time - chatData.sendtime) > 60 * 60 * 24)
                 {
-                    chatData.byState = 3;
+                    chatData.byState = (int)QiangHongBaoState.Logon_Get_Timeout;
                     hadGet.gameObject.SetActive(true);
                 }
             }
@@ -518,7 +516,7 @@ public class DialogeField : MonoBehaviour {
             RedMoneyText.text = CommonTool.ShowMoneyFenToYuan(trans.money);
 
         }
-        else if (chatData.type == 5)
+        else if (chatData.type == (int)CHAT_Content.TransferHadGet)
         {
             SetIsActive();
             RedPText.text = "已收钱";
@@ -573,9 +571,7 @@ public class DialogeField : MonoBehaviour {
             return;
 
         }
-        bool isHiden = jsonData.Keys.Contains("info");
-
-        hadGet.gameObject.SetActive(isHiden);
+        hadGet.gameObject.SetActive(jsonData.Keys.Contains("info"));
 
 
     }
@@ -587,11 +583,11 @@ public class DialogeField : MonoBehaviour {
     private void SetIsActive()
     {
 
-        this.RedPacket.gameObject.SetActive(chatData.type == 4 || chatData.type == 5 );
-        this.spritRectTransform.gameObject.SetActive(chatData.type == 2);
-        this.talkBg.gameObject.SetActive(chatData.type == 0);
-        this.content.gameObject.SetActive(chatData.type == 0);
-        this.BtnYuYinPlay.gameObject.SetActive(chatData.type == 1);
+        this.RedPacket.gameObject.SetActive(chatData.type == (int)CHAT_Content.Transfer || chatData.type == (int)CHAT_Content.TransferHadGet );
+        this.spritRectTransform.gameObject.SetActive(chatData.type == (int)CHAT_Content.Image);
+        this.talkBg.gameObject.SetActive(chatData.type == (int)CHAT_Content.Word);
+        this.content.gameObject.SetActive(chatData.type == (int)CHAT_Content.Word);
+        this.BtnYuYinPlay.gameObject.SetActive(chatData.type == (int)CHAT_Content.Audio);
     }
 
     /// <summary>
@@ -634,7 +630,7 @@ public class DialogeField : MonoBehaviour {
         
         // Only text cells can be taller than their minimum; every other type returns its table
         // value plus cellHeighBorder.
-        if (talkBg.gameObject.activeSelf && type == 0)
+        if (talkBg.gameObject.activeSelf && type == (int)CHAT_Content.Word)
         {
             int bgHeigh = (int)content.preferredHeight + computeWordBorder;
 
