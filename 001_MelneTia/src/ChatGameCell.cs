@@ -110,7 +110,7 @@ public class ChatGameCell : DynamicInfinityItem2
 		{
 			// byState 0 gives image state 0, and any other value gives state 2. State 1 is never
 			// set here.
-			if (data.byState == 0)
+			if (data.byState == (int)QiangHongBaoState.Logon_Get)
 			{
 				selfField.SetRedPacketImagState(0);
 			}
@@ -121,7 +121,7 @@ public class ChatGameCell : DynamicInfinityItem2
 		}
 		else
 		{
-			if (data.byState == 0)
+			if (data.byState == (int)QiangHongBaoState.Logon_Get)
 			{
 				otherField.SetRedPacketImagState(0);
 			}

@@ -50,12 +50,12 @@ public class CrowMemberItem : DynamicInfinityItem
         // admin, and any other value shows none.
         img_creater.gameObject.SetActive(false);
         img_manager.gameObject.SetActive(false);
-        if (data.iPower == 3)
+        if (data.iPower == (int)eCrowdHeadState.Boss)
         {
             //创建者
             img_creater.gameObject.SetActive(true);
         }
-        else if (data.iPower == 2)
+        else if (data.iPower == (int)eCrowdHeadState.Manager)
         {
             //管理员
             img_manager.gameObject.SetActive(true);

@@ -57,10 +57,10 @@ public class CrowOnlineMemberItem : DynamicInfinityItem
         // Items are pooled and reused, so both badges are reset before the role is applied.
         img_creater.gameObject.SetActive(false);
         img_manager.gameObject.SetActive(false);
-        if (data.iPower == 3)
+        if (data.iPower == (int)eCrowdHeadState.Boss)
         {
             img_creater.gameObject.SetActive(true);
-        } else if (data.iPower == 2) { 
+        } else if (data.iPower == (int)eCrowdHeadState.Manager) { 
             img_manager.gameObject.SetActive(true);
         }
         // The online and offline markers are exclusive, so exactly one is shown.
