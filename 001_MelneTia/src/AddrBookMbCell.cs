@@ -111,9 +111,7 @@ public class AddrBookMbCell : DynamicInfinityItem
     {
         base.OnRenderer();
 
-        FriendInfoData mItem_data = (FriendInfoData)this.mData;
-
-        InitData(mItem_data);
+        InitData((FriendInfoData)this.mData);
     }
 
     public void Update()

@@ -87,8 +87,7 @@ public class CrowCheckMbItem : DynamicInfinityItem
     protected override void OnRenderer()
     {
         base.OnRenderer();
-        var m_Data = (GroupEnterManagerCheck)mData;
-        InitData(m_Data);
+        InitData((GroupEnterManagerCheck)mData);
 
     }
 }

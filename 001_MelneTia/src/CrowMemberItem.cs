@@ -33,8 +33,7 @@ public class CrowMemberItem : DynamicInfinityItem
     protected override void OnRenderer()
     {
         base.OnRenderer();
-        var m_Data = (FriendGroupOneMemberInfo)mData;
-        InitData(m_Data);
+        InitData((FriendGroupOneMemberInfo)mData);
     }
 
     //刷新数据

@@ -40,8 +40,7 @@ public class CrowOnlineMemberItem : DynamicInfinityItem
     {
         base.OnRenderer();
         // The bound data must be a FriendGroupOneMemberInfo, or this cast throws.
-        var frd = (FriendGroupOneMemberInfo)mData;
-        InitData(frd);
+        InitData((FriendGroupOneMemberInfo)mData);
     }
 
     public void InitData(FriendGroupOneMemberInfo frd)

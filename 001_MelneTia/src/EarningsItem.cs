@@ -18,8 +18,7 @@ public class EarningsItem : DynamicInfinityItem
     {
         base.OnRenderer();
         // Bound data must be EarningsRecordData.
-        EarningsRecordData data = (EarningsRecordData)mData;
-        InitData(data);
+        InitData((EarningsRecordData)mData);
     }
 
     public void InitData(EarningsRecordData recordData)

@@ -59,7 +59,6 @@ public class MianSiBanlanceItem : DynamicInfinityItem
   {
     base.OnRenderer();
     // The provider list must hold MianSiBanlanceRecord, otherwise this cast throws.
-    var tempData = (MianSiBanlanceRecord)mData;
-    InitData(tempData);
+    InitData((MianSiBanlanceRecord)mData);
   }
 }

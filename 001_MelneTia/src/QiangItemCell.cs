@@ -61,8 +61,7 @@ public class QiangItemCell : DynamicInfinityItem
                 {
                     char[] numArr = CommonTool.ShowMoneyFenToYuan(rcData.money).ToCharArray();
                     numArr[numArr.Length - 1] = '*';
-                    string disFuname = new string(numArr);
-                    showText.text = disFuname + "元";
+                    showText.text = new string(numArr) + "元";
                 }
             }
         }
@@ -105,7 +104,6 @@ public class QiangItemCell : DynamicInfinityItem
     {
         base.OnRenderer();
         // mData must be a LuckyMoneyRecord, or this cast throws InvalidCastException.
-        LuckyMoneyRecord rdData = (LuckyMoneyRecord)mData;
-        InitData(rdData);
+        InitData((LuckyMoneyRecord)mData);
     }
 }

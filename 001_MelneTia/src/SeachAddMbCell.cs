@@ -41,9 +41,7 @@ public class SeachAddMbCell : MonoBehaviour
             );
 
 
-        string tmpName = new string(frd.name).TrimEnd(new char[1]);
-
-        NameText.text = tmpName;
+        NameText.text = new string(frd.name).TrimEnd(new char[1]);
 
         string tmpID = frd.iUserID.ToString();
         // Every occurrence of the typed digits is wrapped in a rich-text colour tag. Example: ID

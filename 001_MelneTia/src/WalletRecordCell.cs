@@ -64,8 +64,7 @@ public class WalletRecordCell : DynamicInfinityItem
         HideAllObj();
         TransferObj.SetActive(true);
         DateTime dt = CommonTool.GetDataTime((uint)info.time);
-        string updateTime = dt.ToString("yyyy-MM-dd HH:mm:ss");
-        timeText.text = updateTime;
+        timeText.text = dt.ToString("yyyy-MM-dd HH:mm:ss");
         // A negative amount means sent; zero or positive means received.
         if (info.changeMoney < 0)
         {
@@ -87,8 +86,7 @@ public class WalletRecordCell : DynamicInfinityItem
     {
         CashObj.SetActive(true);
         DateTime dt = CommonTool.GetDataTime((uint)info.time);
-        string updateTime = dt.ToString("yyyy-MM-dd HH:mm:ss");
-        timeText.text = updateTime;
+        timeText.text = dt.ToString("yyyy-MM-dd HH:mm:ss");
         titleText.text = info.userID.ToString() + "提现记录";
         CashObj.transform.Find("descTip").GetComponent<Text>().text = CommonTool.GetWithdrawStatusTip(info.status);
     }
@@ -117,7 +115,6 @@ public class WalletRecordCell : DynamicInfinityItem
     {
         base.OnRenderer();
         // mData must be a DealRecordInfo, otherwise this cast throws.
-        DealRecordInfo info = (DealRecordInfo)mData;
-        InitData(info);
+        InitData((DealRecordInfo)mData);
     }
 }
