@@ -55,7 +55,7 @@ public class UISourceImg : TTUIPage
             else
             {
                 loadingText.text = string.Empty;
-                sourceImg.sprite = (Sprite)sourceImgItem.sourceSpr.sourceSpr;
+                sourceImg.sprite = sourceImgItem.sourceSpr.sourceSpr;
                 SetView();
             }
         }
