@@ -17,11 +17,11 @@ public class BuyItem {
     public Button addBtn;
     public Button subtract;
 
-    private int temp = 1;
+    private int quantity = 1;
 
     public BuyItem(Transform transform,string name,string price, Sprite sprite)
     {
-        temp = 1;
+        quantity = 1;
         this.transform = transform;
         InitComponent();
         this.name.text = name;
@@ -51,18 +51,18 @@ public class BuyItem {
     {
         if (isAdd)
         {
-            temp++;        
+            quantity++;        
         }
         else
         {
-            temp--;
-            if (temp <= 0)
+            quantity--;
+            if (quantity <= 0)
             {
-                // Hide resets temp to 1, so the line below then shows "1".
+                // Hide resets quantity to 1, so the line below then shows "1".
                 Hide();
             }
         }
-        num.text = temp.ToString();
+        num.text = quantity.ToString();
     }
 
     /// <summary>
@@ -70,7 +70,7 @@ public class BuyItem {
     /// </summary>
     public void Hide()
     {
-        temp = 1;
+        quantity = 1;
         name.text = null;
         price.text = null;
         infoImg.sprite = null;

@@ -172,7 +172,7 @@ public class CheckPing : MonoBehaviour
             Ping ping = new Ping(ip);
             timer = 0;
             timeOut = false;
-            bool one = false;
+            bool counted = false;
             while (!ping.isDone)
             {
                 timer += Time.deltaTime;
@@ -180,10 +180,10 @@ public class CheckPing : MonoBehaviour
 
                 // The flag makes one slow ping count once toward delayCount, however long it then
                 // takes.
-                if (timer >= 3f && !one)
+                if (timer >= 3f && !counted)
                 {
                     delayCount++;
-                    one = true;
+                    counted = true;
                     Debuger.Log("delaycount"+ delayCount);
                 }
                 if (timer >= 8f)

@@ -34,17 +34,17 @@ public class CrowdItemCell : MonoBehaviour
         if (data != null && data.enable)
         {
             //进入;
-            int _id = GroupDataMode.GetInstance().GetCurrentGroupId();
+            int groupId = GroupDataMode.GetInstance().GetCurrentGroupId();
             // The entry is looked up again by id, so removal or disabling since binding is caught.
             GroupPlayInfo playInfo = GroupDataMode.GetInstance().GetGroupPlayInfoById(data.id);
-            if (_id > 0 && playInfo != null && playInfo.enable)
+            if (groupId > 0 && playInfo != null && playInfo.enable)
             {
                 // The fresh entry replaces the bound one before it is stored as the selection.
                 data = playInfo;
                 // The loading page is shown before the chat history request is sent.
                 TTUIPageManager.GetInstance().ShowPage("UILoading");
                 GroupDataMode.GetInstance().SetSelectGroupPlayInfo(data);
-                ChatSystemDataMode.GetInstance().SendCrowdHistoryGetChatMsgReq(_id, data.id);
+                ChatSystemDataMode.GetInstance().SendCrowdHistoryGetChatMsgReq(groupId, data.id);
             }
             else
             {

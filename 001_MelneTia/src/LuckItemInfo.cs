@@ -6,12 +6,12 @@ using UnityEngine.UI;
 /// </summary>
 public class LuckItemInfo
 {
-    private Image ui;
+    private Image infoImg;
     private Text moneyText;
 
     public LuckItemInfo(Transform tra)
     {
-        ui = tra.Find("InfoImg").GetComponent<Image>();
+        infoImg = tra.Find("InfoImg").GetComponent<Image>();
         moneyText = tra.Find("InfoText").GetComponent<Text>();
     }
 
@@ -20,7 +20,7 @@ public class LuckItemInfo
     /// </summary>
     public void SetValue(bool isShow, string money)
     {
-        ui.gameObject.SetActive(isShow);
+        infoImg.gameObject.SetActive(isShow);
         moneyText.text = money;
     }
 
