@@ -89,7 +89,7 @@ public class ChatGameDataMode
         var count = hisList.Count;
         if (count > 0)
         {
-            var mineData = LoginDataMode.GetInstance().mLoginResponse;
+            var jdata1 = LoginDataMode.GetInstance().mLoginResponse;
             var groupId = GroupDataMode.GetInstance().GetCurrentGroupId();
             if (!gameChatMsgNotifyMsg.ContainsKey(groupId))
             {
@@ -113,7 +113,7 @@ public class ChatGameDataMode
                 // as the name with an empty avatar.
                 if (LoginDataMode.GetInstance().IsMySelfUserId(item.senderid))
                 {
-                    msg.InitByHistoryOneChatMsgInfo(item, mineData.name, CommonTool.GetStringByCharArray(mineData.headURL));
+                    msg.InitByHistoryOneChatMsgInfo(item, jdata1.name, CommonTool.GetStringByCharArray(jdata1.headURL));
                 }
                 else
                 {
@@ -134,7 +134,7 @@ public class ChatGameDataMode
                 //检查红包
                 if (item.type == 3 || item.type == 6)
                 {
-                    var mLogonGetLuckyMoneyResp = CreateLogonGetLuckyMoneyResp(item);
+                    CreateLogonGetLuckyMoneyResp(item);
                 }
 
             }
@@ -185,16 +185,16 @@ public class ChatGameDataMode
         var jsdata = JsonMapper.ToObject(str);
         var keys = jsdata.Keys;
         var money = 0;
-        var moneyString = ((object)jsdata["money"]).ToString();
+        var moneyString = jsdata["money"].ToString();
         // A missing or non-numeric value leaves money at 0; the result of TryParse is not checked.
         int.TryParse(moneyString, out money);
-        var countString = ((object)jsdata["count"]).ToString();
+        var countString = jsdata["count"].ToString();
         var count = 0;
         int.TryParse(countString, out count);
         var isInvalid = false;
         if (jsdata.Keys.Contains("invalid"))
         {
-            bool.TryParse(((object)jsdata["invalid"]).ToString(), out isInvalid);
+            bool.TryParse(jsdata["invalid"].ToString(), out isInvalid);
         }
 
         var isFuliRed = false;
@@ -213,7 +213,7 @@ public class ChatGameDataMode
                         int index = 0;
                         // An element that does not parse as an int keeps its default of 0 in the
                         // array.
-                        if (int.TryParse(((object)jdata1[i]).ToString(), out index))
+                        if (int.TryParse(jdata1[i].ToString(), out index))
                         {
                             mineNumArray[i] = index;
                         }
@@ -225,7 +225,7 @@ public class ChatGameDataMode
                 // A single mine value that fails to parse stays at -1, the same marker a welfare
                 // packet uses.
                 int index = -1;
-                int.TryParse(((object)jdata1).ToString(), out index);
+                int.TryParse(jdata1.ToString(), out index);
                 mineNumArray = new int[] { index };
             }
         }
@@ -311,7 +311,7 @@ public class ChatGameDataMode
             JsonData v = jsdata[i];
             // The third field of each record is read as a number, and its last decimal digit is
             // compared with the mine; for example, 1237 % 10 = 7 matches mine 7.
-            int index = int.Parse(((object)v[2]).ToString());
+            int index = int.Parse(v[2].ToString());
             if (index % 10 == mine)
             {
                 num++;
@@ -617,7 +617,7 @@ public class ChatGameDataMode
             if (msg != null)
             {
                 var invalid = false;
-                bool.TryParse(((object)jsdata["invalid"]).ToString(), out invalid);
+                bool.TryParse(jsdata["invalid"].ToString(), out invalid);
                 if (invalid)
                 {
                     msg.byState = 3;
@@ -727,7 +727,6 @@ public class ChatGameDataMode
 
     public void SendMessage(ByteBuffer buffer, bool isMain)
     {
-        var nwMgr = AppFacade.Instance.GetManager("NetworkManager") as NetworkManager;
-        nwMgr.SendMessage(buffer, isMain);
+        (AppFacade.Instance.GetManager("NetworkManager") as NetworkManager).SendMessage(buffer, isMain);
     }
 }
