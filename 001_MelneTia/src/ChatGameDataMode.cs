@@ -89,7 +89,7 @@ public class ChatGameDataMode
         var count = hisList.Count;
         if (count > 0)
         {
-            var jdata1 = LoginDataMode.GetInstance().mLoginResponse;
+            var mineData = LoginDataMode.GetInstance().mLoginResponse;
             var groupId = GroupDataMode.GetInstance().GetCurrentGroupId();
             if (!gameChatMsgNotifyMsg.ContainsKey(groupId))
             {
@@ -113,7 +113,7 @@ public class ChatGameDataMode
                 // as the name with an empty avatar.
                 if (LoginDataMode.GetInstance().IsMySelfUserId(item.senderid))
                 {
-                    msg.InitByHistoryOneChatMsgInfo(item, jdata1.name, CommonTool.GetStringByCharArray(jdata1.headURL));
+                    msg.InitByHistoryOneChatMsgInfo(item, mineData.name, CommonTool.GetStringByCharArray(mineData.headURL));
                 }
                 else
                 {
@@ -201,19 +201,19 @@ public class ChatGameDataMode
         int[] mineNumArray = null;
         if (info.type == 3)
         {
-            var jdata1 = jsdata["mine"];
-            if (jdata1.IsArray)
+            var mineData = jsdata["mine"];
+            if (mineData.IsArray)
             {
-                if (jdata1.Count > 0)
+                if (mineData.Count > 0)
                 {
-                    var len = jdata1.Count;
+                    var len = mineData.Count;
                     mineNumArray = new int[len];
                     for (var i = 0; i < len; i++)
                     {
                         int index = 0;
                         // An element that does not parse as an int keeps its default of 0 in the
                         // array.
-                        if (int.TryParse(jdata1[i].ToString(), out index))
+                        if (int.TryParse(mineData[i].ToString(), out index))
                         {
                             mineNumArray[i] = index;
                         }
@@ -225,7 +225,7 @@ public class ChatGameDataMode
                 // A single mine value that fails to parse stays at -1, the same marker a welfare
                 // packet uses.
                 int index = -1;
-                int.TryParse(jdata1.ToString(), out index);
+                int.TryParse(mineData.ToString(), out index);
                 mineNumArray = new int[] { index };
             }
         }
