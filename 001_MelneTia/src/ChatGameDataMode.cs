@@ -132,7 +132,7 @@ public class ChatGameDataMode
                 // CreateLogonGetLuckyMoneyResp looks it up to set its state.
                 AddLogonSendChatMsgNotify(groupId, msg);
                 //检查红包
-                if (item.type == 3 || item.type == 6)
+                if (item.type == (int)GameChatMsgType.Chat_Type_Rd || item.type == (int)GameChatMsgType.Chat_Type_RD_OutPut)
                 {
                     CreateLogonGetLuckyMoneyResp(item);
                 }
@@ -199,7 +199,7 @@ public class ChatGameDataMode
 
         var isFuliRed = false;
         int[] mineNumArray = null;
-        if (info.type == 3)
+        if (info.type == (int)GameChatMsgType.Chat_Type_Rd)
         {
             var mineData = jsdata["mine"];
             if (mineData.IsArray)
@@ -229,7 +229,7 @@ public class ChatGameDataMode
                 mineNumArray = new int[] { index };
             }
         }
-        else if (info.type == 6)
+        else if (info.type == (int)GameChatMsgType.Chat_Type_RD_OutPut)
         {
             // Welfare packets carry no mine, so -1 is stored in its place.
             mineNumArray = new int[] { -1 };
@@ -269,13 +269,13 @@ public class ChatGameDataMode
                 // overriding the 1 set just above for a packet the user has claimed himself.
                 if (logonGetLuckyMoneyResp.userGetRecords.Count >= logonGetLuckyMoneyResp.count)
                 {
-                    msg.byState = 2;
+                    msg.byState = (int)QiangHongBaoState.Logon_Get_End;
                     isCanStaryGame = true;
                 }
                 //无效
                 if (isInvalid)
                 {
-                    msg.byState = 3;
+                    msg.byState = (int)QiangHongBaoState.Logon_Get_Timeout;
                     isCanStaryGame = true;
                 }
                 //是否展示大出多雷界面
@@ -291,11 +291,11 @@ public class ChatGameDataMode
             else
             {
                 //待领取
-                msg.byState = 0;
+                msg.byState = (int)QiangHongBaoState.Logon_Get;
                 //无效
                 if (isInvalid)
                 {
-                    msg.byState = 3;
+                    msg.byState = (int)QiangHongBaoState.Logon_Get_Timeout;
                 }
             }
         }
@@ -452,7 +452,7 @@ public class ChatGameDataMode
                 case 2://发送看红包
                     ExcuteLogonShowLuckyMoneyResp(buffer);
                     break;
-                case 3:
+                case (int)LogonAndGameSubCMD.SUB_SC_S2C_GetRedPacketNotify:
                     ExcuteGetRedPacketNotify(buffer);
                     break;
                 default:
@@ -574,7 +574,7 @@ public class ChatGameDataMode
                 // Full claiming overrides state 1 with 2 here as well.
                 if (redPacket.userGetRecords.Count >= redPacket.count)
                 {
-                    chatMsgNotify.byState = 2;
+                    chatMsgNotify.byState = (int)QiangHongBaoState.Logon_Get_End;
 
                 }
             }
@@ -594,7 +594,7 @@ public class ChatGameDataMode
         QueueReceiveData queueReceiveData = new QueueReceiveData();
         // The notify is queued instead of applied at once, so claims get processed in queue order
         // after the history.
-        queueReceiveData.InitData(110, 3, info);
+        queueReceiveData.InitData((int)CommandID.CID_LogonAndGameService, (int)LogonAndGameSubCMD.SUB_SC_S2C_GetRedPacketNotify, info);
         GroupDataMode.GetInstance().AddreceiveDataQueue(queueReceiveData);
     }
     //领取红包
@@ -620,7 +620,7 @@ public class ChatGameDataMode
                 bool.TryParse(jsdata["invalid"].ToString(), out invalid);
                 if (invalid)
                 {
-                    msg.byState = 3;
+                    msg.byState = (int)QiangHongBaoState.Logon_Get_Timeout;
                 }
             }
         }
@@ -638,7 +638,7 @@ public class ChatGameDataMode
             }
             else if (info.userGetRecords.Count >= info.count)
             {
-                msg2.byState = 2;
+                msg2.byState = (int)QiangHongBaoState.Logon_Get_End;
             }
             // The pending claim request decides what the UI shows. It is never cleared here, so a
             // later response reuses the last request's bGet.
