@@ -258,9 +258,9 @@ public class ChatSystemDataMode
             // Rebuilds the recent-chat list from the merged web history, so both chatRecordsList
             // and chatRecordsDic must have been cleared beforehand. Dictionary.Add throws on a
             // repeated friend id, which is why InitChatRecordsList clears them first.
-            int index = chatRecordsList.Count;
+            int count = chatRecordsList.Count;
 
-            if (index > 0)
+            if (count > 0)
             {
                 // The sort is newest first. Subtracting two ints can overflow only if the times
                 // are far apart; for Unix-second timestamps the difference stays within range.
@@ -270,29 +270,29 @@ public class ChatSystemDataMode
                         return b.receiveTime - a.receiveTime;
                     });
 
-                R_Tools.Debuger.Log("初始化聊天记录>>" + index);
+                R_Tools.Debuger.Log("初始化聊天记录>>" + count);
                 // Seeds each conversation's message list with one synthetic message built from the
                 // record. That way the chat panel has a last line before the socket history
                 // request is made.
-                for (int i = 0; i < index; i++)
+                for (int i = 0; i < count; i++)
                 {
                     ChatRecordUserData rec = chatRecordsList[i];
 
-                    LogonSendChatMsgNotify surelsg = new LogonSendChatMsgNotify();
+                    LogonSendChatMsgNotify seedMsg = new LogonSendChatMsgNotify();
                     // All seeded messages share the same padded msgId, so chatToFirendsNotifyDic
                     // keeps only the first one. GetChatToFirendsNotify will therefore return that
                     // message for every conversation.
-                    surelsg.msgId = Framework.Util.GetStringLenght("1", 20);
-                    surelsg.sendtime = rec.receiveTime;
-                    surelsg.senderid = rec.chatUserId;
-                    surelsg.content = Framework.Util.GetStringLenght(rec.content, 1024);
-                    surelsg.targettype = 0;
-                    surelsg.targetId = LoginDataMode.GetInstance().mLoginResponse.userId;
-                    surelsg.type = rec.type;
+                    seedMsg.msgId = Framework.Util.GetStringLenght("1", 20);
+                    seedMsg.sendtime = rec.receiveTime;
+                    seedMsg.senderid = rec.chatUserId;
+                    seedMsg.content = Framework.Util.GetStringLenght(rec.content, 1024);
+                    seedMsg.targettype = 0;
+                    seedMsg.targetId = LoginDataMode.GetInstance().mLoginResponse.userId;
+                    seedMsg.type = rec.type;
 
                     AddLogonSendChatMsgNotify(
-                        surelsg.senderid,
-                        surelsg);
+                        seedMsg.senderid,
+                        seedMsg);
                 }
             }
 
@@ -763,14 +763,14 @@ public class ChatSystemDataMode
         SendLogonSendChatMsgNotifyEcho(msg.msgId, msg.targettype);
 
         //3.刷新UI
-        bool isfresh = false;
+        bool isRead = false;
         FriendDataMode FriendMode = FriendDataMode.GetInstance();
         if (FriendMode.currentchatFriend != null)
         {
             if (FriendMode.currentchatFriend.iUserID == msg.senderid)
             {
                 // The message counts as read only when that friend's chat is currently open.
-                isfresh = true;
+                isRead = true;
                 currentChatMsg = msg;
                 EventMgr.Instance.QueueEvent(EventConst.UIChatFriend_Notify);
             }
@@ -797,7 +797,7 @@ public class ChatSystemDataMode
                     friend.bySex,
                     CommonTool.GetStringByCharArray(friend.headURL),
                     CommonTool.GetStringByCharArray(friend.address),
-                    isfresh
+                    isRead
                     );
 
                 AddChatRecordUserData(chatRecord);
@@ -847,7 +847,7 @@ public class ChatSystemDataMode
         SendLogonSendChatMsgNotifyEcho(msg.msgId, msg.targettype);
 
         //刷新UI
-        bool isfresh = false;
+        bool isRead = false;
         FriendDataMode FriendMode = FriendDataMode.GetInstance();
         if (FriendMode.currentchatFriend != null)
         {
@@ -858,7 +858,7 @@ public class ChatSystemDataMode
                 EventMgr.Instance.QueueEvent(EventConst.UIChatFriend_SendResp);
 
                 FriendInfoData friend = FriendMode.currentchatFriend;
-                isfresh = true;
+                isRead = true;
                 ChatRecordUserData chatRecord = new ChatRecordUserData();
                 chatRecord.InitUserDataSecond(
                     friend.iUserID,
@@ -871,7 +871,7 @@ public class ChatSystemDataMode
                     friend.bySex,
                     CommonTool.GetStringByCharArray(friend.headURL),
                     CommonTool.GetStringByCharArray(friend.address),
-                    isfresh
+                    isRead
                     );
 
                 AddChatRecordUserData(chatRecord);
