@@ -286,7 +286,7 @@ public class ChatSystemDataMode
                     seedMsg.sendtime = rec.receiveTime;
                     seedMsg.senderid = rec.chatUserId;
                     seedMsg.content = Framework.Util.GetStringLenght(rec.content, 1024);
-                    seedMsg.targettype = 0;
+                    seedMsg.targettype = (byte)EnumManager.TargetType.Friend;
                     seedMsg.targetId = LoginDataMode.GetInstance().mLoginResponse.userId;
                     seedMsg.type = rec.type;
 
@@ -542,7 +542,7 @@ public class ChatSystemDataMode
                     ExcuteHistoryChatMsg(buffer);
                     break;
 
-                case 3://推送聊天消息
+                case (int)LogonAndSocketSubCMD.SUB_SC_S2C_ChatMsgMingCue://推送聊天消息
                     ExcuteLogonSendChatMsgNotify(buffer);
                     break;
 
