@@ -379,9 +379,8 @@ public class GroupDataMode
         if (receiveDataQueue.Count > 0)
         {
 
-            QueueReceiveData redpk = receiveDataQueue.Dequeue();
            
-            SubQueueReceiveData(redpk);
+            SubQueueReceiveData(receiveDataQueue.Dequeue());
 
 
 
@@ -399,9 +398,8 @@ public class GroupDataMode
         {
 
             case (int)CommandID.CID_LogonAndGameService:
-                int subId = data.subId;
 
-                switch (subId)
+                switch (data.subId)
                 {
                   
                     case (int)LogonAndGameSubCMD.SUB_SC_S2C_GetRedPacketNotify:
@@ -418,8 +416,7 @@ public class GroupDataMode
                 break;
             case (int)CommandID.CID_LogonAndSocket:
 
-                subId = data.subId;
-                switch(subId)
+                switch(data.subId)
                 {
 
                     case (int)LogonAndSocketSubCMD.SUB_SC_S2C_ChatMsgMingCue:
@@ -1662,9 +1659,8 @@ public class GroupDataMode
     {
 
 
-        FriendGroupOneInfo oneInfo = currentGroupInfo;
 
-        if (oneInfo == null)
+        if (currentGroupInfo == null)
         {
 
             UIBoxPanel.Instance.ShowTip("没有此群!", FlyType.Fly_Down2Up);
@@ -1770,8 +1766,7 @@ public class GroupDataMode
         for (int j = 0; j < mine.Length; j++)
         {
 
-            int moneyCount = mine[j];
-            mineDic[moneyCount] = 0;
+            mineDic[mine[j]] = 0;
         }
 
 
@@ -1799,8 +1794,7 @@ public class GroupDataMode
             {
 
                 int moneys = mine[j];
-                LuckyMoneyRecord lrdInfo = item;
-                if (CommonTool.IsBombMoney(moneys, lrdInfo.money) && System.Array.IndexOf(mine, moneys) == j)
+                if (CommonTool.IsBombMoney(moneys, item.money) && System.Array.IndexOf(mine, moneys) == j)
                 {
 
                     mineDic[moneys]++;
