@@ -344,8 +344,8 @@ public class GroupDataMode
         FriendGroupOneMemberInfo oneMember = new FriendGroupOneMemberInfo();
         oneMember.InitMemberInfo(login.userId, login.name, CommonTool.GetStringByCharArray(login.headURL), login.iPower);
         chatMemberInfoDic[oneMember.iUserID] = oneMember;
-        int oldRedCount = hisList.Count;
-        for (int i = 0; i < oldRedCount; i++)
+        int count = hisList.Count;
+        for (int i = 0; i < count; i++)
         {
 
             HistoryOneChatMsgInfo hisInfo = hisList[i];
@@ -674,13 +674,13 @@ public class GroupDataMode
 
         if (selectGroupPlayInfo != null)
         {
-            GroupPlayInfo songChange = GetCurrentGroupPlayInfo();
-            if (songChange != null)
+            GroupPlayInfo playInfo = GetCurrentGroupPlayInfo();
+            if (playInfo != null)
             {
                 // A disabled session closes the chat game view, except for the game and lobby
                 // pages, and shows a notice. An enabled one refreshes the view through a type-1
                 // modify event.
-                if (!songChange.enable)
+                if (!playInfo.enable)
                 {
 
                     if (TTUIPageManager.GetInstance().IsActive("UIChatGame"))
@@ -698,7 +698,7 @@ public class GroupDataMode
                 if (TTUIPageManager.GetInstance().IsActive("UIChatGame"))
                 {
 
-                    selectGroupPlayInfo = songChange;
+                    selectGroupPlayInfo = playInfo;
 
                     ModifGroupInfoRes serverMsg = new ModifGroupInfoRes();
                     serverMsg.bSuccess = true;
@@ -1793,11 +1793,11 @@ public class GroupDataMode
             for (int j = 0; j < mine.Length; j++)
             {
 
-                int moneys = mine[j];
-                if (CommonTool.IsBombMoney(moneys, item.money) && System.Array.IndexOf(mine, moneys) == j)
+                int mineValue = mine[j];
+                if (CommonTool.IsBombMoney(mineValue, item.money) && System.Array.IndexOf(mine, mineValue) == j)
                 {
 
-                    mineDic[moneys]++;
+                    mineDic[mineValue]++;
 
                 }
 
