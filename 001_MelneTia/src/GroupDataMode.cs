@@ -702,7 +702,7 @@ public class GroupDataMode
 
                     ModifGroupInfoRes serverMsg = new ModifGroupInfoRes();
                     serverMsg.bSuccess = true;
-                    serverMsg.iType = 1;
+                    serverMsg.iType = (int)eModifGroupInfoType.GroupName;
 
                     EventMgr.Instance.QueueEvent<ModifGroupInfoRes>(EventConst.UIFreshCrowInfoList, serverMsg);
 
@@ -1624,7 +1624,7 @@ public class GroupDataMode
             {
 
                 // Type 1 changes the name; any other type changes the notice.
-                if (msg.iType == 1)
+                if (msg.iType == (int)eModifGroupInfoType.GroupName)
                 {
 
                     currentGroupInfo.FriendGroupName = msg.NewGroupName;
@@ -1674,7 +1674,7 @@ public class GroupDataMode
 
         // The name is limited to 64 characters and the notice to 256. Unknown types are logged but
         // still sent without either field.
-        if (type == 1)
+        if (type == (int)eModifGroupInfoType.GroupName)
         {
 
             msg.NewGroupName = Util.GetStringLenght(info, 64);
@@ -1682,7 +1682,7 @@ public class GroupDataMode
 
 
         }
-        else if (type == 2)
+        else if (type == (int)eModifGroupInfoType.Notice)
         {
 
             msg.NewGroupNotice = Util.GetStringLenght(info, 256);
