@@ -120,7 +120,7 @@ public class EarningsDataMode
         Debuger.Log("===========收到实时返佣===============");
         // A 16-byte buffer is treated as a response with no payload, so only the loading page is
         // closed and the lists and totals stay as they were.
-        if (buffer.GetBufferLenght() == 16)
+        if (buffer.GetBufferLenght() == MySocket.NetworkConstant.HEAD_LENGTH)
         {
             TTUIPageManager.GetInstance().ClosePage("UILoading");
             return;
@@ -231,7 +231,7 @@ public class EarningsDataMode
     public void ExccuteGetYesterdayBrokerageResp(MySocket.ByteBuffer buffer)
     {
         Debuger.Log("===========收到隔天返佣记录===============");
-        if (buffer.GetBufferLenght() == 16)
+        if (buffer.GetBufferLenght() == MySocket.NetworkConstant.HEAD_LENGTH)
         {
             TTUIPageManager.GetInstance().ClosePage("UILoading");
             return;
