@@ -92,13 +92,13 @@ public class EarningsDataMode
 
     }
 
-    public void GetCurrBrokerageReq(int start, int count)
+    public void GetCurrBrokerageReq(int start, int end)
     {
         LogonGetCurrBrokerageReq req = new LogonGetCurrBrokerageReq();
         req.startflag = start;
         // endflag carries a page length, not an end index: callers pass start + getBrokerageNum,
-        // so start 100, count 150 gives endflag 50.
-        req.endflag = count - start;
+        // so start 100, end 150 gives endflag 50.
+        req.endflag = end - start;
         SendMessage(req.GetByteBuffer());
     }
 
