@@ -153,8 +153,7 @@ public class PlayerDataMode
     {
         if (userId > 0)
         {
-            var s = userId.ToString();
-            var path = CommonTool.GetLocalCatchDir(EnumManager.CatchType.All) + "/" + s + ".png";
+            var path = CommonTool.GetLocalCatchDir(EnumManager.CatchType.All) + "/" + userId + ".png";
             if (File.Exists(path))
             {
                 var info = new FileInfo(path);
@@ -173,8 +172,7 @@ public class PlayerDataMode
     {
         if (userId > 0)
         {
-            var s = userId.ToString();
-            var path = CommonTool.GetLocalCatchDir(EnumManager.CatchType.All) + "/" + s + ".png";
+            var path = CommonTool.GetLocalCatchDir(EnumManager.CatchType.All) + "/" + userId + ".png";
             if (File.Exists(path))
             {
                 File.Delete(path);
@@ -187,8 +185,7 @@ public class PlayerDataMode
     {
         if (userId > 0)
         {
-            var s = userId.ToString();
-            var path = CommonTool.GetLocalCatchDir(EnumManager.CatchType.All) + "/" + s + ".png";
+            var path = CommonTool.GetLocalCatchDir(EnumManager.CatchType.All) + "/" + userId + ".png";
             var textured = new Texture2D((int)sprite.rect.width, (int)sprite.rect.height, sprite.texture.format, false);
             textured.SetPixels(sprite.texture.GetPixels((int)sprite.rect.xMin, (int)sprite.rect.yMin, (int)sprite.rect.width, (int)sprite.rect.height));
             textured.Apply();
@@ -400,8 +397,7 @@ public class PlayerDataMode
         if ((this.mModifLogonPwRes.bSuccess) && (this.mModifLogonPwReq != null))
         {
             var loginResponse = LoginDataMode.GetInstance().mLoginResponse;
-            string s = CommonTool.GetStringByCharArray(mModifLogonPwReq.szLogonPw);
-            string pwds = Framework.Util.md5(s);
+            string pwds = Framework.Util.md5(CommonTool.GetStringByCharArray(mModifLogonPwReq.szLogonPw));
             loginResponse.logonPassWord = Framework.Util.GetStringLenght(pwds, 0x40);
             loginResponse.logonPwd = pwds;
             LoginAccountSave loginAccountSave = LoginDataMode.GetInstance().loginAccountSave;
@@ -502,8 +498,7 @@ public class PlayerDataMode
                 userInf.headURL = gclass.headUrl;
                 RemoveOneLoadImg(userInf.userId);
                 RemoveLocalIcon(userInf.userId);
-                int userId = userInf.userId;
-                TTUIRoot.Instance.StartCoroutine(GetHead(CommonTool.GetStringByCharArray(gclass.headUrl), userId, null));
+                TTUIRoot.Instance.StartCoroutine(GetHead(CommonTool.GetStringByCharArray(gclass.headUrl), userInf.userId, null));
             }
             else if (nicknameAndHeadUrlRequest.iType == 1)
             {
@@ -519,7 +514,6 @@ public class PlayerDataMode
 
     public void LinkToKeFu()
     {
-        string url = AppConst.GetWeb() + "/html/chat.html";
-        Application.OpenURL(url);
+        Application.OpenURL(AppConst.GetWeb() + "/html/chat.html");
     }
 }
