@@ -391,9 +391,9 @@ public class PlayerDataMode
 
     public void ExcuteModifLogonPwRes(ByteBuffer buffer)
     {
-        var gclass = new ModifLogonPwRes();
-        gclass.Read(buffer);
-        mModifLogonPwRes = gclass;
+        var res = new ModifLogonPwRes();
+        res.Read(buffer);
+        mModifLogonPwRes = res;
         if ((this.mModifLogonPwRes.bSuccess) && (this.mModifLogonPwReq != null))
         {
             var loginResponse = LoginDataMode.GetInstance().mLoginResponse;
@@ -415,11 +415,11 @@ public class PlayerDataMode
 
     public void SendModifLogonPw(string pwds)
     {
-        ModifLogonPw gclass;
-        gclass = new ModifLogonPw();
-        gclass.szLogonPw = Framework.Util.GetStringLenght(pwds, gclass.szLogonPw.Length);
-        mModifLogonPwReq = gclass;
-        SendMessage(gclass.GetByteBuffer(), true);
+        ModifLogonPw req;
+        req = new ModifLogonPw();
+        req.szLogonPw = Framework.Util.GetStringLenght(pwds, req.szLogonPw.Length);
+        mModifLogonPwReq = req;
+        SendMessage(req.GetByteBuffer(), true);
     }
 
     private void ExccuteVerifyPasswordRes(ByteBuffer buffer)
@@ -446,22 +446,22 @@ public class PlayerDataMode
 
     public void SendRealNameRequest(string name)
     {
-        ModifUserRealName gclass;
-        gclass = new ModifUserRealName();
-        gclass.realName = Framework.Util.GetStringLenght(name, gclass.realName.Length);
-        this.realNameRequest = gclass;
-        this.SendMessage(gclass.GetByteBuffer(), true);
+        ModifUserRealName req;
+        req = new ModifUserRealName();
+        req.realName = Framework.Util.GetStringLenght(name, req.realName.Length);
+        this.realNameRequest = req;
+        this.SendMessage(req.GetByteBuffer(), true);
     }
 
     public void ExccuteRealNameResponse(ByteBuffer buffer)
     {
-        var gclass = new ModifUserRealNameRes();
-        gclass.Read(buffer);
-        realNameResponse = gclass;
-        if (gclass.bSuccess)
+        var res = new ModifUserRealNameRes();
+        res.Read(buffer);
+        realNameResponse = res;
+        if (res.bSuccess)
         {
             var userInf = LoginDataMode.GetInstance().mLoginResponse;
-            userInf.realName = gclass.realName;
+            userInf.realName = res.realName;
             userInf.trueName = CommonTool.GetStringByCharArray(userInf.realName);
             TTUIPageManager.GetInstance().ClosePage("UIRealName");
             UIBoxPanel.Instance.ShowTip("成功修改名字", FlyType.Fly_Down2Up);
@@ -470,42 +470,42 @@ public class PlayerDataMode
 
     public void RequestModificationUserHeadUrl(int type, string url)
     {
-        ModifUserNickNameHeadUrl gclass;
-        gclass = new ModifUserNickNameHeadUrl();
-        gclass.iType = type;
+        ModifUserNickNameHeadUrl req;
+        req = new ModifUserNickNameHeadUrl();
+        req.iType = type;
         if (type == 1)
         {
-            gclass.nickName = Framework.Util.GetStringLenght(url, gclass.nickName.Length);
+            req.nickName = Framework.Util.GetStringLenght(url, req.nickName.Length);
         }
         if (type == 2)
         {
-            gclass.headUrl = Framework.Util.GetStringLenght(url, gclass.headUrl.Length);
+            req.headUrl = Framework.Util.GetStringLenght(url, req.headUrl.Length);
         }
-        nicknameAndHeadUrlRequest = gclass;
-        SendMessage(gclass.GetByteBuffer(), true);
+        nicknameAndHeadUrlRequest = req;
+        SendMessage(req.GetByteBuffer(), true);
     }
 
     public void ExccuteModificationUserNickname(ByteBuffer buffer)
     {
-        var gclass = new ModifUserNickNameHeadUrlRes();
-        gclass.Read(buffer);
-        if (gclass.bSuccess)
+        var res = new ModifUserNickNameHeadUrlRes();
+        res.Read(buffer);
+        if (res.bSuccess)
         {
-            nicknameAndHeadUrlResponse = gclass;
+            nicknameAndHeadUrlResponse = res;
             if (nicknameAndHeadUrlRequest.iType == 2)
             {
                 var userInf = LoginDataMode.GetInstance().mLoginResponse;
-                userInf.headURL = gclass.headUrl;
+                userInf.headURL = res.headUrl;
                 RemoveOneLoadImg(userInf.userId);
                 RemoveLocalIcon(userInf.userId);
-                TTUIRoot.Instance.StartCoroutine(GetHead(CommonTool.GetStringByCharArray(gclass.headUrl), userInf.userId, null));
+                TTUIRoot.Instance.StartCoroutine(GetHead(CommonTool.GetStringByCharArray(res.headUrl), userInf.userId, null));
             }
             else if (nicknameAndHeadUrlRequest.iType == 1)
             {
                 var userInf = LoginDataMode.GetInstance().mLoginResponse;
-                userInf.name = CommonTool.GetStringByCharArray(gclass.nickName);
+                userInf.name = CommonTool.GetStringByCharArray(res.nickName);
             }
-            EventMgr.Instance.QueueEventData(EventConst.UIIconNickName_Fresh, gclass);
+            EventMgr.Instance.QueueEventData(EventConst.UIIconNickName_Fresh, res);
             UIBoxPanel.Instance.ShowTip("修改成功", FlyType.Fly_Down2Up);
             return;
         }
