@@ -186,7 +186,7 @@ public class ChatGameDataMode
         var keys = jsdata.Keys;
         var money = 0;
         var moneyString = jsdata["money"].ToString();
-        // A missing or non-numeric value leaves money at 0; the result of TryParse is not checked.
+        // A non-numeric value leaves money at 0; the result of TryParse is not checked.
         int.TryParse(moneyString, out money);
         var countString = jsdata["count"].ToString();
         var count = 0;
@@ -222,7 +222,7 @@ public class ChatGameDataMode
             }
             else
             {
-                // A single mine value that fails to parse stays at -1, the same marker a welfare
+                // A single mine value that fails to parse becomes 0, not the -1 marker a welfare
                 // packet uses.
                 int index = -1;
                 int.TryParse(mineData.ToString(), out index);
