@@ -966,8 +966,7 @@ public class GroupDataMode
 
             ChatGameDataMode.GetInstance().ClearData();
 
-							TTUIPageManager taskUiPageMg = TTUIPageManager.GetInstance();
-							if (taskUiPageMg.IsActive("UIChatGame")) {
+							if (TTUIPageManager.GetInstance().IsActive("UIChatGame")) {
 
 								Dictionary<string,string> hideFilter = new Dictionary<string, string>();
 								hideFilter.Add("UIGame","UIGame");
