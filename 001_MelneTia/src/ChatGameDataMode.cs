@@ -132,9 +132,9 @@ public class ChatGameDataMode
                 // CreateLogonGetLuckyMoneyResp looks it up to set its state.
                 AddLogonSendChatMsgNotify(groupId, msg);
                 //检查红包
-                if (item.type == 3 || item.type == 6)
+                if (item.type == (int)GameChatMsgType.Chat_Type_Rd || item.type == (int)GameChatMsgType.Chat_Type_RD_OutPut)
                 {
-                    var mLogonGetLuckyMoneyResp = CreateLogonGetLuckyMoneyResp(item);
+                    CreateLogonGetLuckyMoneyResp(item);
                 }
 
             }
@@ -185,35 +185,35 @@ public class ChatGameDataMode
         var jsdata = JsonMapper.ToObject(str);
         var keys = jsdata.Keys;
         var money = 0;
-        var moneyString = ((object)jsdata["money"]).ToString();
-        // A missing or non-numeric value leaves money at 0; the result of TryParse is not checked.
+        var moneyString = jsdata["money"].ToString();
+        // A non-numeric value leaves money at 0; the result of TryParse is not checked.
         int.TryParse(moneyString, out money);
-        var countString = ((object)jsdata["count"]).ToString();
+        var countString = jsdata["count"].ToString();
         var count = 0;
         int.TryParse(countString, out count);
         var isInvalid = false;
         if (jsdata.Keys.Contains("invalid"))
         {
-            bool.TryParse(((object)jsdata["invalid"]).ToString(), out isInvalid);
+            bool.TryParse(jsdata["invalid"].ToString(), out isInvalid);
         }
 
         var isFuliRed = false;
         int[] mineNumArray = null;
-        if (info.type == 3)
+        if (info.type == (int)GameChatMsgType.Chat_Type_Rd)
         {
-            var jdata1 = jsdata["mine"];
-            if (jdata1.IsArray)
+            var mineData = jsdata["mine"];
+            if (mineData.IsArray)
             {
-                if (jdata1.Count > 0)
+                if (mineData.Count > 0)
                 {
-                    var len = jdata1.Count;
+                    var len = mineData.Count;
                     mineNumArray = new int[len];
                     for (var i = 0; i < len; i++)
                     {
                         int index = 0;
                         // An element that does not parse as an int keeps its default of 0 in the
                         // array.
-                        if (int.TryParse(((object)jdata1[i]).ToString(), out index))
+                        if (int.TryParse(mineData[i].ToString(), out index))
                         {
                             mineNumArray[i] = index;
                         }
@@ -222,14 +222,14 @@ public class ChatGameDataMode
             }
             else
             {
-                // A single mine value that fails to parse stays at -1, the same marker a welfare
+                // A single mine value that fails to parse becomes 0, not the -1 marker a welfare
                 // packet uses.
                 int index = -1;
-                int.TryParse(((object)jdata1).ToString(), out index);
+                int.TryParse(mineData.ToString(), out index);
                 mineNumArray = new int[] { index };
             }
         }
-        else if (info.type == 6)
+        else if (info.type == (int)GameChatMsgType.Chat_Type_RD_OutPut)
         {
             // Welfare packets carry no mine, so -1 is stored in its place.
             mineNumArray = new int[] { -1 };
@@ -269,13 +269,13 @@ public class ChatGameDataMode
                 // overriding the 1 set just above for a packet the user has claimed himself.
                 if (logonGetLuckyMoneyResp.userGetRecords.Count >= logonGetLuckyMoneyResp.count)
                 {
-                    msg.byState = 2;
+                    msg.byState = (int)QiangHongBaoState.Logon_Get_End;
                     isCanStaryGame = true;
                 }
                 //无效
                 if (isInvalid)
                 {
-                    msg.byState = 3;
+                    msg.byState = (int)QiangHongBaoState.Logon_Get_Timeout;
                     isCanStaryGame = true;
                 }
                 //是否展示大出多雷界面
@@ -291,11 +291,11 @@ public class ChatGameDataMode
             else
             {
                 //待领取
-                msg.byState = 0;
+                msg.byState = (int)QiangHongBaoState.Logon_Get;
                 //无效
                 if (isInvalid)
                 {
-                    msg.byState = 3;
+                    msg.byState = (int)QiangHongBaoState.Logon_Get_Timeout;
                 }
             }
         }
@@ -311,7 +311,7 @@ public class ChatGameDataMode
             JsonData v = jsdata[i];
             // The third field of each record is read as a number, and its last decimal digit is
             // compared with the mine; for example, 1237 % 10 = 7 matches mine 7.
-            int index = int.Parse(((object)v[2]).ToString());
+            int index = int.Parse(v[2].ToString());
             if (index % 10 == mine)
             {
                 num++;
@@ -452,7 +452,7 @@ public class ChatGameDataMode
                 case 2://发送看红包
                     ExcuteLogonShowLuckyMoneyResp(buffer);
                     break;
-                case 3:
+                case (int)LogonAndGameSubCMD.SUB_SC_S2C_GetRedPacketNotify:
                     ExcuteGetRedPacketNotify(buffer);
                     break;
                 default:
@@ -574,7 +574,7 @@ public class ChatGameDataMode
                 // Full claiming overrides state 1 with 2 here as well.
                 if (redPacket.userGetRecords.Count >= redPacket.count)
                 {
-                    chatMsgNotify.byState = 2;
+                    chatMsgNotify.byState = (int)QiangHongBaoState.Logon_Get_End;
 
                 }
             }
@@ -594,7 +594,7 @@ public class ChatGameDataMode
         QueueReceiveData queueReceiveData = new QueueReceiveData();
         // The notify is queued instead of applied at once, so claims get processed in queue order
         // after the history.
-        queueReceiveData.InitData(110, 3, info);
+        queueReceiveData.InitData((int)CommandID.CID_LogonAndGameService, (int)LogonAndGameSubCMD.SUB_SC_S2C_GetRedPacketNotify, info);
         GroupDataMode.GetInstance().AddreceiveDataQueue(queueReceiveData);
     }
     //领取红包
@@ -617,10 +617,10 @@ public class ChatGameDataMode
             if (msg != null)
             {
                 var invalid = false;
-                bool.TryParse(((object)jsdata["invalid"]).ToString(), out invalid);
+                bool.TryParse(jsdata["invalid"].ToString(), out invalid);
                 if (invalid)
                 {
-                    msg.byState = 3;
+                    msg.byState = (int)QiangHongBaoState.Logon_Get_Timeout;
                 }
             }
         }
@@ -638,7 +638,7 @@ public class ChatGameDataMode
             }
             else if (info.userGetRecords.Count >= info.count)
             {
-                msg2.byState = 2;
+                msg2.byState = (int)QiangHongBaoState.Logon_Get_End;
             }
             // The pending claim request decides what the UI shows. It is never cleared here, so a
             // later response reuses the last request's bGet.
@@ -727,7 +727,6 @@ public class ChatGameDataMode
 
     public void SendMessage(ByteBuffer buffer, bool isMain)
     {
-        var nwMgr = AppFacade.Instance.GetManager("NetworkManager") as NetworkManager;
-        nwMgr.SendMessage(buffer, isMain);
+        (AppFacade.Instance.GetManager("NetworkManager") as NetworkManager).SendMessage(buffer, isMain);
     }
 }

@@ -92,13 +92,13 @@ public class EarningsDataMode
 
     }
 
-    public void GetCurrBrokerageReq(int start, int count)
+    public void GetCurrBrokerageReq(int start, int end)
     {
         LogonGetCurrBrokerageReq req = new LogonGetCurrBrokerageReq();
         req.startflag = start;
         // endflag carries a page length, not an end index: callers pass start + getBrokerageNum,
-        // so start 100, count 150 gives endflag 50.
-        req.endflag = count - start;
+        // so start 100, end 150 gives endflag 50.
+        req.endflag = end - start;
         SendMessage(req.GetByteBuffer());
     }
 
@@ -120,7 +120,7 @@ public class EarningsDataMode
         Debuger.Log("===========收到实时返佣===============");
         // A 16-byte buffer is treated as a response with no payload, so only the loading page is
         // closed and the lists and totals stay as they were.
-        if (buffer.GetBufferLenght() == 16)
+        if (buffer.GetBufferLenght() == MySocket.NetworkConstant.HEAD_LENGTH)
         {
             TTUIPageManager.GetInstance().ClosePage("UILoading");
             return;
@@ -231,7 +231,7 @@ public class EarningsDataMode
     public void ExccuteGetYesterdayBrokerageResp(MySocket.ByteBuffer buffer)
     {
         Debuger.Log("===========收到隔天返佣记录===============");
-        if (buffer.GetBufferLenght() == 16)
+        if (buffer.GetBufferLenght() == MySocket.NetworkConstant.HEAD_LENGTH)
         {
             TTUIPageManager.GetInstance().ClosePage("UILoading");
             return;

@@ -344,8 +344,8 @@ public class GroupDataMode
         FriendGroupOneMemberInfo oneMember = new FriendGroupOneMemberInfo();
         oneMember.InitMemberInfo(login.userId, login.name, CommonTool.GetStringByCharArray(login.headURL), login.iPower);
         chatMemberInfoDic[oneMember.iUserID] = oneMember;
-        int oldRedCount = hisList.Count;
-        for (int i = 0; i < oldRedCount; i++)
+        int count = hisList.Count;
+        for (int i = 0; i < count; i++)
         {
 
             HistoryOneChatMsgInfo hisInfo = hisList[i];
@@ -379,9 +379,8 @@ public class GroupDataMode
         if (receiveDataQueue.Count > 0)
         {
 
-            QueueReceiveData redpk = receiveDataQueue.Dequeue();
            
-            SubQueueReceiveData(redpk);
+            SubQueueReceiveData(receiveDataQueue.Dequeue());
 
 
 
@@ -399,9 +398,8 @@ public class GroupDataMode
         {
 
             case (int)CommandID.CID_LogonAndGameService:
-                int subId = data.subId;
 
-                switch (subId)
+                switch (data.subId)
                 {
                   
                     case (int)LogonAndGameSubCMD.SUB_SC_S2C_GetRedPacketNotify:
@@ -418,8 +416,7 @@ public class GroupDataMode
                 break;
             case (int)CommandID.CID_LogonAndSocket:
 
-                subId = data.subId;
-                switch(subId)
+                switch(data.subId)
                 {
 
                     case (int)LogonAndSocketSubCMD.SUB_SC_S2C_ChatMsgMingCue:
@@ -677,13 +674,13 @@ public class GroupDataMode
 
         if (selectGroupPlayInfo != null)
         {
-            GroupPlayInfo songChange = GetCurrentGroupPlayInfo();
-            if (songChange != null)
+            GroupPlayInfo playInfo = GetCurrentGroupPlayInfo();
+            if (playInfo != null)
             {
                 // A disabled session closes the chat game view, except for the game and lobby
                 // pages, and shows a notice. An enabled one refreshes the view through a type-1
                 // modify event.
-                if (!songChange.enable)
+                if (!playInfo.enable)
                 {
 
                     if (TTUIPageManager.GetInstance().IsActive("UIChatGame"))
@@ -701,11 +698,11 @@ public class GroupDataMode
                 if (TTUIPageManager.GetInstance().IsActive("UIChatGame"))
                 {
 
-                    selectGroupPlayInfo = songChange;
+                    selectGroupPlayInfo = playInfo;
 
                     ModifGroupInfoRes serverMsg = new ModifGroupInfoRes();
                     serverMsg.bSuccess = true;
-                    serverMsg.iType = 1;
+                    serverMsg.iType = (int)eModifGroupInfoType.GroupName;
 
                     EventMgr.Instance.QueueEvent<ModifGroupInfoRes>(EventConst.UIFreshCrowInfoList, serverMsg);
 
@@ -969,8 +966,7 @@ public class GroupDataMode
 
             ChatGameDataMode.GetInstance().ClearData();
 
-							TTUIPageManager taskUiPageMg = TTUIPageManager.GetInstance();
-							if (taskUiPageMg.IsActive("UIChatGame")) {
+							if (TTUIPageManager.GetInstance().IsActive("UIChatGame")) {
 
 								Dictionary<string,string> hideFilter = new Dictionary<string, string>();
 								hideFilter.Add("UIGame","UIGame");
@@ -1627,7 +1623,7 @@ public class GroupDataMode
             {
 
                 // Type 1 changes the name; any other type changes the notice.
-                if (msg.iType == 1)
+                if (msg.iType == (int)eModifGroupInfoType.GroupName)
                 {
 
                     currentGroupInfo.FriendGroupName = msg.NewGroupName;
@@ -1662,9 +1658,8 @@ public class GroupDataMode
     {
 
 
-        FriendGroupOneInfo oneInfo = currentGroupInfo;
 
-        if (oneInfo == null)
+        if (currentGroupInfo == null)
         {
 
             UIBoxPanel.Instance.ShowTip("没有此群!", FlyType.Fly_Down2Up);
@@ -1678,7 +1673,7 @@ public class GroupDataMode
 
         // The name is limited to 64 characters and the notice to 256. Unknown types are logged but
         // still sent without either field.
-        if (type == 1)
+        if (type == (int)eModifGroupInfoType.GroupName)
         {
 
             msg.NewGroupName = Util.GetStringLenght(info, 64);
@@ -1686,7 +1681,7 @@ public class GroupDataMode
 
 
         }
-        else if (type == 2)
+        else if (type == (int)eModifGroupInfoType.Notice)
         {
 
             msg.NewGroupNotice = Util.GetStringLenght(info, 256);
@@ -1770,8 +1765,7 @@ public class GroupDataMode
         for (int j = 0; j < mine.Length; j++)
         {
 
-            int moneyCount = mine[j];
-            mineDic[moneyCount] = 0;
+            mineDic[mine[j]] = 0;
         }
 
 
@@ -1798,12 +1792,11 @@ public class GroupDataMode
             for (int j = 0; j < mine.Length; j++)
             {
 
-                int moneys = mine[j];
-                LuckyMoneyRecord lrdInfo = item;
-                if (CommonTool.IsBombMoney(moneys, lrdInfo.money) && System.Array.IndexOf(mine, moneys) == j)
+                int mineValue = mine[j];
+                if (CommonTool.IsBombMoney(mineValue, item.money) && System.Array.IndexOf(mine, mineValue) == j)
                 {
 
-                    mineDic[moneys]++;
+                    mineDic[mineValue]++;
 
                 }
 
