@@ -63,8 +63,7 @@ public class LoginDataMode
     {
         if (_instance == null)
         {
-            LoginDataMode mgr = new LoginDataMode();
-            _instance = mgr;
+            _instance = new LoginDataMode();
         }
         return _instance;
     }
@@ -302,10 +301,10 @@ public class LoginDataMode
         ChatGameDataMode.GetInstance().ClearData();//清除聊天数据
         ChatSystemDataMode.GetInstance().ClearData();//清除聊天数据
         PlayerDataMode.GetInstance().ClearData();//清除玩家数据
-        Dictionary<string, string> strings = new Dictionary<string, string>();
-        strings.Add("UILogin", "UILogin");
-        strings.Add("UILoading", "UILoading");
-        TTUIPageManager.GetInstance().HideAllUIPage(strings);
+        Dictionary<string, string> keepPages = new Dictionary<string, string>();
+        keepPages.Add("UILogin", "UILogin");
+        keepPages.Add("UILoading", "UILoading");
+        TTUIPageManager.GetInstance().HideAllUIPage(keepPages);
         PlayerDataMode.GetInstance().allLoadImgInfos.Clear();  //清除头像加载数据
         GetInstance().canClearHeadIcon = true; // 清除头像
         GetInstance().needAutoLogin = false; // 不允许断线重连
@@ -332,10 +331,10 @@ public class LoginDataMode
         ChatGameDataMode.GetInstance().ClearData();//清除聊天数据
         ChatSystemDataMode.GetInstance().ClearData();//清除聊天数据
         PlayerDataMode.GetInstance().ClearData();//清除玩家数据
-        Dictionary<string, string> strings = new Dictionary<string, string>();
-        strings.Add("UILogin", "UILogin");
-        strings.Add("UILoading", "UILoading");
-        TTUIPageManager.GetInstance().HideAllUIPage(strings);
+        Dictionary<string, string> keepPages = new Dictionary<string, string>();
+        keepPages.Add("UILogin", "UILogin");
+        keepPages.Add("UILoading", "UILoading");
+        TTUIPageManager.GetInstance().HideAllUIPage(keepPages);
         PlayerDataMode.GetInstance().allLoadImgInfos.Clear();  //清除头像加载数据
         GetInstance().canClearHeadIcon = true; // 清除头像
         GetInstance().needAutoLogin = false; // 不允许断线重连
@@ -514,9 +513,9 @@ public class LoginDataMode
         ChatSystemDataMode.GetInstance().ClearData();//清除聊天数据
         FriendDataMode.GetInstance().ClearData();//清除聊天数据
         PlayerDataMode.GetInstance().ClearData();//清除玩家数据
-        Dictionary<string, string> strings = new Dictionary<string, string>();
-        strings.Add("UILogin", "UILogin");
-        TTUIPageManager.GetInstance().HideAllUIPage(strings);
+        Dictionary<string, string> keepPages = new Dictionary<string, string>();
+        keepPages.Add("UILogin", "UILogin");
+        TTUIPageManager.GetInstance().HideAllUIPage(keepPages);
         PlayerDataMode.GetInstance().allLoadImgInfos.Clear();  //清除头像加载数据
         GetInstance().canClearHeadIcon = true; // 清除头像
         SDKInfo.token = string.Empty; // 清除token
@@ -751,11 +750,10 @@ public class LoginDataMode
     /// <param name="isPhone">是否手机登录</param>
     public void SendLogonRequestRegister(string userId, string pwd, byte byFastRegister, byte byStatus, bool isPhone)
     {
-        string password = pwd;
         LogonRequestRegister request = new LogonRequestRegister(); //请求
         request.byFastRegister = byFastRegister;
         request.byStatus = byStatus;
-        request.byFromPhone = (byte)1;
+        request.byFromPhone = 1;
         request.bySex = (byte)SDKInfo.GetSex();
         request.szAccount = Util.GetStringLenght(userId, request.szAccount.Length);
         if (isPhone)
@@ -764,7 +762,7 @@ public class LoginDataMode
         }
         else
         {
-            request.szPswd = Util.GetStringLenght(password, request.szPswd.Length);
+            request.szPswd = Util.GetStringLenght(pwd, request.szPswd.Length);
         }
         //小雷号+密码登录时填写用户uid
         if (byFastRegister == 5)
@@ -800,8 +798,7 @@ public class LoginDataMode
         {
             //登录账号信息记录
             loginAccountSave = new LoginAccountSave(loginType, account, password);
-            JsonData jsonDat = (JsonData)JsonMapper.ToJson(loginAccountSave);
-            PlayerPrefs.SetString(Key_AccountLoain, jsonDat.ToString());
+            PlayerPrefs.SetString(Key_AccountLoain, JsonMapper.ToJson(loginAccountSave));
         }
         PlayerPrefs.Save();
 
@@ -879,7 +876,7 @@ public class LoginDataMode
         TTUIRoot.Instance.StartCoroutine(CommonTool.RequestWWW(notice, (WWW www) =>
         {
             Debuger.Log("公告内容RequestWWW www.text.Trim()>>" + www.text.Trim());
-            JsonData jsd = JsonMapper.ToObject(www.text);
+            JsonMapper.ToObject(www.text);
         }));
     }
 
