@@ -109,7 +109,7 @@ public class NetProtoMap
     /// </summary>
     public ProtoData GetPtData(int _gameId, int _id, int _sub_id, string _request, string _response, string _desc)
     {
-        var pt = new ProtoData
+        return new ProtoData
         {
             gameId = _gameId,
             id = _id,
@@ -118,7 +118,6 @@ public class NetProtoMap
             response = _response,
             desc = _desc,
         };
-        return pt;
     }
     /// <summary>
     /// The inner dictionary is created the first time an id is seen. Dictionary.Add throws
