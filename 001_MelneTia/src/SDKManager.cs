@@ -457,17 +457,17 @@ public class SDKManager : Manager
         _captureTex.Apply();
         yield return _captureTex;
         var bytes = _captureTex.EncodeToPNG();
-        var t = Application.persistentDataPath;
-        R_Tools.Debuger.Log("perPath:" + t);
+        var perPath = Application.persistentDataPath;
+        R_Tools.Debuger.Log("perPath:" + perPath);
         // Keeps everything up to and including the first "0" plus one more character, so a path
         // such as "/storage/emulated/0/Android/data/..." becomes "/storage/emulated/0/". If the
         // path holds no "0", IndexOf returns -1 and only the first character is kept.
-        string savePath1 = Application.persistentDataPath.Substring(0, t.IndexOf("0") + 2);
-        R_Tools.Debuger.Log("qianzui:" + savePath1);
+        string phoneRoot = Application.persistentDataPath.Substring(0, perPath.IndexOf("0") + 2);
+        R_Tools.Debuger.Log("qianzui:" + phoneRoot);
         string rightPath = string.Empty;
         // Checked in this order, and the first folder that already exists wins. When none exists,
         // the code below tries to create the first one.
-        string[] paths = { savePath1 + "截屏/", savePath1 + "DCIM/Screenshots/", savePath1 + "Pictures/Screenshots/" };
+        string[] paths = { phoneRoot + "截屏/", phoneRoot + "DCIM/Screenshots/", phoneRoot + "Pictures/Screenshots/" };
         int pathsLength = paths.Length;
         for (int i = 0; i < pathsLength; i++)
         {
@@ -494,8 +494,7 @@ public class SDKManager : Manager
         else
         {
             //截屏保存至相册
-            string saveFilerPath = string.Empty;
-            saveFilerPath = savePath1 + "截屏/";
+            string saveFilerPath = phoneRoot + "截屏/";
             bool success = false;
             try
             {
@@ -506,8 +505,8 @@ public class SDKManager : Manager
             {
                 UIBoxPanel.Instance.ShowYellow("截图保存失败,请开启'读取手机存储权限'");
                 R_Tools.Debuger.Log("error 图片保存目录:" + saveFilerPath);
-                File.WriteAllBytes(t + "/" + name, bytes);
-                string[] pathArr = { t + "/" + name };
+                File.WriteAllBytes(perPath + "/" + name, bytes);
+                string[] pathArr = { perPath + "/" + name };
                 R_Tools.Debuger.Log("222图片保存路径:" + pathArr[0]);
                 ScanFile(pathArr);
             }
