@@ -144,8 +144,7 @@ public class QQWeChatAuthLoginShader : MonoBehaviour
                 // The auth Hashtable is serialized to JSON so JsonUtility can map it. Only keys
                 // matching QQData field names are copied.
                 QQData qqdata = JsonUtility.FromJson<QQData>(qqAuthInfo.toJson());
-                string token = qqdata.token;
-                SDKInfo.token = token;
+                SDKInfo.token = qqdata.token;
             }
             else if (type == PlatformType.WeChat)
             {
@@ -219,7 +218,7 @@ public class QQWeChatAuthLoginShader : MonoBehaviour
             // 解析用户资料
             Debuger.Log("get user info result :");
             Debuger.Log(MiniJSON.jsonEncode(result));
-            JsonData usericon = JsonMapper.ToObject(MiniJSON.jsonEncode(result));
+            JsonData userInfo = JsonMapper.ToObject(MiniJSON.jsonEncode(result));
             Debuger.Log("Get userInfo success !Platform :" + type);
             // 获得该用户平台相关的信息
             if (type == PlatformType.QQ)
@@ -228,10 +227,10 @@ public class QQWeChatAuthLoginShader : MonoBehaviour
                 // avatar come from the user info.
                 Hashtable qqAuthInfo = mShareSDK.GetAuthInfo(PlatformType.QQ);
                 Debuger.Log("QQ_AuthInfo:" + MiniJSON.jsonEncode(qqAuthInfo));
-                SDKInfo.nickname = usericon["nickname"].ToString();
+                SDKInfo.nickname = userInfo["nickname"].ToString();
                 SDKInfo.openID = qqAuthInfo["userID"].ToString();
                 Debuger.LogError("111android openID>>>:" + SDKInfo.openID);
-                SDKInfo.icon = usericon["figureurl_qq_2"].ToString();
+                SDKInfo.icon = userInfo["figureurl_qq_2"].ToString();
                 SDKInfo.gender = qqAuthInfo["userGender"].ToString();
                 // Only "m" maps to "1". Every other value, including an empty one, becomes "0".
                 if ("m".Equals(SDKInfo.gender))
@@ -247,11 +246,11 @@ public class QQWeChatAuthLoginShader : MonoBehaviour
             {
                 Hashtable wxAuthInfo = mShareSDK.GetAuthInfo(PlatformType.WeChat);
                 Debuger.Log("WeChat_AuthInfo:" + MiniJSON.jsonEncode(wxAuthInfo));
-                SDKInfo.nickname = usericon["nickname"].ToString();
-                SDKInfo.icon = usericon["headimgurl"].ToString();
+                SDKInfo.nickname = userInfo["nickname"].ToString();
+                SDKInfo.icon = userInfo["headimgurl"].ToString();
                 // WeChat's "sex" value is stored as received, with no mapping like the one applied
                 // for QQ.
-                SDKInfo.gender = usericon["sex"].ToString();
+                SDKInfo.gender = userInfo["sex"].ToString();
                 Debuger.Log("性别性别:"+ SDKInfo.gender);
                 // The openID key is tried as "openID", then "openid" in the auth info, and finally
                 // "openid" in the user info.
@@ -265,7 +264,7 @@ public class QQWeChatAuthLoginShader : MonoBehaviour
                 }
                 else
                 {
-                    SDKInfo.openID = usericon["openid"].ToString();
+                    SDKInfo.openID = userInfo["openid"].ToString();
                 }
             }
             // The event is queued only after SDKInfo is filled, so listeners can read the new
