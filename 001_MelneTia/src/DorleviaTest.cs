@@ -83,8 +83,7 @@ public class DorleviaTest : MonoBehaviour
         // values changes it.
         string signIn = Util.md5(arg);
 
-        var s1 = Base64.EncodeBase64(signIn);
-        arg = string.Format("{0}&{1}={2}", arg, "sign", s1);
+        arg = string.Format("{0}&{1}={2}", arg, "sign", Base64.EncodeBase64(signIn));
 
         var wwwAddress = string.Format("{0}{1}", webAddress, arg);//完整路径
 
@@ -97,8 +96,7 @@ public class DorleviaTest : MonoBehaviour
     public void TestSigeWeb()
     {
         // The int overload excludes the upper bound, so this yields 1 to 32.
-        var rValue = UnityEngine.Random.Range(1, 33);
-        var randomVal = rValue.ToString();
+        var randomVal = UnityEngine.Random.Range(1, 33).ToString();
 
         var webAddress = AppConst.GetWeb() + "/hm_ucenter/web/index.php?";
         //需签名参数
@@ -151,8 +149,7 @@ public class DorleviaTest : MonoBehaviour
 
         string signIn = Util.md5(arg);
 
-        var s1 = Base64.EncodeBase64(signIn);
-        arg = string.Format("{0}&{1}={2}", arg, "sign", s1);
+        arg = string.Format("{0}&{1}={2}", arg, "sign", Base64.EncodeBase64(signIn));
 
         var wwwAddress = string.Format("{0}{1}", webAddress, arg);//完整路径
 
@@ -172,7 +169,7 @@ public class DorleviaTest : MonoBehaviour
     /// </summary>
     public void CreateJsonData()
     {
-        int[] str = { 0, 1, 2, 3, 4, 5 };
+        int[] mines = { 0, 1, 2, 3, 4, 5 };
 
         JsonData jd = new JsonData();
         // Fixing the type as Object makes the indexers below add named properties.
@@ -180,8 +177,7 @@ public class DorleviaTest : MonoBehaviour
         jd["money"] = 1000;
 
         // Round-trips the int array through JSON text to get a LitJson array node.
-        JsonData ss = LitJson.JsonMapper.ToObject(MiniJSON.jsonEncode(str));
-        jd["mine"] = ss;
+        jd["mine"] = LitJson.JsonMapper.ToObject(MiniJSON.jsonEncode(mines));
         jd["count"] = 9;
         jd["pwd"] = "ad221flejsdfie12233";
 
@@ -235,7 +231,7 @@ public class DorleviaTest : MonoBehaviour
     {
         string ss = "{\"count\":7,\"info\":[[118005,1541234496,447,false]],\"mine\":5,\"money\":5500,\"rest\":5053}";
         object jsoninfo = MiniJSON.jsonDecode(ss);
-        JsonData jo = JsonMapper.ToObject(MiniJSON.jsonEncode(jsoninfo));
+        JsonMapper.ToObject(MiniJSON.jsonEncode(jsoninfo));
     }
 
 
@@ -320,9 +316,6 @@ public class DorleviaTest : MonoBehaviour
 
     void OnGUI()
     {
-        float xOffset = 0;
-        float yOffset = 100;
-
         // GUI y grows downward from the top, so the first 100 pixels of this box sit off screen.
         GUI.Box(new Rect(0, -100, 750, 500), "This is a title11");
     }
