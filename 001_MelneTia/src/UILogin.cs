@@ -54,7 +54,7 @@ public class UILogin : TTUIPage
 	[HideInInspector]
 	Tweener codeDownTween;
 
-    public static AccountLoginType accountLoginType = 0;
+    public static AccountLoginType accountLoginType = AccountLoginType.LOGIN_NONE;
 
 	public enum loginType : int
 	{
@@ -116,8 +116,8 @@ public class UILogin : TTUIPage
 		Image iconDefault = Util.Get<Image>(gameObject, "Bg/iconDefault");
 		iconDefault.transform.gameObject.SetActive(false);
 		GameDate.iconDefault = iconDefault.sprite;
-		var comp2 = BrowserMgr.GetComponent("LoginBrowserMgr") as LoginBrowserMgr;
-		if(comp2 == null)
+		var existingMgr = BrowserMgr.GetComponent("LoginBrowserMgr") as LoginBrowserMgr;
+		if(existingMgr == null)
 		{
 			BrowserMgr.gameObject.AddComponent<LoginBrowserMgr>();
 		}
@@ -301,7 +301,6 @@ public class UILogin : TTUIPage
 		Debug.Log("点击注册");
 		string acc = loginSave.account;
 		string pass = loginSave.password;
-		string pass2 = pass;
 
 		LogonRequestRegister requestRegister = new LogonRequestRegister();
 		requestRegister.byFromPhone = 0;
@@ -310,7 +309,7 @@ public class UILogin : TTUIPage
 		requestRegister.byStatus = 0;
 		requestRegister.szAccount = Util.GetStringLenght(acc, requestRegister.szAccount.Length);
 		requestRegister.szHeadUrl = Util.GetStringLenght(SDKInfo.icon, requestRegister.szHeadUrl.Length);
-		requestRegister.szPswd = Util.GetStringLenght(pass2, requestRegister.szPswd.Length);
+		requestRegister.szPswd = Util.GetStringLenght(pass, requestRegister.szPswd.Length);
 		requestRegister.szAccountInfo = Util.GetStringLenght(string.Empty, 64);
 		(AppFacade.Instance.GetManager("NetworkManager") as NetworkManager).SendMessage(requestRegister.GetByteBuffer(), true);
 
@@ -367,8 +366,7 @@ public class UILogin : TTUIPage
 		}
         if (LoginDataMode.GetInstance().isLoginMainServer)
         {
-            EventData eventData = new EventData<AccountLoginType>(string.Empty, accountLoginType);
-            UILogin.ConnectToEvent(eventData);
+            UILogin.ConnectToEvent(new EventData<AccountLoginType>(string.Empty, accountLoginType));
         }
         else
         {
