@@ -72,11 +72,11 @@ public class HotTip : MonoBehaviour {
         }
         else
         {
-            string test = Application.streamingAssetsPath + "/icon.png";
+            string sourcePath = Application.streamingAssetsPath + "/icon.png";
             sNewPath = Application.persistentDataPath + "/icon.png";
-            if (!File.Exists(sNewPath) && File.Exists(test))
+            if (!File.Exists(sNewPath) && File.Exists(sourcePath))
             {
-                File.WriteAllBytes(sNewPath, File.ReadAllBytes(test));
+                File.WriteAllBytes(sNewPath, File.ReadAllBytes(sourcePath));
             }
         }
         yield return new WaitForEndOfFrame();
@@ -87,10 +87,10 @@ public class HotTip : MonoBehaviour {
     /// </summary>
     public void ShowDownTime(bool flag)
     {
-        Transform animal = _UIDisplayTips.transform.Find("waitTime");
-        if (animal != null)
+        Transform waitTime = _UIDisplayTips.transform.Find("waitTime");
+        if (waitTime != null)
         {
-            animal.gameObject.SetActive(false);
+            waitTime.gameObject.SetActive(false);
         }
     }
     #region loading  下载进度之类等
@@ -148,8 +148,7 @@ public class HotTip : MonoBehaviour {
         this.UIInstallApk.SetActive(true);
         // Moved to last sibling so it draws above the other UI under the same parent.
         this.UIInstallApk.transform.SetAsLastSibling();
-        UIInstallApk userUpdate = this.UIInstallApk.GetComponent<UIInstallApk>();
-        userUpdate.ShowInstallApk(text);
+        this.UIInstallApk.GetComponent<UIInstallApk>().ShowInstallApk(text);
     }
 
     public void SetTipText(string _text)
