@@ -127,15 +127,15 @@ public class UILuckDial : TTUIPage
             // Without "data" the list is left empty and the scroller is not refreshed.
             if (tJsonData.Keys.Contains("data"))
             {
-                JsonData tJsonData2 = tJsonData["data"];
-                JsonData tJsonData3 = tJsonData["data"]["list"];
-                for (int i = 0; i < tJsonData3.Count; i++)
+                JsonData data = tJsonData["data"];
+                JsonData list = data["list"];
+                for (int i = 0; i < list.Count; i++)
                 {
-                    LuckRecordItem luckRecordItem = new LuckRecordItem(tJsonData3[i]["name"].ToString(), tJsonData3[i]["prize"].ToString());
-                    luckRecordItem.userId =  int.Parse(tJsonData3[i]["userID"].ToString());
-                    luckRecordItem.time = tJsonData3[i]["create_at"].ToString();
-                    luckRecordItem.amount = float.Parse(tJsonData3[i]["amount"].ToString());
-                    luckRecordItem.headUrl = tJsonData3[i]["headURL"].ToString();
+                    LuckRecordItem luckRecordItem = new LuckRecordItem(list[i]["name"].ToString(), list[i]["prize"].ToString());
+                    luckRecordItem.userId =  int.Parse(list[i]["userID"].ToString());
+                    luckRecordItem.time = list[i]["create_at"].ToString();
+                    luckRecordItem.amount = float.Parse(list[i]["amount"].ToString());
+                    luckRecordItem.headUrl = list[i]["headURL"].ToString();
                     luckRecordItemList.Add(luckRecordItem);
                 }
                 manager.InitData(luckRecordItemList);
@@ -158,17 +158,17 @@ public class UILuckDial : TTUIPage
             string mgs = tJsonData["msg"].ToString();
             if (tJsonData.Keys.Contains("data"))
             {
-                JsonData tJsonData2 = tJsonData["data"];
+                JsonData data = tJsonData["data"];
                 // An empty data array means no spin was granted, so the server's msg is shown and
                 // the wheel does not turn.
-                if (tJsonData2.IsArray && tJsonData2.Count <= 0)
+                if (data.IsArray && data.Count <= 0)
                 {           
                     UIBoxPanel.Instance.ShowTip(mgs, FlyType.Fly_Down2Up);             
                 }
-                else if (tJsonData2.Keys.Contains("id"))
+                else if (data.Keys.Contains("id"))
                 {
                     // The returned id is used directly as the slot key in allInfo.
-                    GetLuckResoult(int.Parse(tJsonData2["id"].ToString()), tJsonData2["name"].ToString());
+                    GetLuckResoult(int.Parse(data["id"].ToString()), data["name"].ToString());
 
                 }
             }
@@ -223,8 +223,8 @@ public class UILuckDial : TTUIPage
             Debuger.LogError("抽奖次数>>" +www.text);
             if (tJsonData.Keys.Contains("data"))
             {
-                JsonData tJsonData2 = tJsonData["data"];
-                GetLuckNum(tJsonData2["reward_times"].ToString(), tJsonData2["record_times"].ToString());
+                JsonData data = tJsonData["data"];
+                GetLuckNum(data["reward_times"].ToString(), data["record_times"].ToString());
             }
         }));
     }
@@ -243,8 +243,8 @@ public class UILuckDial : TTUIPage
             JsonData tJsonData = JsonMapper.ToObject(www.text);
             if (tJsonData.Keys.Contains("data"))
             {
-                JsonData tJsonData2 = tJsonData["data"];
-                int count = tJsonData2.Count;
+                JsonData data = tJsonData["data"];
+                int count = data.Count;
                 
                 TTUIPageManager.GetInstance().ClosePage("UILoading");
                 // Fewer than 10 prizes is rejected; the page hides once the hint is dismissed.
@@ -262,11 +262,11 @@ public class UILuckDial : TTUIPage
                 for (int i = 0; i < count; i++)
                 {
                     // Config order defines the key i, which pairs with child Item{i}.
-                    JsonData tJsonData3 = tJsonData["data"][i];
-                    LuckItem luckItem = new LuckItem(degree*i*-1, tJsonData3["name"].ToString());
-                    luckItem.amount = float.Parse(tJsonData3["amount"].ToString());
-                    luckItem.rate = int.Parse(tJsonData3["rate"].ToString());
-                    luckItem.angle = int.Parse(tJsonData3["angle"].ToString());
+                    JsonData prize = data[i];
+                    LuckItem luckItem = new LuckItem(degree*i*-1, prize["name"].ToString());
+                    luckItem.amount = float.Parse(prize["amount"].ToString());
+                    luckItem.rate = int.Parse(prize["rate"].ToString());
+                    luckItem.angle = int.Parse(prize["angle"].ToString());
                     allInfo.Add(i, luckItem);
                 }
                 InitLuckDialData();
