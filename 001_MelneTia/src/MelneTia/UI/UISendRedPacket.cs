@@ -55,7 +55,6 @@ namespace MelneTia.UI
             // Defaults of 30 to 500 apply when there is no current room info.
             minMoney = 30;
             maxMoney = 500;
-            string strScope = string.Empty;
 
             GroupPlayInfo curInfo = GroupDataMode.GetInstance().GetCurrentGroupPlayInfo();
             if (curInfo != null)
@@ -67,8 +66,7 @@ namespace MelneTia.UI
 
             }
 
-            strScope = string.Format("红包发布范围{0}-{1}元",minMoney,maxMoney);
-            scopeText.text = strScope;
+            scopeText.text = string.Format("红包发布范围{0}-{1}元",minMoney,maxMoney);
 
 
             moneyInpt.ActivateInputField();
@@ -215,9 +213,9 @@ namespace MelneTia.UI
             });
 
             Transform mineSelectParent = Util.Get("Transform", gameObject, "Bg/ContentPanel/Red9Panel/MineGroup").transform;
-            int index1 = mineSelectParent.childCount;
-            mineSelectTogs = new Toggle[index1];
-            for (int i = 0; i < index1; i++)
+            int togCount = mineSelectParent.childCount;
+            mineSelectTogs = new Toggle[togCount];
+            for (int i = 0; i < togCount; i++)
             {
                 // Number toggles must be named tog0, tog1 and so on; the index of each toggle is
                 // the number it stands for.
@@ -461,12 +459,12 @@ namespace MelneTia.UI
 
             if (toggles[0].isOn == true)       //7雷
             {
-                int mineOneg = -1;
-                if (int.TryParse(mine7Input.text, out mineOneg))
+                int mine = -1;
+                if (int.TryParse(mine7Input.text, out mine))
                 {
                     // The single-number mode accepts 0 through 10 inclusive; empty or non-numeric
                     // text fails TryParse and gets its own message.
-                    if (mineOneg < 0 || mineOneg > 10)
+                    if (mine < 0 || mine > 10)
                     {
                         UIBoxPanel.Instance.ShowTip("输入的雷数有误", FlyType.Fly_Down2Up);
                         return;
@@ -480,7 +478,7 @@ namespace MelneTia.UI
 
                 if (payInfo != null)
                 {
-                    payInfo.mine = new int[1] { mineOneg };
+                    payInfo.mine = new int[1] { mine };
                     payInfo.count = 7;
 
                     TTUIPageManager.GetInstance().ShowPageByNameAndData("UIPayPwdPanel", payInfo);
@@ -557,7 +555,7 @@ namespace MelneTia.UI
                     Red7beishuText.text = "游戏倍数:"+ curInfo.sevenCompen[1].mult + "倍";
                 }
 
-                string text9 = "游戏倍数:";
+                string nineMultText = "游戏倍数:";
                 Dictionary<int, string> txtList = new Dictionary<int, string>();
                 // Only pick counts 2 to 6 are listed, matching the range accepted at send time.
                 for (int i = 2; i <= 6; i++)
@@ -575,15 +573,15 @@ namespace MelneTia.UI
                     int index = 0;
                     foreach(string str in txtList.Values)
                     {
-                        text9 += str;
+                        nineMultText += str;
                         index++;
                         if (index < num)
                         {
-                            text9 += ",";
+                            nineMultText += ",";
                         }
                     }
 
-                    Red9beishuText.text = text9;
+                    Red9beishuText.text = nineMultText;
                 }
 
 
