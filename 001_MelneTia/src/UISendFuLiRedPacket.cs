@@ -319,25 +319,23 @@ public class UISendFuLiRedPacket : TTUIPage
         TTUIRoot.Instance.StartCoroutine(CommonTool.RequestWWW(getUrl, (WWW www)=> 
         {
             Debug.Log("请求群主福利包配置 返回>>" + www.text.Trim());
-            JsonData jdPaseA = JsonMapper.ToObject(www.text);
-            if (jdPaseA.Keys.Contains("data"))
+            JsonData jdReply = JsonMapper.ToObject(www.text);
+            if (jdReply.Keys.Contains("data"))
             {
-                JsonData jdPase = jdPaseA["data"];
+                JsonData jdData = jdReply["data"];
                 float maxMoney0 = 0;
                 float minMoney0 = 0;
                 int maxCount = 0;
-                float.TryParse(jdPase["amount_min"].ToString(), out minMoney0);
-                float.TryParse(jdPase["amount"].ToString(), out maxMoney0);
+                float.TryParse(jdData["amount_min"].ToString(), out minMoney0);
+                float.TryParse(jdData["amount"].ToString(), out maxMoney0);
                 // A num field that cannot be parsed sets maxRedCount to 0. Count input is then
                 // forced to 0 and every send is refused.
-                int.TryParse(jdPase["num"].ToString(), out maxCount);
+                int.TryParse(jdData["num"].ToString(), out maxCount);
                 this.maxRedCount = maxCount;
                 this.maxMoney = maxMoney0 / 100.0f;
                 this.minMoney = minMoney0 / 100.0f;
             }
-            string scpText = string.Empty;
-            scpText = string.Format("红包发布范围{0}-{1}元", this.minMoney, this.maxMoney);
-            this.scopeText.text = scpText;
+            this.scopeText.text = string.Format("红包发布范围{0}-{1}元", this.minMoney, this.maxMoney);
             this.countInpt.ActivateInputField();
             countTipText.text = string.Format("红包数量{0}-{1}个", this.minRedCount, this.maxRedCount);
         }));
