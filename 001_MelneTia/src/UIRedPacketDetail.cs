@@ -86,8 +86,7 @@ public class UIRedPacketDetail : TTUIPage
         }
         moneyText.text = money0;
         getMoneyText.text = "0.00";
-        string show0 = "已领取0/" + data.redData.count;
-        qiangShowText.text = show0;
+        qiangShowText.text = "已领取0/" + data.redData.count;
     }
 
     private void InitLogonGetLuckyMoneyResp()
@@ -126,8 +125,7 @@ public class UIRedPacketDetail : TTUIPage
         }
         TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(sendTouXiang, sendUserId, this.headIcon.gameObject));
 
-        string short0 = CommonTool.GetShortNiceIDName(sendName, 4) + "的红包";
-        this.nameText.text = short0;
+        this.nameText.text = CommonTool.GetShortNiceIDName(sendName, 4) + "的红包";
         // The name is centred, so its right edge is half its preferred width from centre. A 200px
         // name puts the badge at x = 115.
         float wideth = this.nameText.preferredWidth / 2;
@@ -148,19 +146,17 @@ public class UIRedPacketDetail : TTUIPage
 
         moneyText.text = moneyinfo;
 
-        Dictionary<int, LuckyMoneyRecord> recGets = data.userGetRecords;
-        
         List<LuckyMoneyRecord> tempRecords = new List<LuckyMoneyRecord>();
-        LuckyMoneyRecord socomPlayMoney = null;
+        LuckyMoneyRecord mianSiRecord = null;
         int luckyId = -1;
         int maxMoney = 0;
         // A record with userId <= 0 is held aside and added after the sort, so it always comes
         // last. If several exist, only the last one seen is kept.
-        foreach (var item in recGets.Values)
+        foreach (var item in data.userGetRecords.Values)
         {
             if (item.userId <= 0)
             {
-                socomPlayMoney = item;
+                mianSiRecord = item;
             }
             else
             {
@@ -180,9 +176,9 @@ public class UIRedPacketDetail : TTUIPage
             // does not overflow.
             return b.getTime - a.getTime;
         });
-        if (socomPlayMoney != null)
+        if (mianSiRecord != null)
         {
-            tempRecords.Add(socomPlayMoney);
+            tempRecords.Add(mianSiRecord);
         }
         bool isJieShu = false;
         // Every share taken means the packet is finished. Shares can be reached only when count is
@@ -190,16 +186,15 @@ public class UIRedPacketDetail : TTUIPage
         if (tempRecords.Count >= data.redData.count)
         {
             //结束
-            int leng = tempRecords.Count;
             // Time from first grab to last grab: newest time minus oldest. It is clamped to at
             // least 1 second so the text never says "0 seconds".
-            int lseSe = tempRecords[0].getTime - tempRecords.Min(r => r.getTime);
-            if (lseSe <= 0)
+            int grabSeconds = tempRecords[0].getTime - tempRecords.Min(r => r.getTime);
+            if (grabSeconds <= 0)
             {
-                lseSe = 1;
+                grabSeconds = 1;
             }
             
-            this.qiangShowText.text = data.redData.count + "个红包" + CommonTool.ShowMoneyFenToYuan(data.redData.changeMoney) + "元," + lseSe + "秒被抢光";
+            this.qiangShowText.text = data.redData.count + "个红包" + CommonTool.ShowMoneyFenToYuan(data.redData.changeMoney) + "元," + grabSeconds + "秒被抢光";
             isJieShu = true;
         }
 
@@ -208,14 +203,14 @@ public class UIRedPacketDetail : TTUIPage
             // If the packet is not fully taken, it is still over once its lifetime has passed.
             // That is 183 s for ordinary packets and 303 s for welfare ones, measured against the
             // local clock.
-            int foneySecond = CommonTool.GetDateTimeIntByFormatString("yyyy-MM-dd HH:mm:ss", data.redData.time);
+            int sendSecond = CommonTool.GetDateTimeIntByFormatString("yyyy-MM-dd HH:mm:ss", data.redData.time);
             int now = CommonTool.GetLocSystemTime();
             int passingSecond = 183;
             if (data.redData.fuLiRed)
             {
                 passingSecond = 303;
             }
-            if (now - foneySecond > passingSecond)
+            if (now - sendSecond > passingSecond)
             {
                 isJieShu = true;
             }
@@ -239,14 +234,12 @@ public class UIRedPacketDetail : TTUIPage
         {
             if (tempRecords.Count < data.redData.count)
             {
-                string txt = "已领取" + tempRecords.Count + "/" + data.redData.count;
-                this.qiangShowText.text = txt;
+                this.qiangShowText.text = "已领取" + tempRecords.Count + "/" + data.redData.count;
             }
         }
         else
         {
-            string txt = "已领取" + tempRecords.Count + "/" + data.redData.count;
-            this.qiangShowText.text = txt;
+            this.qiangShowText.text = "已领取" + tempRecords.Count + "/" + data.redData.count;
         }
     }
     
