@@ -92,14 +92,14 @@ public class UILuckRedPacketList : TTUIPage
 
         ResetButtonPanel();
 
-        LogonSendChatMsgNotify aa = (LogonSendChatMsgNotify)Data;
+        LogonSendChatMsgNotify msg = (LogonSendChatMsgNotify)Data;
 
-        nameText.text = CommonTool.GetShortNiceIDName(aa.name, 4) + "的红包";
+        nameText.text = CommonTool.GetShortNiceIDName(msg.name, 4) + "的红包";
 
         float nameWidth = nameText.preferredWidth / 2;
         pingImg.transform.localPosition = new Vector3(nameWidth + 15,pingImgPos.y, pingImgPos.z);
 
-        string bagID = CommonTool.GetStringByCharArray(aa.msgId);
+        string bagID = CommonTool.GetStringByCharArray(msg.msgId);
 
         // Without a cached response only the header is filled, showing zero of the packet's count
         // claimed.
@@ -112,22 +112,22 @@ public class UILuckRedPacketList : TTUIPage
         else
         {
             CommonTool.HideAllUIGridChild(QiangPanel);
-            TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(aa.headURL, aa.senderid, headIcon.gameObject));
+            TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(msg.headURL, msg.senderid, headIcon.gameObject));
 
             string showMoneyText = string.Empty;
 
-            if (aa.redpkData.isFuLi)
+            if (msg.redpkData.isFuLi)
             {
-                showMoneyText = CommonTool.ShowMoneyFenToYuan(aa.redpkData.money);
+                showMoneyText = CommonTool.ShowMoneyFenToYuan(msg.redpkData.money);
             }
             else
             {
-                showMoneyText = CommonTool.ShowMoneyFenToYuan(aa.redpkData.money) + " - " + aa.redpkData.GetShowMines();
+                showMoneyText = CommonTool.ShowMoneyFenToYuan(msg.redpkData.money) + " - " + msg.redpkData.GetShowMines();
             }
 
             moneyText.text = showMoneyText;
 
-            qiangShowText.text = "已领取0/"+aa.redpkData.count;
+            qiangShowText.text = "已领取0/"+msg.redpkData.count;
 
         }
 
@@ -139,13 +139,13 @@ public class UILuckRedPacketList : TTUIPage
 
     void InitLogonGetLuckyMoneyResp(LogonGetLuckyMoneyResp mnResp)
     {
-        LogonSendChatMsgNotify aa = (LogonSendChatMsgNotify)Data;
+        LogonSendChatMsgNotify msg = (LogonSendChatMsgNotify)Data;
 
         string showMoneyText =CommonTool.ShowMoneyFenToYuan(mnResp.money);
 
         string tempMoneyText = string.Empty;
 
-        if (aa.redpkData.isFuLi)
+        if (msg.redpkData.isFuLi)
         {
             tempMoneyText = showMoneyText;
         }
@@ -157,18 +157,18 @@ public class UILuckRedPacketList : TTUIPage
 
         int playerID = LoginDataMode.GetInstance().mLoginResponse.userId;
 
-        TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(aa.headURL, aa.senderid, headIcon.gameObject));
+        TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(msg.headURL, msg.senderid, headIcon.gameObject));
 
         //对记录进行排序  
         List<LuckyMoneyRecord> showRobInfoList = new List<LuckyMoneyRecord>();
-        LuckyMoneyRecord imiitMoneyRed = null;
+        LuckyMoneyRecord mianSiRecord = null;
 
         // Records with userId zero or below are labelled 免死 and placed after the time-sorted rows.
         foreach (var item in mnResp.userGetRecords.Values)
         {
             if (item.userId <= 0)
             {
-                imiitMoneyRed = item;
+                mianSiRecord = item;
             }
             else
             {
@@ -178,9 +178,9 @@ public class UILuckRedPacketList : TTUIPage
 
         showRobInfoList.Sort((a, b) => { return b.getTime - a.getTime; });
 
-        if (imiitMoneyRed != null)
+        if (mianSiRecord != null)
         {
-            showRobInfoList.Add(imiitMoneyRed);
+            showRobInfoList.Add(mianSiRecord);
         }
 
         bool qiangEnd = false;
@@ -195,9 +195,8 @@ public class UILuckRedPacketList : TTUIPage
                 ycMiao = 1;
             }
 
-            string showStr = mnResp.count + "个红包" + showMoneyText +
+            qiangShowText.text = mnResp.count + "个红包" + showMoneyText +
              "元," + ycMiao + "秒被抢光";
-            qiangShowText.text = showStr;
 
             qiangEnd = true;           
         }
@@ -205,7 +204,7 @@ public class UILuckRedPacketList : TTUIPage
         if (qiangEnd == false)
         {
             //红包到期后，显示领完，无最佳手气。
-            if (aa.byState == 3 || aa.byState == 2)//已经到期的红包和领完的红包
+            if (msg.byState == 3 || msg.byState == 2)//已经到期的红包和领完的红包
             {
                 qiangEnd = true;
             }
@@ -213,7 +212,6 @@ public class UILuckRedPacketList : TTUIPage
 
         int maxMoney = 0;
         int tempIndexMost = -1;
-        int tempMoney = 0;
 
         // Only as many cells as records are returned, so index i in childList matches
         // showRobInfoList.
@@ -233,32 +231,30 @@ public class UILuckRedPacketList : TTUIPage
             mianSiGet.SetActive(false);
             GameObject showMiaoSi = null;
 
-            LuckyMoneyRecord reNumCounter = showRobInfoList[i];
+            LuckyMoneyRecord record = showRobInfoList[i];
 
             // >= means on equal amounts the later row in display order gets the best-luck mark.
-            if (reNumCounter.money >= maxMoney)
+            if (record.money >= maxMoney)
             {
-                maxMoney = reNumCounter.money;
+                maxMoney = record.money;
                 tempIndexMost = i;
             }
 
-            tempMoney += reNumCounter.money;
-
             string tempHeadUrl = string.Empty;
-            string tempName = reNumCounter.userId.ToString();
+            string tempName = record.userId.ToString();
 
-            if (reNumCounter.userId <= 0)
+            if (record.userId <= 0)
             {//----免死金牌
                 tempName = "免死";
 
                 showMiaoSi = mianSiGet;
 
                 TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(tempHeadUrl,
-                reNumCounter.userId, tem_cell.transform.Find("HeadIcon/Img").gameObject));
+                record.userId, tem_cell.transform.Find("HeadIcon/Img").gameObject));
 
                 // For userId-zero rows state 1 uses the mianSiGet layout and any other state the
                 // normal one.
-                if(reNumCounter.state ==1)
+                if(record.state ==1)
                 {
                     showMiaoSi = mianSiGet;
                 }
@@ -269,8 +265,8 @@ public class UILuckRedPacketList : TTUIPage
 
                 showMiaoSi.gameObject.SetActive(true);
                 showMiaoSi.transform.Find("NameText").GetComponent<Text>().text = CommonTool.GetShortNiceIDName(tempName,4);
-                showMiaoSi.transform.Find("moneyText").GetComponent<Text>().text = CommonTool.ShowMoneyFenToYuan(reNumCounter.money) + "元";
-                showMiaoSi.transform.Find("timeText").GetComponent<Text>().text =CommonTool.GetQiangShowTime((uint)reNumCounter.getTime);
+                showMiaoSi.transform.Find("moneyText").GetComponent<Text>().text = CommonTool.ShowMoneyFenToYuan(record.money) + "元";
+                showMiaoSi.transform.Find("timeText").GetComponent<Text>().text =CommonTool.GetQiangShowTime((uint)record.getTime);
 
                
 
@@ -278,7 +274,7 @@ public class UILuckRedPacketList : TTUIPage
                 // row's amount with '*'.
                 if (qiangEnd == false)
                 {
-                    char[] moneyTextChar = CommonTool.ShowMoneyFenToYuan(reNumCounter.money).ToCharArray();
+                    char[] moneyTextChar = CommonTool.ShowMoneyFenToYuan(record.money).ToCharArray();
 
                     if (mnResp.count == 7)
                     {
@@ -287,9 +283,7 @@ public class UILuckRedPacketList : TTUIPage
                         moneyTextChar[moneyTextChar.Length - 1] = '*';
                     }
 
-                    string testMoneyText = new string(moneyTextChar);
-
-                    showMiaoSi.transform.Find("moneyText").GetComponent<Text>().text = testMoneyText + "元";
+                    showMiaoSi.transform.Find("moneyText").GetComponent<Text>().text = new string(moneyTextChar) + "元";
                 }
 
             }
@@ -297,7 +291,7 @@ public class UILuckRedPacketList : TTUIPage
 
                 // Name and head come from the left-group player cache; if the player is not found
                 // the row shows the numeric userId and an empty head URL.
-                LeaveGroupPlayer leaveGroupPlayer = GroupDataMode.GetInstance().GetLeaveGroupPlayer(reNumCounter.userId);
+                LeaveGroupPlayer leaveGroupPlayer = GroupDataMode.GetInstance().GetLeaveGroupPlayer(record.userId);
 
                 if (leaveGroupPlayer != null)
                 {
@@ -306,14 +300,14 @@ public class UILuckRedPacketList : TTUIPage
                 }
 
                 TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(tempHeadUrl,
-               reNumCounter.userId, tem_cell.transform.Find("HeadIcon/Img").gameObject));
+               record.userId, tem_cell.transform.Find("HeadIcon/Img").gameObject));
 
-                if (reNumCounter.state == 1)
+                if (record.state == 1)
                 {
                     showMiaoSi = mianSiGet;
 
                     // The sender's own row always uses the normal layout, even with state 1.
-                    if (reNumCounter.userId == aa.senderid)
+                    if (record.userId == msg.senderid)
                     {
                         showMiaoSi = normalGet;
                     }
@@ -325,8 +319,8 @@ public class UILuckRedPacketList : TTUIPage
 
                 showMiaoSi.SetActive(true);
                 showMiaoSi.transform.Find("NameText").GetComponent<Text>().text = CommonTool.GetShortNiceIDName(tempName,4);
-                showMiaoSi.transform.Find("timeText").GetComponent<Text>().text =CommonTool.GetQiangShowTime((uint)reNumCounter.getTime);
-                showMiaoSi.transform.Find("moneyText").GetComponent<Text>().text = CommonTool.ShowMoneyFenToYuan(reNumCounter.money) + "元";
+                showMiaoSi.transform.Find("timeText").GetComponent<Text>().text =CommonTool.GetQiangShowTime((uint)record.getTime);
+                showMiaoSi.transform.Find("moneyText").GetComponent<Text>().text = CommonTool.ShowMoneyFenToYuan(record.money) + "元";
 
             }
         }
@@ -338,14 +332,12 @@ public class UILuckRedPacketList : TTUIPage
 
             if (showRobInfoList.Count < mnResp.count)
             {
-                string showStr = "已领取" + showRobInfoList.Count +"/"+mnResp.count;
-                qiangShowText.text = showStr;
+                qiangShowText.text = "已领取" + showRobInfoList.Count +"/"+mnResp.count;
             }
         }
         else {
 
-            string showStr = "已领取" + showRobInfoList.Count + "/" + mnResp.count;
-            qiangShowText.text = showStr;
+            qiangShowText.text = "已领取" + showRobInfoList.Count + "/" + mnResp.count;
         }
 
     }
