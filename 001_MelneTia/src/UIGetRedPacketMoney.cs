@@ -188,8 +188,8 @@ public class UIGetRedPacketMoney : TTUIPage
     public void InitNormalRobRedList()
     {
         // Needs redpkData to be non-null, since it is read further down for count and isFuLi.
-        LogonSendChatMsgNotify aa = (LogonSendChatMsgNotify)Data;
-        string bagID = CommonTool.GetStringByCharArray(aa.msgId);
+        LogonSendChatMsgNotify msg = (LogonSendChatMsgNotify)Data;
+        string bagID = CommonTool.GetStringByCharArray(msg.msgId);
 
         if (ChatGameDataMode.GetInstance().getLuckyMoneyRespDict.ContainsKey(bagID))
         {
@@ -210,7 +210,7 @@ public class UIGetRedPacketMoney : TTUIPage
 
             //对记录进行排序  
             List<LuckyMoneyRecord> showRobInfoList = new List<LuckyMoneyRecord>();
-            LuckyMoneyRecord imiitMoneyRed = null;
+            LuckyMoneyRecord mianSiRecord = null;
             int mostMoneyID = -1;
             int mostMoney = 0;
 
@@ -220,7 +220,7 @@ public class UIGetRedPacketMoney : TTUIPage
                 // last; if several exist only the last one seen is kept.
                 if (item.userId <= 0)
                 {
-                    imiitMoneyRed = item;
+                    mianSiRecord = item;
                 }
                 else
                 {
@@ -240,9 +240,9 @@ public class UIGetRedPacketMoney : TTUIPage
             // range.
             showRobInfoList.Sort((a, b) => { return b.getTime - a.getTime; });
 
-            if (imiitMoneyRed != null)
+            if (mianSiRecord != null)
             {
-                showRobInfoList.Add(imiitMoneyRed);
+                showRobInfoList.Add(mianSiRecord);
             }
 
             bool qiangEnd = false;
@@ -260,9 +260,8 @@ public class UIGetRedPacketMoney : TTUIPage
                     ycMiao = 1;
                 }
 
-                string showStr = luckyResp.count + "个红包" + CommonTool.ShowMoneyFenToYuan(luckyResp.money) +
+                qiangShowText.text = luckyResp.count + "个红包" + CommonTool.ShowMoneyFenToYuan(luckyResp.money) +
              "元," + ycMiao + "秒被抢光";
-                qiangShowText.text = showStr;
 
                 qiangEnd = true;
             }
@@ -270,7 +269,7 @@ public class UIGetRedPacketMoney : TTUIPage
             if (qiangEnd == false)
             {
                 //红包到期后，显示领完，无最佳手气。
-                if (aa.byState == 3 || aa.byState == 2)//已经到期的红包和领完的红包
+                if (msg.byState == 3 || msg.byState == 2)//已经到期的红包和领完的红包
                 {
                     qiangEnd = true;
                 }
@@ -284,8 +283,8 @@ public class UIGetRedPacketMoney : TTUIPage
             {
                 showRobInfoList[i].maxMoney = mostMoney;
                 showRobInfoList[i].qiangEnd = qiangEnd;
-                showRobInfoList[i].count = aa.redpkData.count;
-                showRobInfoList[i].isFuLi = aa.redpkData.isFuLi;
+                showRobInfoList[i].count = msg.redpkData.count;
+                showRobInfoList[i].isFuLi = msg.redpkData.isFuLi;
             }
 
             //赋值到infiniList，并初始化所有数据
@@ -297,24 +296,22 @@ public class UIGetRedPacketMoney : TTUIPage
             {//不显示显示未领取的相关信息
                 if (showRobInfoList.Count < luckyResp.count)
                 {
-                    string showStr = "已领取" + showRobInfoList.Count + "/" + luckyResp.count;
-                    qiangShowText.text = showStr;
+                    qiangShowText.text = "已领取" + showRobInfoList.Count + "/" + luckyResp.count;
                 }
             }
             else
             {
                 //显示领取的人数
-                string showStr = "已领取" + showRobInfoList.Count + "/" + luckyResp.count;
-                qiangShowText.text = showStr;
+                qiangShowText.text = "已领取" + showRobInfoList.Count + "/" + luckyResp.count;
             }
         }
     }
 
     public void InitBaseInfo()
     {
-        LogonSendChatMsgNotify aa = (LogonSendChatMsgNotify)Data;
+        LogonSendChatMsgNotify msg = (LogonSendChatMsgNotify)Data;
 
-        nameText.text =CommonTool.GetShortNiceIDName(aa.name,4)+ "的红包";
+        nameText.text =CommonTool.GetShortNiceIDName(msg.name,4)+ "的红包";
 
         // The marker sits half the name's rendered width plus 15 units right of centre, e.g. a
         // 120-wide name puts it at x = 75.
@@ -323,24 +320,23 @@ public class UIGetRedPacketMoney : TTUIPage
 
         string showMoneyText = string.Empty;
 
-        if (aa.redpkData != null && aa.redpkData.isFuLi)
+        if (msg.redpkData != null && msg.redpkData.isFuLi)
         {
-            showMoneyText = CommonTool.ShowMoneyFenToYuan(aa.redpkData.money);
+            showMoneyText = CommonTool.ShowMoneyFenToYuan(msg.redpkData.money);
         }
-        else if (aa.redpkData != null)
+        else if (msg.redpkData != null)
         {
             // The amount is stored in fen and shown in yuan; non-bonus packets also append
             // GetShowMines.
-            showMoneyText = CommonTool.ShowMoneyFenToYuan(aa.redpkData.money) + " - " + aa.redpkData.GetShowMines();
+            showMoneyText = CommonTool.ShowMoneyFenToYuan(msg.redpkData.money) + " - " + msg.redpkData.GetShowMines();
         }
 
         moneyText.text = showMoneyText;
 
         getMoneyText.text = "0.00";
-        string showStr = "已领取0/" + (aa.redpkData?.count ?? 0);
-        qiangShowText.text = showStr;
+        qiangShowText.text = "已领取0/" + (msg.redpkData?.count ?? 0);
 
-        TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(aa.headURL, aa.senderid, headIcon.gameObject));
+        TTUIRoot.Instance.StartCoroutine(PlayerDataMode.GetHead(msg.headURL, msg.senderid, headIcon.gameObject));
 
         // Rows are hidden here as well as in Active, so calling this on its own still clears the
         // list.
