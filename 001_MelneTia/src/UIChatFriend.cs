@@ -315,8 +315,7 @@ public class UIChatFriend : TTUIPage
     {
         base.Active();
         this.ResetButtonPanel();
-        FriendInfoData d = FriendDataMode.GetInstance().currentchatFriend;
-        friendData = d;
+        friendData = FriendDataMode.GetInstance().currentchatFriend;
 
 
         // friendData comes from currentchatFriend, which Hide sets to null, so a friend must be
@@ -356,10 +355,10 @@ public class UIChatFriend : TTUIPage
         if (tjd.Keys.Contains("info") && tjd["info"][0].Count > 4)
         {
             string id = tjd["info"][0][4].ToString();
-            ChatCell t = ChatInfinityList.Instance.GetActiveItemCell(id);
-            if (t != null)
+            ChatCell cell = ChatInfinityList.Instance.GetActiveItemCell(id);
+            if (cell != null)
             {
-                t.UpdateRedPacketImagState(tempmsg);
+                cell.UpdateRedPacketImagState(tempmsg);
             }
 
         }
@@ -378,8 +377,7 @@ public class UIChatFriend : TTUIPage
 
         // Index 0 is uploaded as the "0.jpg" image and index 1 as the "1.jpg" image, so the array
         // needs at least two paths.
-        string[] strs = (string[])data.value;
-        CallBackScalePhoto(strs);
+        CallBackScalePhoto((string[])data.value);
         return false;
     }
 
@@ -673,11 +671,10 @@ public class UIChatFriend : TTUIPage
 
     private void OnBtnExtra()
     {
-        Vector3 temp = BottomInfo.localPosition;
         // A raised bar means a panel is open: the bar slides back down and returns to the extra
         // panel. Otherwise it rises by 80% of its height; for example a height of 300 raises it by
         // 240.
-        if (temp.y > BottomInfoPos.y)
+        if (BottomInfo.localPosition.y > BottomInfoPos.y)
         {
 
 
@@ -730,11 +727,9 @@ public class UIChatFriend : TTUIPage
     {
 
 
-        Vector3 temp = BottomInfo.localPosition;
-       
             // The bar only rises from its resting height or below, so repeated calls do not stack
             // the 80% offset.
-            if (temp.y <= BottomInfoPos.y)
+            if (BottomInfo.localPosition.y <= BottomInfoPos.y)
             {
 
                 float Height = BottomInfo.GetComponent<RectTransform>().sizeDelta.y;
