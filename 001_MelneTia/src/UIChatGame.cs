@@ -780,8 +780,7 @@ public class UIChatGame : TTUIPage
 
         // The position acts as a toggle. Above the base position means raised, so this lowers the
         // bar and restores the panels. Otherwise it raises the bar.
-        Vector3 vector3 = BottomInfo.localPosition;
-        if (vector3.y > BottomInfoPos.y)
+        if (BottomInfo.localPosition.y > BottomInfoPos.y)
         {
             //状态复位
             BottomInfo.DOLocalMoveY(BottomInfoPos.y, 0.1f).SetEase(Ease.InCubic).SetAutoKill();
@@ -812,9 +811,8 @@ public class UIChatGame : TTUIPage
 
     public void MoveUpBottomInfo()
     {
-        Vector3 vector3 = BottomInfo.localPosition;
         //打开键盘的时候
-        if (vector3.y <= BottomInfoPos.y)
+        if (BottomInfo.localPosition.y <= BottomInfoPos.y)
         {
             Vector2 rectsize = BottomInfo.GetComponent<RectTransform>().sizeDelta;
             float distance = rectsize.y;
