@@ -36,10 +36,9 @@ public class UIAccountMoney : TTUIPage
         base.Active();
         // money is passed to ShowMoneyFenToYuan for the yuan text; jewels are shown as points
         // without conversion.
-        long result = LoginDataMode.GetInstance().mLoginResponse.money;
+        long money = LoginDataMode.GetInstance().mLoginResponse.money;
         long jewels = LoginDataMode.GetInstance().mLoginResponse.jewels;
-        string str = "账户余额:"+CommonTool.ShowMoneyFenToYuan(result)+"元，账户积分:"+jewels+"分";
-        moneyText.text = str;
+        moneyText.text = "账户余额:"+CommonTool.ShowMoneyFenToYuan(money)+"元，账户积分:"+jewels+"分";
     }
 
     void OnClickBtnBack()
