@@ -62,12 +62,11 @@ public class UIGameCircle : TTUIPage
         // stays cleared by Active.
         if (friendInfo != null&&friendInfo.iFriendGroupID>0&&friendInfo.iMasterID>0)
         {
-            var dic = GroupDataMode.GetInstance().groupPlayInfoDic.GetEnumerator();
+            var enumerator = GroupDataMode.GetInstance().groupPlayInfoDic.GetEnumerator();
             var list = new List<GroupPlayInfo>();
-            while (dic.MoveNext())
+            while (enumerator.MoveNext())
             {
-                var item = dic.Current;
-                var info = item.Value;
+                var info = enumerator.Current.Value;
                 if (info.enable)
                 {
                     list.Add(info);
