@@ -204,7 +204,7 @@ public class UILuckRedPacketList : TTUIPage
         if (qiangEnd == false)
         {
             //红包到期后，显示领完，无最佳手气。
-            if (msg.byState == 3 || msg.byState == 2)//已经到期的红包和领完的红包
+            if (msg.byState == (int)QiangHongBaoState.Logon_Get_Timeout || msg.byState == (int)QiangHongBaoState.Logon_Get_End)//已经到期的红包和领完的红包
             {
                 qiangEnd = true;
             }
