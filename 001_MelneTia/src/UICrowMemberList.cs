@@ -213,23 +213,23 @@ public class UICrowMemberList : TTUIPage
         }
         // Power values here: 3 is the owner, 2 an admin and 1 an ordinary member. Only 3 and 2 may
         // open the operation panel.
-        if (mLoginInfo.iPower != 3 && mLoginInfo.iPower != 2)
+        if (mLoginInfo.iPower != (int)GroupPower.Power_Master && mLoginInfo.iPower != (int)GroupPower.Power_Manager)
         {
             UIBoxPanel.Instance.ShowTip("你不是群主或者管理员", FlyType.Fly_Down2Up);
             Hide();
             return;
         }
 
-        if (currentInfo.iPower == 3)//群主
+        if (currentInfo.iPower == (int)GroupPower.Power_Master)//群主
         {
             UIBoxPanel.Instance.ShowTip("不能操作群主", FlyType.Fly_Down2Up);
             return;
         }
-        if (currentInfo.iPower == 2)//管理员
+        if (currentInfo.iPower == (int)GroupPower.Power_Manager)//管理员
         {
             // Only the owner may change an admin, and the owner gets both rank toggles. Toggle 0
             // starts on.
-            if (mLoginInfo.iPower != 3)//管理员不可操作,只有群主可操作管理员
+            if (mLoginInfo.iPower != (int)GroupPower.Power_Master)//管理员不可操作,只有群主可操作管理员
             {
                 UIBoxPanel.Instance.ShowTip("你不是群主没有权限", FlyType.Fly_Down2Up);
                 return;
@@ -243,7 +243,7 @@ public class UICrowMemberList : TTUIPage
         {
             // The owner may promote an ordinary member. An admin sees only the ordinary-rank and
             // kick toggles.
-            if (mLoginInfo.iPower == 3)
+            if (mLoginInfo.iPower == (int)GroupPower.Power_Master)
             {
                 togs[0].gameObject.SetActive(true);//群主可以提升为管理员
                 togs[1].gameObject.SetActive(true);
@@ -395,7 +395,7 @@ public class UICrowMemberList : TTUIPage
             Hide();
             return;
         }
-        if (mLoginInfo.iPower != 3 && mLoginInfo.iPower != 2)
+        if (mLoginInfo.iPower != (int)GroupPower.Power_Master && mLoginInfo.iPower != (int)GroupPower.Power_Manager)
         {
             UIBoxPanel.Instance.ShowTip("你不是群主或者管理员", FlyType.Fly_Down2Up);
             Hide();
@@ -409,43 +409,43 @@ public class UICrowMemberList : TTUIPage
         }
         if (togs[0].isOn)//加为管理员
         {
-            if (mLoginInfo.iPower != 3)//管理员不可操作,只有群主可操作管理员
+            if (mLoginInfo.iPower != (int)GroupPower.Power_Master)//管理员不可操作,只有群主可操作管理员
             {
                 UIBoxPanel.Instance.ShowTip("你不是群主没有权限", FlyType.Fly_Down2Up);
                 return;
             }
-            if (mInfo.iPower == 2)//管理员
+            if (mInfo.iPower == (int)GroupPower.Power_Manager)//管理员
             {
                 UIBoxPanel.Instance.ShowTip("该玩家的职位已经是管理员", FlyType.Fly_Down2Up);
                 return;
             }
             //修改权限
-            GroupDataMode.GetInstance().SendGroupSetMemberPower(mInfo.iUserID, 2);
+            GroupDataMode.GetInstance().SendGroupSetMemberPower(mInfo.iUserID, (int)GroupPower.Power_Manager);
             CloseOperPanel();
         }
         else if (togs[1].isOn)//设为普通成员
         {
-            if (mLoginInfo.iPower != 3)//管理员不可操作,只有群主可操作管理员
+            if (mLoginInfo.iPower != (int)GroupPower.Power_Master)//管理员不可操作,只有群主可操作管理员
             {
                 UIBoxPanel.Instance.ShowTip("你不是群主没有权限", FlyType.Fly_Down2Up);
                 return;
             }
-            if (mInfo.iPower == 1)//普通成员
+            if (mInfo.iPower == (int)GroupPower.Power_Common)//普通成员
             {
                 UIBoxPanel.Instance.ShowTip("该玩家已经是普通成员了", FlyType.Fly_Down2Up);
                 return;
             }
-            GroupDataMode.GetInstance().SendGroupSetMemberPower(mInfo.iUserID, 1);
+            GroupDataMode.GetInstance().SendGroupSetMemberPower(mInfo.iUserID, (int)GroupPower.Power_Common);
             CloseOperPanel();
         }
         else if (togs[2].isOn)
         {
             //可以向群主发 也可以向管理员发
-            if (mLoginInfo.iPower == 3)//群主
+            if (mLoginInfo.iPower == (int)GroupPower.Power_Master)//群主
             {
                 GroupDataMode.GetInstance().SendGroupKick(mInfo.iUserID);
             }
-            else if (mLoginInfo.iPower == 2 && mInfo.iPower == 1)//管理员 ，只操作普通成员
+            else if (mLoginInfo.iPower == (int)GroupPower.Power_Manager && mInfo.iPower == (int)GroupPower.Power_Common)//管理员 ，只操作普通成员
             {
                 GroupDataMode.GetInstance().SendGroupKick(mInfo.iUserID);
             }

@@ -392,13 +392,13 @@ public class UICrowMemberOnline : TTUIPage
             this.Hide();
             return;
         }
-        if (mbInfo.iPower != 3)
+        if (mbInfo.iPower != (int)GroupPower.Power_Master)
         {
             UIBoxPanel.Instance.ShowTip("你不是群主", FlyType.Fly_Down2Up);
             this.Hide();
             return;
         }
-        if (currentInfo.iPower == 3)
+        if (currentInfo.iPower == (int)GroupPower.Power_Master)
         {
             UIBoxPanel.Instance.ShowTip("不能操作群主", FlyType.Fly_Down2Up);
             return;

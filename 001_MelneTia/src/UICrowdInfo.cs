@@ -397,11 +397,11 @@ public class UICrowdInfo : TTUIPage
             img_creater.gameObject.SetActive(false);
             img_manager.gameObject.SetActive(false);
 
-            if (memberInfo.iPower == 3)
+            if (memberInfo.iPower == (int)eCrowdHeadState.Boss)
             {
                 img_creater.gameObject.SetActive(true);
             }
-            else if (memberInfo.iPower == 2)
+            else if (memberInfo.iPower == (int)eCrowdHeadState.Manager)
             {
                 img_manager.gameObject.SetActive(true);
             }
