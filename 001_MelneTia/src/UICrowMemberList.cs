@@ -102,7 +102,7 @@ public class UICrowMemberList : TTUIPage
                 if (jarrayObj.Keys.Contains("data"))
                 {
 
-                    JsonData jdata = jarrayObj["data"] as JsonData;
+                    JsonData jdata = jarrayObj["data"];
                     if (jdata.Keys.Contains("pagetotal"))
                     {
                         int pagetotal = 0;
@@ -120,7 +120,7 @@ public class UICrowMemberList : TTUIPage
 
                         Debuger.LogError("请求页数反馈 currentPage>>>>>>>>>>>" + currentPage + ",pagetotal:" + pagetotal);
 
-                        JsonData ary = jdata["list"] as JsonData;
+                        JsonData ary = jdata["list"];
 
                         // This repeats the check above using the count just received, so a page
                         // that would only add members already cached is not merged.
@@ -343,8 +343,7 @@ public class UICrowMemberList : TTUIPage
         List<FriendGroupOneMemberInfo> mList = new List<FriendGroupOneMemberInfo>();
         while (itor.MoveNext())
         {
-            KeyValuePair<int, FriendGroupOneMemberInfo> mm = itor.Current;
-            FriendGroupOneMemberInfo mInfo = mm.Value;
+            FriendGroupOneMemberInfo mInfo = itor.Current.Value;
             // This is a substring match on the decimal ID, so "12345" also matches 9123456.
             if (mInfo.iUserID.ToString().Contains(sid)==true)
             {
@@ -358,13 +357,13 @@ public class UICrowMemberList : TTUIPage
         else
         {
             //向服务器发进入房间请求
-            int mm = 0;
-            int.TryParse(sid,out mm);
+            int userId = 0;
+            int.TryParse(sid,out userId);
             // Text that does not parse, or parses to 0 or less, sends nothing. A server reply
             // comes back through the UICrowMemberList_SeachMbInfo event.
-            if (mm>0 && GroupDataMode.GetInstance().currentGroupInfo != null)
+            if (userId>0 && GroupDataMode.GetInstance().currentGroupInfo != null)
             {
-                GroupDataMode.GetInstance().SendGetGroupUserInfo(GroupDataMode.GetInstance().currentGroupInfo.iFriendGroupID, mm);
+                GroupDataMode.GetInstance().SendGetGroupUserInfo(GroupDataMode.GetInstance().currentGroupInfo.iFriendGroupID, userId);
             }
         }
     }
