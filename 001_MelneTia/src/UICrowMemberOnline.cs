@@ -210,10 +210,9 @@ public class UICrowMemberOnline : TTUIPage
         // recordIndex is set before the reply arrives, so the online flag and later searches refer
         // to the tab last requested.
         recordIndex = index;
-        int key = LoginDataMode.GetInstance().mLoginResponse.userId;
-        string codeUrl = "";
+        int userId = LoginDataMode.GetInstance().mLoginResponse.userId;
         // Server pages are 1-based: curPage 0 asks for page 1, curPage 2 asks for page 3.
-        codeUrl = AppConst.GetgrowMbOnlineList(key, info.recordType, info.curPage+1, info.pageSize);
+        string codeUrl = AppConst.GetgrowMbOnlineList(userId, info.recordType, info.curPage+1, info.pageSize);
         Debug.Log("群成员列表连接codeUrl：" + codeUrl);
         TTUIRoot.Instance.StartCoroutine(CommonTool.RequestWWW(codeUrl, (WWW www) =>
         {
@@ -379,13 +378,13 @@ public class UICrowMemberOnline : TTUIPage
     /// </summary>
     void InitCurrentInfo()
     {
-        int ownerUserId = LoginDataMode.GetInstance().mLoginResponse.userId;
-        if (currentInfo.iUserID == ownerUserId)  //不能操作自己 
+        int loginId = LoginDataMode.GetInstance().mLoginResponse.userId;
+        if (currentInfo.iUserID == loginId)  //不能操作自己 
         {
             UIBoxPanel.Instance.ShowTip("不能对自己进行操作", FlyType.Fly_Down2Up);
             return;
         }
-        FriendGroupOneMemberInfo mbInfo = GroupDataMode.GetInstance().GetCrowMemberInfo(ownerUserId);
+        FriendGroupOneMemberInfo mbInfo = GroupDataMode.GetInstance().GetCrowMemberInfo(loginId);
         if (mbInfo == null)
         {
             UIBoxPanel.Instance.ShowTip("你已经不再是群成员了", FlyType.Fly_Down2Up);
