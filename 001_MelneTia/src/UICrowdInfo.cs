@@ -220,12 +220,12 @@ public class UICrowdInfo : TTUIPage
     /// </summary>
     private bool isHaveLimits()
     {
-        int userId = LoginDataMode.GetInstance().mLoginResponse.iGroupID;
+        int loginGroupId = LoginDataMode.GetInstance().mLoginResponse.iGroupID;
         int iPower = LoginDataMode.GetInstance().mLoginResponse.iPower;
 
         int currentGroupId = GroupDataMode.GetInstance().currentGroupInfo.iFriendGroupID;
         R_Tools.Debuger.LogError("iPower>>> " + iPower);
-        if (userId == currentGroupId)
+        if (loginGroupId == currentGroupId)
         {
             if (iPower == (int)eCrowdHeadState.Boss || iPower == (int)eCrowdHeadState.Manager)
             {
@@ -351,10 +351,10 @@ public class UICrowdInfo : TTUIPage
 
                 if (pow == 0)
                 {
-                    int isHaveA = CommonTool.GetStringByCharArray(a.headURL).Length;
-                    int isHaveB = CommonTool.GetStringByCharArray(b.headURL).Length;
+                    int urlLengthA = CommonTool.GetStringByCharArray(a.headURL).Length;
+                    int urlLengthB = CommonTool.GetStringByCharArray(b.headURL).Length;
 
-                    return isHaveB - isHaveA;
+                    return urlLengthB - urlLengthA;
                 }
 
                 return pow;
@@ -449,9 +449,9 @@ public class UICrowdInfo : TTUIPage
 
         float unitLeng = leng / 5f;
 
-        int aLen = (int)System.Math.Ceiling(unitLeng);
+        int rowCount = (int)System.Math.Ceiling(unitLeng);
 
-        float heigh = aLen * 165 - 5;
+        float heigh = rowCount * 165 - 5;
         Debug.LogError("111heigh>>>" + heigh);
         heigh = 225 + heigh;
         Debug.LogError("222heigh>>>" + heigh);
