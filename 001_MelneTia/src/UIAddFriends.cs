@@ -91,10 +91,10 @@ public class UIAddFriends : TTUIPage
     private void OnSureClick()
     {
         int uId;
-      bool sss= int.TryParse(input.text, out uId);
+      bool parsed= int.TryParse(input.text, out uId);
         // Only positive values of six or more digits pass; leading zeros change the count, e.g.
         // "000123" parses to 123 and fails.
-        if (sss&&uId>0&&uId.ToString().Length>=6 )
+        if (parsed&&uId>0&&uId.ToString().Length>=6 )
         {
             if (LoginDataMode.GetInstance().IsMySelfUserId(uId))
             {
