@@ -316,7 +316,6 @@ public class UIBankCardList : TTUIPage {
             }
             else
             {
-                char lastchar = str.ToCharArray()[len - 1];
                   if (!Regex.IsMatch(str, @"(?i)^[xX0-9]+$"))
                 {
                     str = str.Substring(0, len - 1);
