@@ -326,12 +326,12 @@ public class UIBankCardList : TTUIPage {
             BtnBind.interactable = true;
         }
     }
-    private void OnInputValueChanged(string arg0)
+    private void OnInputValueChanged(string text)
     {
-        if (arg0 != string.Empty && Data == null)
+        if (text != string.Empty && Data == null)
         {
             BtnBind.interactable = true;
-            char[] strChar = arg0.ToCharArray();
+            char[] strChar = text.ToCharArray();
             if (strChar.Length >= 6 && strChar.Length < 10)
             {
                 string name = BankInfo.GetBankName(strChar, 0);

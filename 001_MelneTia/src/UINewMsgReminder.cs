@@ -85,34 +85,34 @@ public class UINewMsgReminder : TTUIPage
         }
     }
 
-    private void HideAllToggle(bool arg0)
+    private void HideAllToggle(bool isOn)
     {
         // Turning off the first toggle hides the other three but leaves their stored values
         // unchanged.
-        togMsgParticulars.gameObject.SetActive(arg0);
-        togVoice.gameObject.SetActive(arg0);
-        togShake.gameObject.SetActive(arg0);
-        SaveData(0, arg0);
+        togMsgParticulars.gameObject.SetActive(isOn);
+        togVoice.gameObject.SetActive(isOn);
+        togShake.gameObject.SetActive(isOn);
+        SaveData(0, isOn);
     }
 
-    private void OnClickShake(bool arg0)
+    private void OnClickShake(bool isOn)
     {
-        SaveData(3, arg0);
+        SaveData(3, isOn);
     }
 
-    void OnClickValce(bool arg0)
+    void OnClickValce(bool isOn)
     {
-        SaveData(2, arg0);
+        SaveData(2, isOn);
     }
 
-    void OnClickMsgParticulars(bool arg0)
+    void OnClickMsgParticulars(bool isOn)
     {
-        SaveData(1, arg0);
+        SaveData(1, isOn);
     }
 
-    void SaveData(int index, bool arg0)
+    void SaveData(int index, bool isOn)
     {
-        value[index] = arg0 ? '1' : '0';
+        value[index] = isOn ? '1' : '0';
         PlayerPrefs.SetString("MsgReminder", new string(value));
     }
 }

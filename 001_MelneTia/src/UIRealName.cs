@@ -77,11 +77,11 @@ public class UIRealName : TTUIPage
         }
     }
 
-    void OnInputValueChanged(string arg0)
+    void OnInputValueChanged(string text)
     {
         // Confirm becomes enabled only for non-empty text while Data is null. Clearing the text
         // does not disable it again.
-        if (arg0 != string.Empty && Data==null)
+        if (text != string.Empty && Data==null)
         {
             sureBtn.interactable = true;
         }
