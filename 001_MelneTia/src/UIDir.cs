@@ -53,14 +53,14 @@ public class UIDir : TTUIPage
     }
     void InitComponent()
     {
-        string path1 = "Bg/ProvinceScrollView/Viewport/";
-        string path2 = "Bg/CityScrollView/Viewport/";
+        string provincePath = "Bg/ProvinceScrollView/Viewport/";
+        string cityPath = "Bg/CityScrollView/Viewport/";
         provinceDir = GetComponeent("Transform", "Bg/ProvinceScrollView") as Transform;
         dirBtn = GetComponeent("Button", "Bg/Dir/Button") as Button;
         dirBtn.onClick.AddListener(OnDirClick);
-        itemPrefab = (GetComponeent("Transform", path1 + "ItemPrefab")).gameObject;
-        provinceitemPar = GetComponeent("Transform", path1 + "Content") as Transform;
-        cityitemPar = GetComponeent("Transform", path2 + "Content") as Transform;
+        itemPrefab = (GetComponeent("Transform", provincePath + "ItemPrefab")).gameObject;
+        provinceitemPar = GetComponeent("Transform", provincePath + "Content") as Transform;
+        cityitemPar = GetComponeent("Transform", cityPath + "Content") as Transform;
         cityDir = GetComponeent("Transform", "Bg/CityScrollView") as Transform;
         cancelBtn = GetComponeent("Button", "Bg/Top/CancelBtn") as Button;
         cancelBtn.onClick.AddListener(Hide);
@@ -91,10 +91,10 @@ public class UIDir : TTUIPage
         InitProvinceNum();
         provinceDir.gameObject.SetActive(true);
     }
-    void OnCityClick(string cityDir)
+    void OnCityClick(string city)
     {
         this.cityDir.gameObject.SetActive(false);
-        Debug.Log("点击：" + cityDir);
+        Debug.Log("点击：" + city);
         if (Data != null && (EnumManager.DirType)Data == EnumManager.DirType.OnlyShowDir)
         {
             //显示地址后，直接关闭弹窗
@@ -118,10 +118,10 @@ public class UIDir : TTUIPage
         {
             Transform itemPar = UnityEngine.Object.Instantiate(itemPrefab, provinceitemPar).transform;
             Text dirTextTemp = ((itemPar.Find("Text")).GetComponent("Text")) as Text;
-            Button temp = itemPar.transform.GetComponent<Button>();
+            Button btn = itemPar.transform.GetComponent<Button>();
             // The lambda captures the foreach variable; in C# 5 and later each iteration gets its
             // own copy, so each row opens its own province.
-            temp.onClick.AddListener(() => { OnClickShowCity(item.Key); });
+            btn.onClick.AddListener(() => { OnClickShowCity(item.Key); });
             dirTextTemp.text = item.Key;
             dirText.Add(dirTextTemp);
             itemPar.gameObject.SetActive(true);
@@ -151,11 +151,11 @@ public class UIDir : TTUIPage
 
         // City rows are pooled and shared by all provinces; the pool only grows to the largest
         // city count seen so far.
-        int temp = dirCityText.Count;
-        if (temp < cityNum)
+        int pooledCount = dirCityText.Count;
+        if (pooledCount < cityNum)
         {
 
-            for (int i = temp; i < cityNum; i++)
+            for (int i = pooledCount; i < cityNum; i++)
             {
                 // Copy of the loop index so the click handler keeps this row's index instead of
                 // the final value of i.
@@ -163,8 +163,8 @@ public class UIDir : TTUIPage
                 {
                     Transform itemPar = UnityEngine.Object.Instantiate(itemPrefab, cityitemPar).transform;
                     Text dirTextTemp = ((itemPar.Find("Text")).GetComponent("Text")) as Text;
-                    Button temp1 = itemPar.transform.GetComponent<Button>();
-                    temp1.onClick.AddListener(() => { OnCityClick(DirDic[province][temp_i]); });
+                    Button btn = itemPar.transform.GetComponent<Button>();
+                    btn.onClick.AddListener(() => { OnCityClick(DirDic[province][temp_i]); });
                     dirTextTemp.text = DirDic[province][i];
                     dirCityText.Add(dirTextTemp);
                     itemPar.gameObject.SetActive(true);
@@ -173,18 +173,18 @@ public class UIDir : TTUIPage
         }
         // Only the rows that existed before this call are refreshed; rows created above already
         // carry the right text and listener.
-        for (int i = 0; i < temp; i++)
+        for (int i = 0; i < pooledCount; i++)
         {
             int temp_i = i;
             if (i < DirDic[province].Count)
             {
                 dirCityText[i].text = DirDic[province][i];
                 dirCityText[i].transform.parent.gameObject.SetActive(true);
-                Button temp1 = dirCityText[i].transform.parent.GetComponent<Button>();
+                Button btn = dirCityText[i].transform.parent.GetComponent<Button>();
                 // Pooled rows still hold the previous province's listener, so it is removed before
                 // binding the new one.
-                temp1.onClick.RemoveAllListeners();
-                temp1.onClick.AddListener(() => { OnCityClick(DirDic[province][temp_i]); });
+                btn.onClick.RemoveAllListeners();
+                btn.onClick.AddListener(() => { OnCityClick(DirDic[province][temp_i]); });
             }
             else
             {
