@@ -50,7 +50,6 @@ public class UIWalletRecord : TTUIPage
 
     public void InitComponent()
     {
-        string title = "Bg/Record/ScrollPanel/Viewport/Content/";
         contentTran = Util.Get<Transform>(this.gameObject, "Bg/Record/ScrollPanel/Viewport/Content");
         BtnBack = Util.Get<Button>(this.gameObject, "Bg/TopPanel/BtnBack");
         BtnBack.onClick.AddListener(Hide);
@@ -92,13 +91,13 @@ public class UIWalletRecord : TTUIPage
         // keeps the no-record image.
         switch ((int)this.Data)
         {
-            case 1://充值记录
+            case (int)BankRecordType.RECHARGE://充值记录
                 InitChargeData();
                 break;
-            case 2://转账记录
+            case (int)BankRecordType.TRANSFER://转账记录
                 InitTransferData();
                 break;
-            case 3://提币
+            case (int)BankRecordType.CASHMONEY://提币
                 InitCashData();
                 break;
             default:
@@ -120,13 +119,13 @@ public class UIWalletRecord : TTUIPage
     {
         switch ((int)this.Data)
         {
-            case 1://充值记录
+            case (int)BankRecordType.RECHARGE://充值记录
                 InitChargeData();
                 break;
-            case 2://转账记录
+            case (int)BankRecordType.TRANSFER://转账记录
                 InitTransferData();
                 break;
-            case 3://提币
+            case (int)BankRecordType.CASHMONEY://提币
                 InitCashData();
                 break;
             default:
@@ -155,8 +154,7 @@ public class UIWalletRecord : TTUIPage
             if (jd.Keys.Contains("data"))
             {
 
-                JsonData yearData = jd["data"];
-                InitRechargeRecordInfo(yearData);
+                InitRechargeRecordInfo(jd["data"]);
             }
         }));
     }
@@ -179,8 +177,7 @@ public class UIWalletRecord : TTUIPage
             if (jd.Keys.Contains("data"))
             {
 
-                JsonData yearData = jd["data"];
-                InitTransferRecordInfo(yearData);
+                InitTransferRecordInfo(jd["data"]);
             }
         }));
     }
@@ -202,8 +199,7 @@ public class UIWalletRecord : TTUIPage
                 msg = jd["msg"].ToString();
             if (jd.Keys.Contains("data"))
             {
-                JsonData yearData = jd["data"];
-                InitCashRecordInfo(yearData);
+                InitCashRecordInfo(jd["data"]);
             }
         }));
     }
