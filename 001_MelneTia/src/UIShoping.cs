@@ -66,7 +66,7 @@ public class UIShoping : TTUIPage
         if (www.error == null)
         {
             goodsInfos = JsonMapper.ToObject<GoodsInfos>(www.text.Trim());
-            int tempNum = 0;
+            int loadedCount = 0;
             for (int i = 0; i < goodsInfos.list.Length; i++)
             {
                 GoodInfos goodInfos = goodsInfos.list[i];
@@ -82,11 +82,11 @@ public class UIShoping : TTUIPage
                     // Counts finished icon loads; the WaitUntil below resumes only when every item
                     // has reported. A load that never calls back leaves the coroutine waiting and
                     // the loading page open.
-                    tempNum++;
+                    loadedCount++;
                 }));
             }
-            // With an empty list, tempNum and the length are both 0, so the wait ends at once.
-            yield return new WaitUntil(() => { return tempNum == goodsInfos.list.Length; });
+            // With an empty list, loadedCount and the length are both 0, so the wait ends at once.
+            yield return new WaitUntil(() => { return loadedCount == goodsInfos.list.Length; });
         }
         else
         {
@@ -116,16 +116,16 @@ public class UIShoping : TTUIPage
         string path = "Bg/ContenPanel/Viewport/";
         pageView = GetComponeent("PageView", "Bg/ContenPanel/Viewport/Content/Activity/ScrollView") as PageView;
         togglePar = GetComponeent("Transform", path + "Content/Activity/ScrollView/Viewport/PageNum") as Transform;
-        togPrefab = (GetComponeent("Transform", "Bg/ContenPanel/Prepare/ToggleItem") as Transform).gameObject;
+        togPrefab = GetComponeent("Transform", "Bg/ContenPanel/Prepare/ToggleItem").gameObject;
         togPrefab.SetActive(false);
         toggleGroup = togglePar.GetComponent("ToggleGroup") as ToggleGroup;
         adPar = GetComponeent("Transform", path + "Content/Activity/ScrollView/Viewport/Content") as Transform;
-        adPrefab = (GetComponeent("Transform", "Bg/ContenPanel/Prepare/ImageItem") as Transform).gameObject;
+        adPrefab = GetComponeent("Transform", "Bg/ContenPanel/Prepare/ImageItem").gameObject;
         adPrefab.SetActive(false);
 
         shopItemPar = GetComponeent("Transform", path + "Content") as Transform;
         contentVec = shopItemPar.GetComponent<RectTransform>().anchoredPosition3D;
-        shopItemPrefab = (GetComponeent("Transform", "Bg/ContenPanel/Prepare/SubtItem") as Transform).gameObject;
+        shopItemPrefab = GetComponeent("Transform", "Bg/ContenPanel/Prepare/SubtItem").gameObject;
         shopItemPrefab.SetActive(false);
         // Children of the template are hidden so that empty slots in cloned rows stay invisible
         // until filled.
@@ -183,13 +183,13 @@ public class UIShoping : TTUIPage
     void InstateShopItem(int num)
     {
         // Rows hold two goods each, so the row count rounds up: 5 goods gives 2 + 1 = 3 rows.
-        int tempNum = num / 2;
-        int tempNum1 = num % 2;
-        if (tempNum1 != 0)
+        int rowCount = num / 2;
+        int remainder = num % 2;
+        if (remainder != 0)
         {
-            tempNum += 1;
+            rowCount += 1;
         }
-        for (int i = 0; i < tempNum; i++)
+        for (int i = 0; i < rowCount; i++)
         {
             Transform itemPar = UnityEngine.Object.Instantiate(shopItemPrefab, shopItemPar).transform;
             itemPar.gameObject.SetActive(true);
@@ -197,7 +197,7 @@ public class UIShoping : TTUIPage
             for (int j = 0; j < childCount; j++)
             {
                 // With an odd count the last slot of the final row gets no data and stays hidden.
-                if (tempNum1 != 0 && i == tempNum - 1 && j == childCount - 1)
+                if (remainder != 0 && i == rowCount - 1 && j == childCount - 1)
                 {
                     continue;
                 }
