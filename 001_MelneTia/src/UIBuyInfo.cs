@@ -64,15 +64,15 @@ public class UIBuyInfo : TTUIPage {
     /// </summary>
     private void InitNum(int num)
     {
-        int temp = buyItems.Count;
-        if (num > temp)
+        int count = buyItems.Count;
+        if (num > count)
         {
-            num -= temp;
+            num -= count;
             InstateShopItem(num);
         }
         else
         {
-            num = temp- num;
+            num = count- num;
             HideShopItem(num);
         }
 
@@ -92,10 +92,10 @@ public class UIBuyInfo : TTUIPage {
 
     private void HideShopItem(int num)
     {
-        int temp = buyItems.Count;
+        int count = buyItems.Count;
         // Hides the last num rows. For example, with 5 rows and num 2 it hides indexes 3 and 4.
-        int index = temp - num;
-        for (int i = index; i < temp; i++)    
+        int index = count - num;
+        for (int i = index; i < count; i++)    
         {
             buyItems[i].Hide();
         }
