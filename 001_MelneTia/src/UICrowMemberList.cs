@@ -98,11 +98,11 @@ public class UICrowMemberList : TTUIPage
                 TTUIPageManager.GetInstance().ClosePageHide("UILoading");
                 Debuger.Log("RequestWWW www.text.Trim()>>" + www.text.Trim());
 
-                JsonData jarrayObj = JsonMapper.ToObject(www.text);
-                if (jarrayObj.Keys.Contains("data"))
+                JsonData json = JsonMapper.ToObject(www.text);
+                if (json.Keys.Contains("data"))
                 {
 
-                    JsonData jdata = jarrayObj["data"];
+                    JsonData jdata = json["data"];
                     if (jdata.Keys.Contains("pagetotal"))
                     {
                         int pagetotal = 0;
