@@ -47,7 +47,7 @@ public class UISourceImg : TTUIPage
         if (typeof(SourceImgItem) == Data.GetType())
         {
             SourceImgItem sourceImgItem = (SourceImgItem)Data;
-            if(sourceImgItem.sourceSpr.sourceSpr==null)
+            if(sourceImgItem.dialogeField.sourceSpr==null)
             {
                 loadingText.text = "正在加载下载中...";
                LoadLocalSpert(sourceImgItem.sourcePath,(Sprite o)=> { LoadComplete(sourceImgItem, o); });
@@ -55,7 +55,7 @@ public class UISourceImg : TTUIPage
             else
             {
                 loadingText.text = string.Empty;
-                sourceImg.sprite = sourceImgItem.sourceSpr.sourceSpr;
+                sourceImg.sprite = sourceImgItem.dialogeField.sourceSpr;
                 SetView();
             }
         }
@@ -72,7 +72,7 @@ public class UISourceImg : TTUIPage
         loadingText.text = string.Empty;
         sourceImg.sprite = sprite;
         // Caching on the item lets the next Active skip the download.
-        sourceImgItem.sourceSpr.sourceSpr = sprite;
+        sourceImgItem.dialogeField.sourceSpr = sprite;
         SetView();
     }
 

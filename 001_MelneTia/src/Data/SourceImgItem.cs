@@ -2,11 +2,11 @@
 public class SourceImgItem
 {
     public string sourcePath;
-    public DialogeField sourceSpr;
+    public DialogeField dialogeField;
 
-    public SourceImgItem(string sourcePath, DialogeField sourceSpr)
+    public SourceImgItem(string sourcePath, DialogeField dialogeField)
     {
         this.sourcePath = sourcePath;
-        this.sourceSpr = sourceSpr;
+        this.dialogeField = dialogeField;
     }
 }
