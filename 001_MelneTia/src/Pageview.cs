@@ -178,20 +178,20 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         LoopPlayGongGao();
     }
 
-    public void pageTo(int index, float isAni)
+    public void pageTo(int index, float durationScale)
     {
         if (index >= 0 && index < posList.Count)
         {
-            if (isAni > 0)
+            if (durationScale > 0)
             {
-                // Duration is smooting times isAni, so callers pass 1 for auto-advance and 0.2 for
+                // Duration is smooting times durationScale, so callers pass 1 for auto-advance and 0.2 for
                 // a drag snap.
                 DOTween.To(() => rect.horizontalNormalizedPosition,
-                        x => rect.horizontalNormalizedPosition = x, posList[index], smooting * isAni).SetAutoKill();
+                        x => rect.horizontalNormalizedPosition = x, posList[index], smooting * durationScale).SetAutoKill();
             }
             else
             {
-                // Zero or negative isAni jumps straight to the stop with no tween.
+                // Zero or negative durationScale jumps straight to the stop with no tween.
                 rect.horizontalNormalizedPosition = posList[index];
             }
             SetPageIndex(index);
@@ -227,23 +227,23 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     public void OnEndDrag(PointerEventData eventData)
     {
         //根据拖拽的方向，加快速度
-        float posY = rect.horizontalNormalizedPosition;
+        float posX = rect.horizontalNormalizedPosition;
         // Extends the drag by sensitivity before snapping. For example, a drag from 0.3 to 0.4
         // with sensitivity 2 aims at 0.6, then clamps to 0..1.
-        posY = posY + (posY - startDragHorizontal) * sensitivity;
-        posY = posY < 1 ? posY : 1;
-        posY = posY > 0 ? posY : 0;
+        posX = posX + (posX - startDragHorizontal) * sensitivity;
+        posX = posX < 1 ? posX : 1;
+        posX = posX > 0 ? posX : 0;
         // Picks the stop closest to the extrapolated position. On a tie the lower index wins
         // because only a strictly smaller distance replaces it.
         int targetIndex = 0;
-        float offsetY = Mathf.Abs(posList[targetIndex] - posY);
+        float offsetX = Mathf.Abs(posList[targetIndex] - posX);
         for (int i = 1; i < posList.Count; i++)
         {
-            float ofY = Mathf.Abs(posList[i] - posY);
-            if (ofY < offsetY)
+            float ofX = Mathf.Abs(posList[i] - posX);
+            if (ofX < offsetX)
             {
                 targetIndex = i;
-                offsetY = ofY;
+                offsetX = ofX;
             }
         }
         pageTo(targetIndex, 0.2f);
@@ -257,13 +257,13 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     /// <summary>
     /// 是否开启自动播放
     /// </summary>
-    /// <param name="st">标记</param>
-    public void StartLoop(bool st)
+    /// <param name="loop">标记</param>
+    public void StartLoop(bool loop)
     {
         // Resetting the timer means the next auto-advance comes a full delayTime after a drag
         // ends.
         lastPlayTime = 0;
-        loopPlay = st;
+        loopPlay = loop;
     }
 
     /// <summary>
