@@ -254,7 +254,7 @@ public class ChatGameInfinityList:  MonoBehaviour
     {
         int lastDragIndex = mDict_dRect.Count - 1;
         //检查是否有activt的。
-        DynamicRect nullDrectactivCell=null;
+        DynamicRect activeRect=null;
         if (mList_items != null && mList_items.Count > 0)
         {
             int length = mList_items.Count;
@@ -263,17 +263,17 @@ public class ChatGameInfinityList:  MonoBehaviour
                 ChatGameCell tempItem = mList_items[i];
                 if (tempItem.gameObject.activeSelf && tempItem.GetDRect()!=null && tempItem.GetDRect().Index == lastDragIndex)
                 {
-                    nullDrectactivCell = tempItem.GetDRect();
+                    activeRect = tempItem.GetDRect();
                 }
             }
         }
-        if (nullDrectactivCell != null)
+        if (activeRect != null)
         {
             Vector2 pos = mRectTransformContainer.anchoredPosition;
-            int mHeigh = Mathf.Abs((int)(nullDrectactivCell.mRect.y - nullDrectactivCell.mRect.height));
+            int mHeigh = Mathf.Abs((int)(activeRect.mRect.y - activeRect.mRect.height));
             if (mHeigh >= mMaskSize.y)
             {
-                Vector2 v2Pos = new Vector2(nullDrectactivCell.mRect.x, mHeigh - mMaskSize.y);
+                Vector2 v2Pos = new Vector2(activeRect.mRect.x, mHeigh - mMaskSize.y);
             
                 Debug.Log("List移动的高度>>>" + v2Pos);
                 if (!TTUIPageManager.GetInstance().IsActive("UIOpenRedPacket"))//红包打开的时候禁止播放动画

@@ -337,18 +337,18 @@ public class CheckMbInfinityList : MonoBehaviour {
                 }
             }
         }
-        foreach (DynamicRect i in inOverlaps.Values)
+        foreach (DynamicRect dRect in inOverlaps.Values)
         {
             // Only rects without a bound cell take one. A cell that stays visible keeps its data
             // and is not rebound every frame.
-            if (GetDynmicItem(i) == null)
+            if (GetDynmicItem(dRect) == null)
             {
                 freeItem = GetNullDynmicItem();
-                freeItem.SetDRect(i);
-                _UpdateChildTransformPos(freeItem.gameObject, i.Index);
-                if (mDataProviders != null && i.Index < mDataProviders.Count)
+                freeItem.SetDRect(dRect);
+                _UpdateChildTransformPos(freeItem.gameObject, dRect.Index);
+                if (mDataProviders != null && dRect.Index < mDataProviders.Count)
                 {
-                    freeItem.SetData(mDataProviders[i.Index]);
+                    freeItem.SetData(mDataProviders[dRect.Index]);
                 }
             }
         }

@@ -134,15 +134,15 @@ public class CrowMemberInfinityList : MonoBehaviour
             ins.transform.localScale = Vector3.one;
             ins.layer = this.gameObject.layer;
 
-            var bag = ins.GetComponent<CrowMemberItem>();
+            var item = ins.GetComponent<CrowMemberItem>();
             ins.name = "Cell" + i;
-            if (bag == null)
+            if (item == null)
             {
                 throw new Exception("Render must extend DynamicInfinityItem");
             }
 
 
-            mList_items.Add(bag);
+            mList_items.Add(item);
             if (mDict_dRect.ContainsKey(i))
             {
                 mList_items[i].SetDRect(mDict_dRect[i]);

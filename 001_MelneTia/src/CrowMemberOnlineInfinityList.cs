@@ -59,7 +59,7 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
     {
         // Only active items bound to data are checked, and only the first matching user is
         // updated.
-        for(int index = mList_items.Count, i = 0; i < index; i++)
+        for(int count = mList_items.Count, i = 0; i < count; i++)
         {
             if(mList_items[i].gameObject.activeSelf && mList_items[i].GetData()!= null)
             {
@@ -104,7 +104,7 @@ public class CrowMemberOnlineInfinityList : MonoBehaviour
         mList_items = new List<CrowOnlineMemberItem>();
         // The pool holds two renderers more than the screen count. GetNullDynmicItem throws once
         // every pooled item holds a rect, so the visible rect count must stay within this pool.
-        for (int index = mRendererCount + 2, i = 0; i < index; i++)
+        for (int count = mRendererCount + 2, i = 0; i < count; i++)
         {
             GameObject go = Instantiate(RenderGO);
             go.transform.SetParent(this.transform);

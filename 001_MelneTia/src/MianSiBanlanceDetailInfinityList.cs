@@ -69,10 +69,10 @@ public class MianSiBanlanceDetailInfinityList : MonoBehaviour
         mRectTransformContainer = transform as RectTransform;
 
         //计算可见区域
-        var mRectTransformMaskBefore = mRectTransformContainer.parent.GetComponent<RectTransform>();
+        var maskTransform = mRectTransformContainer.parent.GetComponent<RectTransform>();
 
-        var mRectContentBefore = mRectTransformMaskBefore.rect;
-        mMaskSize = new Vector2(mRectContentBefore.width, mRectContentBefore.height);
+        var maskRect = maskTransform.rect;
+        mMaskSize = new Vector2(maskRect.width, maskRect.height);
 
         mScrollRect = mRectTransformContainer.parent.parent.GetComponent<ScrollRect>();
 

@@ -130,13 +130,13 @@ public class RedPacketRobInfinityList : MonoBehaviour
 
     private void _UpdateChildTransformPos(GameObject child, int index)
     {
-        int ln = index / ColumnCount;
-        int lm = index % ColumnCount;
+        int lineIdx = index / ColumnCount;
+        int columnIdx = index % ColumnCount;
 
         Vector2 pos = new Vector2();
 
-        pos.x = lm * GetBlockSizeX();
-        pos.y = -ln * GetBlockSizeY();
+        pos.x = columnIdx * GetBlockSizeX();
+        pos.y = -lineIdx * GetBlockSizeY();
 
         ((RectTransform)child.transform).anchoredPosition3D = Vector3.zero;
         ((RectTransform)child.transform).anchoredPosition = pos;
@@ -165,9 +165,9 @@ public class RedPacketRobInfinityList : MonoBehaviour
         listRect = new List<DynamicRect>();
         for (int i = 0; i < count; i++)
         {
-            int ln = i / ColumnCount;
-            int lm = i % ColumnCount;
-            DynamicRect rect = new DynamicRect(lm * GetBlockSizeX(), -ln * GetBlockSizeY(), CellSize.x, CellSize.y, i);
+            int lineIdx = i / ColumnCount;
+            int columnIdx = i % ColumnCount;
+            DynamicRect rect = new DynamicRect(columnIdx * GetBlockSizeX(), -lineIdx * GetBlockSizeY(), CellSize.x, CellSize.y, i);
             mDict_dRect[i] = rect;
             listRect.Add(rect);
         }
@@ -297,9 +297,9 @@ public class RedPacketRobInfinityList : MonoBehaviour
         index = Math.Min(index, (mDataProviders.Count - mRendererCount + 2));
         index = Math.Max(0, index);
         Vector2 startPos = mRectTransformContainer.anchoredPosition;//物体滚动的距离;
-        int ln = index / ColumnCount;
+        int lineIdx = index / ColumnCount;
         //计算出滚动列数，最后一行物体的Y轴移动的位置，向上移动了一格就开始滚动
-        Vector2 v2Pos = new Vector2(startPos.x, ln * GetBlockSizeY());
+        Vector2 v2Pos = new Vector2(startPos.x, lineIdx * GetBlockSizeY());
         StartMoveToPos(startPos, v2Pos, delay);
     }
 
@@ -461,9 +461,9 @@ public class RedPacketRobInfinityList : MonoBehaviour
             Vector3 containerPos = GetComponent<RectTransform>().anchoredPosition3D;
             float difValue = mMaskSize.y * 0.1f;
             Vector2 sizeDelta = GetComponent<RectTransform>().sizeDelta;
-            float lastCellY = sizeDelta.y;
+            float contentHeight = sizeDelta.y;
             if (mDict_dRect != null &&
-                ((containerPos.y + mMaskSize.y - lastCellY) >= difValue) &&
+                ((containerPos.y + mMaskSize.y - contentHeight) >= difValue) &&
                 mDict_dRect.Count > 0)
             {
                 int lastIndex = mDict_dRect.Count - 1;
