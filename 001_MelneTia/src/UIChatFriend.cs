@@ -157,22 +157,22 @@ public class UIChatFriend : TTUIPage
 
                     // With len > 8, len - 5 is at least 4, so this Substring cannot go out of
                     // range.
-                    string tStr = str.Substring(len - 5, 5);
+                    string tail = str.Substring(len - 5, 5);
 
               
 
-                    string[] tarr = tStr.Split('=');
+                    string[] parts = tail.Split('=');
 
-                    int tiD = -1;
+                    int spriteId = -1;
 
-                    if (tarr.Length == 2 && int.TryParse(tarr[1], out tiD) && str.EndsWith("<sprite=" + tiD))
+                    if (parts.Length == 2 && int.TryParse(parts[1], out spriteId) && str.EndsWith("<sprite=" + spriteId))
                     {
 
 
                         // Only "<sprite=" plus the id is rebuilt, because the closing ">" was the
                         // character just deleted. Example: "hi<sprite=12" has length 12, the
                         // target "<sprite=12" has length 10, and str becomes "hi".
-                        string target = "<sprite=" + tiD.ToString();
+                        string target = "<sprite=" + spriteId.ToString();
 
                         str = str.Substring(0, len - target.Length);
 

@@ -41,25 +41,25 @@ public class UIGetRedPacketMoney : TTUIPage
 
     void InitComment()
     {
-        string commentPath0 = "Bg/ScrollPanel/Viewport/Content/";
+        string contentPath = "Bg/ScrollPanel/Viewport/Content/";
 
         BtnBack = Util.Get("Button", gameObject, "Bg/TopPanel/BtnBack") as UnityEngine.UI.Button;
-        headIcon = Util.Get("CircleImage", gameObject, commentPath0 + "TopPanel/HeadIcon/Img") as CircleImage;
-        nameText = Util.Get("Text", gameObject, commentPath0 + "TopPanel/nameText") as UnityEngine.UI.Text;
+        headIcon = Util.Get("CircleImage", gameObject, contentPath + "TopPanel/HeadIcon/Img") as CircleImage;
+        nameText = Util.Get("Text", gameObject, contentPath + "TopPanel/nameText") as UnityEngine.UI.Text;
 
-        pingImg = Util.Get("Transform", gameObject, commentPath0 + "TopPanel/pingImg").gameObject;
+        pingImg = Util.Get("Transform", gameObject, contentPath + "TopPanel/pingImg").gameObject;
         // The prefab's own position of the marker is cached once so each Active can place it from
         // the same y and z, not from a previous shift.
         pingImgPos = pingImg.transform.localPosition;
 
-        moneyText = Util.Get("Text", gameObject, commentPath0 + "TopPanel/moneyText") as UnityEngine.UI.Text;
-        getMoneyText = Util.Get("Text", gameObject, commentPath0 + "TopPanel/getMoneyText") as UnityEngine.UI.Text;
-        qiangShowText = Util.Get("Text", gameObject, commentPath0 + "RecordPanel/QiangTitleBg/qiangShowText") as UnityEngine.UI.Text;
+        moneyText = Util.Get("Text", gameObject, contentPath + "TopPanel/moneyText") as UnityEngine.UI.Text;
+        getMoneyText = Util.Get("Text", gameObject, contentPath + "TopPanel/getMoneyText") as UnityEngine.UI.Text;
+        qiangShowText = Util.Get("Text", gameObject, contentPath + "RecordPanel/QiangTitleBg/qiangShowText") as UnityEngine.UI.Text;
 
-        listContent = Util.Get("Transform", gameObject, commentPath0 + "RecordPanel/QiangPanel/Viewport/Content").gameObject;
+        listContent = Util.Get("Transform", gameObject, contentPath + "RecordPanel/QiangPanel/Viewport/Content").gameObject;
         mInfinity = listContent.GetComponent<RedPacketRobInfinityList>();
 
-        BtnRecord = Util.Get("Button", gameObject, commentPath0 + "RecordPanel/BtnRecord") as UnityEngine.UI.Button;
+        BtnRecord = Util.Get("Button", gameObject, contentPath + "RecordPanel/BtnRecord") as UnityEngine.UI.Button;
 
         // Listeners are added once in Awake; adding them in Active would stack duplicate handlers
         // on every show.
@@ -315,8 +315,8 @@ public class UIGetRedPacketMoney : TTUIPage
 
         // The marker sits half the name's rendered width plus 15 units right of centre, e.g. a
         // 120-wide name puts it at x = 75.
-        float nameWidth = nameText.preferredWidth / 2;
-        pingImg.transform.localPosition = new Vector3(nameWidth + 15, pingImgPos.y, pingImgPos.z);
+        float halfNameWidth = nameText.preferredWidth / 2;
+        pingImg.transform.localPosition = new Vector3(halfNameWidth + 15, pingImgPos.y, pingImgPos.z);
 
         string showMoneyText = string.Empty;
 

@@ -48,7 +48,7 @@ public class UILuckRedPacketList : TTUIPage
 
     void InitComment()
     {
-        string commentPath0 = "Bg/ScrollPanel/Viewport/Content/";
+        string contentPath = "Bg/ScrollPanel/Viewport/Content/";
 
 
         tranGrid = Util.Get("RectTransform", gameObject, "Bg/ScrollPanel/Viewport/Content") as RectTransform;
@@ -57,18 +57,18 @@ public class UILuckRedPacketList : TTUIPage
         tranPos = tranGrid.anchoredPosition3D;
 
         BtnBack = Util.Get("Button", gameObject, "Bg/TopPanel/BtnBack") as UnityEngine.UI.Button;
-        headIcon = Util.Get("CircleImage", gameObject, commentPath0 + "TopPanel/HeadIcon/Img") as CircleImage;
-        nameText = Util.Get("Text", gameObject, commentPath0 + "TopPanel/nameText") as UnityEngine.UI.Text;
+        headIcon = Util.Get("CircleImage", gameObject, contentPath + "TopPanel/HeadIcon/Img") as CircleImage;
+        nameText = Util.Get("Text", gameObject, contentPath + "TopPanel/nameText") as UnityEngine.UI.Text;
 
-        pingImg = Util.Get("Transform", gameObject, commentPath0 + "TopPanel/pingImg").gameObject;
+        pingImg = Util.Get("Transform", gameObject, contentPath + "TopPanel/pingImg").gameObject;
         pingImgPos = pingImg.transform.localPosition;
 
-        moneyText = Util.Get("Text", gameObject, commentPath0 + "TopPanel/moneyText") as UnityEngine.UI.Text;
-        qiangShowText = Util.Get("Text", gameObject, commentPath0 + "RecordPanel/QiangTitleBg/qiangShowText") as UnityEngine.UI.Text;
+        moneyText = Util.Get("Text", gameObject, contentPath + "TopPanel/moneyText") as UnityEngine.UI.Text;
+        qiangShowText = Util.Get("Text", gameObject, contentPath + "RecordPanel/QiangTitleBg/qiangShowText") as UnityEngine.UI.Text;
 
-        QiangPanel = Util.Get("Transform", gameObject, commentPath0 + "RecordPanel/QiangPanel").gameObject;
-        baseQiangItem = Util.Get("Transform", gameObject, commentPath0 + "RecordPanel/QiangPanel/baseQiangItem").gameObject;
-        BtnRecord = Util.Get("Button", gameObject, commentPath0 + "RecordPanel/QiangPanel/BtnRecord") as UnityEngine.UI.Button;
+        QiangPanel = Util.Get("Transform", gameObject, contentPath + "RecordPanel/QiangPanel").gameObject;
+        baseQiangItem = Util.Get("Transform", gameObject, contentPath + "RecordPanel/QiangPanel/baseQiangItem").gameObject;
+        BtnRecord = Util.Get("Button", gameObject, contentPath + "RecordPanel/QiangPanel/BtnRecord") as UnityEngine.UI.Button;
 
         BtnBack.onClick.AddListener(() => 
         {
@@ -96,8 +96,8 @@ public class UILuckRedPacketList : TTUIPage
 
         nameText.text = CommonTool.GetShortNiceIDName(msg.name, 4) + "的红包";
 
-        float nameWidth = nameText.preferredWidth / 2;
-        pingImg.transform.localPosition = new Vector3(nameWidth + 15,pingImgPos.y, pingImgPos.z);
+        float halfNameWidth = nameText.preferredWidth / 2;
+        pingImg.transform.localPosition = new Vector3(halfNameWidth + 15,pingImgPos.y, pingImgPos.z);
 
         string bagID = CommonTool.GetStringByCharArray(msg.msgId);
 
