@@ -36,6 +36,14 @@ public class MemberTests
         Game.Until(() => Game.Node(List + "ContentPanel/List/Cell2/IdText") != null);
     }
 
+    /// <summary>In the online members of 10001's group, once the first tab's reply has landed, so no later tab's reply is overtaken by it.</summary>
+    static void InOnline(int more)
+    {
+        InList("10001", more);
+        Game.Click(List + "TopPanel/BtnMenu");
+        Game.Until(() => Ids(Online).SequenceEqual(new[] { "10001" }) && !Game.Shown("UILoading"));
+    }
+
     static string[] Ids(string page) => Game.Node(page + "ContentPanel/List").GetComponentsInChildren<Text>().Where(t => t.name == "IdText").Select(t => t.text).ToArray();
 
     static void Oper(string cell, string tog)
@@ -161,8 +169,7 @@ public class MemberTests
     [Fact]
     public void OnlineMembersByTheReplysTabWithTheirOwnSearchAndKick()
     {
-        InList("10001");
-        Game.Click(List + "TopPanel/BtnMenu");
+        InOnline(0);
         Game.Click(Online + "Group/Tog1");
         Game.Until(() => Ids(Online).Length == 2 && !Game.Shown("UILoading"));
         Game.AtTop(Online + "ContentPanel/List/Cell0", Online + "ContentPanel");
@@ -190,8 +197,7 @@ public class MemberTests
     [Fact]
     public void AKickAfterANextPageLeavesTheOnlineListWhereItIs()
     {
-        InList("10001", 210);
-        Game.Click(List + "TopPanel/BtnMenu");
+        InOnline(210);
         Game.Click(Online + "Group/Tog3");
         Game.Until(() => Ids(Online).Length > 0 && !Game.Shown("UILoading"));
         var view = Game.Node(Online + "ContentPanel");
@@ -211,9 +217,7 @@ public class MemberTests
     [Fact]
     public void AnOnlineTabAnsweredWithAnErrorClosesTheLoadingPage()
     {
-        InList("10001");
-        Game.Click(List + "TopPanel/BtnMenu");
-        Game.Until(() => Ids(Online).Length == 1 && !Game.Shown("UILoading"));
+        InOnline(0);
         Group.members.Remove(10001);
         Game.Click(Online + "Group/Tog1");
         Assert.True(Game.Shown("UILoading"));

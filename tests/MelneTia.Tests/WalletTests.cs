@@ -118,7 +118,7 @@ public class WalletTests
         Game.Type(code, "000000");
         Bind("请点击获取验证码");
         Game.Click(code + "/BtnGetCode");
-        Game.Settle();
+        Game.Until(() => ((UIBankCardList)Pages.GetAllPages()["UIBankCardList"]).getCode);
         Game.Click(add + "BtnBind");
         Game.Until(() => Game.Tips().Contains("验证码错误"));
         Game.Type(code, Game.Code("13800000002"));
