@@ -221,7 +221,7 @@ public class MemberTests
         Group.members.Remove(10001);
         Game.Click(Online + "Group/Tog1");
         Assert.True(Game.Shown("UILoading"));
-        Game.Until(() => !Game.Shown("UILoading"), 3);
+        Game.Until(() => !Game.Shown("UILoading"));
     }
 
     [Fact]
